@@ -1,0 +1,4 @@
+namespace DialogueLibrary.CustomControl
+{
+    delegate string delRequestToServer(string strUrl, params string[] strPar);
+}

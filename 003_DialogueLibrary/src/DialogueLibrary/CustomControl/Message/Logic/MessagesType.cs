@@ -1,0 +1,9 @@
+namespace DialogueLibrary.CustomControl.Message.Logic
+{
+    public enum MessagesType
+    {
+        live,
+        onlinearchive,
+        localarchive
+    }
+}

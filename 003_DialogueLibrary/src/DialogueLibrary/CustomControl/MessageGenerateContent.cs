@@ -1,0 +1,4 @@
+namespace DialogueLibrary.CustomControl
+{
+    delegate void delDoubleTypePer(double dbValue);
+}

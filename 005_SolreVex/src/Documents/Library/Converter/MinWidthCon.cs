@@ -1,0 +1,38 @@
+using System;
+using System.Windows.Data;
+
+namespace SolreVex.Documents.Library.Converter
+{
+    internal class MinWidthCon : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            try
+            {
+                if (value != null && value is double)
+                {
+                    double tmpVal = (double)value;
+
+                    if (tmpVal == 0)
+                    {
+                        return 360;
+                    }
+
+                    double dbMaxWidth = (tmpVal >= 390) ? 360.0 : tmpVal - 30.0;
+
+                    return dbMaxWidth;
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e);
+            }
+            return 360;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return 360;
+        }
+    }
+}

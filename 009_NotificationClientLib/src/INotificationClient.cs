@@ -1,0 +1,9 @@
+using System;
+
+namespace NotificationClientLib
+{
+    public interface INotificationClient
+    {
+        void OnDataFromNotificationManager(String strMessage);
+    }
+}

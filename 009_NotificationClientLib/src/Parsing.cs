@@ -1,0 +1,10 @@
+namespace NotificationClientLib
+{
+    public class Parsing
+    {
+        public notifydata notifydata { get; set; }
+        public Parsing()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace NotificationClientLib
+{
+    public class memberstatus
+    {
+        public string id { get; set; }
+        public string status { get; set; }
+        public memberstatus()
+        {
+        }
+    }
+}
