@@ -1,4 +1,4 @@
-using JiveUILib;
+using DialogueUILib;
 
 using System;
 using System.Windows;

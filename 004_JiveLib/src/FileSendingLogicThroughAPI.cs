@@ -4,7 +4,6 @@ using System.Windows.Threading;
 using System.Threading;
 using System.Diagnostics;
 using System.IO;
-using GalveLio;
 using GalveLio.Data;
 using GalveLio.Logic;
 using Concentus.Structs;

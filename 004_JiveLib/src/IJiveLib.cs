@@ -1,5 +1,4 @@
 using System;
-using JiveUI.Jive.UI._13_7MEETING.Dashboard;
 
 
 namespace JiveLib

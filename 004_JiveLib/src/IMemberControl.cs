@@ -1,4 +1,3 @@
-using JiveUILib;
 using System.Windows.Controls;
 
 namespace JiveLib

@@ -17,5 +17,6 @@ namespace JiveLib
         tabs,
         app,
         floating,
+        Default,
     }
 }

@@ -1,5 +1,4 @@
 using JiveLib.Jive.Library.ParsingClasses;
-using JiveUILib;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,4 +1,3 @@
-using GalveLio;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,4 @@
 using JiveLib.Jive.Library.ParsingClasses;
-using JiveLp2pLib;
-using JiveUILib;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -391,13 +389,14 @@ namespace JiveLib
                                                 int intPosition = 0;
                                                 int intExpectedIndex = obFileMember.receivedFile.intDownloadIndex;
 
-                                                while (obFileMember.receivedFile.blocks.Count <= intPosition)
+                                                while (intPosition < obFileMember.receivedFile.blocks.Count)
                                                 {
                                                     block obBlock = obFileMember.receivedFile.blocks[intPosition];
                                                     int intGap = obBlock.index - intExpectedIndex;
 
                                                     if (intGap == 1)
                                                     {
+                                                        intExpectedIndex = obBlock.index;
                                                         if (obBlock.data == null)
                                                         {
                                                             strMissingFiles = strMissingFiles + obBlock.index.ToString() + ",";
@@ -767,7 +766,7 @@ namespace JiveLib
                     {
                         if (obParentWindow != null)
                         {
-                            if (obParentWindow.WindowState == WindowState.Minimized)
+                            if (((Window)obParentWindow).WindowState == WindowState.Minimized)
                             {
                                 obOwnDetails.appstate = "background";
                             }

@@ -1,4 +1,3 @@
-using Concentus.Oggfile;
 using Microsoft.Win32;
 using NAudio.CoreAudioApi;
 using NAudio.Mixer;

@@ -14,7 +14,6 @@ using System.Windows.Threading;
 using JiveLib.Jive.Library.Logic;
 using JiveLib.Jive.Library.ParsingClasses;
 using VisualPanel;
-using JiveLib.JiveLibLogic.ChunkedDataClasses;
 using System.Management;
 using System.Security.Cryptography;
 using System.Drawing.Imaging;
@@ -180,7 +179,7 @@ namespace JiveLib
         private object obLockAudio = new object();
         private object obLocklog = new object();
 
-        public Window obParentWindow;
+        public DispatcherObject obParentWindow;
         public Dispatcher dispatcher;
 
         private object lockRequestMemberMute = new object();

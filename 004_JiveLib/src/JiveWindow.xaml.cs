@@ -522,7 +522,6 @@ namespace JiveLib
                 MaxHeight = 102;
                 MaxWidth = 177;
                 WindowStyle = WindowStyle.None;
-                AllowsTransparency = true;
                 WindowState = WindowState.Normal;
                 Background = Brushes.Transparent;
                 Topmost = true;

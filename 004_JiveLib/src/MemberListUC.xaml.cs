@@ -8,7 +8,7 @@ using System.Windows.Media;
 using System.Collections.Generic;
 using Forms = System.Windows.Forms;
 using System.Windows.Threading;
-using JiveUILib;
+using DialogueUILib;
 
 namespace JiveLib
 {

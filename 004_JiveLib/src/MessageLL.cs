@@ -1,4 +1,3 @@
-using JiveUILib;
 using System;
 using System.Windows;
 using System.Windows.Controls;

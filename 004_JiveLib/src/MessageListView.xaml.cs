@@ -50,7 +50,7 @@ namespace JiveLib
 
             obCommonFun = JiveLibCommonFunction.GetInstance();
 
-            this.lstView.DataContext = JiveUILib.StyleLibrary.Instance();
+            this.lstView.DataContext = DialogueUILib.StyleLibrary.Instance();
         }
 
         #region lstview
@@ -233,7 +233,7 @@ namespace JiveLib
             try
             {
                 CircularProgressBar objCpb = (CircularProgressBar)sender;
-                JiveUILib.StyleLibrary style_lib = JiveUILib.StyleLibrary.Instance();
+                DialogueUILib.StyleLibrary style_lib = DialogueUILib.StyleLibrary.Instance();
                 objCpb.C0.Fill = style_lib.scbAppMainColor;
                 objCpb.C1.Fill = style_lib.scbAppMainColor;
                 objCpb.C2.Fill = style_lib.scbAppMainColor;

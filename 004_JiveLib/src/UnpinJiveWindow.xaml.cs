@@ -251,7 +251,6 @@ namespace JiveLib
                                 this.MaxHeight = 102;
                                 this.MaxWidth = 177;
                                 WindowStyle = WindowStyle.None;
-                                AllowsTransparency = true;
                                 WindowState = WindowState.Normal;
                                 Background = Brushes.Transparent;
                                 WindowState = WindowState.Normal;

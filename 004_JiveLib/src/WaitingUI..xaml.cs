@@ -20,11 +20,8 @@ using JiveLib.Jive.Library.ParsingClasses;
 using JiveLib.Properties;
 using System.Windows.Controls;
 using JiveLib.Jive.Library;
-using JiveLib.Jive.Library.Parsing;
 using VisualPanel;
 using System.Web.Script.Serialization;
-using JiveUILib;
-using JiveUILib.JiveLib.Jive;
 
 namespace JiveLib
 {

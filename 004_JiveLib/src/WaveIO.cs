@@ -121,3 +121,26 @@ namespace JiveLib
         }
     }
 }
+
+namespace JiveLib
+{
+    /// <summary>
+    /// 16-bit PCM samples to and from bytes (little endian)
+    /// </summary>
+    public static class AudioMath
+    {
+        public static short[] BytesToShorts(byte[] bytes)
+        {
+            short[] shorts = new short[bytes.Length / 2];
+            Buffer.BlockCopy(bytes, 0, shorts, 0, shorts.Length * 2);
+            return shorts;
+        }
+
+        public static byte[] ShortsToBytes(short[] shorts)
+        {
+            byte[] bytes = new byte[shorts.Length * 2];
+            Buffer.BlockCopy(shorts, 0, bytes, 0, bytes.Length);
+            return bytes;
+        }
+    }
+}

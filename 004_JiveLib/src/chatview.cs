@@ -588,8 +588,8 @@ namespace JiveLib
             try
             {
                 obEmoVisualPanel.Tag = "Emoticons";
-                JiveUILib.StyleLibrary appSktin = JiveUILib.StyleLibrary.Instance();
-                obEmoVisualPanel.DisplayVisualPanel(Brushes.Black, Formatting.lstEmoticonsData, appSktin.scbAppMainColor, appSktin.scbWhiteColor,appSktin.scbAppMainColor, appSktin.BdThickness1, appSktin.BdThickness1, appSktin.ffApp, appSktin.dbMetaFontSize, appSktin.dbCounterFontSize, appSktin.dbContentFontSize, 24, 16);
+                DialogueUILib.StyleLibrary appSktin = DialogueUILib.StyleLibrary.Instance();
+                obEmoVisualPanel.DisplayVisualPanel(Brushes.Black, Formatting.lstEmoticonsData, appSktin.scbAppMainColor, appSktin.scbWhiteColor,appSktin.scbAppMainColor, appSktin.BdThickness1, appSktin.BdThickness1, appSktin.ffApp, appSktin.dbMetaFontSize, appSktin.dbCounterFontSize, appSktin.dbContentFontSize, 24, 16, 0, 0, 2, 150, false, false, false, false, "", "");
             }catch (Exception ex)
             {
                 Console.WriteLine(ex.StackTrace);
@@ -600,8 +600,8 @@ namespace JiveLib
             try
             {
                 obEmoVisualPanel.Tag = "Emotunes";
-                JiveUILib.StyleLibrary appSktin = JiveUILib.StyleLibrary.Instance();
-                obEmoVisualPanel.DisplayVisualPanel(Brushes.Black, obDownloadEmotunes.lstEmotunes, appSktin.scbAppMainColor, appSktin.scbWhiteColor, appSktin.scbAppMainColor, appSktin.BdThickness1, appSktin.BdThickness1, appSktin.ffApp, appSktin.dbMetaFontSize, appSktin.dbCounterFontSize, appSktin.dbContentFontSize, 64, 36);
+                DialogueUILib.StyleLibrary appSktin = DialogueUILib.StyleLibrary.Instance();
+                obEmoVisualPanel.DisplayVisualPanel(Brushes.Black, obDownloadEmotunes.lstEmotunes, appSktin.scbAppMainColor, appSktin.scbWhiteColor, appSktin.scbAppMainColor, appSktin.BdThickness1, appSktin.BdThickness1, appSktin.ffApp, appSktin.dbMetaFontSize, appSktin.dbCounterFontSize, appSktin.dbContentFontSize, 64, 36, 0, 0, 2, 150, false, false, false, false, "", "");
             }
             catch (Exception ex)
             {

@@ -5,6 +5,8 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
 using PelreZo.Library;
+using JiveLib;
+using StyleLibrary = DialogueUILib.StyleLibrary;
 
 namespace PelreZo.Notes
 {

@@ -147,7 +147,8 @@ namespace NotificationClientLib
             {
                 isUDPListenRunning = false;
                 int desc = 0;
-                bool online = InternetGetConnectedState(out desc, 0);
+                bool online = true;
+                try { online = InternetGetConnectedState(out desc, 0); } catch (DllNotFoundException) { } // wininet is Windows-only: elsewhere reconnect at once
                 while (!online)
                 {
                     Thread.Sleep(1000);

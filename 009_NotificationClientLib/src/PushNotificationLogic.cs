@@ -4,10 +4,6 @@ namespace NotificationClientLib
 	using System.Net.Sockets;
 	using System.Threading;
 	using System.Web;
-	using System.Windows.Controls;
-	using System.Windows;
-	using System.Windows.Documents;
-	using System.Windows.Threading;
     using System.Web.Script.Serialization;
     using System.Collections.Generic;
 
@@ -19,6 +15,7 @@ namespace NotificationClientLib
         private bool isPNSending = false;
         public event EventHandler<pushnotification> evtSendPushNotification = null;
         private string deviceId = "";
+        private int intPNCounter = 0;
 
         public PushNotificationLogic(string deviceId)
         {
@@ -206,7 +203,7 @@ namespace NotificationClientLib
                 {
                     data = data,
                     device = "",
-                    id = deviceId + DateTime.Now.ToString("yyyyMMddHHmmssfff"),
+                    id = deviceId + DateTime.Now.ToString("yyyyMMddHHmmssfff") + Interlocked.Increment(ref intPNCounter),
                     item = item,
                     members = members,
                     name = name,

@@ -331,7 +331,8 @@ namespace NotificationClientLib
             {
                 isUDPListenRunning = false;
                 int intDescription;
-                bool blnState = InternetGetConnectedState(out intDescription, 0);
+                bool blnState = true;
+                try { blnState = InternetGetConnectedState(out intDescription, 0); } catch (DllNotFoundException) { } // wininet is Windows-only: elsewhere reconnect at once
                 while (!blnState)
                 {
                     Thread.Sleep(1000);

@@ -7,6 +7,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
+using PingToastMessage = JiveLib.Assets.ToastMessage;
 
 namespace PingLib
 {
@@ -182,10 +183,10 @@ namespace PingLib
             try
             {
                 PingPopUp popup = sender as PingPopUp;
-                string id = obIPingSticker.GetMemberId()  + DateTime.UtcNow.ToString("yyyyMMddHHmmssfff");
+                string id = obIPingSticker?.GetMemberId()  + DateTime.UtcNow.ToString("yyyyMMddHHmmssfff");
                 string image = e.image;
-                string authorid = obIPingSticker.GetMemberId();
-                string authorname = obIPingSticker.GetMemberName();
+                string authorid = obIPingSticker?.GetMemberId();
+                string authorname = obIPingSticker?.GetMemberName();
                 string recipientid = popup.recipientid;
                 string recipientname = popup.recipientname;
                 string datetime = DateTime.UtcNow.ToString("yyyyMMddHHmm");
@@ -258,7 +259,7 @@ namespace PingLib
             {
                 if (Application.Current.MainWindow.WindowState == WindowState.Minimized || (!Application.Current.MainWindow.IsActive && (obPingPopUp == null || !obPingPopUp.IsActive)))
                 {
-                    if (obIPingSticker.isNotificationEnabled())
+                    if (obIPingSticker != null && obIPingSticker.isNotificationEnabled())
                     {
                         PingToastMessage.ShowMessage(strText, strDisplayAppName);
                     }
@@ -302,8 +303,8 @@ namespace PingLib
 
                 string id = obSticker.id;
                 string image = obPingData.image;
-                string authorid = obIPingSticker.GetMemberId();
-                string authorname = obIPingSticker.GetMemberName();
+                string authorid = obIPingSticker?.GetMemberId();
+                string authorname = obIPingSticker?.GetMemberName();
                 string recipientid = obSticker.ai;
                 string recipientname = obSticker.an;
                 string datetime = obSticker.dt;

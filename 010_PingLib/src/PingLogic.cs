@@ -12,7 +12,7 @@ namespace PingLib
         #region Class members
 
         #endregion
-        public static string strImagePath = "pack://application:,,,/PingUILib;component/Images/";
+        public static string strImagePath = "pack://application:,,,/PingLib;component/Images/";
         public List<Data.pingdata> lstPingData = null;
         public ObservableCollection<Data.inoutpingdata> lstPingListData = null;
         public PingLogic()

@@ -42,6 +42,9 @@ namespace TelleTra
         Thread tdInternet;
         public bool blAspect169;
         bool blDisplaySplash;
+        // a login the server does not answer is tried again this often, this far apart (ms), then the login screen shows
+        public int intMaxLoginRetry = 3;
+        public int intLoginRetryDelay = 2000;
 
         public void UpdateAppData(
             bool canSaveCred,
@@ -404,7 +407,7 @@ namespace TelleTra
         {
             try
             {
-                string strAppConfigFile = CytazaStaticData.strBasePath + "AppConfig.bin";
+                string strAppConfigFile = CytazaStaticData.strBasePath + CytazaStaticData.strAppConfigFile;
                 BinaryFormating obBinaryFormat = new BinaryFormating();
                 int intInternet = obCommonFun.GetInternetValue();
                 
@@ -541,7 +544,7 @@ namespace TelleTra
         
 
         //// Auth
-        public bool loginInThread(string strEmail, string strPassword, string strCode, bool needToShowError, bool canNoInternetGoHome)
+        public bool loginInThread(string strEmail, string strPassword, string strCode, bool needToShowError, bool canNoInternetGoHome, int intRetry = 0)
         {
             bool blChk = false;
             try
@@ -693,11 +696,14 @@ namespace TelleTra
                                 { 
                                     if (needToShowError)
                                         evtShowError?.Invoke(2, null);
-                                    else
+                                    else if (intRetry < intMaxLoginRetry)
                                     {
                                         evtUpdateProgressMsg?.Invoke(null, "Error in processing, Trying again...");
-                                        blChk = loginInThread(strEmail, strPassword, strCode, needToShowError, canNoInternetGoHome);
+                                        Thread.Sleep(intLoginRetryDelay);
+                                        blChk = loginInThread(strEmail, strPassword, strCode, needToShowError, canNoInternetGoHome, intRetry + 1);
                                     }
+                                    else
+                                        evtShowLoginScreen?.Invoke(strEmail, null);
                                 }
                             }
                         }
@@ -712,11 +718,14 @@ namespace TelleTra
                             { 
                                 if(needToShowError)
                                     evtShowError?.Invoke(3, null);
-                                else
+                                else if (intRetry < intMaxLoginRetry)
                                 {
                                     evtUpdateProgressMsg?.Invoke(null, "Issue with connectivity, Trying again...");
-                                    blChk = loginInThread(strEmail, strPassword, strCode, needToShowError, canNoInternetGoHome);
+                                    Thread.Sleep(intLoginRetryDelay);
+                                    blChk = loginInThread(strEmail, strPassword, strCode, needToShowError, canNoInternetGoHome, intRetry + 1);
                                 }
+                                else
+                                    evtShowLoginScreen?.Invoke(strEmail, null);
                             }
                         }
                     }
@@ -734,11 +743,14 @@ namespace TelleTra
                         }
                         else
                         { 
-                            if (!needToShowError)
+                            if (!needToShowError && intRetry < intMaxLoginRetry)
                             {
                                 evtUpdateProgressMsg?.Invoke(null, "Error in processing, Trying again...");
-                                blChk = loginInThread(strEmail, strPassword, strCode, needToShowError, canNoInternetGoHome);
+                                Thread.Sleep(intLoginRetryDelay);
+                                blChk = loginInThread(strEmail, strPassword, strCode, needToShowError, canNoInternetGoHome, intRetry + 1);
                             }
+                            else if (!needToShowError)
+                                evtShowLoginScreen?.Invoke(strEmail, null);
                         }
                     }
 

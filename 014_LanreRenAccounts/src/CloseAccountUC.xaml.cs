@@ -34,6 +34,7 @@ namespace LanreRen.Accounts
                         if (dicResult["status"] == "1")
                         {
                             obAccountsLogic.evtCloseAccount -= ObAccountsLogic_evtCloseAccount;
+                            evtCloseAccount?.Invoke(sender, true);
                         }
                         else
                         {

@@ -37,16 +37,23 @@ namespace LanreRen.Accounts
         {
             try
             {
-                Dictionary<string, string> dicResult = sender as Dictionary<string, string>;
-                if (dicResult["status"] == "1")
+                this.Dispatcher.Invoke(DispatcherPriority.Normal, new System.Threading.ThreadStart(delegate
                 {
-                    obAccountsLogic.evtEditAccount -= ObAccountsLogic_evtEditAccount;
-                    evtEditAccount?.Invoke(sender, null);
-                }
-                else
-                {
-                    ErrorTb.Text = "Something went wrong, Please try again.";
-                }
+                    try
+                    {
+                        Dictionary<string, string> dicResult = sender as Dictionary<string, string>;
+                        if (dicResult["status"] == "1")
+                        {
+                            obAccountsLogic.evtEditAccount -= ObAccountsLogic_evtEditAccount;
+                            evtEditAccount?.Invoke(sender, null);
+                        }
+                        else
+                        {
+                            ErrorTb.Text = "Something went wrong, Please try again.";
+                        }
+                    }
+                    catch (Exception ex) { Console.WriteLine(ex.StackTrace); }
+                }));
             }
             catch (Exception ex) { Console.WriteLine(ex.StackTrace); }
         }
@@ -177,7 +184,8 @@ namespace LanreRen.Accounts
                     if (strEmail.Length > 0 && CommonFunction.GetInstance().EmailValidate(strEmail))
                     {
                         obAccountsLogic.EditAccount(NameTxt.Text.Trim(), DOBDp.SelectedDate.HasValue ? DOBDp.SelectedDate.Value.ToString("yyyy-MM-dd") : "",
-                                        CountryTxt.Tag != null ? CountryTxt.Tag.ToString() : "none", LanguageTxt.Tag != null ? LanguageTxt.Tag.ToString() : "none",
+                                        CountryTxt.Tag != null ? CountryTxt.Tag.ToString() : String.IsNullOrEmpty(obBasicAccountDetails.country) ? "none" : obBasicAccountDetails.country,
+                                        LanguageTxt.Tag != null ? LanguageTxt.Tag.ToString() : String.IsNullOrEmpty(obBasicAccountDetails.language) ? "none" : obBasicAccountDetails.language,
                                         DescriptionTxt.Text.Trim(), EmailTxt.Text.Trim(), MobileTxt.Text.Trim(), "");
                     }
                     else

@@ -23,7 +23,21 @@ namespace LanreRen.Accounts
 
             this.ProfileImage.Tag = null;
             this.SelectImageImg.Tag = null;
+            objAccountsLogic.evtDisplayAvatars += ObjAccountsLogic_evtDisplayAvatars;
+            objAccountsLogic.evtUpdateAvatar += ObjAccountsLogic_evtUpdateAvatar;
             objAccountsLogic.GetAvatarList();
+        }
+        #endregion
+
+        #region Events Listener
+        void ObjAccountsLogic_evtDisplayAvatars(object sender, EventArgs e)
+        {
+            DisplayAvatar(sender as List<VisualPanel.VisualPanelData>);
+        }
+
+        void ObjAccountsLogic_evtUpdateAvatar(object sender, EventArgs e)
+        {
+            UpdateAvatar(sender as VisualPanel.VisualPanelData);
         }
         #endregion
 
@@ -192,7 +206,7 @@ namespace LanreRen.Accounts
                 {
                     try
                     {
-                        LanreRen.Assets.StyleLibrary objStyleLibrary = LanreRen.Assets.StyleLibrary.Instance();
+                        DialogueUILib.StyleLibrary objStyleLibrary = DialogueUILib.StyleLibrary.Instance();
                         AvatarVlist.DisplayVisualPanel(Brushes.Black, lstData, objStyleLibrary.scbTransprent, objStyleLibrary.scbAppBGColor, objStyleLibrary.scbTransprent, objStyleLibrary.BdThickness1, objStyleLibrary.BdThickness1,
                         objStyleLibrary.ffApp, objStyleLibrary.dbCounterFontSize, objStyleLibrary.dbCounterFontSize, objStyleLibrary.dbContentFontSize, 40, 32, 32,
                         0, 2, 60, true, false, false, false, "Search", "Community Name", false, true, true, 0, 0, false, false, false, false,

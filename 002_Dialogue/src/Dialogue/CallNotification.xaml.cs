@@ -39,13 +39,13 @@ namespace Dialogue
         public CallNotification(NotificationClientLib.notifydata obEventData, string strMemberImage)
         {
             InitializeComponent();
-            if (WenoiStaticData.obSettingDetails.strRingtoneName == null)
+            if (CytazaStaticData.obSettingDetails.strRingtoneName == null)
             {
-                WenoiStaticData.obSettingDetails.strRingtoneName = "ringtone.mp3";
-                WenoiStaticData.obSettingDetails.isRingtoneEnable = true;
-                WenoiStaticData.obSettingDetails.dbRingtoneVolume = 1.0;
+                CytazaStaticData.obSettingDetails.strRingtoneName = "ringtone.mp3";
+                CytazaStaticData.obSettingDetails.isRingtoneEnable = true;
+                CytazaStaticData.obSettingDetails.dbRingtoneVolume = 1.0;
             }
-            if (WenoiStaticData.obSettingDetails.isRingtoneEnable)
+            if (CytazaStaticData.obSettingDetails.isRingtoneEnable)
             {
                 CallMuteImg.Visibility = Visibility.Visible;
             }
@@ -75,12 +75,12 @@ namespace Dialogue
             try
             {
                 
-                string path = WenoiStaticData.strBasePath + WenoiStaticData.obSettingDetails.strRingtoneName;
+                string path = CytazaStaticData.strBasePath + CytazaStaticData.obSettingDetails.strRingtoneName;
                 if (!File.Exists(path))
                 {
-                    string packpath = "pack://application:,,,/" + Assembly.GetExecutingAssembly().GetName().Name + ";component/Resources/" + WenoiStaticData.obSettingDetails.strRingtoneName;
+                    string packpath = "pack://application:,,,/" + Assembly.GetExecutingAssembly().GetName().Name + ";component/Resources/" + CytazaStaticData.obSettingDetails.strRingtoneName;
                     string[] arr = Assembly.GetExecutingAssembly().GetManifestResourceNames();
-                    using (Stream input = Assembly.GetExecutingAssembly().GetManifestResourceStream("Dialogue.Resources." + WenoiStaticData.obSettingDetails.strRingtoneName))
+                    using (Stream input = Assembly.GetExecutingAssembly().GetManifestResourceStream("Dialogue.Resources." + CytazaStaticData.obSettingDetails.strRingtoneName))
                     {
                         using (Stream output = new FileStream(path, FileMode.Create, System.IO.FileAccess.Write))
                         {
@@ -88,14 +88,14 @@ namespace Dialogue
                         }
                     }
                 }
-                if (WenoiStaticData.obSettingDetails.isRingtoneEnable && File.Exists(path))
+                if (CytazaStaticData.obSettingDetails.isRingtoneEnable && File.Exists(path))
                 {
                     ringtone = new System.Windows.Media.MediaPlayer();
                     ringtone.Open(new System.Uri(path, UriKind.RelativeOrAbsolute));
                     ringtone.MediaOpened += new EventHandler(Ringtone_MediaOpened);
                     ringtone.MediaEnded += new EventHandler(Ringtone_MediaEnded);
                     ringtone.MediaFailed += new EventHandler<ExceptionEventArgs>(Ringtone_MediaFailed1);
-                    ringtone.Volume = WenoiStaticData.obSettingDetails.dbRingtoneVolume;
+                    ringtone.Volume = CytazaStaticData.obSettingDetails.dbRingtoneVolume;
                     ringtone.Play();
                 }
 
@@ -247,7 +247,7 @@ namespace Dialogue
                     Dialogue.Library.DialogueCommonFunction.GetInstance().ChangeImage("callunmute.png", CallMuteImg);
                     if (ringtone != null)
                     {
-                        ringtone.Volume = WenoiStaticData.obSettingDetails.dbRingtoneVolume;
+                        ringtone.Volume = CytazaStaticData.obSettingDetails.dbRingtoneVolume;
                     }
                 }
             }

@@ -1,3 +1,7 @@
+using TelleTra.Model;
+using Formatting = JiveLib.Formatting;
+using DiaWebBrowser = JiveLib.DiaWebBrowser;
+using GifFullScreen = JiveLib.GifFullScreen;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

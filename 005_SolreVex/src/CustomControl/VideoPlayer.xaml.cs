@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using SolreVex.Library;
-using BramevelDocsResoursesLib;
+using BramevelDocsStyleLibrary = DialogueUILib.StyleLibrary;
 
 namespace SolreVex.CustomControl
 {
@@ -112,6 +112,7 @@ namespace SolreVex.CustomControl
         {
             try
             {
+                strMainFilePath = strVideoPath;
                 myMedia.Source = new Uri(strVideoPath);
                 VideoStop(false);
                 VideoPlay();

@@ -5,7 +5,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using SolreVex.CustomControl.Documents.Library.Logic;
 using SolreVex.Library;
-using BramevelDocsResoursesLib;
+using BramevelDocsStyleLibrary = DialogueUILib.StyleLibrary;
 namespace SolreVex.Documents
 {
     /// <summary>
@@ -140,7 +140,7 @@ namespace SolreVex.Documents
                     {
                         if (this.strFileName != strPath)
                         {
-                            bool blIsSuccess = this.objDocumentsLogic.CopyDocumentFromServer(this.strFileId, strFileName, this.strFileName, this.DescriptionTxt.Text);
+                            bool blIsSuccess = this.objDocumentsLogic.CopyDocumentFromServer(this.strFileId, strFileName, strPath, this.DescriptionTxt.Text);
                             if (blIsSuccess)
                             {
                                 if (this.evtBack != null)

@@ -1,7 +1,7 @@
 using Groups;
 using SolreVex.CustomControl.Documents.Library.Logic;
 using SolreVex.Library;
-using BramevelDocsResoursesLib;
+using BramevelDocsStyleLibrary = DialogueUILib.StyleLibrary;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -177,7 +177,7 @@ namespace SolreVex.Documents
             try
             {
                 WebServiceAPI obWebServiceAPI = new WebServiceAPI();
-                string dtResult = obWebServiceAPI.GetPost(WenoiStaticData.strBaseAPIURL, "groups", WenoiStaticData.obSessionStatus.strSessionStatus, new string[] { "type","websitefile","ref","none" });
+                string dtResult = obWebServiceAPI.GetPost(CytazaStaticData.strBaseAPIURL, "groups", CytazaStaticData.obSessionStatus.strSessionStatus, new string[] { "type","websitefile","ref","none" });
                 if (dtResult != string.Empty)
                 {
                     GroupsParsingData obGroupsParsingData = (GroupsParsingData)obWebServiceAPI.GetServiceResponse(dtResult, typeof(GroupsParsingData));
@@ -230,7 +230,7 @@ namespace SolreVex.Documents
                 {
                     lstDocuments = new List<VisualPanelData>();
                 }
-                string dtResult = obWebServiceAPI.GetPost(WenoiStaticData.strBaseAPIURL, "files", WenoiStaticData.obSessionStatus.strSessionStatus,
+                string dtResult = obWebServiceAPI.GetPost(CytazaStaticData.strBaseAPIURL, "files", CytazaStaticData.obSessionStatus.strSessionStatus,
                     new string[] { "ref", strParentId,"type",strTypeId });
                 if (dtResult != string.Empty)
                 {

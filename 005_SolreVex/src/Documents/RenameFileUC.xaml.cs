@@ -1,6 +1,6 @@
 using SolreVex.CustomControl.Documents.Library.Logic;
 using SolreVex.Library;
-using BramevelDocsResoursesLib;
+using BramevelDocsStyleLibrary = DialogueUILib.StyleLibrary;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -120,7 +120,7 @@ namespace SolreVex.ObneRix
         {
             try
             {
-                BramevelDocsResoursesLib.BramevelDocsStyleLibrary ObjStyle = BramevelDocsResoursesLib.BramevelDocsStyleLibrary.Instance();
+                DialogueUILib.StyleLibrary ObjStyle = DialogueUILib.StyleLibrary.Instance();
 
                 #region Name
 

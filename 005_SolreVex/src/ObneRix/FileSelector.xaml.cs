@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using SolreVex.ObneRix.Data;
 using SolreVex.Library;
 using TelleTra;
-using BramevelDocsResoursesLib;
+using BramevelDocsStyleLibrary = DialogueUILib.StyleLibrary;
 using SolreVex.ObneRix.Library;
 using GalveLio.Data;
 using SolreVex.ObneRix.Library.Logic;
@@ -36,7 +36,7 @@ namespace SolreVex.ObneRix
 
         #region Variables 
         public ClsFilesLogic objClsFilesLogic;
-        ClsLayoutProperty objClsLayoutProperty;
+        VisualPanel.BindVisualPanelProperty objClsLayoutProperty;
         CommonFunction objCommonFun;
         #endregion
 
@@ -94,7 +94,7 @@ namespace SolreVex.ObneRix
                 objClsFilesLogic.blList = blList;
 
                 if (objClsLayoutProperty == null)
-                    objClsLayoutProperty = new ClsLayoutProperty();
+                    objClsLayoutProperty = new VisualPanel.BindVisualPanelProperty();
 
                 if (blList)
                 {
@@ -202,7 +202,7 @@ namespace SolreVex.ObneRix
                             ClsFileData objClsFileData = (ClsFileData)sender;
                             if (e != null)
                             {
-                                objClsFileData.filestatus = "Completed";
+                                if (objClsFileData.icontype == "Folder") objClsFileData.directorystatus = "Completed"; else objClsFileData.filestatus = "Completed";
                                 objClsFilesLogic.DeselectCloudFiles(objClsFileData);
                                 if (objClsFilesLogic.selectedCloudFiles.Count > 0)
                                 {
@@ -245,7 +245,7 @@ namespace SolreVex.ObneRix
                             ClsFileData objClsFileData = (ClsFileData)sender;
                             if (e != null)
                             {
-                                objClsFileData.filestatus = "Approved";
+                                if (objClsFileData.icontype == "Folder") objClsFileData.directorystatus = "Active"; else objClsFileData.filestatus = "Approved";
                                 objClsFilesLogic.DeselectCloudFiles(objClsFileData);
                                 if (objClsFilesLogic.selectedCloudFiles.Count > 0)
                                 {
@@ -287,7 +287,8 @@ namespace SolreVex.ObneRix
                         {
                             ClsFileData objClsFileData = (ClsFileData)sender;
                             objClsFilesLogic.DeselectCloudFiles(objClsFileData);
-                            objClsFilesLogic.lstClsFileData.Remove(objClsFileData);
+                            if (e != null || objClsFileData.queuestatus != "live")
+                                objClsFilesLogic.lstClsFileData.Remove(objClsFileData);
                             if (objClsFilesLogic.selectedCloudFiles.Count > 0)
                             {
                                 objClsFilesLogic.DeleteFileFolder(objClsFilesLogic.selectedCloudFiles[0]);
@@ -1548,7 +1549,7 @@ namespace SolreVex.ObneRix
                 try
                 {
                     obMenuItem.IsEnabled = isSelected;
-                    Uri uriSour = new Uri("pack://application:,,,/Images/" + strImageName);
+                    Uri uriSour = new Uri("pack://application:,,,/SolreVex;component/Images/" + strImageName);
                     BitmapImage bm = new BitmapImage(uriSour);
                     ((Image)(obMenuItem.Icon)).Source = bm;
 
@@ -1574,7 +1575,7 @@ namespace SolreVex.ObneRix
                         obMenuItem.Visibility = Visibility.Collapsed;
                     }
 
-                    Uri uriSour = new Uri("pack://application:,,,/Images/" + strImageName);
+                    Uri uriSour = new Uri("pack://application:,,,/SolreVex;component/Images/" + strImageName);
                     BitmapImage bm = new BitmapImage(uriSour);
                     ((Image)(obMenuItem.Icon)).Source = bm;
 

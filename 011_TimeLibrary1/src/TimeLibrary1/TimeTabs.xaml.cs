@@ -127,7 +127,7 @@ namespace TimeLibrary1
         {
             try
             {
-                TimeUILibrary.StyleLibrary obStyle = TimeUILibrary.StyleLibrary.Instance();
+                DialogueUILib.StyleLibrary obStyle = DialogueUILib.StyleLibrary.Instance();
                 AccountsHeaderTxt.FontFamily = obStyle.ffApp;
                 AccountsHeaderTxt.FontSize = obStyle.dbTextFontSize;
                 AccountsHeaderTxt.FontWeight = obStyle.fwNormal;

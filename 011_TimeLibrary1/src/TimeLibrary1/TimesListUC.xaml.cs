@@ -12,7 +12,6 @@ using AssistantLib.Logic;
 using TimeLibrary1.Library.Logic;
 using TimeVisualList1.Library;
 using TimeVisualList1.Logic;
-using GalveLio.Library;
 using GalveLio.Logic;
 using VisualPanel;
 using System.Threading;
@@ -79,6 +78,7 @@ namespace TimeLibrary1
             obTimesLogic = new TimesLogic(objClsQueueLogic, obAssistantLogic, strMemberId, strCommunityId, strBaseURL, strSession, strUserName, lstRemovableApis);
             obTimesLogic.evtShowProgress += ObConversationMembersLogic_evtShowProgress;
             obTimesLogic.evtUpdateDuration += ObTimesLogic_evtUpdateDuration;
+            objClsQueueLogic.evtOperationResult += ObjClsQueueLogic_evtOperationResult;
 
             List<TimeContextMenuData> lstContexMenus = new List<TimeContextMenuData>();
             lstContexMenus.Add(new TimeContextMenuData("view", "View", "", false, false));
@@ -92,13 +92,22 @@ namespace TimeLibrary1
             obEditTime.TimeAccountsCmBx.SetDataToCombobox(obTimesLogic.lstTimeAccounts);
             TimesVLst.lstView.Tag = obEditTime;
 
-            TimesVLst.DisplayVisualList(singleSelection:false,bShowHeader:false,pLstRecords: obTimesLogic.lstTimes, lstContextMenus: lstContexMenus, strType:TimeVisualListProvider.strListType.Time,
-                    bVisiblePageNumber:true, bSearchNeed: false, bFilterNeed: false, isSearchNeed: false, isFilterNeed: false, isNewNeed: false, isChangeCollectionType: false, isDisplayDefaultList: false);
+            TimesVLst.DisplayVisualList(needToChangeStatusOnClick: false, needOpenMainImage: false, obcVisualListData: obTimesLogic.lstTimes, lstMenu: lstContexMenus, strType: TimeVisualListProvider.strListType.Time,
+                    blSearch: isSearchNeed, blContextMenu: true, blLocAlwaysBold: false);
             TimesVLst.obHeaderData = obTimesLogic.obHeaderData;
             this.SizeChanged += TimesListUC_SizeChanged;
 
             if (needTocallAPI)
                 DisplayTimesOfServer(0, true);
+        }
+
+        /// <summary>
+        /// Hands the queue's results of time operations to the logic
+        /// </summary>
+        private void ObjClsQueueLogic_evtOperationResult(object sender, GalveLio.Data.ClsQResultArgs e)
+        {
+            if (e.objClsHeaderQueue.strObjType == "time")
+                obTimesLogic.OnOperationResult(e, this.Dispatcher);
         }
 
         private void ObEditTime_evtAccountSelected(object sender, EventArgs e)

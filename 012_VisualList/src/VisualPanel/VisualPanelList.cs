@@ -41,6 +41,7 @@ namespace VisualPanel
         private double dbItemMargin;
         private double dbExtraTextHeight;
         private FontFamily ffItem;
+        private SolidColorBrush scbItemTextColor;
         public SolidColorBrush scbItemBorder;
         public SolidColorBrush scbItemBorderTransparent;
         public SolidColorBrush scbMetaColor;
@@ -96,6 +97,7 @@ namespace VisualPanel
             try
             {
                 scbItemBorder = scbLocItemBd;
+                scbItemTextColor = scbTextColor;
                 thItemBorder = thLocItemBorder;
                 VisualPanelBdr.BorderBrush = scbBorder;
                 VisualPanelBdr.BorderThickness = thBorder;
@@ -603,7 +605,7 @@ namespace VisualPanel
                     }
                     //display items
                     DisplayItems(lstDisplayVisualPanelData, dbItemWidth, dbImageSize, dbfontTextSize, dbFontCountSize, ffItem, intTextLength,
-                            dbTextHeight, dbItemMargin, blMainToolTip, blTxtBackground, blMetaDisplay, scbMetaColor, intExtraTextCount, dbExtraTextHeight, blVerticalDisplay, blMultiSelection, lstItemContextMenu, blGlobRightMenu, blShowSelection);
+                            dbTextHeight, dbItemMargin, blMainToolTip, blTxtBackground, blMetaDisplay, scbMetaColor, intExtraTextCount, dbExtraTextHeight, blVerticalDisplay, blMultiSelection, lstItemContextMenu, blGlobRightMenu, blShowSelection, scbItemTextColor);
                 }
                 else
                 {
@@ -612,7 +614,7 @@ namespace VisualPanel
 
                     //display items
                     DisplayItems(lstDisplayVisualPanelData, dbItemWidth, dbImageSize, dbfontTextSize, dbFontCountSize, ffItem, intTextLength,
-                            dbTextHeight, dbItemMargin, blMainToolTip, blTxtBackground, blMetaDisplay, scbMetaColor, intExtraTextCount, dbExtraTextHeight, blVerticalDisplay, blMultiSelection, lstItemContextMenu, blGlobRightMenu, blShowSelection);
+                            dbTextHeight, dbItemMargin, blMainToolTip, blTxtBackground, blMetaDisplay, scbMetaColor, intExtraTextCount, dbExtraTextHeight, blVerticalDisplay, blMultiSelection, lstItemContextMenu, blGlobRightMenu, blShowSelection, scbItemTextColor);
                 }
             }
             catch (Exception ex)
@@ -1063,7 +1065,7 @@ namespace VisualPanel
                         //display items
                         DisplayItems(lstDisplayVisualPanelData, dbItemWidth, dbImageSize, dbfontTextSize, dbFontCountSize, ffItem, intTextLength, dbTextHeight,
                                                     dbItemMargin, blMainToolTip, blTxtBackground, blMetaDisplay, scbMetaColor, intExtraTextCount, dbExtraTextHeight,
-                                                    blVerticalDisplay, blMultiSelection, lstItemContextMenu, blGlobRightMenu, blShowSelection);
+                                                    blVerticalDisplay, blMultiSelection, lstItemContextMenu, blGlobRightMenu, blShowSelection, scbItemTextColor);
                     }
                     else
                     {
@@ -1071,7 +1073,7 @@ namespace VisualPanel
                         //display items
                         DisplayItems(lstDisplayVisualPanelData, dbItemWidth, dbImageSize, dbfontTextSize, dbFontCountSize, ffItem, intTextLength, dbTextHeight,
                                                     dbItemMargin, blMainToolTip, blTxtBackground, blMetaDisplay, scbMetaColor, intExtraTextCount, dbExtraTextHeight,
-                                                    blVerticalDisplay, blMultiSelection, lstItemContextMenu, blGlobRightMenu, blShowSelection);
+                                                    blVerticalDisplay, blMultiSelection, lstItemContextMenu, blGlobRightMenu, blShowSelection, scbItemTextColor);
                     }
                 }
             }
@@ -1170,7 +1172,7 @@ namespace VisualPanel
                         if (obData.isDisplayPlay)
                         {
 
-                            var elements = FindVisualChildren<Image>(obGrid.Parent);
+                            var elements = FindVisualChildren<Image>((VisualPanelItem)obGrid.Tag);
                             foreach (Image img in elements)
                             {
                                 if (img.Name == "PlayImg")

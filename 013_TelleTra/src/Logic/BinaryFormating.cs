@@ -56,9 +56,10 @@ namespace TelleTra.Logic
             public override Type BindToType(string assemblyName, string typeName)
             {
                 Type type = Type.GetType(typeName + ", " + assemblyName);
-                if (type != null && (type.Assembly == typeof(BinaryFormating).Assembly
+                if (type != null && (type.Assembly == typeof(BinaryFormating).Assembly || type.Assembly.GetName().Name == "DialogueLibrary"
                     || type.IsPrimitive || type == typeof(string)
-                    || (type.Assembly == typeof(object).Assembly && type.Namespace == "System.Collections.Generic")))
+                    || (type.Assembly == typeof(object).Assembly && type.Namespace == "System.Collections.Generic")
+                    || (type.Assembly == typeof(System.Uri).Assembly && type.Namespace == "System.Collections.ObjectModel")))
                 {
                     return type;
                 }

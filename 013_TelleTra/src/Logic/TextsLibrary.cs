@@ -53,7 +53,9 @@ namespace TelleTra.Logic
 
                             string strDownloadLang = CytazaStaticData.strSelectedLanguage != "" ? CytazaStaticData.strSelectedLanguage : CytazaStaticData.strDefaultLanguage;
 
-                            (CytazaStaticData.lstLanguageDetails.Find(k => k.strId == strDownloadLang)).blDownload = true;
+                            LanguageDetails obDownloadLang = CytazaStaticData.lstLanguageDetails.Find(k => k.strId == strDownloadLang);
+                            if (obDownloadLang != null)
+                                obDownloadLang.blDownload = true;
                             
                             obBinFormat.BinaryFormatingSerializing(CytazaStaticData.lstLanguageDetails, CytazaStaticData.strPathTextsFolder + CytazaStaticData.strLanguageFileName);
                             intStatus = 1;
@@ -236,6 +238,7 @@ namespace TelleTra.Logic
     {
         public int status { get; set; }
         public Dictionary<string,string> list { get; set; }
+        public Dictionary<string, string> languages { get; set; }
 
         public string @default { get; set; }
 

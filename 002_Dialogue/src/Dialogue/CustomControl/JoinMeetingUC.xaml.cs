@@ -18,7 +18,7 @@ namespace Dialogue.CustomControl
         {
             InitializeComponent();
             this.teamUC = teamUC;
-            YourNameTxt.Text = TelleTra.WenoiStaticData.obSessionStatus.strUserName;
+            YourNameTxt.Text = TelleTra.CytazaStaticData.obSessionStatus.strUserName;
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
@@ -53,7 +53,7 @@ namespace Dialogue.CustomControl
                             try {
                                 string strTimeZone = JiveLib.JiveLibCommonFunction.GetInstance().GetTimeZone();
                                 JiveLib.WebServiceAPI obWebAPI = new JiveLib.WebServiceAPI();
-                                string strresponse = obWebAPI.GetPost(Library.DialogueCommonStaticData.strJiveBaseAPIURL, "newmeetingmember", "", TelleTra.WenoiStaticData.intTimeOut, "ref", dicDone["id"],
+                                string strresponse = obWebAPI.GetPost(Library.DialogueCommonStaticData.strJiveBaseAPIURL, "newmeetingmember", "", TelleTra.CytazaStaticData.intTimeOut, "ref", dicDone["id"],
                                     "password", dicDone["password"], "name", dicDone["yourname"],
                                     "description", "", "type", "member");
                                 if (!string.IsNullOrEmpty(strresponse))

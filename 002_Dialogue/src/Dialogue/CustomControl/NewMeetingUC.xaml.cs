@@ -18,7 +18,7 @@ namespace Dialogue.CustomControl
         public NewMeetingUC()
         {
             InitializeComponent();
-            YourNameTxt.Text = TelleTra.WenoiStaticData.obSessionStatus.strUserName;
+            YourNameTxt.Text = TelleTra.CytazaStaticData.obSessionStatus.strUserName;
             DatePick.DisplayDateStart = DateTime.Now;
         }
 
@@ -237,7 +237,7 @@ namespace Dialogue.CustomControl
                             string strTimeZone = JiveLib.JiveLibCommonFunction.GetInstance().GetTimeZone();
                             JiveLib.WebServiceAPI obWebAPI = new JiveLib.WebServiceAPI();
                             
-                            string strresponse = obWebAPI.GetPost(Library.DialogueCommonStaticData.strJiveBaseAPIURL, "newmeeting", "", TelleTra.WenoiStaticData.intTimeOut
+                            string strresponse = obWebAPI.GetPost(Library.DialogueCommonStaticData.strJiveBaseAPIURL, "newmeeting", "", TelleTra.CytazaStaticData.intTimeOut
                                 , "name", dicDone["name"], "description", dicDone["description"], "date", dicDone["date"], "time", dicDone["from"], "duration", dicDone["duration"]
                                 , "to", strTimeZone, "password", dicDone["password"]);
                             if (!string.IsNullOrEmpty(strresponse))
@@ -247,7 +247,7 @@ namespace Dialogue.CustomControl
                                 {
                                     if (obPeerSessionParsing.status == 1)
                                     {
-                                        string strresponse1 = obWebAPI.GetPost(Library.DialogueCommonStaticData.strJiveBaseAPIURL, "newmeetingmember", "", TelleTra.WenoiStaticData.intTimeOut, "ref", obPeerSessionParsing.number,
+                                        string strresponse1 = obWebAPI.GetPost(Library.DialogueCommonStaticData.strJiveBaseAPIURL, "newmeetingmember", "", TelleTra.CytazaStaticData.intTimeOut, "ref", obPeerSessionParsing.number,
                                             "password", dicDone["password"], "name", userName,
                                             "description", "", "type", "host");
                                         if (!string.IsNullOrEmpty(strresponse1))

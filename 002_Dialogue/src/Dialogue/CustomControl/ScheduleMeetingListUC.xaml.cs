@@ -79,7 +79,7 @@ namespace Dialogue.CustomControl
             {
                 MessageBoxResult result = MessageBox.Show(
                  "Confirm Delete?",
-                  TelleTra.WenoiStaticData.strDisplayAppName,
+                  TelleTra.CytazaStaticData.strDisplayAppName,
                   MessageBoxButton.YesNo,
                   MessageBoxImage.Question);
 

@@ -38,10 +38,10 @@ namespace Dialogue.Screen
         {
             try
             {
-                if (TelleTra.WenoiStaticData.obSessionStatus != null && TelleTra.WenoiStaticData.obSessionStatus.strNewestVersion != null && TelleTra.WenoiStaticData.obSessionStatus.strNewestVersion.Length > 0)
+                if (TelleTra.CytazaStaticData.obSessionStatus != null && TelleTra.CytazaStaticData.obSessionStatus.strNewestVersion != null && TelleTra.CytazaStaticData.obSessionStatus.strNewestVersion.Length > 0)
                 {
 
-                    string strWebVersion = TelleTra.WenoiStaticData.obSessionStatus.strNewestVersion.Replace(".", "");
+                    string strWebVersion = TelleTra.CytazaStaticData.obSessionStatus.strNewestVersion.Replace(".", "");
                     string strAppversion = DialogueCommonStaticData.appVersion.Replace(".", "");
 
                     int outAppWebVersion = 0;
@@ -84,39 +84,39 @@ namespace Dialogue.Screen
         {
             try
             {
-                if (TelleTra.WenoiStaticData.isChangePasswordSignout==false && TelleTra.WenoiStaticData.obSessionStatus != null && TelleTra.WenoiStaticData.obSessionStatus.strPassword != null && TelleTra.WenoiStaticData.obSessionStatus.strPassword.Length > 0)
+                if (TelleTra.CytazaStaticData.isChangePasswordSignout==false && TelleTra.CytazaStaticData.obSessionStatus != null && TelleTra.CytazaStaticData.obSessionStatus.strPassword != null && TelleTra.CytazaStaticData.obSessionStatus.strPassword.Length > 0)
                 {
                     var objCryptor = new CryptorEngine();
                     obCommonFun.loginAttempCount = 0;
-                    var strPassword = objCryptor.Decrypt(TelleTra.WenoiStaticData.obSessionStatus.strPassword, true);
-                    var outValue = obCommonFun.loginInThread(TelleTra.WenoiStaticData.obSessionStatus.strMemberId, strPassword);
+                    var strPassword = objCryptor.Decrypt(TelleTra.CytazaStaticData.obSessionStatus.strPassword, true);
+                    var outValue = obCommonFun.loginInThread(TelleTra.CytazaStaticData.obSessionStatus.strMemberId, strPassword);
                     if (outValue == 1)
                     {
                         if (objClsQueueLogic != null)
                         {
-                            objClsQueueLogic.updateSessionId(TelleTra.WenoiStaticData.obSessionStatus.strSessionStatus);
+                            objClsQueueLogic.updateSessionId(TelleTra.CytazaStaticData.obSessionStatus.strSessionStatus);
 
                             objClsQueueLogic.StartQueue();
                         }
                         if (obAssistantLogic != null)
                         {
-                            obAssistantLogic.SetSessionId(TelleTra.WenoiStaticData.obSessionStatus.strSessionStatus);
+                            obAssistantLogic.SetSessionId(TelleTra.CytazaStaticData.obSessionStatus.strSessionStatus);
 
                             obAssistantLogic.StartAssistantQueue();
                         }
 
                         if(obSystemMonitoringLogic != null && obSystemMonitoringLogic.obClsNonSingltionQueueLogic != null)
                         {
-                            obSystemMonitoringLogic.obClsNonSingltionQueueLogic.updateSessionId(TelleTra.WenoiStaticData.obSessionStatus.strSessionStatus);
+                            obSystemMonitoringLogic.obClsNonSingltionQueueLogic.updateSessionId(TelleTra.CytazaStaticData.obSessionStatus.strSessionStatus);
                             obSystemMonitoringLogic.obClsNonSingltionQueueLogic.StartQueue();
                             
                         }
 
-                        obHomePageUC.obDialogueStartUpClass.UpdateSession(TelleTra.WenoiStaticData.obSessionStatus.strSessionStatus, TelleTra.WenoiStaticData.obSessionStatus.strMemberId, TelleTra.WenoiStaticData.obSessionStatus.strMemberAPIId,
-                            TelleTra.WenoiStaticData.obSessionStatus.strUserName, TelleTra.WenoiStaticData.obSessionStatus.strUTCTimeOffset, TelleTra.WenoiStaticData.obSessionStatus.datSessiondate,
+                        obHomePageUC.obDialogueStartUpClass.UpdateSession(TelleTra.CytazaStaticData.obSessionStatus.strSessionStatus, TelleTra.CytazaStaticData.obSessionStatus.strMemberId, TelleTra.CytazaStaticData.obSessionStatus.strMemberAPIId,
+                            TelleTra.CytazaStaticData.obSessionStatus.strUserName, TelleTra.CytazaStaticData.obSessionStatus.strUTCTimeOffset, TelleTra.CytazaStaticData.obSessionStatus.datSessiondate,
                             false, true);
 
-                        obHomePageUC.UpdateSessionAndBaseURL(TelleTra.WenoiStaticData.strBaseAPIURL, TelleTra.WenoiStaticData.obSessionStatus.strSessionStatus);
+                        obHomePageUC.UpdateSessionAndBaseURL(TelleTra.CytazaStaticData.strBaseAPIURL, TelleTra.CytazaStaticData.obSessionStatus.strSessionStatus);
                         this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
                         {
                             CheckForUpdate();
@@ -173,10 +173,10 @@ namespace Dialogue.Screen
                 obCommonFun.SetInternetValue(value);
                 if (value == 1)
                 {
-                    TelleTra.WenoiStaticData.strBaseAPIURL = DialogueLibCommonStaticData.dicBaseURLs["newbase"];
+                    TelleTra.CytazaStaticData.strBaseAPIURL = DialogueLibCommonStaticData.dicBaseURLs["newbase"];
                     if (obHomePageUC != null)
                     {
-                        obHomePageUC.UpdateSessionAndBaseURL(TelleTra.WenoiStaticData.strBaseAPIURL, null);
+                        obHomePageUC.UpdateSessionAndBaseURL(TelleTra.CytazaStaticData.strBaseAPIURL, null);
                     }
                     if (objClsQueueLogic != null)
                         objClsQueueLogic.StartQueue();
@@ -479,16 +479,16 @@ namespace Dialogue.Screen
                 intLogin = obCommonFun.GetInternetValue();
                 Library.WebServiceAPI objWeb = new Library.WebServiceAPI();
 
-                strUrl = objWeb.GetURL(TelleTra.WenoiStaticData.strBaseAPIURL, "splashimage", "", new string[] { "d", strScreenRes, "o", "l" });
-                 objWeb.DownloadFile(strUrl,  TelleTra.WenoiStaticData.strAppDataPath + "splashl_1.png", intLogin, "", "");
-                strUrl = objWeb.GetURL(TelleTra.WenoiStaticData.strBaseAPIURL,"splashimage", "", new string[] { "d", strScreenRes, "o", "p" });
-                 objWeb.DownloadFile(strUrl,  TelleTra.WenoiStaticData.strAppDataPath + "splashp_1.png", intLogin, "", "");
+                strUrl = objWeb.GetURL(TelleTra.CytazaStaticData.strBaseAPIURL, "splashimage", "", new string[] { "d", strScreenRes, "o", "l" });
+                 objWeb.DownloadFile(strUrl,  TelleTra.CytazaStaticData.strAppDataPath + "splashl_1.png", intLogin, "", "");
+                strUrl = objWeb.GetURL(TelleTra.CytazaStaticData.strBaseAPIURL,"splashimage", "", new string[] { "d", strScreenRes, "o", "p" });
+                 objWeb.DownloadFile(strUrl,  TelleTra.CytazaStaticData.strAppDataPath + "splashp_1.png", intLogin, "", "");
 
                 intLogin = obCommonFun.GetInternetValue();
-                strUrl = objWeb.GetURL(TelleTra.WenoiStaticData.strBaseAPIURL, "loginimage", "", new string[] { "d", strScreenRes, "o", "l" });
-                 objWeb.DownloadFile(strUrl, TelleTra.WenoiStaticData.strAppDataPath + "loginl_1.png", intLogin, "", "");
-                strUrl = objWeb.GetURL(TelleTra.WenoiStaticData.strBaseAPIURL, "loginimage", "", new string[] { "d", strScreenRes, "o", "p" });
-                 objWeb.DownloadFile(strUrl, TelleTra.WenoiStaticData.strAppDataPath + "loginp_1.png", intLogin, "", "");
+                strUrl = objWeb.GetURL(TelleTra.CytazaStaticData.strBaseAPIURL, "loginimage", "", new string[] { "d", strScreenRes, "o", "l" });
+                 objWeb.DownloadFile(strUrl, TelleTra.CytazaStaticData.strAppDataPath + "loginl_1.png", intLogin, "", "");
+                strUrl = objWeb.GetURL(TelleTra.CytazaStaticData.strBaseAPIURL, "loginimage", "", new string[] { "d", strScreenRes, "o", "p" });
+                 objWeb.DownloadFile(strUrl, TelleTra.CytazaStaticData.strAppDataPath + "loginp_1.png", intLogin, "", "");
 
             }
             catch (System.Threading.ThreadAbortException) { }
@@ -546,7 +546,7 @@ namespace Dialogue.Screen
                 else if (objWin.WindowState == WindowState.Minimized)
                 {
 
-                    if (WenoiStaticData.obSettingDetails.isMinimizeModeEnable)
+                    if (CytazaStaticData.obSettingDetails.isMinimizeModeEnable)
                     {
                         if (DialogueLibCommonStaticData.isMinimizeMode == false && Dialogue.Library.DialogueCommonStaticData.strCurrentPage == "Message")
                         {
@@ -596,7 +596,7 @@ namespace Dialogue.Screen
                         WindowStyle = WindowStyle.None;
                         SizeToContent = SizeToContent.Width;
                         this.Height = 600;
-                        Topmost = WenoiStaticData.obSettingDetails.isTopMinimizeModeEnable;
+                        Topmost = CytazaStaticData.obSettingDetails.isTopMinimizeModeEnable;
                         ResizeMode = ResizeMode.CanResize;
                         HomeGrid.MouseDown -= HomeGrid_MouseDown;
                         HomeGrid.MouseUp -= HomeGrid_MouseUp;

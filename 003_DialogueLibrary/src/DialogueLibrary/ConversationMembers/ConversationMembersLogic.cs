@@ -5,7 +5,6 @@ using System.Dynamic;
 using System.IO;
 using System.Web.Script.Serialization;
 using DialogueLibrary.Logic;
-using DialogueLibrary.ConversationMember.Library.ParsingClass;
 using System.Windows.Controls;
 using DialogueVisualPanel;
 using GalveLio.Data;

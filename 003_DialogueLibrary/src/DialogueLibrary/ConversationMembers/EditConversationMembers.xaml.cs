@@ -1,5 +1,3 @@
-using DialogueLibrary.ConversationMembers.Members;
-using DialogueLibrary.Logic.JSONModels;
 using DialogueLibrary.Logic;
 using DialogueVisualPanel;
 using System;

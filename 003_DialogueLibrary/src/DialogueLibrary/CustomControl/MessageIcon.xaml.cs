@@ -1,5 +1,6 @@
 using DialogueLibrary.Logic;
 using DialogueUILib;
+using CircularProgressBar = JiveLib.CircularProgressBar;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -2,9 +2,8 @@ using DialogueLibrary.CustomControl.Message;
 using DialogueLibrary.CustomControl.Message.Logic;
 using DialogueLibrary.Logic;
 using DialogueLibrary.Message.Logic;
-using DialogueLibrary.Message.Library.Data;
 using DialogueLibrary.CustomControl.Message.MessageList.UI;
-using DialogueLibrary.Message.Logic.DownloadFileLogic;
+using static DialogueLibrary.Message.Logic.DownloadFileLogic;
 using DialogueUILib;
 using DialogueVisualPanel;
 using Microsoft.Win32;
@@ -25,7 +24,7 @@ namespace DialogueLibrary.CustomControl
     /// <summary>
     /// Interaction logic for MessageMaster.xaml
     /// </summary>
-    public partial class MessageMaster : UserControl, MessageLogic.GetNotesInterface, DownloadFileLogicInterface, MessageLogic.MessageLogicInterface
+    public partial class MessageMaster : UserControl, MessageMaster.NotesInterface, DownloadFileLogicInterface, MessageLogic.MessageLogicInterface
     {
         public void SetupMessageMaster(bool isTopToBottomList, bool isMessageEditInScroll, bool isShowCommunities, bool isShowConversation, 
             bool isShowTopics, bool isDateArchive, bool isShowLeftPanelInLibrary, bool isBottomMessageDisplay, bool isReuiredTopicsForAll, 

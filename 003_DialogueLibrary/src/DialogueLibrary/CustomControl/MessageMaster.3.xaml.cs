@@ -1,3 +1,4 @@
+using BinaryFormating = TelleTra.Logic.BinaryFormating;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +16,6 @@ using System.Drawing;
 using System.Diagnostics;
 using System.Web;
 using DialogueLibrary.Logic;
-using DialogueLibrary.CustomControl.Mobile;
 using Microsoft.Win32;
 using DialogueLibrary.CustomControl.Message.Logic;
 using DialogueLibrary.Message.Logic;
@@ -26,7 +26,7 @@ namespace DialogueLibrary.CustomControl
     /// <summary>
     /// Interaction logic for MessageMaster.xaml
     /// </summary>
-    public partial class MessageMaster : UserControl, DialogueLibrary.Message.Logic.DownloadFileLogic.DownloadFileLogicInterface, DialogueLibrary.CustomControl.Message.Logic.MessageLogic.MessageLogicInterface, DialogueLibrary.CustomControl.Message.Logic.MessageLogic.GetNotesInterface
+    public partial class MessageMaster : UserControl, DialogueLibrary.Message.Logic.DownloadFileLogic.DownloadFileLogicInterface, DialogueLibrary.CustomControl.Message.Logic.MessageLogic.MessageLogicInterface, MessageMaster.NotesInterface
     {
         private void SendFileMouseLeftButtonDown(Grid ActionGrid)
         {

@@ -1,23 +1,16 @@
 #region NameSpaces
 
-using DialogueLibrary.Chat.UI.Utilities;
 using DialogueLibrary.CustomControl.Message;
 using DialogueLibrary.CustomControl.Message.Logic;
-using DialogueLibrary.CustomFilterCombobox;
 using DialogueLibrary.Message.Logic;
-using 
-
-DialogueLibrary.CustomControl.Message.Logic.HubVersion1_0.Logic;
-using DialogueLibrary.DataBaseFolder.CrashNReport;
 using DialogueLibrary.Logic;
-using DialogueLibrary.Logic.WebRTC;
 
-using DialogueLibrary.WPFToolTip;
 
 using DialogueUILib;
 
 using GalveLio;
 
+using Formatting = JiveLib.Formatting;
 using System;
 using System.IO;
 using System.Linq;
@@ -41,7 +34,7 @@ namespace DialogueLibrary.CustomControl
     /// <summary>
     /// Interaction logic for MessageMaster.xaml
     /// </summary>
-    public partial class MessageMaster : UserControl, MessageLogic.MessageLogicInterface, DownloadFileLogic.DownloadFileLogicInterface, MessageLogic.GetNotesInterface
+    public partial class MessageMaster : UserControl, MessageLogic.MessageLogicInterface, DownloadFileLogic.DownloadFileLogicInterface, MessageMaster.NotesInterface
     {
         #region Connectivity
 

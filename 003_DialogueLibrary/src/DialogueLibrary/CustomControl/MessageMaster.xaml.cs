@@ -1,10 +1,8 @@
-using DialogueLibrary.AppService.HTTPCall;
 using DialogueLibrary.CustomControl.Message;
 using DialogueLibrary.CustomControl.Message.Logic;
 using DialogueLibrary.CustomControl.Message.MessageList.UI;
 using DialogueLibrary.Logic;
 using DialogueLibrary.Message;
-using DialogueLibrary.Message.IO;
 using DialogueLibrary.Message.Logic;
 using DialogueUILib;
 using Microsoft.Win32;
@@ -27,7 +25,7 @@ namespace DialogueLibrary.CustomControl
     /// <summary>
     /// Interaction logic for MessageMaster.xaml
     /// </summary>
-    public partial class MessageMaster : System.Windows.Controls.UserControl, DialogueLibrary.Message.Logic.DownloadFileLogic.DownloadFileLogicInterface, CustomControl.Message.Logic.MessageLogic.MessageLogicInterface, CustomControl.Message.Logic.MessageLogic.GetNotesInterface
+    public partial class MessageMaster : System.Windows.Controls.UserControl, DialogueLibrary.Message.Logic.DownloadFileLogic.DownloadFileLogicInterface, CustomControl.Message.Logic.MessageLogic.MessageLogicInterface, MessageMaster.NotesInterface
     {
         /// <summary>
         /// Header menu aligment percentage.

@@ -3,7 +3,6 @@ using AssistantLib.Logic;
 using DialogueVisualPanel;
 using DialogueLibrary.CustomControl.Message;
 using DialogueLibrary.CustomControl.Message.Logic;
-using DialogueLibrary.Message.MessageDtlDisplay.Logic;
 using DialogueLibrary.Logic;
 using System;
 using System.Collections.Generic;
@@ -12,17 +11,14 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Threading;
-using DialogueLibrary.CustomControl.Message.MessageDetails;
-using CytazaLibUI;
 using System.Windows.Media;
-using DialogueLibrary.CustomControl.MessageTopics;
 
 namespace DialogueLibrary.CustomControl
 {
     /// <summary>
     /// Interaction logic for MessageMaster.xaml
     /// </summary>
-    public partial class MessageMaster : UserControl, DialogueLibrary.Message.Logic.DownloadFileLogic.DownloadFileLogicInterface, MessageLogic.MessageLogicInterface, MessageLogic.GetNotesInterface
+    public partial class MessageMaster : UserControl, DialogueLibrary.Message.Logic.DownloadFileLogic.DownloadFileLogicInterface, MessageLogic.MessageLogicInterface, MessageMaster.NotesInterface
     {
         /// <summary>
         /// Display badge with topics

@@ -1,3 +1,4 @@
+using Formatting = JiveLib.Formatting;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -955,7 +956,7 @@ namespace DialogueLibrary.CustomControl
                     strMessageText = new TextRange(msgRichTextBox.Document.ContentStart, msgRichTextBox.Document.ContentEnd).Text.Trim();
                     intLength = strMessageText.Length;
                     if (intLength == 0)
-                        intLength = DialogueLibrary.Logic.NewFormatting.Instance().ContainsImage(msgRichTextBox.Document, this.obMessageMaster.Dispatcher).blImage ? 1 : 0;
+                        intLength = JiveLib.NewFormatting.Instance().ContainsImage(msgRichTextBox.Document, this.obMessageMaster.Dispatcher).blImage ? 1 : 0;
                 }
 
                 if ((msgRichTextBox != null && intLength > 0) || strMessageText.TrimEnd().Length > 0)
@@ -1030,7 +1031,7 @@ namespace DialogueLibrary.CustomControl
                                         {
                                             FlowDocument tempDoc = msgRichTextBox.Document;
                                             msgRichTextBox.Document = new FlowDocument();
-                                            strMessageText = DialogueLibrary.Logic.NewFormatting.Instance().GetSendingMsgText(tempDoc, this.obMessageMaster.Dispatcher);
+                                            strMessageText = JiveLib.NewFormatting.Instance().GetSendingMsgText(tempDoc, this.obMessageMaster.Dispatcher);
                                             intLength = strMessageText.Length;
                                         }
                                         String strSendMsg = strMessageText;

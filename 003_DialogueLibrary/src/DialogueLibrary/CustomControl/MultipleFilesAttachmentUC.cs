@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using TelleTra;
-using NixelUILib;
 using System.Windows.Controls;
 using System.Windows;
 using DialogueUILib;
@@ -21,7 +20,7 @@ namespace DialogueLibrary.CustomControl
         public event EventHandler evtBack;
 
         private ObservableCollection<DialogueLibrary.Message.MultipleFiles.Library.Data.AttachFileData> lstFiles = new ObservableCollection<DialogueLibrary.Message.MultipleFiles.Library.Data.AttachFileData>();
-        public AudioRecorder obAudioRecoder;
+        public AudioRecorder.AudioRecorderUI obAudioRecoder;
         public int intMaxLimit = 25;
 
         public MultipleFilesAttachmentUC(List<DialogueLibrary.Message.MultipleFiles.Library.Data.AttachFileData> lstFiles)
@@ -217,7 +216,7 @@ namespace DialogueLibrary.CustomControl
                 {
                     if (obAudioRecoder == null)
                     {
-                        obAudioRecoder = new AudioRecorder();
+                        obAudioRecoder = new AudioRecorder.AudioRecorderUI();
                         obAudioRecoder.Margin = new Thickness(0, 5, 0, 5);
                         AudioRecoderGrid.Children.Add(obAudioRecoder);
                         AudioRecoderGrid.Visibility = Visibility.Visible;

@@ -1,3 +1,4 @@
+using BinaryFormating = TelleTra.Logic.BinaryFormating;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using TelleTra.Model;
 using DialogueVisualPanel;
 using System;
 using System.Collections.Generic;
@@ -12,6 +13,9 @@ namespace DialogueLibrary.Logic
 {
     public class DialogueLibCommonStaticData
     {
+        /// <summary>Reply status of the APIs.</summary>
+        public enum WebResponse { FAIL = 0, SUCCESS = 1 }
+
         #region String
 
         // Url

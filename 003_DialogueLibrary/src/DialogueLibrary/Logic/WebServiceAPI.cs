@@ -1,4 +1,3 @@
-using DialogueLibrary.Models;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,7 +6,7 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using System.Web.Script.Serialization;
-using TelleTra;
+using TelleTra.Logic;
 using System.Windows;
 using System.Windows.Controls;
 

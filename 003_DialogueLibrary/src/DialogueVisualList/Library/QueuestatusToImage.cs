@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media.Imaging;
-using DialogueLibrary.Logic;
 
 namespace DialogueVisualList.Library
 {
@@ -54,7 +53,7 @@ namespace DialogueVisualList.Library
 
                     if (strImageName.Length > 0)
                     {
-                        strImageName = DialogueLibCommonStaticData.strImagePath + strImageName;
+                        strImageName = new DialogueVisualListProvider().strImagePath + strImageName;
                         uriSource = new BitmapImage(new Uri(strImageName, UriKind.Absolute));
                     }
                 }

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Windows.Data;
 using System.Windows.Media.Imaging;
-using DialogueLibrary.Logic;
 
 namespace DialogueVisualList.Library
 {
@@ -44,7 +43,7 @@ namespace DialogueVisualList.Library
             {
                 try
                 {
-                    imgPath = new BitmapImage(new Uri(DialogueLibCommonStaticData.strImagePath + "default.png", UriKind.Absolute));
+                    imgPath = new BitmapImage(new Uri(new DialogueVisualListProvider().strImagePath + "default.png", UriKind.Absolute));
                 }
                 catch (Exception ex)
                 {

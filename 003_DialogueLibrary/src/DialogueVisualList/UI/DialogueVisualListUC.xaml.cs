@@ -1,5 +1,4 @@
-using DialogueLibrary.CustomControl;
-using DialogueLibrary.Logic;
+using JiveLib;
 using DialogueUILib;
 using System;
 using System.Collections.Generic;
@@ -22,6 +21,9 @@ namespace DialogueVisualList.UI
         public DialogueVisualPanel.DialogueVisualPanelData obLastSelectedItem = null;
         DialogueVisualListProvider.strListType obStrListType;
         DialogueVisualPanel.DialogueVisualPanelData obContextMenuData = null;
+
+        /// <summary> Drag data format of a dragged note (DialogueLibrary.Logic.NewMessageDetails1, set by the message list)</summary>
+        private const string strNoteFormat = "DialogueLibrary.Logic.NewMessageDetails1";
 
         bool blAlwaysBold = false;
         bool NoSelection = false;
@@ -701,7 +703,7 @@ namespace DialogueVisualList.UI
                 var img = sender as Image;
                 var obPanel = img.Tag as DialogueVisualPanel.DialogueVisualPanelData;
 
-                if(obPanel.strQueueStatus.ToLower() == "inactive")
+                if(obPanel.strDataStatus.ToLower() == "inactive")
                 {
                     img.ContextMenu = null;
                 }
@@ -789,7 +791,7 @@ namespace DialogueVisualList.UI
 
                 if (obStrListType == DialogueVisualListProvider.strListType.Notes)
                 {
-                    NewMessageDetails1 obNoteDetails = ((NewMessageDetails1)e.Data.GetData(typeof(NewMessageDetails1)));
+                    object obNoteDetails = e.Data.GetData(strNoteFormat);
 
 
                     if (evtDrop!=null) evtDrop.Invoke(obNoteDetails, new DialogueDropArgs() { obStrListType = DialogueVisualListProvider.strListType.Notes, obNoteData = obPanelData });
@@ -810,7 +812,7 @@ namespace DialogueVisualList.UI
                     object obcDraggedData=null;
                     try
                     {
-                        obcDraggedData = e.Data.GetData(typeof(NewMessageDetails1));
+                        obcDraggedData = e.Data.GetData(strNoteFormat);
                     }
                     catch(Exception)
                     {
@@ -850,7 +852,7 @@ namespace DialogueVisualList.UI
             {
                 if (obStrListType == DialogueVisualListProvider.strListType.Notes)
                 {
-                    NewMessageDetails1 obNoteDetails = ((NewMessageDetails1)e.Data.GetData(typeof(NewMessageDetails1)));
+                    object obNoteDetails = e.Data.GetData(strNoteFormat);
 
                     if (evtAddDrop != null) evtAddDrop.Invoke(obNoteDetails, new DialogueDropArgs() { obStrListType = DialogueVisualListProvider.strListType.Notes });
 
@@ -871,7 +873,8 @@ namespace DialogueVisualList.UI
                 {
                     if (evtItemContextMenu != null)
                     {
-                        evtItemContextMenu.Invoke((DialogueVisualPanel.DialogueVisualPanelData)lstView.SelectedItem, null);
+                        //Raised as the item menu's "view" entry does: a MenuItem named by the menu id, tagged with the item
+                        evtItemContextMenu.Invoke(new MenuItem() { Name = "view", Tag = (DialogueVisualPanel.DialogueVisualPanelData)lstView.SelectedItem }, null);
                     }
                 }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using BramevelDocsResoursesLib;
+using BramevelDocsStyleLibrary = DialogueUILib.StyleLibrary;
 
 namespace SolreVex.CustomControl.Documents
 {
@@ -140,7 +140,7 @@ namespace SolreVex.CustomControl.Documents
             }
             catch (Exception)
             {
-                if (Library.CommonStaticData.blDisplayException)
+                if (SolreVex.Library.CommonStaticData.blDisplayException)
                     throw;
             }
         }

@@ -11,7 +11,7 @@ namespace SolreVex.CustomControl.Documents
     using System.Windows.Threading;
     using System.Windows.Media.Imaging;
     using System.Windows.Media;
-    using BramevelDocsResoursesLib;
+    using BramevelDocsStyleLibrary = DialogueUILib.StyleLibrary;
     using SolreVex.CustomControl.Documents.Library;
     using System.Windows.Resources;
     using System.Threading;

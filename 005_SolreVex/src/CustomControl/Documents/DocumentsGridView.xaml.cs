@@ -33,6 +33,7 @@ namespace SolreVex.CustomControl.Documents
         public event EventHandler evtSelection;
         public event EventHandler evtDownload;
         public event EventHandler evtUpdateColWidth;
+        public event EventHandler evtChangePage;
 
         Dictionary<string, double> dicColWidth = null;
 
@@ -211,6 +212,11 @@ namespace SolreVex.CustomControl.Documents
            try
             {
                 if (evtScrollChanged != null) evtScrollChanged(null, null);
+                if (e.VerticalChange > 0 && e.VerticalOffset == ((ScrollViewer)e.OriginalSource).ScrollableHeight && obDocumentsLogic != null && obDocumentsLogic.lstDocuments.Count / 100 == obDocumentsLogic.intPageNumber)
+                {
+                    obDocumentsLogic.intPageNumber++;
+                    if (evtChangePage != null) evtChangePage(null, null);
+                }
             }
             catch (Exception)
             {
@@ -478,6 +484,7 @@ namespace SolreVex.CustomControl.Documents
 
                         var columnBinding = headerClicked.Column.Header.ToString().ToLower().Replace(" ", "");
                         columnBinding = (columnBinding == "date") ? "updatedsort" : columnBinding; //Here we are using Updatedsort for sorting 
+                        columnBinding = columnBinding == "type" ? "groupname" : columnBinding == "status" ? "datastatus" : columnBinding;
 
                         Sort(columnBinding, direction);
 
@@ -532,7 +539,7 @@ namespace SolreVex.CustomControl.Documents
 
         public void SortGrid(string sortBy)
         {
-            ICollectionView dataView = CollectionViewSource.GetDefaultView(Documentslstbx.ItemsSource);
+            ICollectionView dataView = CollectionViewSource.GetDefaultView(Documentslstbx.ItemsSource ?? DocumentsFilelstbx.ItemsSource);
 
             if (dataView != null)
             {

@@ -1,13 +1,10 @@
 using AssistantLib.Data;
 using AssistantLib.Logic;
-using SolreVex.Controllers;
+using DialogueUILib.Assets;
 using SolreVex.CustomControl.ViewAttachment;
 using SolreVex.CustomControls;
 using SolreVex.Library;
-using SolreVex.Library.Logic;
-using SolreVex.ViewAttachment;
-using SolreVex.ViewAttachment.Camera;
-using BramevelDocsResoursesLib;
+using BramevelDocsStyleLibrary = DialogueUILib.StyleLibrary;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -302,6 +299,7 @@ namespace SolreVex.CustomControl.Documents
                 this.obDocumentsGridView.evtUpdateColWidth += ObDocumentsGridView_evtUpdateColWidth;
                 this.obDocumentsGridView.evtDownload += ObDocumentDt_evtDownload;
                 this.obDocumentsGridView.evtScrollChanged += ObDocumentsGridView_evtScrollChanged; ;
+                this.obDocumentsGridView.evtChangePage += ObDocumentsGridView_evtChangePage;
                 this.obDocumentsGridView.evtSelection += this.ObDocumentsGridView_evtSelection;
                 this.obDocumentsGridView.evtView += ObDocumentsGridView_evtView;
                 Grid.SetColumn(this.obDocumentsGridView, 1);
@@ -413,7 +411,7 @@ namespace SolreVex.CustomControl.Documents
                 int intSelectedIndex = 0;//0= Grid, 1 =List, 2 = File
                 if (!isDefaultFileTypeList)
                 {
-                if (!TelleTra.WenoiStaticData.obSettingDetails.IsDefaultCollectionStypeIsGrid)
+                if (!TelleTra.CytazaStaticData.obSettingDetails.IsDefaultCollectionStypeIsGrid)
                             intSelectedIndex = 1;
                     else
                         intSelectedIndex = 0;
@@ -440,7 +438,7 @@ namespace SolreVex.CustomControl.Documents
 
                 if (!isDefaultFileTypeList)
                 {
-                    if (!TelleTra.WenoiStaticData.obSettingDetails.IsDefaultCollectionStypeIsGrid)
+                    if (!TelleTra.CytazaStaticData.obSettingDetails.IsDefaultCollectionStypeIsGrid)
                         this.ShowSelectionCollectionType("list");
                     else
                         this.ShowSelectionCollectionType("grid");
@@ -1218,7 +1216,7 @@ namespace SolreVex.CustomControl.Documents
                                                 if (intStatus > 0)
                                                 {
                                                     string strMessage = intStatus == 1 ? " " + obDocumentsLogic.strDisplayType + " is not archived." : " " + obDocumentsLogic.strDisplayType + "s are not archived";
-                                                    MessageBox.Show(intStatus + strMessage, TelleTra.WenoiStaticData.strDisplayAppName, MessageBoxButton.OK, MessageBoxImage.Information);
+                                                    MessageBox.Show(intStatus + strMessage, TelleTra.CytazaStaticData.strDisplayAppName, MessageBoxButton.OK, MessageBoxImage.Information);
                                                 }
                                                 if (this.evtCloseView != null)
                                                     this.evtCloseView(null,null);
@@ -1274,7 +1272,7 @@ namespace SolreVex.CustomControl.Documents
                                                 if (intStatus > 0)
                                                 {
                                                     string strMessage = intStatus == 1 ? " " + obDocumentsLogic.strDisplayType + " is not approved." : " " + obDocumentsLogic.strDisplayType + "s are not approved";
-                                                    MessageBox.Show(intStatus + strMessage, TelleTra.WenoiStaticData.strDisplayAppName, MessageBoxButton.OK, MessageBoxImage.Information);
+                                                    MessageBox.Show(intStatus + strMessage, TelleTra.CytazaStaticData.strDisplayAppName, MessageBoxButton.OK, MessageBoxImage.Information);
                                                 }
                                                 if (this.evtCloseView != null)
                                                     this.evtCloseView(null, null);
@@ -1320,7 +1318,7 @@ namespace SolreVex.CustomControl.Documents
                                                 if (intStatus > 0)
                                                 {
                                                     string strMessage = intStatus == 1 ? " " + obDocumentsLogic.strDisplayType + " is not drafted." : " " + obDocumentsLogic.strDisplayType + "s are not drafted";
-                                                    MessageBox.Show(intStatus + strMessage, TelleTra.WenoiStaticData.strDisplayAppName, MessageBoxButton.OK, MessageBoxImage.Information);
+                                                    MessageBox.Show(intStatus + strMessage, TelleTra.CytazaStaticData.strDisplayAppName, MessageBoxButton.OK, MessageBoxImage.Information);
                                                 }
                                                 if (this.evtCloseView != null)
                                                     this.evtCloseView(null, null);
@@ -1367,7 +1365,7 @@ namespace SolreVex.CustomControl.Documents
                                                 if (intStatus > 0)
                                                 {
                                                     string strMessage = intStatus == 1 ? " " + obDocumentsLogic.strDisplayType + " is not deleted." : " " + obDocumentsLogic.strDisplayType + "s are not deleted";
-                                                    MessageBox.Show(intStatus+ strMessage, TelleTra.WenoiStaticData.strDisplayAppName, MessageBoxButton.OK, MessageBoxImage.Information);
+                                                    MessageBox.Show(intStatus+ strMessage, TelleTra.CytazaStaticData.strDisplayAppName, MessageBoxButton.OK, MessageBoxImage.Information);
                                                 }
                                                 if (this.evtCloseView != null)
                                                     this.evtCloseView(null, null);

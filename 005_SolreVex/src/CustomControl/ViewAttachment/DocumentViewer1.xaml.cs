@@ -2,7 +2,8 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using SolreVex.Library;
-using BramevelDocsResoursesLib;
+using BramevelDocsStyleLibrary = DialogueUILib.StyleLibrary;
+using JiveLib;
 
 namespace SolreVex.CustomControl.ViewAttachment
 {

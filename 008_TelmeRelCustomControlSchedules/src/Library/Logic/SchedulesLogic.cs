@@ -10,7 +10,7 @@ using AssistantLib.Logic;
 using GalveLio.Data;
 using GalveLio.Logic;
 using TelmeRel.Library;
-using TelmeRel.CustomControl.Schedules.AlertWindowDetail;
+using DialogueUILib;
 using VisualPanel;
 using System.Web;
 using System.Web.Script.Serialization;
@@ -75,7 +75,7 @@ namespace TelmeRel.CustomControl.Schedules.Library.Logic
             lstTypeVD = new List<VisualPanelData>();
             lstGroupVD = new List<VisualPanelData>();
             this.lstRemovableApis = lstRemovableApis;
-
+            this.obQueueLogic.evtOperationResult += ObQueueLogic_evtOperationResult;
         }
 
         #endregion
@@ -108,7 +108,10 @@ namespace TelmeRel.CustomControl.Schedules.Library.Logic
 
         private void ObQueueLogic_evtOperationResult(Object sender, ClsQResultArgs e)
         {
+            if (e.objClsHeaderQueue.strObjType != "activity")
+                return;
             OnOperationResult(e);
+            if (evtAddQueueListData != null) evtAddQueueListData(e, null);
         }
 
         /// <summary>
@@ -383,7 +386,7 @@ namespace TelmeRel.CustomControl.Schedules.Library.Logic
                                             {
                                                 if (obActivityData.id ==
                                                 objClsHeaderQueue.objHashMapData[
-                                                    "id"])
+                                                    "ref"])
                                                 {
                                                     obActivityData.verify =
                                                         objClsHeaderQueue
@@ -846,8 +849,6 @@ namespace TelmeRel.CustomControl.Schedules.Library.Logic
 
                 if (obCommonFun.GetInternetValue() != 0)
                     blResult = DeleteScheduleFromServer(obRefSchedule.id);
-                else
-                    blResult = true;
 
             }
             catch (Exception)
@@ -1395,7 +1396,7 @@ namespace TelmeRel.CustomControl.Schedules.Library.Logic
             {
                 WebServiceAPI obWebServiceAPI = new WebServiceAPI();
                 string strResult =
-                    obWebServiceAPI.GetPost(strBaseURL, "darftactivity", strSessionId,
+                    obWebServiceAPI.GetPost(strBaseURL, "draftactivity", strSessionId,
                         "ref",
                     strSelectedId, "type", strDataType, "item", strIdType);
                 if (strResult != string.Empty)

@@ -25,7 +25,7 @@ namespace TimeLibrary1.TimeAccount
         {
             try
             {
-                TimeUILibrary.StyleLibrary obStyleLibraryFactory = TimeUILibrary.StyleLibrary.Instance();  //Take the styles from the factory object
+                DialogueUILib.StyleLibrary obStyleLibraryFactory = DialogueUILib.StyleLibrary.Instance();  //Take the styles from the factory object
 
                 TitleTb.FontFamily = obStyleLibraryFactory.ffApp;
                 TitleTb.FontSize = obStyleLibraryFactory.dbTitleFontSize;

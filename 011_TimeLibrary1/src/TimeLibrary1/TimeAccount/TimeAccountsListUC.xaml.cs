@@ -9,9 +9,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using TimeLibrary1.Assets;
+using DialogueLibrary.Assets;
+using DialogueUILib.Assets;
 using TimeLibrary1.Library.Logic;
-using TimeUILibrary;
+using DialogueUILib;
 using VisualPanel;
 
 namespace TimeLibrary1.TimeAccount
@@ -108,7 +109,17 @@ namespace TimeLibrary1.TimeAccount
             objClsQueueLogic = obQueueLogic;
             obTimeAccountsLogic = new TimeAccountsLogic(obQueueLogic, strParentId);
             obTimeAccountsLogic.evtShowProgress += ObTimeAccountsLogic_evtShowProgress;
+            obQueueLogic.evtOperationResult += ObQueueLogic_evtOperationResult;
             TimeAccountsListUC_Loaded(null, null);
+        }
+
+        /// <summary>
+        /// Hands the queue's results of time account operations to the logic
+        /// </summary>
+        private void ObQueueLogic_evtOperationResult(object sender, GalveLio.Data.ClsQResultArgs e)
+        {
+            if (e.objClsHeaderQueue.strObjType == "timeaccount")
+                obTimeAccountsLogic.OnOperationResult(e, Dispatcher);
         }
         /// <summary>
         /// Build the UI and load the time account list
@@ -856,13 +867,13 @@ namespace TimeLibrary1.TimeAccount
                         if (obTimeAccountData.queuestatus != "live")
                             blLIVE = false;
 
-                        if (obTimeAccountData.datastatus != "Active")
+                        if (obTimeAccountData.datastatus.ToLower() != "active")
                             blACTIVE = false;
 
-                        if (obTimeAccountData.datastatus != "Draft")
+                        if (obTimeAccountData.datastatus.ToLower() != "draft")
                             blDRAFT = false;
 
-                        if (obTimeAccountData.datastatus == "Delete")
+                        if (obTimeAccountData.datastatus.ToLower() == "inactive")
                             blDELETED = true;
                     }
                     if (!blDELETED && blViewAuthUserAccess)

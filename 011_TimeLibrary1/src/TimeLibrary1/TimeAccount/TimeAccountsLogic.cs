@@ -1,6 +1,6 @@
 #region Usings
 
-using GalveLio.CommonFunctions;
+using TelmeRel.Library;
 using GalveLio.Data;
 using GalveLio.Logic;
 using System;
@@ -13,7 +13,7 @@ using VisualPanel;
 using System.Windows;
 using System.Windows.Controls;
 using TimeLibrary1.Library.Logic;
-using TimeUILibrary;
+using DialogueUILib;
 
 
 
@@ -303,9 +303,9 @@ namespace TimeLibrary1.TimeAccount
                     lstTimeAccounts.Add(objTimeAccountdata);
                 else
                 {
-                    if (strStatusFilter == objTimeAccountdata.datastatus.ToLower()
-                        || (strStatusFilter == "live"
-                        && (strTypeFilter == "none" || strTypeFilter == objTimeAccountdata.group)))
+                    if ((strStatusFilter == objTimeAccountdata.datastatus.ToLower()
+                        || strStatusFilter == "live")
+                        && (strTypeFilter == "none" || strTypeFilter == objTimeAccountdata.group))
                         lstTimeAccounts.Insert(0, objTimeAccountdata);
                     AddTimeAccountinQueue(objTimeAccountdata, blAddOperation == true ? "add" : "edit");
                 }

@@ -18,8 +18,8 @@ namespace TimeVisualList1.Library
                 {
                     bool val = (bool)value;
                     if (val)
-                        return TimeUILibrary.StyleLibrary.Instance().scbLightGrayColor;
-                    return TimeUILibrary.StyleLibrary.Instance().scbErrorColor;
+                        return DialogueUILib.StyleLibrary.Instance().scbLightGrayColor;
+                    return DialogueUILib.StyleLibrary.Instance().scbErrorColor;
                 }
 
             }
@@ -27,7 +27,7 @@ namespace TimeVisualList1.Library
             {
                 Console.WriteLine(ex.StackTrace);
             }
-            return TimeUILibrary.StyleLibrary.Instance().scbLightGrayColor;
+            return DialogueUILib.StyleLibrary.Instance().scbLightGrayColor;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

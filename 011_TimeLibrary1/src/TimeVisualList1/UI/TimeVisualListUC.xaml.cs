@@ -389,9 +389,9 @@ namespace TimeVisualList1.UI
                     foreach (TimeVisualPanelData obTime in lstSelectedTime)
                     {
                         if (obTime.queuestatus != "live") blLive = false;
-                        if (obTime.datastatus != "Active") blActive = false;
-                        if (obTime.datastatus != "Draft") blDraft = false;
-                        if (obTime.queuestatus == "Delete") blDeleted = true;
+                        if (obTime.datastatus.ToLower() != "active") blActive = false;
+                        if (obTime.datastatus.ToLower() != "draft") blDraft = false;
+                        if (obTime.queuestatus == "deleted") blDeleted = true;
                     }
 
                     if (!blDeleted)
@@ -785,7 +785,6 @@ namespace TimeVisualList1.UI
             {
                 if (SelectDatePick.SelectedDate != null)
                 {
-                    ChangeDate = 1;
                     SelectDatePick.SelectedDate = ((DateTime) SelectDatePick.SelectedDate).AddDays(-1);
                 }
                 else
@@ -958,7 +957,6 @@ namespace TimeVisualList1.UI
             {
                 if (SelectDatePick.SelectedDate != null)
                 {
-                    ChangeDate = 1;
                     SelectDatePick.SelectedDate = ((DateTime) SelectDatePick.SelectedDate).AddDays(1);
                 }
                 else

@@ -493,10 +493,4 @@ namespace VisualList.UI
         {
         }
     }
-
-    public class ItemContextMenuArgs:EventArgs
-    {
-        public string strName { get; set; }
-        public VisualPanelData obVisualPanelData { get; set; }
-    }
 }

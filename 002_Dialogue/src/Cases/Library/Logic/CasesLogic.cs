@@ -447,7 +447,7 @@ namespace Cases.Library.Logic
             {
                 if (intInternet != 0)
                 {
-                    string strResult = obWebServiceAPI.GetPost(WenoiStaticData.strBaseAPIURL, "cases", WenoiStaticData.obSessionStatus.strSessionStatus,
+                    string strResult = obWebServiceAPI.GetPost(CytazaStaticData.strBaseAPIURL, "cases", CytazaStaticData.obSessionStatus.strSessionStatus,
                     "ref", strCommunityId, "text", strSearchText, "status", "live");
                     HandleResponse(strResult, dispatcher);
                 }
@@ -767,7 +767,7 @@ namespace Cases.Library.Logic
                 }));
 
 
-                string strResult = obWebServiceAPI.GetPost(WenoiStaticData.strBaseAPIURL, "case", WenoiStaticData.obSessionStatus.strSessionStatus, "ref", obRefCaseData.id);
+                string strResult = obWebServiceAPI.GetPost(CytazaStaticData.strBaseAPIURL, "case", CytazaStaticData.obSessionStatus.strSessionStatus, "ref", obRefCaseData.id);
                 if (strResult != string.Empty)
                 {
                     object obFeedback = obWebServiceAPI.GetServiceResponse(strResult, typeof(CaseVisualPanelData));
@@ -791,10 +791,10 @@ namespace Cases.Library.Logic
 
                                 foreach (CaseMemberData ObMemberData in dicResult.members)
                                 {
-                                    if (ObMemberData.id == WenoiStaticData.obSessionStatus.strMemberAPIId)
+                                    if (ObMemberData.id == CytazaStaticData.obSessionStatus.strMemberAPIId)
                                     {
-                                        if (!string.IsNullOrEmpty(WenoiStaticData.strProfileThumbnail))
-                                            ObMemberData.image = WenoiStaticData.strProfileThumbnail;
+                                        if (!string.IsNullOrEmpty(CytazaStaticData.strProfileThumbnail))
+                                            ObMemberData.image = CytazaStaticData.strProfileThumbnail;
                                         else
                                             ObMemberData.image = DialogueCommonStaticData.strDiaLibImagePath + "default.png";
 
@@ -918,7 +918,7 @@ namespace Cases.Library.Logic
             {
                 int intSLen = strSelectedId.Split(',').Length;
 
-                string strResult = obWebServiceAPI.GetPost(WenoiStaticData.strBaseAPIURL, "deletecasemember", WenoiStaticData.obSessionStatus.strSessionStatus,
+                string strResult = obWebServiceAPI.GetPost(CytazaStaticData.strBaseAPIURL, "deletecasemember", CytazaStaticData.obSessionStatus.strSessionStatus,
                     "ref", obCasedata.id,
                     "group", strGroupIds != null ? strGroupIds : "",
                     "person", strSelectedId != null ? strSelectedId : "");
@@ -955,7 +955,7 @@ namespace Cases.Library.Logic
         {
             try
             {
-                string strResult = obWebServiceAPI.GetPost(WenoiStaticData.strBaseAPIURL, "newcasemember", WenoiStaticData.obSessionStatus.strSessionStatus,
+                string strResult = obWebServiceAPI.GetPost(CytazaStaticData.strBaseAPIURL, "newcasemember", CytazaStaticData.obSessionStatus.strSessionStatus,
                     "ref", ObRefCaseData.id,
                     "person", strMembersId == null ? "" : strMembersId,
                     "group", strGroups == null ? "" : strGroups);
@@ -1018,7 +1018,7 @@ namespace Cases.Library.Logic
                 {
                     try
                     {
-                        string strResult = obWebServiceAPI.GetPost(DialogueLibCommonStaticData.dicBaseURLs["newbase"], "casemembers", WenoiStaticData.obSessionStatus.strSessionStatus, "ref", strCaseId, "type", strType);
+                        string strResult = obWebServiceAPI.GetPost(DialogueLibCommonStaticData.dicBaseURLs["newbase"], "casemembers", CytazaStaticData.obSessionStatus.strSessionStatus, "ref", strCaseId, "type", strType);
                         if (strResult != string.Empty)
                         {
                             CaseMembersParsingData objCaseMembersParsingData = (CaseMembersParsingData)obWebServiceAPI.GetServiceResponse(strResult, typeof(CaseMembersParsingData));
@@ -1035,8 +1035,8 @@ namespace Cases.Library.Logic
                                         string strMemberId = obMemberData.id;
                                         if (strMemberId == DialogueLibCommonStaticData.obSessionStatus.strMemberAPIId)
                                         {
-                                            if (!string.IsNullOrEmpty(WenoiStaticData.strProfileThumbnail))
-                                                strDefaultImgPath = WenoiStaticData.strProfileThumbnail;
+                                            if (!string.IsNullOrEmpty(CytazaStaticData.strProfileThumbnail))
+                                                strDefaultImgPath = CytazaStaticData.strProfileThumbnail;
                                             else
                                                 strDefaultImgPath = strDefaultImgPath + "default.png";
                                         }

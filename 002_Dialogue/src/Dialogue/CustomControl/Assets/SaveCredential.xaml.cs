@@ -154,13 +154,13 @@ namespace Dialogue.CustomControl.Assets
                 RenderOptions.SetBitmapScalingMode(SubmitImg, BitmapScalingMode.HighQuality);
                 Grid.SetColumn(SubmitImg, 0); Grid.SetRow(SubmitImg, 1);
                 ChangePinImg = new Image();
-                ChangePinImg.ToolTip=WenoiStaticData.dicAllTexts["changepintitle"];
+                ChangePinImg.ToolTip=CytazaStaticData.dicAllTexts["changepintitle"];
                 ChangePinImg.Cursor = System.Windows.Input.Cursors.Hand;
                 obCF.ChangeImage("changepin.png", ChangePinImg);
                 RenderOptions.SetBitmapScalingMode(ChangePinImg, BitmapScalingMode.HighQuality);
                 Grid.SetColumn(ChangePinImg, 1);
                 SignoutImg = new Image();
-                SignoutImg.ToolTip=WenoiStaticData.dicAllTexts["signoutmenutitle"];
+                SignoutImg.ToolTip=CytazaStaticData.dicAllTexts["signoutmenutitle"];
                 SignoutImg.Cursor = System.Windows.Input.Cursors.Hand;
                 obCF.ChangeImage("signout.png", SignoutImg);
                 RenderOptions.SetBitmapScalingMode(SignoutImg, BitmapScalingMode.HighQuality);
@@ -186,7 +186,7 @@ namespace Dialogue.CustomControl.Assets
 
                 TitleTxt = new TextBlock();
                 TitleTxt.Padding = new Thickness(0);
-                TitleTxt.Text = WenoiStaticData.dicAllTexts["savecredentialstitle"];
+                TitleTxt.Text = CytazaStaticData.dicAllTexts["savecredentialstitle"];
                 Grid.SetColumn(TitleTxt, 1); Grid.SetRow(TitleTxt, 1);
                 ErrorTxt = new TextBlock();
                 ErrorTxt.Padding = new Thickness(0);

@@ -238,7 +238,7 @@ namespace Dialogue.CustomControl.Communities
                         {
                             SortCmBx.SelectZeroToCombobox();
                         }
-                        if (!WenoiStaticData.obSettingDetails.IsDefaultCollectionStypeIsGrid)
+                        if (!CytazaStaticData.obSettingDetails.IsDefaultCollectionStypeIsGrid)
                         {
                             ShowSelectionCollectionType("list");
                         }
@@ -461,7 +461,7 @@ namespace Dialogue.CustomControl.Communities
 
                     if (isChangeCollectionType)
                     {
-                        if (!WenoiStaticData.obSettingDetails.IsDefaultCollectionStypeIsGrid)
+                        if (!CytazaStaticData.obSettingDetails.IsDefaultCollectionStypeIsGrid)
                         {
                             ShowSelectionCollectionType("list");
                         }
@@ -1335,7 +1335,7 @@ namespace Dialogue.CustomControl.Communities
                      try
                      {
                          int intInternetSpeed = obCommonFun.GetInternetValue();
-                         obCommunitiesLogic.GetCommunitiesListFromServer(WenoiStaticData.strBaseAPIURL, WenoiStaticData.obSessionStatus.strSessionStatus, intInternetSpeed, dbCommunityItemWidth, this.Dispatcher, obCommunitiesLogic.strCategoryFilter,obCommunitiesLogic.strSearchText, obCommunitiesLogic.strStatusFilter);
+                         obCommunitiesLogic.GetCommunitiesListFromServer(CytazaStaticData.strBaseAPIURL, CytazaStaticData.obSessionStatus.strSessionStatus, intInternetSpeed, dbCommunityItemWidth, this.Dispatcher, obCommunitiesLogic.strCategoryFilter,obCommunitiesLogic.strSearchText, obCommunitiesLogic.strStatusFilter);
                          this.Dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(() =>
                          {
                              obCommunitiesLogic.UpdateCommunityCount(TitleTxt, obCommunitiesLogic.lstCommunities.Count);

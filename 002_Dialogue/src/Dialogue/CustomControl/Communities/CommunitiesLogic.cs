@@ -178,7 +178,7 @@ namespace Dialogue.CustomControl.Communities
                 dicPushData.Add(DialogueConstants.strObjectText, "");
                 dicPushData.Add(DialogueConstants.strObjectId, "");
                 dicPushData.Add(DialogueConstants.strObjectPnType, "memberevent");
-                dicPushData.Add(DialogueConstants.strObjectSender, WenoiStaticData.obSessionStatus.strMemberAPIId);
+                dicPushData.Add(DialogueConstants.strObjectSender, CytazaStaticData.obSessionStatus.strMemberAPIId);
                 dicPushData.Add(DialogueConstants.strObjectDevice, "");
                 dicPushData.Add("type", "Everyone");
                 dicPushData.Add(DialogueConstants.strobjectKey, "");
@@ -515,8 +515,8 @@ namespace Dialogue.CustomControl.Communities
             CommunityData objReturn = null;
             try
             {
-                string jsonResult = this.obWebServiceAPI.GetPost(WenoiStaticData.strBaseAPIURL, DialogueConstants.strApi_community,
-                    WenoiStaticData.obSessionStatus.strSessionStatus, new string[] { "ref", obSelCommunityData.id });
+                string jsonResult = this.obWebServiceAPI.GetPost(CytazaStaticData.strBaseAPIURL, DialogueConstants.strApi_community,
+                    CytazaStaticData.obSessionStatus.strSessionStatus, new string[] { "ref", obSelCommunityData.id });
                 if (jsonResult != string.Empty)
                 {
                     CommunityData obCommunity = (CommunityData)this.obWebServiceAPI.GetServiceResponse(jsonResult, typeof(CommunityData));
@@ -589,8 +589,8 @@ namespace Dialogue.CustomControl.Communities
         {
             try
             {
-                string jsonResult = this.obWebServiceAPI.GetPost(WenoiStaticData.strBaseAPIURL, DialogueConstants.strApi_communitycategories,
-                    WenoiStaticData.obSessionStatus.strSessionStatus, new string[] { });
+                string jsonResult = this.obWebServiceAPI.GetPost(CytazaStaticData.strBaseAPIURL, DialogueConstants.strApi_communitycategories,
+                    CytazaStaticData.obSessionStatus.strSessionStatus, new string[] { });
                 if (jsonResult != string.Empty)
                 {
                     if (this.lstCategoriesVD != null)
@@ -632,8 +632,8 @@ namespace Dialogue.CustomControl.Communities
 
             try
             {
-                string jsonResult = this.obWebServiceAPI.GetPost(WenoiStaticData.strBaseAPIURL, DialogueConstants.strApi_deletecommunity,
-                    WenoiStaticData.obSessionStatus.strSessionStatus, new string[] { "ref", strSelectedId });
+                string jsonResult = this.obWebServiceAPI.GetPost(CytazaStaticData.strBaseAPIURL, DialogueConstants.strApi_deletecommunity,
+                    CytazaStaticData.obSessionStatus.strSessionStatus, new string[] { "ref", strSelectedId });
                 if (jsonResult != string.Empty)
                 {
                     Dictionary<string, string> dicResult = this.obWebServiceAPI.GetServiceResponse(jsonResult);
@@ -665,8 +665,8 @@ namespace Dialogue.CustomControl.Communities
 
             try
             {
-                string jsonResult = this.obWebServiceAPI.GetPost(WenoiStaticData.strBaseAPIURL, DialogueConstants.strApi_completecommunity,
-                    WenoiStaticData.obSessionStatus.strSessionStatus, new string[] { "ref", strSelectedId });
+                string jsonResult = this.obWebServiceAPI.GetPost(CytazaStaticData.strBaseAPIURL, DialogueConstants.strApi_completecommunity,
+                    CytazaStaticData.obSessionStatus.strSessionStatus, new string[] { "ref", strSelectedId });
                 if (jsonResult != string.Empty)
                 {
                     Dictionary<string, string> dicResult = this.obWebServiceAPI.GetServiceResponse(jsonResult);
@@ -698,8 +698,8 @@ namespace Dialogue.CustomControl.Communities
 
             try
             {
-                string jsonResult = this.obWebServiceAPI.GetPost(WenoiStaticData.strBaseAPIURL, DialogueConstants.strApi_approvecommunity,
-                    WenoiStaticData.obSessionStatus.strSessionStatus, new string[] { DialogueConstants.strObjectRef, strSelectedId });
+                string jsonResult = this.obWebServiceAPI.GetPost(CytazaStaticData.strBaseAPIURL, DialogueConstants.strApi_approvecommunity,
+                    CytazaStaticData.obSessionStatus.strSessionStatus, new string[] { DialogueConstants.strObjectRef, strSelectedId });
                 if (jsonResult != string.Empty)
                 {
                     Dictionary<string, string> dicResult = this.obWebServiceAPI.GetServiceResponse(jsonResult);
@@ -755,8 +755,8 @@ namespace Dialogue.CustomControl.Communities
 
             try
             {
-                string jsonResult = this.obWebServiceAPI.GetPost(WenoiStaticData.strBaseAPIURL, DialogueConstants.strApi_draftcommunity,
-                    WenoiStaticData.obSessionStatus.strSessionStatus, new string[] { DialogueConstants.strObjectRef, strSelectedId });
+                string jsonResult = this.obWebServiceAPI.GetPost(CytazaStaticData.strBaseAPIURL, DialogueConstants.strApi_draftcommunity,
+                    CytazaStaticData.obSessionStatus.strSessionStatus, new string[] { DialogueConstants.strObjectRef, strSelectedId });
                 if (jsonResult != string.Empty)
                 {
                     Dictionary<string, string> dicResult = this.obWebServiceAPI.GetServiceResponse(jsonResult);
@@ -819,8 +819,8 @@ namespace Dialogue.CustomControl.Communities
 
             try
             {
-                string jsonResult = this.obWebServiceAPI.GetPost(WenoiStaticData.strBaseAPIURL, DialogueConstants.strApi_leavecommunity,
-                    WenoiStaticData.obSessionStatus.strSessionStatus, new string[] { "ref", strSelectedId, "note", strNote });
+                string jsonResult = this.obWebServiceAPI.GetPost(CytazaStaticData.strBaseAPIURL, DialogueConstants.strApi_leavecommunity,
+                    CytazaStaticData.obSessionStatus.strSessionStatus, new string[] { "ref", strSelectedId, "note", strNote });
                 if (jsonResult != string.Empty)
                 {
                     Dictionary<string, string> dicResult = this.obWebServiceAPI.GetServiceResponse(jsonResult);

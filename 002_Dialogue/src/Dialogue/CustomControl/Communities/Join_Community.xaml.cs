@@ -152,7 +152,7 @@ namespace Dialogue.CustomControl.Communities
                         try
                         {
                             Library.WebServiceAPI obWenItem_Service = new Library.WebServiceAPI();
-                            string strResponse = obWenItem_Service.GetPost(DialogueLibrary.Logic.DialogueLibCommonStaticData.dicBaseURLs["newbase"], "joincommunity", TelleTra.WenoiStaticData.obSessionStatus.strSessionStatus, new string[] { "ref", strComNumber });
+                            string strResponse = obWenItem_Service.GetPost(DialogueLibrary.Logic.DialogueLibCommonStaticData.dicBaseURLs["newbase"], "joincommunity", TelleTra.CytazaStaticData.obSessionStatus.strSessionStatus, new string[] { "ref", strComNumber });
                             if (strResponse != string.Empty)
                             {
                                 Dictionary<string, string> lstTags = obWenItem_Service.GetServiceResponse(strResponse);

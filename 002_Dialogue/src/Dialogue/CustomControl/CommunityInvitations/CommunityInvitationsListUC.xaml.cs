@@ -633,7 +633,7 @@ namespace Dialogue.CustomControl.CommunityInvitations
                     try
                     {
                         int intMinutes = obCommonFun.GetInternetValue();
-                        obCommunityInvitationsLogic.GetCommunityInvitationsListFromServer(WenoiStaticData.strBaseAPIURL, WenoiStaticData.obSessionStatus.strSessionStatus, intMinutes, dbCommunityInvitationItemWidth, this.Dispatcher);
+                        obCommunityInvitationsLogic.GetCommunityInvitationsListFromServer(CytazaStaticData.strBaseAPIURL, CytazaStaticData.obSessionStatus.strSessionStatus, intMinutes, dbCommunityInvitationItemWidth, this.Dispatcher);
                         this.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
                          (ThreadStart)delegate ()
                          {

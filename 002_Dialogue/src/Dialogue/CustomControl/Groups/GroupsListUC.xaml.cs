@@ -204,7 +204,7 @@ namespace Dialogue.CustomControl.Groups
                 {
                     this.SortCmBx.SelectZeroToCombobox();
                 }
-                if (WenoiStaticData.obSettingDetails.IsDefaultCollectionStypeIsGrid == false)
+                if (CytazaStaticData.obSettingDetails.IsDefaultCollectionStypeIsGrid == false)
                 {
                     ShowSelectionCollectionType("list");
                 }
@@ -400,7 +400,7 @@ namespace Dialogue.CustomControl.Groups
                 this.ListGridImg.MouseLeftButtonDown += ListGridImg_MouseLeftButtonDown;
                 if (isChangeCollectionType)
                 {
-                    if (WenoiStaticData.obSettingDetails.IsDefaultCollectionStypeIsGrid == false)
+                    if (CytazaStaticData.obSettingDetails.IsDefaultCollectionStypeIsGrid == false)
                     {
                         ShowSelectionCollectionType("list");
                     }
@@ -1125,7 +1125,7 @@ namespace Dialogue.CustomControl.Groups
                     try
                     {
                         int intPeriod = obCommonFun.GetInternetValue();
-                        obGroupsLogic.GetGroupsListFromServer(WenoiStaticData.strBaseAPIURL, WenoiStaticData.obSessionStatus.strSessionStatus, intPeriod, this.dbGroupItemWidth, this.Dispatcher, obGroupsLogic.strTypeFilter, obGroupsLogic.strSearchText, obGroupsLogic.strStatusFilter);
+                        obGroupsLogic.GetGroupsListFromServer(CytazaStaticData.strBaseAPIURL, CytazaStaticData.obSessionStatus.strSessionStatus, intPeriod, this.dbGroupItemWidth, this.Dispatcher, obGroupsLogic.strTypeFilter, obGroupsLogic.strSearchText, obGroupsLogic.strStatusFilter);
                         this.Dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(delegate
                         {
                             obGroupsLogic.UpdateGroupCount(TitleTxt, obGroupsLogic.lstGroups.Count);

@@ -306,7 +306,7 @@ namespace Dialogue.CustomControl.Invitations1
                         try
                         {
                             int internet = obCommonFun.GetInternetValue();
-                            obInvitationsLogic.GetInvitationsListFromServer(WenoiStaticData.strBaseAPIURL, WenoiStaticData.obSessionStatus.strSessionStatus, internet, dbInvitationItemWidth, this.Dispatcher);
+                            obInvitationsLogic.GetInvitationsListFromServer(CytazaStaticData.strBaseAPIURL, CytazaStaticData.obSessionStatus.strSessionStatus, internet, dbInvitationItemWidth, this.Dispatcher);
 
                             this.Dispatcher.Invoke(DispatcherPriority.Normal, (ThreadStart)delegate ()
                             {

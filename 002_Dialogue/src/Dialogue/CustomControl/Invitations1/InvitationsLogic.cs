@@ -208,7 +208,7 @@ namespace Dialogue.CustomControl.Invitations1
             bool blstatus = false;
             try
             {
-                string str = obWebServiceAPI.GetPost(WenoiStaticData.strBaseAPIURL, "acceptinvitation", WenoiStaticData.obSessionStatus.strSessionStatus, "ref", strSelectedId);
+                string str = obWebServiceAPI.GetPost(CytazaStaticData.strBaseAPIURL, "acceptinvitation", CytazaStaticData.obSessionStatus.strSessionStatus, "ref", strSelectedId);
 
                 if (str != string.Empty)
                 {
@@ -235,13 +235,13 @@ namespace Dialogue.CustomControl.Invitations1
             bool blstatus = false;
             try
             {
-                string str = obWebServiceAPI.GetPost(WenoiStaticData.strBaseAPIURL, "declineinvitation", WenoiStaticData.obSessionStatus.strSessionStatus, "ref", strSelectedId);
+                string str = obWebServiceAPI.GetPost(CytazaStaticData.strBaseAPIURL, "declineinvitation", CytazaStaticData.obSessionStatus.strSessionStatus, "ref", strSelectedId);
                 if (str != string.Empty)
                 {
                     Dictionary<string, string> dic = obWebServiceAPI.GetServiceResponse(str);
                     if (dic["status"] == "1")
                     {
-                        SendPushNotification("Decline Invitation", "declineinvitation", strCommunityId, WenoiStaticData.obSessionStatus.strMemberAPIId, "Personal");
+                        SendPushNotification("Decline Invitation", "declineinvitation", strCommunityId, CytazaStaticData.obSessionStatus.strMemberAPIId, "Personal");
                         blstatus = true;
                     }
                     bool blRemoveStatus = DeleteFromList(dispatcher, strSelectedId);
@@ -269,7 +269,7 @@ namespace Dialogue.CustomControl.Invitations1
                 obChanParam.Add("text", "");
                 obChanParam.Add("id", strId);
                 obChanParam.Add("pntype", "memberevent");
-                obChanParam.Add("sender", WenoiStaticData.obSessionStatus.strMemberAPIId);
+                obChanParam.Add("sender", CytazaStaticData.obSessionStatus.strMemberAPIId);
                 obChanParam.Add("device", "");
                 obChanParam.Add("type", strType);
                 obChanParam.Add("key", "");

@@ -1,3 +1,4 @@
+using BinaryFormating = TelleTra.Logic.BinaryFormating;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -6,7 +7,6 @@ using System.Windows;
 using System.IO;
 using System.IO.Compression;
 using DialogueLibrary.CustomControl.Message.Logic;
-using DialogueLibrary.CustomControl.Message.UI;
 using DialogueLibrary.CustomControl;
 using DialogueLibrary.CustomControl.Message;
 using DialogueLibrary.Logic;

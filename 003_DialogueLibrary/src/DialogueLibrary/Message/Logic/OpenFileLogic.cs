@@ -6,7 +6,8 @@ using System.Windows.Media.Imaging;
 using DialogueLibrary.CustomControl;
 using DialogueLibrary.CustomControl.Message.Logic;
 using DialogueLibrary.Logic;
-using TelleTra.Logic.Common;
+using GifImage = JiveLib.GifImage;
+using VideoPlayer = SolreVex.CustomControl.VideoPlayer;
 
 namespace DialogueLibrary.Message.Logic {
     class OpenFileLogic {
@@ -94,7 +95,7 @@ namespace DialogueLibrary.Message.Logic {
             try {
                 int intStep = 1;
                 if (intStep == 1 && File.Exists(strFilePath)) {
-                    VideoPlayer ObjVideoPlayer = new VideoPlayer(strFileType == "Audio", width, obMsg);
+                    VideoPlayer ObjVideoPlayer = new VideoPlayer(strFileType == "Audio", width);
                     ObjVideoPlayer.evtFullSreen += ObjVideoPlayer_evtFullSreen;
                     ObjVideoPlayer.Tag = strFilePath;
                     ObjVideoPlayer.VideoLoad(strFilePath);

@@ -1063,12 +1063,12 @@ namespace SolreVex.ObneRix.Library.Logic
                             strDownloadPath = strFilePath;
                         }
                         Dictionary<string, string> dicResult = objWebServiceAPI.DownloadFile(strViewUrl, strDownloadPath, CommonFunction.GetInstance().GetInternetValue(), strDownloadFolder,"");
-                        strPath = dicResult["path"];
                         ChangeVisiblityOfProgress(false, false);
                         blEndProgress = false;
                         objClsFileData.isDownloadRunning = false;
                         if (dicResult != null && dicResult["status"] == "Done")
                         {
+                            strPath = dicResult["path"];
                             if (evtDownloadedFile != null)
                             {
                                 objClsFileData.downloadpath = strPath;
@@ -1077,7 +1077,7 @@ namespace SolreVex.ObneRix.Library.Logic
                         }
                         else
                         {
-                            MessageBox.Show("Error in file download.", "Files", MessageBoxButton.OK, MessageBoxImage.Error);
+                            ShowDownloadError();
                         }
                     }
                     catch (Exception) { }
@@ -1093,6 +1093,14 @@ namespace SolreVex.ObneRix.Library.Logic
             {
                 if (CommonStaticData.blDisplayException) throw;
             }
+        }
+
+        /// <summary>
+        /// Tells the user that the download failed (a method of its own: the download thread also runs where WPF is absent)
+        /// </summary>
+        private void ShowDownloadError()
+        {
+            MessageBox.Show("Error in file download.", "Files", MessageBoxButton.OK, MessageBoxImage.Error);
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 #pragma warning disable 1591
+using BinaryFormating = TelleTra.Logic.BinaryFormating;
 
 namespace DialogueLibrary.CustomControl.Message.Logic
 {
@@ -6,7 +7,6 @@ namespace DialogueLibrary.CustomControl.Message.Logic
     using DialogueLibrary.CustomControl.Message.Logic;
     using DialogueLibrary.Logic;
     using DialogueLibrary.Message.Logic;
-    using DialogueLibrary.Working_Folder.Dialogue_Library.R_Designer._1920x768;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

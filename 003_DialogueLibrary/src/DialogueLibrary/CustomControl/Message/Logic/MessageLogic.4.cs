@@ -1,3 +1,5 @@
+using TelleTra.Model;
+using BinaryFormating = TelleTra.Logic.BinaryFormating;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,7 +9,7 @@ using System.Windows;
 using System.Windows.Threading;
 using DialogueLibrary.Logic;
 using DialogueVisualPanel;
-using LanreRen.Assets;
+using DialogueUILib;
 
 namespace DialogueLibrary.CustomControl.Message.Logic
 {
@@ -71,7 +73,7 @@ namespace DialogueLibrary.CustomControl.Message.Logic
                                                         blSelectColor = false,
                                                         strMessageCounter = "0",
                                                         strMeta = "",
-                                                        blContextMenu = obMessageType == MessagesType.messages
+                                                        blContextMenu = obMessageType == MessagesType.live
                                                                             ? isShowTopicContext
                                                                             : false,
                                                         isVisible = isVisible,

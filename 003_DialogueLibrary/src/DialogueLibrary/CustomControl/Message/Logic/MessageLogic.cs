@@ -17,7 +17,7 @@ namespace DialogueLibrary.CustomControl.Message.Logic
         {
             try
             {
-               
+                Monitor.Exit(objLockMsgList);
             }
             catch (System.Threading.SynchronizationLockException)
             {

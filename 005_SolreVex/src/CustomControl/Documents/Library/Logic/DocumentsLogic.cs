@@ -10,7 +10,7 @@ using SolreVex.Library;
 using SolreVex.CustomControl.Documents.Library.Data;
 using GalveLio.Data;
 using GalveLio.Logic;
-using BramevelDocsResoursesLib;
+using BramevelDocsStyleLibrary = DialogueUILib.StyleLibrary;
 using VisualPanel;
 using System.IO;
 using System.Collections;
@@ -380,6 +380,7 @@ namespace SolreVex.CustomControl.Documents.Library.Logic
                       
                         dicallData.Add(strParentIdParameterKey, strIdType);
                         dicallData.Add(strEditItemParameterKey, objDocumentData.id);
+                        obSelectedDocumentData = null;
                         foreach (document document in lstDocuments)
                         {
                             if (document.id == objDocumentData.id)
@@ -506,6 +507,7 @@ namespace SolreVex.CustomControl.Documents.Library.Logic
                         dicallData.Add(strParentIdParameterKey, strIdType);
                         dicallData.Add(strEditItemParameterKey, objDocumentData.id);
                         
+                        obSelectedDocumentData = null;
                         foreach (document document in lstDocuments)
                         {
                             if (document.id == objDocumentData.id)
@@ -600,7 +602,7 @@ namespace SolreVex.CustomControl.Documents.Library.Logic
                         {
                             strTypeId = strSuperParentId;
                         }
-                        string strResult = obWebServiceAPI.GetPost(strBaseURL, strObjectType + "s", strSessionId, "ref", strIdType, "type", strParentType, "group", strTypeId, "text", strText, "status", strStatus, "from", strStartDate, "to", strEndDate);
+                        string strResult = obWebServiceAPI.GetPost(strBaseURL, strObjectType + "s", strSessionId, "ref", strIdType, "type", strParentType, "group", strTypeId, "text", strText, "status", strStatus, "from", strStartDate, "to", strEndDate, "page", intPageNumber.ToString());
                         HandleResponse(strResult, dbWidth, dispatcher);
                     }
                     else
@@ -675,6 +677,7 @@ namespace SolreVex.CustomControl.Documents.Library.Logic
                     obAssistantData.parameters.Add("status", strStatus);
                     obAssistantData.parameters.Add("from", strStartDate);
                     obAssistantData.parameters.Add("to", strEndDate);
+                    obAssistantData.parameters.Add("page", intPageNumber.ToString());
                     obAssistantData.nonParameters = new Dictionary<string, string>();
                     obAssistantData.nonParameters.Add("blTypeCal", blTypeCal.ToString());
                     if (lstRemovableApis != null && lstRemovableApis.Count > 0)
@@ -804,15 +807,15 @@ namespace SolreVex.CustomControl.Documents.Library.Logic
                                     objNomCaseData.id = obHeaderQueueData.strVerifyId;
                                     objNomCaseData.verify = obHeaderQueueData.strVerifyId;
                                     objNomCaseData.updated = DateTime.Now.ToString("dd-MMM-yyyy HH:mm");
-                                    if (isFileHasName)
+                                    if (isFileHasName && obHeaderQueueData.objHashMapData.ContainsKey("name"))
                                         objNomCaseData.name = obHeaderQueueData.objHashMapData["name"];
                                     else if (obHeaderQueueData.dicDisplayData.ContainsKey("name"))
                                     {
                                         objNomCaseData.name = obHeaderQueueData.dicDisplayData["name"];
                                     }
-                                    if (isFileHasDescription)
+                                    if (isFileHasDescription && obHeaderQueueData.objHashMapData.ContainsKey("description"))
                                         objNomCaseData.description = obHeaderQueueData.objHashMapData["description"];
-                                    if (isFileHasGroups)
+                                    if (isFileHasGroups && obHeaderQueueData.objHashMapData.ContainsKey("group"))
                                     {
                                         objNomCaseData.group = obHeaderQueueData.objHashMapData["group"];
                                         objNomCaseData.groupname = obHeaderQueueData.dicDisplayData["groupname"];

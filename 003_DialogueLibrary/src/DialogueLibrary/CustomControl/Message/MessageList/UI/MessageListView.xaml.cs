@@ -1,3 +1,4 @@
+using Formatting = JiveLib.Formatting;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,10 +10,8 @@ using System.Collections.ObjectModel;
 using System.Windows.Forms.Integration;
 using System.Windows.Input;
 using DialogueUILib;
-using DialogueLibrary.CustomControl.Message.MessageList.Library;
 using System.Windows.Controls.Primitives;
 using System.Diagnostics;
-using CMCLib;
 using DialogueLibrary.Logic;
 using DialogueLibrary.Message.Logic;
 using DialogueLibrary.CustomControl.Message.Logic;

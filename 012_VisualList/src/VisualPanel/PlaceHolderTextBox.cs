@@ -1,6 +1,6 @@
 using System;
 
-namespace VisualList.UI
+namespace VisualPanel
 {
     using System.Windows;
     using System.Windows.Controls;
@@ -13,6 +13,15 @@ namespace VisualList.UI
         SolidColorBrush scbGrey = new SolidColorBrush(Color.FromArgb(255, 128, 128, 128));
         SolidColorBrush scbTextColor = new SolidColorBrush(Color.FromRgb(0, 0, 0));
         private bool isPlaceHolder = true;
+        /// <summary>
+        /// typed text is bold / black (grey otherwise)
+        /// </summary>
+        public bool isBoldText = false;
+        public bool isBlackText = true;
+        /// <summary>
+        /// raised with sender true when the placeholder is shown, false when it is removed
+        /// </summary>
+        public event EventHandler evtIsPlaceHolderChange;
         //style of placeholder
         // consts for style of control
         FontFamily ffApp = new FontFamily("Roboto");
@@ -70,7 +79,7 @@ namespace VisualList.UI
         /// <summary>
         /// set to placeholder stylle
         /// </summary>
-        private void setPlaceholder()
+        public void setPlaceholder()
         {
 
             if (String.IsNullOrEmpty(Text))
@@ -81,6 +90,7 @@ namespace VisualList.UI
                 this.FontSize = dbTextFontSize;
                 this.FontWeight = fwText;
                 isPlaceHolder = true;
+                evtIsPlaceHolderChange?.Invoke(true, EventArgs.Empty);
 
             }
         }
@@ -88,16 +98,17 @@ namespace VisualList.UI
         /// <summary>
         /// remove placeholder style
         /// </summary>
-        private void removePlaceHolder()
+        public void removePlaceHolder()
         {
             if (isPlaceHolder)
             {
                 Text = "";
-                this.Foreground = scbTextColor;
+                this.Foreground = isBlackText ? scbTextColor : scbGrey;
                 this.FontFamily = ffApp;
                 this.FontSize = dbTextFontSize;
-                this.FontWeight = fwText;
+                this.FontWeight = isBoldText ? FontWeights.Bold : fwText;
                 isPlaceHolder = false;
+                evtIsPlaceHolderChange?.Invoke(false, EventArgs.Empty);
             }
         }
 

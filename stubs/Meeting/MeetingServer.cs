@@ -1,0 +1,1 @@
+namespace Meeting { public class MeetingServer { public static void Main(string[] a) { } } }

@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Threading;
+using Backend;
+using GalveLio.Data;
+using GalveLio.Logic;
+using TimeLibrary1.Library.Logic;
+using TimeLibrary1.TimeAccount;
+using TimeVisualList1.Library;
+using Xunit;
+
+namespace TimeLibrary1.Tests
+{
+    /// <summary>Times (TimesLogic) and time accounts (TimeAccountsLogic) against the backend stand-in, results routed as the screens route them.</summary>
+    public class TimesTests
+    {
+        private static readonly BackendServer obServer = BackendServer.Start();
+        private static readonly ClsQueueLogic obQueue;
+        private static readonly Dispatcher obDispatcher;
+        private static readonly BlockingCollection<ClsQResultArgs> obResults = new BlockingCollection<ClsQResultArgs>();
+
+        static TimesTests()
+        {
+            obServer.dicAccounts["a1"] = new Account() { strId = "a1" };
+            obServer.dicSessions["s1"] = "a1";
+            TimeCommonStaticData.strBaseURL = obServer.strBaseURL;
+            TimeCommonStaticData.strSession = "s1";
+            string strDir = Path.Combine(Path.GetTempPath(), "TimeLibrary1Tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(strDir);
+            ClsQueueLogic.setIntInternet(1);
+            obQueue = ClsQueueLogic.GetInstance(strDir, strDir + "/", obServer.strBaseURL, false);
+            obQueue.updateSessionId("s1");
+            ManualResetEventSlim obReady = new ManualResetEventSlim();
+            Dispatcher obUiDispatcher = null;
+            Thread thUi = new Thread(() => { obUiDispatcher = Dispatcher.CurrentDispatcher; obReady.Set(); Dispatcher.Run(); }) { IsBackground = true };
+            thUi.Start();
+            obReady.Wait();
+            obDispatcher = obUiDispatcher;
+        }
+
+        /// <summary>Routes the queue's results to the logic (as TimesListUC / TimeAccountsListUC do) and waits for the next one.</summary>
+        private static ClsQResultArgs Route(string strObjType, Action<ClsQResultArgs> fnRoute)
+        {
+            EventHandler<ClsQResultArgs> obHandler = (s, e) => { if (e.objClsHeaderQueue.strObjType == strObjType) { fnRoute(e); obResults.Add(e); } };
+            obQueue.evtOperationResult += obHandler;
+            ClsQResultArgs obArgs;
+            try
+            {
+                Assert.True(obResults.TryTake(out obArgs, 15000), "no queue result");
+            }
+            finally
+            {
+                obQueue.evtOperationResult -= obHandler;
+            }
+            return obArgs;
+        }
+
+        private static TimesLogic NewTimesLogic()
+        {
+            TimesLogic obLogic = new TimesLogic(obQueue, null, "m1", "c1", obServer.strBaseURL, "s1", "user", null);
+            obLogic.strSelcetedDate = "2026-12-05";
+            return obLogic;
+        }
+
+        private static TimeVisualPanelData AddTime(TimesLogic obLogic, string strName, string strFrom, string strTo)
+        {
+            string strVerify = Guid.NewGuid().ToString("N");
+            string[] arrFrom = strFrom.Split(':'), arrTo = strTo.Split(':');
+            TimeVisualPanelData obTime = new TimeVisualPanelData() { id = strVerify, verify = strVerify, name = strName, description = "", date = "2026-12-05", from = strFrom, to = strTo, account = "none", community = "c1", datastatus = "Active", queuestatus = "queue" };
+            obTime.duration = obLogic.GetDuration(arrFrom[0], arrFrom[1], arrTo[0], arrTo[1]);
+            obDispatcher.Invoke(DispatcherPriority.Normal, new Action(() => obLogic.AddTimeinList(obTime, true, "add", false)));
+            Route("time", e => obLogic.OnOperationResult(e, obDispatcher));
+            return obTime;
+        }
+
+        [Fact]
+        public void Duration_IsEndMinusStart_NeverNegative()
+        {
+            TimesLogic obLogic = NewTimesLogic();
+            Assert.Equal("01:45", obLogic.GetDuration("09", "30", "11", "15"));
+            Assert.Equal("00:00", obLogic.GetDuration("11", "15", "09", "30"));
+        }
+
+        [Fact]
+        public void QueuedTimes_AreListedForTheirDay_WithTotalAndDetail()
+        {
+            TimesLogic obLogic = NewTimesLogic();
+            TimeVisualPanelData obFirst = AddTime(obLogic, "Design", "09:00", "10:30");
+            Assert.Equal("live", obFirst.queuestatus);
+            Assert.NotEqual(obFirst.verify, obFirst.id);
+            AddTime(obLogic, "Review", "08:00", "08:15");
+            Assert.Equal("01:45", obLogic.strTotalDuration);
+
+            TimesLogic obReload = NewTimesLogic();
+            obReload.GetTimesListFromServer(1, obDispatcher, false);
+            Assert.True(obReload.lstTimes[0].isHeader);
+            Assert.Equal(new[] { "Review", "Design" }, obReload.lstTimes.Skip(1).Select(k => k.name));
+            Assert.Equal("01:45", obReload.strTotalDuration);
+            Assert.Equal("done", obReload.TimeFromServer(obReload.lstTimes[2], obDispatcher));
+
+            obReload.strSelcetedDate = "2026-12-06";
+            obReload.GetTimesListFromServer(1, obDispatcher, false);
+            Assert.Single(obReload.lstTimes);
+        }
+
+        [Fact]
+        public void TimeStatusChanges_GoThroughTheQueue()
+        {
+            TimesLogic obLogic = NewTimesLogic();
+            obLogic.strSelcetedDate = "2026-12-07";
+            TimeVisualPanelData obTime = AddTime(obLogic, "Call", "10:00", "10:30");
+            Assert.True(obLogic.AddOtherTimeOperationToQueue(obTime, "draft", obDispatcher));
+            Route("time", e => obLogic.OnOperationResult(e, obDispatcher));
+            Assert.Equal("Draft", obTime.datastatus);
+            Assert.Equal("draft", Convert.ToString(obServer.FindRecord("time", obTime.id)["status"]));
+            Assert.True(obLogic.AddOtherTimeOperationToQueue(obTime, "delete", obDispatcher));
+            Route("time", e => obLogic.OnOperationResult(e, obDispatcher));
+            Assert.DoesNotContain(obTime, obLogic.lstTimes);
+            Assert.Equal("00:00", obLogic.strTotalDuration);
+            Assert.Null(obServer.FindRecord("time", obTime.id));
+        }
+
+        [Fact]
+        public void TimeAccount_AddEditStatus_ThroughTheQueue()
+        {
+            TimeAccountsLogic obLogic = new TimeAccountsLogic(obQueue, "c2");
+            string strVerify = Guid.NewGuid().ToString("N");
+            TimeAccountData obAccount = new TimeAccountData() { id = strVerify, verify = strVerify, name = "Alpha", description = "a", group = "project", groupname = "Project", datastatus = "Draft", queuestatus = "queue" };
+            obDispatcher.Invoke(DispatcherPriority.Normal, new Action(() => obLogic.lstTimeAccounts.Add(obAccount)));
+            obLogic.AddTimeAccountinQueue(obAccount, "add");
+            Route("timeaccount", e => obLogic.OnOperationResult(e, obDispatcher));
+            Assert.Equal("live", obAccount.queuestatus);
+            Assert.Equal("draft", obAccount.datastatus);
+
+            obLogic.AddTimeAccountinQueue(new TimeAccountData() { id = obAccount.id, verify = Guid.NewGuid().ToString("N"), name = "Beta", description = "b", group = "project", datastatus = "draft" }, "edit");
+            Route("timeaccount", e => obLogic.OnOperationResult(e, obDispatcher));
+            Assert.Equal("live", obAccount.queuestatus);
+            TimeAccountData obDetail = obLogic.GetSelectedTimeAccount(new TimeAccountData() { id = obAccount.id }, obDispatcher);
+            Assert.Equal("Beta", obDetail.name);
+            Assert.Equal("project", obDetail.group);
+
+            Assert.True(obLogic.AddOtherTimeAccountOperationToQueue(obAccount, "approve", obDispatcher));
+            Route("timeaccount", e => obLogic.OnOperationResult(e, obDispatcher));
+            Assert.Equal("active", obAccount.datastatus);
+            Assert.True(obLogic.AddOtherTimeAccountOperationToQueue(obAccount, "delete", obDispatcher));
+            Route("timeaccount", e => obLogic.OnOperationResult(e, obDispatcher));
+            Assert.Empty(obLogic.lstTimeAccounts);
+        }
+    }
+}
