@@ -66,6 +66,17 @@ namespace JiveLib
             return iRetVal;
         }
 
+        /// <summary>
+        /// stops and removes the gif
+        /// </summary>
+        public void ResetGif()
+        {
+            if (mediaGif != null)
+                mediaGif.StopAnimation();
+            BaseGrid.Children.Clear();
+            mediaGif = null;
+        }
+
         #endregion
 
         #region Event Handler

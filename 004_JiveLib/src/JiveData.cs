@@ -13,11 +13,11 @@ namespace JiveLib
         public static Int32 internet = 1;
         public static Int32 intTimeout = 30000;
 
-        public static string strImagePath = "pack://application:,,,/JiveUILib;component/Images/";
-        public static string strEmoticonsPath = "pack://application:,,,/JiveUILib;component/Images/Emoticons/";
+        public static string strImagePath = "pack://application:,,,/JiveLib;component/Images/";
+        public static string strEmoticonsPath = "pack://application:,,,/JiveLib;component/Images/Emoticons/";
         public static string strEmojisPath;
         public static string strEmotunesPath = "D:\\DevUser\\Development\\Project\\Current\\Jive\\JiveUILib\\Emotunes\\";
-        public static string strEmotunesImagePath = "pack://application:,,,/JiveUILib;component/Images/";
+        public static string strEmotunesImagePath = "pack://application:,,,/JiveLib;component/Images/";
 
         public static string strJiveDir;
         public static string strJiveDownload;

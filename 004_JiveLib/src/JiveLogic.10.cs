@@ -21,7 +21,7 @@ namespace JiveLib
         /// Get text from meeting.
         /// </summary>
         /// <param name="dispatcher">Dispatcher to invoke whenever used.</param>
-        public void GetText(Dispatcher dispatcher)
+        public void GetText(Dispatcher dispatcher, int intAttempt = 0)
         {
             try
             {
@@ -147,14 +147,16 @@ namespace JiveLib
                                     }
                                 }
                             }
-                            else
+                            else if (!isClosingMeeting && intAttempt < 5)
                             {
-                                GetText(dispatcher);
+                                Sleep(5000);
+                                GetText(dispatcher, intAttempt + 1);
                             }
                         }
-                        else
+                        else if (!isClosingMeeting && intAttempt < 5)
                         {
-                            GetText(dispatcher);
+                            Sleep(5000);
+                            GetText(dispatcher, intAttempt + 1);
                         }
                     }
                     catch (Exception ex)

@@ -15,7 +15,7 @@ namespace JiveLib
         #region Constructor
 
         public JiveLogic(NewPeerSessionParsing obNewPeerSessionParsing, string strParentId, string strMemberType, string strPathOtherMembersFolder, Dispatcher dispatcher, int intConnectionManagerPort, int intHostConnectionTimeout, string strSystemId,
-            string strAppName, string strFeature, bool needDiaplyName, bool needDisplaySchedule, string strMeetingTitle, bool needDisplayMeetingId, System.Windows.Window obParentWindow, bool isMemebrDropDown, bool needToHideMemberNonPrivate,
+            string strAppName, string strFeature, bool needDiaplyName, bool needDisplaySchedule, string strMeetingTitle, bool needDisplayMeetingId, System.Windows.Threading.DispatcherObject obParentWindow, bool isMemebrDropDown, bool needToHideMemberNonPrivate,
             bool isALLHasAllMessages, string strStartDataManager, bool isItControlMeeting, int ScreenInterval, string connectionManagerIP, string strMeetingName, string strMemberTag, string strAfterMakeHostType, bool isHostSpeakerOnly,
             string strAllowToRemoveInActiveMember, bool needToLoadOldText, string strOldMessageParsingType, string strAddmemberAction, bool isDemoApp, List<JiveMessageDetails> lstWaitingMessage, List<AppActionData> lstAppAction,
             bool needToNotifyHostOnLeavingParticipant, bool needToNotifyMemberOnLeavingParticipant, string strTypeTagForLeavingStatus, bool needToNotifyHostOnJoiningParticipant, bool needToNotifyMemberOnJoiningParticipant, string strTypeTagForJoiningingStatus,
@@ -109,7 +109,7 @@ namespace JiveLib
             obPingRequiredLogic = new PingRequiredLogic();
 
             if (obParentWindow != null)
-                obParentWindow.StateChanged += ObParentWindow_StateChanged;
+                HookParentWindowState();
 
             if (obPauseEvent == null)
                 obPauseEvent = new ManualResetEvent(initialState: true);
@@ -227,6 +227,13 @@ namespace JiveLib
 
         #endregion Constructor
 
+
+        /// <summary>
+        /// the app state follows the parent window (kept apart so the engine loads without PresentationFramework)
+        /// </summary>
+        private void HookParentWindowState() {
+            ((System.Windows.Window)obParentWindow).StateChanged += ObParentWindow_StateChanged;
+        }
 
         private void ObParentWindow_StateChanged(object sender, EventArgs e) {
             try {

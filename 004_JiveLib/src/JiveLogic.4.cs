@@ -941,7 +941,7 @@ namespace JiveLib
             {
                 if (data != null && ServerAudioEndpoint != null && !string.IsNullOrEmpty(strConnectionids) && intTotalConnections > 0)
                 {
-                    byte[] sendData = GetDataWithArrayofConnecionId("", 0, data, true);
+                    byte[] sendData = GetDataWithArrayofConnecionId(strConnectionids, intTotalConnections, data, true);
 
                     UDPAudioClientSend(sendData);
                 }

@@ -1041,7 +1041,7 @@ namespace JiveLib
                             SendMessageThroughServerTCP(notificationNone, objConUdpPort);
                         }
 
-                        if (!obClsSocketEnable.isScreenRequired)
+                        if (obClsSocketEnable != null && !obClsSocketEnable.isScreenRequired)
                         {
                             SyncWithConnectionMangerByScreen(true);
                         }
@@ -1078,7 +1078,7 @@ namespace JiveLib
                             SendMessageThroughServerTCP(notificationNone, objConUdpPort2);
                         }
 
-                        if (!obClsSocketEnable.isVideoRequired)
+                        if (obClsSocketEnable != null && !obClsSocketEnable.isVideoRequired)
                         {
                             SyncWithConnectionMangerByVideo(true);
                         }
@@ -1211,7 +1211,7 @@ namespace JiveLib
                 {
                     try
                     {
-                        if (!isStartingPeer && isRouteMessageServerConnected && isRouteTextServerConnected && (!obClsSocketEnable.isDataRequired || isRouteDataServerConnected) && (!obClsSocketEnable.isResendDataRequired || isRouteResendDataServerConnected) && (!obClsSocketEnable.isScreenRequired || isRouteScreenServerConnected) && isRouteUDPMessageServerConnected && (!obClsSocketEnable.isAudioRequired || isRouteAudioServerConnected) && (!obClsSocketEnable.isMouseControlRequired || isRouteMouseControlServerConnected) && (!obClsSocketEnable.isKeyboardControlRequired || isRouteKeyboardControlServerConnected) && (!obClsSocketEnable.isVideoRequired || isRouteVideoServerConnected))
+                        if (!isStartingPeer && isRouteMessageServerConnected && isRouteTextServerConnected && ((obClsSocketEnable != null && !obClsSocketEnable.isDataRequired) || isRouteDataServerConnected) && ((obClsSocketEnable != null && !obClsSocketEnable.isResendDataRequired) || isRouteResendDataServerConnected) && ((obClsSocketEnable != null && !obClsSocketEnable.isScreenRequired) || isRouteScreenServerConnected) && isRouteUDPMessageServerConnected && ((obClsSocketEnable != null && !obClsSocketEnable.isAudioRequired) || isRouteAudioServerConnected) && ((obClsSocketEnable != null && !obClsSocketEnable.isMouseControlRequired) || isRouteMouseControlServerConnected) && ((obClsSocketEnable != null && !obClsSocketEnable.isKeyboardControlRequired) || isRouteKeyboardControlServerConnected) && ((obClsSocketEnable != null && !obClsSocketEnable.isVideoRequired) || isRouteVideoServerConnected))
                         {
                             if (onDebug != null)
                                 onDebug(null, "After Sync.");

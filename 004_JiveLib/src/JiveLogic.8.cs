@@ -128,16 +128,16 @@ namespace JiveLib
                                 UDPDataClientSend(twoBytes, ServerDataEndpoint);
                                 UDPResendDataClientSend(twoBytes, ServerResendDataEndpoint);
 
-                                if (obClsSocketEnable != null && obClsSocketEnable.isScreenRequired)
+                                if (obClsSocketEnable == null || obClsSocketEnable.isScreenRequired)
                                     UDPScreenClientSend(twoBytes, ServerScreenEndpoint);
 
-                                if (obClsSocketEnable != null && obClsSocketEnable.isMouseControlRequired)
+                                if (obClsSocketEnable == null || obClsSocketEnable.isMouseControlRequired)
                                     UDPMouseControlClientSend(twoBytes, ServerMouseControlEndpoint);
 
-                                if (obClsSocketEnable != null && obClsSocketEnable.isKeyboardControlRequired)
+                                if (obClsSocketEnable == null || obClsSocketEnable.isKeyboardControlRequired)
                                     UDPKeyboardControlClientSend(twoBytes, ServerKeyboardControlEndpoint);
 
-                                if (obClsSocketEnable != null && obClsSocketEnable.isVideoRequired)
+                                if (obClsSocketEnable == null || obClsSocketEnable.isVideoRequired)
                                     UDPVideoClientSend(twoBytes, ServerVideoEndpoint);
 
                                 UDPAudioClientSend(twoBytes);
@@ -184,18 +184,18 @@ namespace JiveLib
 
                                     UDPResendDataClientSend(twoBytes, ServerResendDataEndpoint);
 
-                                    if (obClsSocketEnable != null && obClsSocketEnable.isScreenRequired)
+                                    if (obClsSocketEnable == null || obClsSocketEnable.isScreenRequired)
                                         UDPScreenClientSend(twoBytes, ServerScreenEndpoint);
 
                                     UDPAudioClientSend(twoBytes);
 
-                                    if (obClsSocketEnable != null && obClsSocketEnable.isMouseControlRequired)
+                                    if (obClsSocketEnable == null || obClsSocketEnable.isMouseControlRequired)
                                         UDPMouseControlClientSend(twoBytes, ServerMouseControlEndpoint);
 
-                                    if (obClsSocketEnable != null && obClsSocketEnable.isKeyboardControlRequired)
+                                    if (obClsSocketEnable == null || obClsSocketEnable.isKeyboardControlRequired)
                                         UDPKeyboardControlClientSend(twoBytes, ServerKeyboardControlEndpoint);
 
-                                    if (obClsSocketEnable != null && obClsSocketEnable.isVideoRequired)
+                                    if (obClsSocketEnable == null || obClsSocketEnable.isVideoRequired)
                                         UDPVideoClientSend(twoBytes, ServerVideoEndpoint);
 
                                     long lgDiff = (DateTime.Now.Ticks - obOwnDetails.lastnotification);
@@ -251,7 +251,7 @@ namespace JiveLib
                         }
                     }
                     catch (Exception e) {
-                        if (!isClosingMeeting && !((!obClsSocketEnable.isDataRequired || isRouteDataServerConnected) && (isRouteMessageServerConnected && isRouteUDPMessageServerConnected) && isRouteTextServerConnected && (!obClsSocketEnable.isResendDataRequired || isRouteResendDataServerConnected) && (!obClsSocketEnable.isScreenRequired || isRouteScreenServerConnected) && (!obClsSocketEnable.isAudioRequired || isRouteAudioServerConnected) && (!obClsSocketEnable.isMouseControlRequired || isRouteMouseControlServerConnected) && (!obClsSocketEnable.isKeyboardControlRequired || isRouteKeyboardControlServerConnected) && ((!obClsSocketEnable.isVideoRequired || isRouteVideoServerConnected))))
+                        if (!isClosingMeeting && !(((obClsSocketEnable != null && !obClsSocketEnable.isDataRequired) || isRouteDataServerConnected) && (isRouteMessageServerConnected && isRouteUDPMessageServerConnected) && isRouteTextServerConnected && ((obClsSocketEnable != null && !obClsSocketEnable.isResendDataRequired) || isRouteResendDataServerConnected) && ((obClsSocketEnable != null && !obClsSocketEnable.isScreenRequired) || isRouteScreenServerConnected) && ((obClsSocketEnable != null && !obClsSocketEnable.isAudioRequired) || isRouteAudioServerConnected) && ((obClsSocketEnable != null && !obClsSocketEnable.isMouseControlRequired) || isRouteMouseControlServerConnected) && ((obClsSocketEnable != null && !obClsSocketEnable.isKeyboardControlRequired) || isRouteKeyboardControlServerConnected) && (((obClsSocketEnable != null && !obClsSocketEnable.isVideoRequired) || isRouteVideoServerConnected))))
                         {
                             onDebug?.Invoke("", "Closing due to not able to sync with router 3.");
                             OnTimeOut?.Invoke(null, "Error while sync with router");

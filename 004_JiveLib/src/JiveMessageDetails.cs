@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Windows;
-using System.Windows.Input;
 
 namespace JiveLib
 {
@@ -53,12 +51,13 @@ namespace JiveLib
         public bool isProfileView { get; set; }
         public bool blActionVisiblity { get; set; }
         public string actionname { get; set; }
-        public Cursor actioncursor { get; set; }
+        /// <summary>the action and reply cursors (Cursor) and text decorations (TextDecorationCollection), kept as object so the list loads without PresentationCore</summary>
+        public object actioncursor { get; set; }
         public string actiontooltip { get; set; }
-        public TextDecorationCollection actiontextdecoration { get; set; }
-        public Cursor replycursor { get; set; }
+        public object actiontextdecoration { get; set; }
+        public object replycursor { get; set; }
         public string replytooltip { get; set; }
-        public TextDecorationCollection replytextdecoration { get; set; }
+        public object replytextdecoration { get; set; }
     }
 
     #endregion

@@ -27,6 +27,7 @@ namespace JiveLib
         public JiveLogic obJiveLogic = null;
         public ChatView obChatView = null;
         public AppDataLogic obAppDataLogic = null;
+        public JiveAudioLogic obAudioLogic = null;
         public Image ScreenImg = new Image() { Stretch = Stretch.Uniform, Focusable = true };
         private Grid BaseGrid = new Grid();
         private ColumnDefinition ScreenColumn = new ColumnDefinition() { Width = new GridLength(0) };
@@ -50,6 +51,8 @@ namespace JiveLib
             Content = BaseGrid;
             obAppDataLogic = new AppDataLogic(obJiveLogic, this);
             obAppDataLogic.UpdateInterface();
+            if (obJiveLogic.isAudioAvailable)
+                obAudioLogic = new JiveAudioLogic(obJiveLogic, obChatView);
 
             obJiveLogic.OnGotText += obChatView.Client_OnResultsUpdate;
             obJiveLogic.OnRecievingData += obChatView.Client_OnFilesUpdate;
@@ -82,7 +85,7 @@ namespace JiveLib
         }
 
         /// <summary>
-        /// leaves the meeting (the host stops it for everyone) and closes it
+        /// leaves the meeting (the host's stop ends it for everyone) and closes it
         /// </summary>
         public void OnCloseMeeting()
         {
@@ -90,12 +93,16 @@ namespace JiveLib
             {
                 if (!obJiveLogic.isClosingMeeting)
                 {
-                    obJiveLogic.SendStop(obJiveLogic.obOwnDetails.member, obJiveLogic.obOwnDetails.name);
+                    if (obJiveLogic.obOwnDetails.type == "host")
+                        obJiveLogic.SendStop(obJiveLogic.obOwnDetails.member, obJiveLogic.obOwnDetails.name);
                     obJiveLogic.RemoveMemberFromList(obJiveLogic.obOwnDetails.id, "leave");
                     obJiveLogic.isClosingMeeting = true;
                     obJiveLogic.CloseSocket(true, true, true, true);
+                    obJiveLogic.NullEvents();
                     obChatView.NullEvent();
                     obAppDataLogic.NullEvent();
+                    if (obAudioLogic != null)
+                        obAudioLogic.Close();
                 }
                 evtClosed?.Invoke(this, null);
             }
@@ -254,6 +261,7 @@ namespace JiveLib
             JiveLibData.strDisplayAppName = strDisplayAppName;
             JiveLibData.strJiveDir = Path.Combine(strAppDir ?? Path.GetTempPath(), "Jive") + "\\";
             JiveLibData.strJiveDownload = JiveLibData.strJiveDir + "Download\\";
+            JiveLibData.strEmotunesPath = JiveLibData.strJiveDir + "Emotunes\\";
             JiveLibData.intTimeout = intTimeout;
             Content = MeetingsGrid;
         }
@@ -364,15 +372,51 @@ namespace JiveLib
                 CloseMeeting(obMeetingUC);
             }));
             obJiveLogic.OnStopChat += (s, e) => Dispatcher.Invoke(new Action(() => CloseMeeting(obMeetingUC)));
-            obMeetingUC.evtClosed += (s, e) => RemoveMeeting(obMeetingUC);
-            obMeetingUC.evtDisplayPopUp += (s, e) => evtDisplayPopup?.Invoke(s, e);
-            obMeetingUC.evtHidePopUp += (s, e) => evtHidePopUp?.Invoke(s, e);
-            obMeetingUC.evtShowSelfScreenWindow += (s, e) => evtShowSelfScreenWindow?.Invoke(obMeetingUC, null);
             obMeetingUC.evtGetAppData += (s, e) => evtGetAppData?.Invoke(obMeetingUC, e);
             obMeetingUC.obChatView.evtUpdateNotification += (s, e) => evtUpdateNotification?.Invoke(obMeetingUC, e);
             obMeetingUC.obChatView.evtMicStatus += (s, e) => { obAudioEnabledChatView = obMeetingUC.obChatView; evtMicMute?.Invoke(obMeetingUC.obChatView, e); };
             obMeetingUC.obChatView.evtStartScreenMeeting += (s, e) => evtStartScreenMeeting?.Invoke(s, e);
             obMeetingUC.obChatView.evtShowScreenShare += (s, e) => { obFullScreenShareMeetingUC = obMeetingUC; evtFullScreen?.Invoke(obMeetingUC, null); };
+            JoinMeetingEvents(obMeetingUC);
+        }
+
+        /// <summary>
+        /// the handlers of the meeting UC (dropped by its NullEvent when it moves to another window)
+        /// </summary>
+        private void JoinMeetingEvents(JiveMeetingUC obMeetingUC)
+        {
+            obMeetingUC.evtPin += (s, e) => UnpinMeeting(obMeetingUC);
+            obMeetingUC.evtClosed += (s, e) => RemoveMeeting(obMeetingUC);
+            obMeetingUC.evtDisplayPopUp += (s, e) => evtDisplayPopup?.Invoke(s, e);
+            obMeetingUC.evtHidePopUp += (s, e) => evtHidePopUp?.Invoke(s, e);
+            obMeetingUC.evtShowSelfScreenWindow += (s, e) => evtShowSelfScreenWindow?.Invoke(obMeetingUC, null);
+        }
+
+        /// <summary>
+        /// the meeting moves into its own window; pinned again it comes back here
+        /// </summary>
+        private void UnpinMeeting(JiveMeetingUC obMeetingUC)
+        {
+            try
+            {
+                UnpinJiveWindow obWindow = new UnpinJiveWindow(obMeetingUC);
+                obWindow.evtPIN += (s, e) =>
+                {
+                    obWindow.BaseGrid.Children.Clear();
+                    obWindow.Close();
+                    obMeetingUC.NullEvent();
+                    JoinMeetingEvents(obMeetingUC);
+                    MeetingsGrid.Children.Add(obMeetingUC);
+                    JiveLibCommonFunction.GetInstance().ChangeImage("unpin.png", obMeetingUC.obChatView.PinImg);
+                    obMeetingUC.obChatView.MeetingCloseImg.Visibility = Visibility.Visible;
+                };
+                obWindow.evtClose += (s, e) => RemoveMeeting(obMeetingUC);
+                obWindow.Show();
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.StackTrace);
+            }
         }
 
         private void RemoveMeeting(JiveMeetingUC obMeetingUC)

@@ -300,6 +300,31 @@ namespace JiveLib
             return lstInlines;
         }
 
+        /// <summary>
+        /// shows the text in the rich text box
+        /// </summary>
+        public void TextFormatingAndEmoticonsDisplay(string strData, RichTextBox obRichTextBox)
+        {
+            try
+            {
+                obRichTextBox.Document = TextFormatingAndEmoticonsDisplayReturnDoc(strData);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.StackTrace);
+            }
+        }
+
+        /// <summary>
+        /// the emoticons offered in the chat: the &amp;#code; characters, with their images of that folder (code.png)
+        /// </summary>
+        public static void MakeUnicodeLibrary(string strEmoticonsPath)
+        {
+            lstEmoticonsData.Clear();
+            for (int intCode = 0x1F600; intCode <= 0x1F62F; intCode++)
+                lstEmoticonsData.Add(new VisualPanelData() { strId = intCode.ToString(), strName = "&#" + intCode + ";", strText = char.ConvertFromUtf32(intCode), strImagePath = strEmoticonsPath + intCode + ".png" });
+        }
+
         public void TextFormatingAndEmoticonsPaste(string strText, RichTextBox obRichTextBox, int intDiff)
         {
             try
@@ -387,6 +412,31 @@ namespace JiveLib
             if (obInstance == null)
                 obInstance = new NewFormatting();
             return obInstance;
+        }
+
+        /// <summary> the answer of ContainsImage </summary>
+        public class ImageCheck
+        {
+            public bool blImage = false;
+        }
+
+        /// <summary>
+        /// whether the document holds an image (an inline or block UI container)
+        /// </summary>
+        public ImageCheck ContainsImage(FlowDocument obDocument, Dispatcher dispatcher)
+        {
+            ImageCheck obCheck = new ImageCheck();
+            dispatcher.Invoke(new Action(() =>
+            {
+                TextPointer obPointer = obDocument.ContentStart;
+                while (obPointer != null && !obCheck.blImage)
+                {
+                    object obElement = obPointer.GetAdjacentElement(LogicalDirection.Forward);
+                    obCheck.blImage = obElement is InlineUIContainer || obElement is BlockUIContainer;
+                    obPointer = obPointer.GetNextContextPosition(LogicalDirection.Forward);
+                }
+            }));
+            return obCheck;
         }
 
         public string GetSendingMsgText(FlowDocument obDocument, Dispatcher dispatcher)

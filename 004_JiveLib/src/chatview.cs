@@ -2793,7 +2793,7 @@ namespace JiveLib
         {
             try
             {
-                if (obJiveLogic.obClsSocketEnable.isScreenRequired)
+                if (obJiveLogic.obClsSocketEnable == null || obJiveLogic.obClsSocketEnable.isScreenRequired)
                 {
                     ScreenShareImg.Visibility = Visibility.Collapsed;
                     StopShareImg.Visibility = Visibility.Visible;

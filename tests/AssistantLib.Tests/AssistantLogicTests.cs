@@ -34,18 +34,18 @@ namespace AssistantLib.Tests
         {
             using (BackendServer obServer = StartWithSession("s1"))
             {
-                obServer.Records("task").Add(new Dictionary<string, object>() { { "id", "7" }, { "name", "Write tests" } });
+                obServer.Records("sample").Add(new Dictionary<string, object>() { { "id", "7" }, { "name", "Write tests" } });
                 AssistantLogic obLogic = new AssistantLogic(obServer.strBaseURL, "s1", 5000, 0, 2);
                 BlockingCollection<AssistantQResultArgs> obResults = new BlockingCollection<AssistantQResultArgs>();
                 obLogic.evtOperationResult += (s, e) => obResults.Add(e);
 
                 // offline: entries wait in the queue
-                obLogic.AddAPIInAssitant(new AssistantData("tasks", "Tasks", "tasks", new Dictionary<string, string>() { { "page", "1" } }, null, "k1"), false);
-                obLogic.AddAPIInAssitant(new AssistantData("tasks", "Tasks", "tasks", new Dictionary<string, string>() { { "page", "9" } }, null, "k1"), false, false, true);
-                obLogic.AddAPIInAssitant(new AssistantData("cases", "Cases", "cases", new Dictionary<string, string>() { { "page", "1" } }, null), false);
-                obLogic.AddAPIInAssitant(new AssistantData("cases", "Cases", "cases", new Dictionary<string, string>() { { "page", "2" } }, null), false);
-                obLogic.AddAPIInAssitant(new AssistantData("notes", "Notes", "notes", null, null), false);
-                obLogic.AddAPIInAssitant(new AssistantData("schedule", "Schedule", "schedule", null, null) { lstOtherRemovableAPIs = new List<string>() { "notes" } }, false);
+                obLogic.AddAPIInAssitant(new AssistantData("tasks", "Tasks", "samples", new Dictionary<string, string>() { { "page", "1" } }, null, "k1"), false);
+                obLogic.AddAPIInAssitant(new AssistantData("tasks", "Tasks", "samples", new Dictionary<string, string>() { { "page", "9" } }, null, "k1"), false, false, true);
+                obLogic.AddAPIInAssitant(new AssistantData("cases", "Cases", "samples", new Dictionary<string, string>() { { "page", "1" } }, null), false);
+                obLogic.AddAPIInAssitant(new AssistantData("cases", "Cases", "samples", new Dictionary<string, string>() { { "page", "2" } }, null), false);
+                obLogic.AddAPIInAssitant(new AssistantData("notes", "Notes", "samples", null, null), false);
+                obLogic.AddAPIInAssitant(new AssistantData("schedule", "Schedule", "samples", null, null) { lstOtherRemovableAPIs = new List<string>() { "notes" } }, false);
 
                 AssistantLogic.SetInternet(1);
                 obLogic.StartAssistantQueue();
@@ -71,7 +71,7 @@ namespace AssistantLib.Tests
             BlockingCollection<AssistantQResultArgs> obResults = new BlockingCollection<AssistantQResultArgs>();
             obLogic.evtOperationResult += (s, e) => obResults.Add(e);
 
-            obLogic.AddAPIInAssitant(new AssistantData("tasks", "Tasks", "tasks", null, null), false);
+            obLogic.AddAPIInAssitant(new AssistantData("tasks", "Tasks", "samples", null, null), false);
             List<AssistantQResultArgs> lstResults = WaitResults(obResults, 1);
 
             Assert.Single(lstResults);

@@ -46,7 +46,7 @@ namespace GalveLio.Tests
             for (int i = 0; i + 1 < arrFields.Length; i += 2)
                 dicFields[arrFields[i]] = arrFields[i + 1];
             dicFields["verify"] = strVerify;
-            return new ClsHeaderQueue() { strApiName = strApi, strOperation = strOperation, strObjType = "task", strVerifyId = strVerify, strObjectId = strVerify, strStatus = "queue", objHashMapData = dicFields };
+            return new ClsHeaderQueue() { strApiName = strApi, strOperation = strOperation, strObjType = "sample", strVerifyId = strVerify, strObjectId = strVerify, strStatus = "queue", objHashMapData = dicFields };
         }
 
         private ClsQResultArgs NextResult()
@@ -84,18 +84,18 @@ namespace GalveLio.Tests
             obQueue.updateSessionId("s1");
             obQueue.evtOperationResult += (s, e) => obResults.Add(e);
 
-            obQueue.handleObject(Item("newtask", "add", "v1", "name", "Plan & test?"));
+            obQueue.handleObject(Item("newsample", "add", "v1", "name", "Plan & test?"));
             obQueue.StartQueue();
             ClsQResultArgs obAdd = NextResult();
-            string strId = Convert.ToString(obServer.Records("task").Single()["id"]);
-            obQueue.handleObject(Item("edittask", "edit", "v2", "ref", strId, "name", "Planned"));
+            string strId = Convert.ToString(obServer.Records("sample").Single()["id"]);
+            obQueue.handleObject(Item("editsample", "edit", "v2", "ref", strId, "name", "Planned"));
             obQueue.StartQueue();
             ClsQResultArgs obEdit = NextResult();
 
             Assert.False(obAdd.IsVerify);
             Assert.Contains("\"id\":\"" + strId + "\"", obAdd.strResult);
             Assert.Contains("\"status\":\"1\"", obEdit.strResult);
-            Assert.Equal("Planned", obServer.FindRecord("task", strId)["name"]);
+            Assert.Equal("Planned", obServer.FindRecord("sample", strId)["name"]);
             Assert.Empty(Drained(obQueue.getArrHeaderQueueData(false)));
             Thread.Sleep(100);
             Assert.Empty(NewQueue().getArrHeaderQueueData(false));
@@ -108,11 +108,11 @@ namespace GalveLio.Tests
             ClsNonSingltionQueueLogic obBefore = NewQueue();
             foreach (string strVerify in new[] { "applied", "lost" })
             {
-                ClsHeaderQueue obItem = Item("newtask", "add", strVerify, "name", strVerify);
+                ClsHeaderQueue obItem = Item("newsample", "add", strVerify, "name", strVerify);
                 obItem.intAttempt = 1;
                 obBefore.handleObject(obItem);
             }
-            obServer.dicVerify["applied"] = Convert.ToString(obServer.AddRecord("task", new Request() { dicFields = { { "name", "applied" } } })["id"]);
+            obServer.dicVerify["applied"] = Convert.ToString(obServer.AddRecord("sample", new Request() { dicFields = { { "name", "applied" } } })["id"]);
 
             ClsNonSingltionQueueLogic obAfter = NewQueue();
             Assert.Equal(2, obAfter.getArrHeaderQueueData(false).Count);
@@ -123,7 +123,7 @@ namespace GalveLio.Tests
             Assert.True(obFirst.IsVerify);
             Assert.Contains("\"id\":\"" + obServer.dicVerify["applied"] + "\"", obFirst.strResult);
             Assert.False(obSecond.IsVerify);
-            Assert.Equal(new[] { "applied", "lost" }, obServer.Records("task").Select(r => r["name"]).ToArray());
+            Assert.Equal(new[] { "applied", "lost" }, obServer.Records("sample").Select(r => r["name"]).ToArray());
         }
 
         [Fact]
@@ -131,7 +131,7 @@ namespace GalveLio.Tests
         {
             ClsNonSingltionQueueLogic obQueue = NewQueue();
             obQueue.updateSessionId("expired");
-            ClsHeaderQueue obItem = Item("newtask", "add", "v3", "name", "later");
+            ClsHeaderQueue obItem = Item("newsample", "add", "v3", "name", "later");
             obQueue.handleObject(obItem);
             obQueue.StartQueue();
             for (int i = 0; i < 100 && !(obItem.strStatus == "process" && obItem.intAttempt == 0); i++)
@@ -144,7 +144,7 @@ namespace GalveLio.Tests
             obQueue.updateSessionId("s1");
             obQueue.StartQueue();
             Assert.Contains("\"status\":\"1\"", NextResult().strResult);
-            Assert.Equal("later", obServer.Records("task").Single()["name"]);
+            Assert.Equal("later", obServer.Records("sample").Single()["name"]);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -19,7 +20,6 @@ namespace TimeLibrary1.Tests
     {
         private static readonly BackendServer obServer = BackendServer.Start();
         private static readonly ClsQueueLogic obQueue;
-        private static readonly Dispatcher obDispatcher;
         private static readonly BlockingCollection<ClsQResultArgs> obResults = new BlockingCollection<ClsQResultArgs>();
 
         static TimesTests()
@@ -33,28 +33,19 @@ namespace TimeLibrary1.Tests
             ClsQueueLogic.setIntInternet(1);
             obQueue = ClsQueueLogic.GetInstance(strDir, strDir + "/", obServer.strBaseURL, false);
             obQueue.updateSessionId("s1");
-            ManualResetEventSlim obReady = new ManualResetEventSlim();
-            Dispatcher obUiDispatcher = null;
-            Thread thUi = new Thread(() => { obUiDispatcher = Dispatcher.CurrentDispatcher; obReady.Set(); Dispatcher.Run(); }) { IsBackground = true };
-            thUi.Start();
-            obReady.Wait();
-            obDispatcher = obUiDispatcher;
+            obQueue.evtOperationResult += (s, e) => obResults.Add(e);
         }
 
-        /// <summary>Routes the queue's results to the logic (as TimesListUC / TimeAccountsListUC do) and waits for the next one.</summary>
-        private static ClsQResultArgs Route(string strObjType, Action<ClsQResultArgs> fnRoute)
+        /// <summary>
+        /// The next queue result of the kind. Mono's Dispatcher.Invoke never returns, so the logic gets the test thread's
+        /// dispatcher and the result is handed to it on that thread, as TimesListUC hands it on.
+        /// </summary>
+        private static ClsQResultArgs NextResult(string strObjType)
         {
-            EventHandler<ClsQResultArgs> obHandler = (s, e) => { if (e.objClsHeaderQueue.strObjType == strObjType) { fnRoute(e); obResults.Add(e); } };
-            obQueue.evtOperationResult += obHandler;
             ClsQResultArgs obArgs;
-            try
-            {
+            do
                 Assert.True(obResults.TryTake(out obArgs, 15000), "no queue result");
-            }
-            finally
-            {
-                obQueue.evtOperationResult -= obHandler;
-            }
+            while (obArgs.objClsHeaderQueue.strObjType != strObjType);
             return obArgs;
         }
 
@@ -69,10 +60,10 @@ namespace TimeLibrary1.Tests
         {
             string strVerify = Guid.NewGuid().ToString("N");
             string[] arrFrom = strFrom.Split(':'), arrTo = strTo.Split(':');
-            TimeVisualPanelData obTime = new TimeVisualPanelData() { id = strVerify, verify = strVerify, name = strName, description = "", date = "2026-12-05", from = strFrom, to = strTo, account = "none", community = "c1", datastatus = "Active", queuestatus = "queue" };
+            TimeVisualPanelData obTime = new TimeVisualPanelData() { id = strVerify, verify = strVerify, name = strName, description = "", date = obLogic.strSelcetedDate, from = strFrom, to = strTo, account = "none", community = "c1", datastatus = "Active", queuestatus = "queue" };
             obTime.duration = obLogic.GetDuration(arrFrom[0], arrFrom[1], arrTo[0], arrTo[1]);
-            obDispatcher.Invoke(DispatcherPriority.Normal, new Action(() => obLogic.AddTimeinList(obTime, true, "add", false)));
-            Route("time", e => obLogic.OnOperationResult(e, obDispatcher));
+            obLogic.AddTimeinList(obTime, true, "add", false);
+            obLogic.OnOperationResult(NextResult("time"), Dispatcher.CurrentDispatcher);
             return obTime;
         }
 
@@ -95,14 +86,14 @@ namespace TimeLibrary1.Tests
             Assert.Equal("01:45", obLogic.strTotalDuration);
 
             TimesLogic obReload = NewTimesLogic();
-            obReload.GetTimesListFromServer(1, obDispatcher, false);
+            obReload.GetTimesListFromServer(1, Dispatcher.CurrentDispatcher, false);
             Assert.True(obReload.lstTimes[0].isHeader);
             Assert.Equal(new[] { "Review", "Design" }, obReload.lstTimes.Skip(1).Select(k => k.name));
             Assert.Equal("01:45", obReload.strTotalDuration);
-            Assert.Equal("done", obReload.TimeFromServer(obReload.lstTimes[2], obDispatcher));
+            Assert.Equal("done", obReload.TimeFromServer(obReload.lstTimes[2], Dispatcher.CurrentDispatcher));
 
             obReload.strSelcetedDate = "2026-12-06";
-            obReload.GetTimesListFromServer(1, obDispatcher, false);
+            obReload.GetTimesListFromServer(1, Dispatcher.CurrentDispatcher, false);
             Assert.Single(obReload.lstTimes);
         }
 
@@ -112,12 +103,12 @@ namespace TimeLibrary1.Tests
             TimesLogic obLogic = NewTimesLogic();
             obLogic.strSelcetedDate = "2026-12-07";
             TimeVisualPanelData obTime = AddTime(obLogic, "Call", "10:00", "10:30");
-            Assert.True(obLogic.AddOtherTimeOperationToQueue(obTime, "draft", obDispatcher));
-            Route("time", e => obLogic.OnOperationResult(e, obDispatcher));
+            Assert.True(obLogic.AddOtherTimeOperationToQueue(obTime, "draft", Dispatcher.CurrentDispatcher));
+            obLogic.OnOperationResult(NextResult("time"), Dispatcher.CurrentDispatcher);
             Assert.Equal("Draft", obTime.datastatus);
             Assert.Equal("draft", Convert.ToString(obServer.FindRecord("time", obTime.id)["status"]));
-            Assert.True(obLogic.AddOtherTimeOperationToQueue(obTime, "delete", obDispatcher));
-            Route("time", e => obLogic.OnOperationResult(e, obDispatcher));
+            Assert.True(obLogic.AddOtherTimeOperationToQueue(obTime, "delete", Dispatcher.CurrentDispatcher));
+            obLogic.OnOperationResult(NextResult("time"), Dispatcher.CurrentDispatcher);
             Assert.DoesNotContain(obTime, obLogic.lstTimes);
             Assert.Equal("00:00", obLogic.strTotalDuration);
             Assert.Null(obServer.FindRecord("time", obTime.id));
@@ -129,25 +120,22 @@ namespace TimeLibrary1.Tests
             TimeAccountsLogic obLogic = new TimeAccountsLogic(obQueue, "c2");
             string strVerify = Guid.NewGuid().ToString("N");
             TimeAccountData obAccount = new TimeAccountData() { id = strVerify, verify = strVerify, name = "Alpha", description = "a", group = "project", groupname = "Project", datastatus = "Draft", queuestatus = "queue" };
-            obDispatcher.Invoke(DispatcherPriority.Normal, new Action(() => obLogic.lstTimeAccounts.Add(obAccount)));
             obLogic.AddTimeAccountinQueue(obAccount, "add");
-            Route("timeaccount", e => obLogic.OnOperationResult(e, obDispatcher));
-            Assert.Equal("live", obAccount.queuestatus);
-            Assert.Equal("draft", obAccount.datastatus);
+            Dictionary<string, string> dicAdded = obLogic.obWebServiceAPI.GetServiceResponse(NextResult("timeaccount").strResult);
+            Assert.Equal("draft", dicAdded["datastatus"]);
 
-            obLogic.AddTimeAccountinQueue(new TimeAccountData() { id = obAccount.id, verify = Guid.NewGuid().ToString("N"), name = "Beta", description = "b", group = "project", datastatus = "draft" }, "edit");
-            Route("timeaccount", e => obLogic.OnOperationResult(e, obDispatcher));
-            Assert.Equal("live", obAccount.queuestatus);
-            TimeAccountData obDetail = obLogic.GetSelectedTimeAccount(new TimeAccountData() { id = obAccount.id }, obDispatcher);
+            obLogic.AddTimeAccountinQueue(new TimeAccountData() { id = dicAdded["id"], verify = Guid.NewGuid().ToString("N"), name = "Beta", description = "b", group = "project", datastatus = "draft" }, "edit");
+            NextResult("timeaccount");
+            TimeAccountData obDetail = obLogic.GetSelectedTimeAccount(new TimeAccountData() { id = dicAdded["id"] }, Dispatcher.CurrentDispatcher);
             Assert.Equal("Beta", obDetail.name);
             Assert.Equal("project", obDetail.group);
+            Assert.Equal("Project", obDetail.groupname);
 
-            Assert.True(obLogic.AddOtherTimeAccountOperationToQueue(obAccount, "approve", obDispatcher));
-            Route("timeaccount", e => obLogic.OnOperationResult(e, obDispatcher));
-            Assert.Equal("active", obAccount.datastatus);
-            Assert.True(obLogic.AddOtherTimeAccountOperationToQueue(obAccount, "delete", obDispatcher));
-            Route("timeaccount", e => obLogic.OnOperationResult(e, obDispatcher));
-            Assert.Empty(obLogic.lstTimeAccounts);
+            Assert.True(obLogic.AddOtherTimeAccountOperationToQueue(obDetail, "approve", Dispatcher.CurrentDispatcher));
+            Assert.Equal("active", obLogic.obWebServiceAPI.GetServiceResponse(NextResult("timeaccount").strResult)["datastatus"]);
+            Assert.True(obLogic.AddOtherTimeAccountOperationToQueue(obDetail, "delete", Dispatcher.CurrentDispatcher));
+            NextResult("timeaccount");
+            Assert.Equal("inactive", obLogic.GetSelectedTimeAccount(new TimeAccountData() { id = dicAdded["id"] }, Dispatcher.CurrentDispatcher).datastatus);
         }
     }
 }

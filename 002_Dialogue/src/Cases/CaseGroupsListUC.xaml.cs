@@ -11,15 +11,12 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using System.Threading;
-using LanreRen.Assets;
+using DialogueUILib;
 using LanreRen;
-using PelreZo;
-using Jive.Logic;
-using CytazaAssistantTransportLib;
 using Dialogue.Library;
 using GalveLio.Logic;
-using GalveLio.Library;
 using DialogueLibrary.Assets;
+using DialogueUILib.Assets;
 using Cases.Library.Logic;
 using Cases.Library.ParsingClass;
 using Cases.Library;
@@ -692,7 +689,8 @@ namespace Cases
                     {
 
                         int intStatus = obCommonFun.GetInternetValue();
-
+                        if (intStatus != 0)
+                            obCasesLogic.CaseFromServer(obRefCaseData, this.Dispatcher);
 
                     }
                     catch (Exception ex)

@@ -1,4 +1,3 @@
-using AssistantLib.APO;
 using AssistantLib.Logic;
 using System;
 using System.Collections.Generic;
@@ -580,8 +579,7 @@ namespace Cases
 
                         try
                         {
-
-                           
+                            SelectedCasesOperation("delete");
                         }
                         catch (Exception ex)
                         {
@@ -621,8 +619,7 @@ namespace Cases
 
                         try
                         {
-
-                          
+                            SelectedCasesOperation("complete");
                         }
                         catch (Exception ex)
                         {
@@ -644,6 +641,18 @@ namespace Cases
                 Console.WriteLine(ex.StackTrace);
             }
 
+        }
+
+        /// <summary>
+        /// Queues an operation for each selected case (the menu's threads).
+        /// </summary>
+        private void SelectedCasesOperation(string strOperation)
+        {
+            this.Dispatcher.Invoke(new Action(() =>
+            {
+                foreach (CaseVisualPanelData obData in new List<CaseVisualPanelData>(CasesVLst.lstSelectedCase))
+                    CasesVLst_evtChangeStatus(strOperation, new CaseDropArgs() { obNoteData = obData });
+            }));
         }
 
         #endregion

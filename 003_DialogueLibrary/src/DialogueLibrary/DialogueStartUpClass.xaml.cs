@@ -2,6 +2,7 @@ using TelleTra.Model;
 using Formatting = JiveLib.Formatting;
 using DiaWebBrowser = JiveLib.DiaWebBrowser;
 using GifFullScreen = JiveLib.GifFullScreen;
+using VideoPlayer = SolreVex.CustomControl.VideoPlayer;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

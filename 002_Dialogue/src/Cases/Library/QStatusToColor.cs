@@ -16,16 +16,16 @@ namespace Cases.Library
 
                     if (bLowPriortyFlag)
                     {
-                        return LanreRen.Assets.StyleLibrary.Instance().scbLightGray;
+                        return DialogueUILib.StyleLibrary.Instance().scbLightGray;
                     }
                     else
                     {
-                        return LanreRen.Assets.StyleLibrary.Instance().scbErrorColor;
+                        return DialogueUILib.StyleLibrary.Instance().scbErrorColor;
                     }
                 }
                 else
                 {
-                    return LanreRen.Assets.StyleLibrary.Instance().scbLightGray;
+                    return DialogueUILib.StyleLibrary.Instance().scbLightGray;
                 }
             }
             catch (Exception exp)
@@ -33,7 +33,7 @@ namespace Cases.Library
                 Console.WriteLine(exp.StackTrace);
             }
 
-            return (LanreRen.Assets.StyleLibrary.Instance().scbLightGray);
+            return (DialogueUILib.StyleLibrary.Instance().scbLightGray);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

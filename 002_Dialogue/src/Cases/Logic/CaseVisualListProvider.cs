@@ -6,7 +6,6 @@ using System.Windows;
 
 using VisualPanel;
 
-using Dialogue.Log;
 using Dialogue.Library;
 
 using Cases.Library;

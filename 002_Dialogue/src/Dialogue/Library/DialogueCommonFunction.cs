@@ -35,7 +35,7 @@ namespace Dialogue.Library
         #region Layout and images
 
         /// <summary>Adds columns (intRowCol 1) or rows (0) to a grid; unit 0 pixel, 1 auto, other star.</summary>
-        public void AddRowCol(double[] dbArrSize, double[] dbArrUnit, int intRowCol, Grid obGrid, int intPercent)
+        public void AddRowCol(double[] dbArrSize, double[] dbArrUnit, int intRowCol, Grid obGrid, int intPercent = 0)
         {
             try
             {

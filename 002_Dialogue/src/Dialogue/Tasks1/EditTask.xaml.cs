@@ -4,8 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using Microsoft.Win32;
 using System.Windows.Input;
-using Dialogue.CustomDialogBox.SchedulePopUp;
-using DialogueLibrary.DataSystem;
 using DialogueVisualPanel;
 using DialogueLibrary.Logic;
 

@@ -6,7 +6,6 @@ using System.Threading;
 
 using DialogueVisualPanel;
 using Dialogue.Library;
-using Dialogue.Library.Object;
 
 
 

@@ -10,8 +10,6 @@ using DialogueLibrary.Logic;
 using DialogueVisualList;
 using DialogueVisualPanel;
 using GalveLio.Logic;
-using Dialogue.Logic;
-using Dialogue.CustomControl.Classroom;
 
 namespace Dialogue.Tasks1
 {

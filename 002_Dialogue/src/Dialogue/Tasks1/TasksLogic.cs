@@ -1,7 +1,7 @@
 using AssistantLib.Data;
 using AssistantLib.Logic;
-using Dialogue.Data;
 using Dialogue.Library;
+using WebServiceAPI = Dialogue.Library.WebServiceAPI;
 using DialogueLibrary.Logic;
 using DialogueVisualPanel;
 using GalveLio.Data;

@@ -98,7 +98,7 @@ namespace DialogueLibrary.ConversationMember
                 NameTxt.FontSize = StyleProp.dbContentFontSize;
                 NameTxt.FontWeight = StyleProp.fwNormal;
                 NameTxt.Foreground = StyleProp.scbTextColor;
-                NameTxt.MaxLength = StyleLibrary.intFiftyMaxLength;
+                NameTxt.MaxLength = StyleLibrary.Instance().intFiftyMaxLength;
 
                 CommunityTb.FontFamily = StyleProp.ffApp;
                 CommunityTb.FontSize = StyleProp.dbContentFontSize;
@@ -167,7 +167,7 @@ namespace DialogueLibrary.ConversationMember
                DescriptionTxt.FontSize = StyleProp.dbContentFontSize;
                DescriptionTxt.FontWeight = StyleProp.fwNormal;
                DescriptionTxt.Foreground = StyleProp.scbTextColor;
-               DescriptionTxt.MaxLength = StyleLibrary.intFiveHFiftyMaxLength;
+               DescriptionTxt.MaxLength = StyleLibrary.Instance().intFiveHFiftyMaxLength;
             }
             catch (Exception ex)
             {

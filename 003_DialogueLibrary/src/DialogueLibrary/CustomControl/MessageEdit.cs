@@ -163,8 +163,9 @@ namespace DialogueLibrary.CustomControl
             Grid.SetRow(obBottom, 6);
             AttachMenuStack = new StackPanel() { Orientation = Orientation.Horizontal };
             AttachImg = NewImage("attach.png", AttachImg_MouseLeftButtonDown);
-            AudioImg = NewImage("addfile.png", (s, e) => evtMultipleFileAttached?.Invoke(this, null));
+            AudioImg = NewImage("addfile.png", (s, e) => ShowMultipleFiles());
             AttachMenuStack.Children.Add(AttachImg);
+            AttachMenuStack.Children.Add(NewImage("image.png", CaptureImg_MouseLeftButtonDown));
             AttachMenuStack.Children.Add(AudioImg);
             AttachGrid = new Grid() { Visibility = Visibility.Collapsed };
             StackPanel obAttach = new StackPanel() { Orientation = Orientation.Horizontal };
@@ -368,6 +369,44 @@ namespace DialogueLibrary.CustomControl
             catch (Exception ex) { Console.WriteLine(ex.StackTrace); }
         }
 
+        /// <summary>Several files (and recordings) at once: each becomes a message of its own, the text goes with the first.</summary>
+        private void ShowMultipleFiles()
+        {
+            try
+            {
+                evtMultipleFileAttached?.Invoke(this, null);
+                MultipleFilesAttachmentUC obFiles = new MultipleFilesAttachmentUC(new List<DialogueLibrary.Message.MultipleFiles.Library.Data.AttachFileData>());
+                Grid.SetRowSpan(obFiles, 7);
+                obFiles.evtBack += (s, e) => BaseGrid.Children.Remove(obFiles);
+                obFiles.evtSelcetedFiles += (s, e) =>
+                {
+                    BaseGrid.Children.Remove(obFiles);
+                    foreach (DialogueLibrary.Message.MultipleFiles.Library.Data.AttachFileData obFile in ((IEnumerable<DialogueLibrary.Message.MultipleFiles.Library.Data.AttachFileData>)s).ToList())
+                    {
+                        AttachFile(obFile.filepath, obFile.name, "File", false);
+                        if (new TextRange(MsgRichTextBox.Document.ContentStart, MsgRichTextBox.Document.ContentEnd).Text.Trim().Length == 0)
+                            MsgRichTextBox.Document = new FlowDocument(new Paragraph(new Run(obFile.name)));
+                        if (Submit(false) != 1) break;
+                    }
+                };
+                BaseGrid.Children.Add(obFiles);
+            }
+            catch (Exception ex) { Console.WriteLine(ex.StackTrace); }
+        }
+
+        /// <summary>Attaches a snapshot of the desktop (the program's window hidden meanwhile).</summary>
+        private void CaptureImg_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            try
+            {
+                string strName = "Capture_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg";
+                new ScreenCapture(DialogueLibCommonStaticData.strPathCaptureFolder).Snapshots(1600, CurrentWindow != null, strName, CurrentWindow);
+                if (System.IO.File.Exists(DialogueLibCommonStaticData.strPathCaptureFolder + strName))
+                    AttachFile(DialogueLibCommonStaticData.strPathCaptureFolder + strName, strName, "File", false);
+            }
+            catch (Exception ex) { Console.WriteLine(ex.StackTrace); }
+        }
+
         public void AttachFile(string strPath, string strName, string strType, bool isDraft)
         {
             strFilePath = strPath;
@@ -378,7 +417,7 @@ namespace DialogueLibrary.CustomControl
             DeleteImg.Visibility = Visibility.Visible;
         }
 
-        public void ResetAttachMent()
+        public void ResetAttachMent(bool blAll = true)
         {
             strFilePath = null;
             strFileName = "";

@@ -398,6 +398,9 @@ namespace DialogueLibrary.CustomControl
                                 else
                                     evtUpdateStatus.Invoke("No files to save.", null);
                                 break;
+                            case "ShareArchive":
+                                Dispatcher.Invoke(new Action(ShowShareArchive));
+                                break;
                             default:
                                 break;
                         }

@@ -152,3 +152,21 @@ namespace DialogueLibrary.CustomControl
         }
     }
 }
+
+namespace DialogueLibrary.CustomControl
+{
+    /// <summary>What an archive page shows while there is no archive yet.</summary>
+    public class ArchiveDefault : UserControl
+    {
+        public ArchiveDefault()
+        {
+            StyleLibrary obSL = StyleLibrary.Instance();
+            Content = new TextBlock()
+            {
+                Text = DialogueLibCommonStaticData.GetText("noarchive", "No archived messages yet."),
+                FontFamily = obSL.ffApp, FontSize = obSL.dbTitleFontSize, Foreground = obSL.scbMetaColor,
+                HorizontalAlignment = HorizontalAlignment.Center, VerticalAlignment = VerticalAlignment.Center
+            };
+        }
+    }
+}

@@ -438,6 +438,14 @@ namespace DialogueLibrary.CustomControl
         {
             try
             {
+                DialogueLibCommonFunction obCommonFun = new DialogueLibCommonFunction();
+                string strResponse = new WebServiceAPI().GetPost(DialogueLibCommonStaticData.dicBaseURLs["newbase"], "sharearchive",
+                    DialogueLibCommonStaticData.obSessionStatus.strSessionStatus, DialogueLibCommonStaticData.intMessageWithoutRefTimeout,
+                    "messages", obCommonFun.ReplaceSpecialCharToAscii(strMessages, DialogueLibCommonStaticData.strArrSpecialChar, DialogueLibCommonStaticData.strArrSpecialCharAscii),
+                    "files", obCommonFun.ReplaceSpecialCharToAscii(strFiles, DialogueLibCommonStaticData.strArrSpecialChar, DialogueLibCommonStaticData.strArrSpecialCharAscii),
+                    "first", strFirstToken, "second", strSecondToken);
+                if (strResponse == string.Empty)
+                    ErrorTxt.Text = DialogueLibCommonStaticData.GetText("sharearchivealert", "The archive could not be shared.");
             }
             catch (Exception ex)
             {

@@ -1307,7 +1307,7 @@ namespace DialogueLibrary.CustomControl
                 NoteNameTxt.FontSize = obSL.dbContentFontSize;
                 NoteNameTxt.FontWeight = obSL.fwNormal;
                 NoteNameTxt.Foreground = obSL.scbTextColor;
-                NoteNameTxt.MaxLength = DialogueUILib.StyleLibrary.intHundredMaxLength;
+                NoteNameTxt.MaxLength = DialogueUILib.StyleLibrary.Instance().intHundredMaxLength;
 
                 SelectPersonBd.Background = obSL.scbAppMainColor;
                 SelectGroupBd.Background = obSL.scbAppMainColor;

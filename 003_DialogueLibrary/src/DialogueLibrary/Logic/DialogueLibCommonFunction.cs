@@ -90,6 +90,12 @@ namespace DialogueLibrary.Logic
             return obBitmap;
         }
 
+        /// <summary>A message text as a document (emoticons as images) for the message list.</summary>
+        public static object TextDocument(string strText)
+        {
+            return JiveLib.Formatting.Instance().TextFormatingAndEmoticonsDisplayReturnDoc(strText);
+        }
+
         public void DisplayLinkInBrowser(string strURL)
         {
             try
@@ -334,5 +340,20 @@ namespace DialogueLibrary.Logic
         }
 
         #endregion
+    }
+}
+
+namespace DialogueLibrary.Logic
+{
+    /// <summary>
+    /// The exception message box of the logic classes (WPF's MessageBox, shown when blDisplayException is set).
+    /// A method of its own, so that WebServiceAPI and MessageLogic, which only report exceptions with it, also load where WPF is absent.
+    /// </summary>
+    public static class DialogueLibMessageBox
+    {
+        public static void Show(string strMessage, string strCaption)
+        {
+            System.Windows.MessageBox.Show(strMessage, strCaption);
+        }
     }
 }

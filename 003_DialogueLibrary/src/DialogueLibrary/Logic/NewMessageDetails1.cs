@@ -111,6 +111,18 @@ namespace DialogueLibrary.Logic
         public object replytooltip { get { return _replytooltip; } set { _replytooltip = value; OnPropertyChanged("replytooltip"); } }
         public object replytextdecoration { get { return _replytextdecoration; } set { _replytextdecoration = value; OnPropertyChanged("replytextdecoration"); } }
 
+        /// <summary>The text as a FlowDocument with emoticons (a FlowDocument; built when the row binds it, not saved).</summary>
+        [NonSerialized] private object _document;
+        public object document
+        {
+            get
+            {
+                if (_document == null && !string.IsNullOrEmpty(tx))
+                    _document = DialogueLibCommonFunction.TextDocument(tx);
+                return _document;
+            }
+        }
+
         public void OnPropertyChanged(string strName)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(strName));

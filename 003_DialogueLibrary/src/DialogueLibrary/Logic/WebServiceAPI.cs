@@ -8,6 +8,7 @@ using System.Threading;
 using System.Web.Script.Serialization;
 using TelleTra.Logic;
 using System.Windows;
+using MessageBox = DialogueLibrary.Logic.DialogueLibMessageBox;
 using System.Windows.Controls;
 
 namespace DialogueLibrary.Logic

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Collections.ObjectModel;
 using Dialogue.Library;
+using WebServiceAPI = Dialogue.Library.WebServiceAPI;
 using System.Threading;
 using TelleTra;
 using Cases.Library.ParsingClass;
@@ -104,7 +105,7 @@ namespace Cases.Library.Logic
                                             }
                                             else
                                             {
-                                                dicResult.Add("id", e.objClsHeaderQueue.objHashMapData["ref"]);
+                                                dicResult["id"] = e.objClsHeaderQueue.objHashMapData[e.objClsHeaderQueue.strOperation == "edit" ? "ref" : "item"];
                                                 if (e.objClsHeaderQueue.strOperation != "edit")
                                                 {
                                                     obCase = objCase;
@@ -639,7 +640,7 @@ namespace Cases.Library.Logic
                                     {
                                         foreach (CaseVisualPanelData objCaseData in lstCases)
                                         {
-                                            if (objCaseData.id == queueItem.objHashMapData["ref"])
+                                            if (objCaseData.id == queueItem.objHashMapData["item"])
                                             {
                                                 dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(() =>
                                                 {
@@ -916,7 +917,7 @@ namespace Cases.Library.Logic
             int intRetVal = -1;
             try
             {
-                int intSLen = strSelectedId.Split(',').Length;
+                int intSLen = (strSelectedId.Length > 0 ? strSelectedId : strGroupIds).Split(',').Length;
 
                 string strResult = obWebServiceAPI.GetPost(CytazaStaticData.strBaseAPIURL, "deletecasemember", CytazaStaticData.obSessionStatus.strSessionStatus,
                     "ref", obCasedata.id,

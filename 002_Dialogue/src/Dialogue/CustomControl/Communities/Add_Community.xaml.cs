@@ -1,7 +1,6 @@
 using DialogueLibrary.Logic;
 using Microsoft.Win32;
 using NotificationClientLib;
-using NotificationClientLib.Logic;
 using System;
 using System.Security.Permissions;
 using System.Windows;
@@ -32,7 +31,7 @@ namespace Dialogue.CustomControl.Communities
         {
             try
             {
-                LanreRen.Assets.StyleLibrary obStyle = LanreRen.Assets.StyleLibrary.Instance();
+                DialogueUILib.StyleLibrary obStyle = DialogueUILib.StyleLibrary.Instance();
                 #region Header Title
                 this.TitleTb.FontFamily = obStyle.ffApp;
                 this.TitleTb.FontSize = obStyle.dbTitleFontSize;

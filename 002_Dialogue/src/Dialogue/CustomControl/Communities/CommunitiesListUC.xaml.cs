@@ -1,5 +1,6 @@
 using Dialogue.Library;
 using DialogueLibrary.Assets;
+using DialogueUILib.Assets;
 using DialogueVisualPanel;
 using GalveLio.Logic;
 using System;
@@ -16,16 +17,11 @@ using TelleTra;
 using PingLib;
 using System.ComponentModel;
 using System.Windows.Threading;
-using JiveSocketLib;
-using Dialogue.Library.Services;
-using Dialogue.Library.Service;
 using Dialogue;
-using LanreRen.Assets;
+using DialogueUILib;
+using VisualPanel;
 using Microsoft.Win32;
-using Diag_RTJ;
-using Jive.Json;
 using AssistantLib;
-using TimeLibrary;
 using AssistantLib.Logic;
 namespace Dialogue.CustomControl.Communities
 {

@@ -4,7 +4,6 @@ namespace Dialogue.CustomControl.Communities
     using global::Dialogue.Library;
     using GalveLio.Logic;
     using GalveLio.Data;
-    using NixelStrip.Library;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
@@ -12,7 +11,7 @@ namespace Dialogue.CustomControl.Communities
     using System.Windows.Controls;
     using System.Windows.Threading;
     using TelleTra;
-    using LanreRen.Assets;
+    using DialogueUILib;
 
     public class CommunitiesLogic
     {
@@ -450,6 +449,7 @@ namespace Dialogue.CustomControl.Communities
                     {
                         this.objClsQueueLogic.removeFromNonFileQueue(obRefCommunity.verify, false);
                         DeleteFromList(dispatcher, obRefCommunity.id);
+                        blResult = true;
                     }
                 }
             }
@@ -476,6 +476,7 @@ namespace Dialogue.CustomControl.Communities
 
                 if (!blFound)
                 {
+                    this.obSelectedCommunityData = null;
                     foreach (CommunityData objCommunity in this.lstCommunities)
                     {
                         if (objCommunity.id == strSelectedId)

@@ -1,6 +1,5 @@
 using Microsoft.Win32;
 using NotificationClientLib;
-using NotificationClientLib.Logic;
 using System;
 using System.Collections.Generic;
 using System.Security.Permissions;
@@ -35,7 +34,7 @@ namespace Dialogue.CustomControl.Communities
         {
             try
             {
-                LanreRen.Assets.StyleLibrary obStyle = LanreRen.Assets.StyleLibrary.Instance();
+                DialogueUILib.StyleLibrary obStyle = DialogueUILib.StyleLibrary.Instance();
 
                 #region Progress Bar
                 this.ProgressBar.Foreground = obStyle.scbAppColor;

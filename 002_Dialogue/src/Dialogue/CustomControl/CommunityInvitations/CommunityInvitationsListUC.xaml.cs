@@ -6,17 +6,13 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
-using Dialogue.CustomControl.Assets;
+using DialogueUILib.Assets;
 using Dialogue.Library;
-using NixelDocsResoursesLib;
-using LanreRen.Assets;
+using DialogueUILib;
+using VisualPanel;
 using System.Threading;
 using DialogueLibrary.Assets;
 using VisualPanel;
-using Dialogue.UserControls;
-using WarningInformation;
-using WorkFormUILib;
-using WorkFormUILib.FormsServices;
 using TelleTra;
 using System.Windows.Threading;
 using GalveLio.Logic;
@@ -24,7 +20,6 @@ using DialogueUILib;
 using System.Windows.Xps;
 using System.Windows.Xps.Packaging;
 using Dialogue.CustomControl.Communities;
-using Dialogue.UserControls.FloatingWindow;
 using GalveLio.Data;
 
 namespace Dialogue.CustomControl.CommunityInvitations

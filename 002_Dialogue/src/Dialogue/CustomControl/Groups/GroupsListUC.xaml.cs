@@ -1,10 +1,8 @@
-using Dialogue.BaseDocumentParameters;
 using Dialogue.CustomControl;
 using Dialogue.CustomControl.Communities;
-using Dialogue.Inbox;
 using Dialogue.Library;
-using Dialogue.Message;
 using DialogueLibrary.Assets;
+using DialogueUILib.Assets;
 using DialogueUILib.Assets;
 using DialogueVisualPanel;
 using GalveLio.Logic;
@@ -18,7 +16,8 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using TelleTra;
-using LanreRen.Assets;
+using DialogueUILib;
+using VisualPanel;
 
 namespace Dialogue.CustomControl.Groups
 {

@@ -4,33 +4,15 @@ using System.Collections.ObjectModel;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using DialogueLibrary.Logic;
-using DialogueLibrary.Logic.LogicMedia;
-using DialogueLibrary.Media;
 using System.Threading;
-using DialogueLibrary.Logic.LogicRoom;
 using Dialogue.Library;
-using LanreRen.Assets;
+using WebServiceAPI = Dialogue.Library.WebServiceAPI;
+using DialogueUILib;
 using TelleTra;
 using System.Windows.Controls.Primitives;
 using System.Windows;
-using DialogueLibrary.Logic.LogicPin;
-using DialogueLibrary.Logic.LogicMember;
-using Dialogue.CustomControl.Drafts;
-using Dialogue.CustomControl.Community;
-using Dialogue.Library.Logic;
 using DialogueLibrary.CustomControl.Message.Logic;
-using TimeLibrary;
-using DialogueLibrary.Logic.LogicPost;
-using DialogueLibrary.Logic.GeneralSettings;
-using Dialogue.Library.Logic.GeneralSettings;
-using Dialogue.Library.Enum;
-using GalveLio.Logic.LogicPattern;
-using Dialogue.Library.Logic.LogicEdge;
 using DialogueUILib;
-using DialogueLibrary.Win;
-using Dialogue.Library.Logic.LogicMedia;
-using PingLib.Logic.Pulse;
-using Dialogue.Library.Logic.LogicAddress;
 
 namespace Dialogue.CustomControl.Invitations1
 {
@@ -127,6 +109,7 @@ namespace Dialogue.CustomControl.Invitations1
             bool blStatus = false;
             try
             {
+                blStatus = DeclineInvitationFromServer(obRefInvitation.id, obRefInvitation.community, dispatcher);
             }
             catch (Exception ere)
             {

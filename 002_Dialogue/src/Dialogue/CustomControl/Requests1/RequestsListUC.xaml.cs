@@ -10,7 +10,7 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using TelleTra;
-using LanreRen.Assets;
+using DialogueUILib;
 
 namespace Dialogue.CustomControl.Requests1
 {
@@ -21,7 +21,7 @@ namespace Dialogue.CustomControl.Requests1
 
         bool isNewNeed = true, isInviteNeed = true, isFilterNeed = true, isCategoryFilterNeed = true, isSearchNeed = true, isChangeCollectionType = true, isDisplayDefaultList = true, isViewDetailsNeed = true;
         Border StatusCBoxBd, SearchBd;
-        public DialogueLibrary.Assets.ImageCombobox StatusFilterImgCmBx = null;
+        public DialogueUILib.Assets.ImageCombobox StatusFilterImgCmBx = null;
         double[] dbArrAddRequestImageGridCol = { 0, 10 };
         double[] dbArrAddRequestImageGridColUnit = { 1, 3 };
         double[] dbArrAddNewRequestGrid = { 10 };
@@ -29,7 +29,7 @@ namespace Dialogue.CustomControl.Requests1
 
         public StackPanel SearchStack = null;
         public Image SearchImg = null;
-        public LanreRen.Assets.PlaceHolderTextBox SearchTxt = null;
+        public VisualPanel.PlaceHolderTextBox SearchTxt = null;
         public event EventHandler evtView;
         public event EventHandler evtDisplayRequestList = null;
         public event EventHandler evtProgress = null;
@@ -167,7 +167,7 @@ namespace Dialogue.CustomControl.Requests1
                 StatusCBoxBd.Height = 32;
                 StatusCBoxBd.Margin = new Thickness(0, 10, 0, 0);
 
-                StatusFilterImgCmBx = new DialogueLibrary.Assets.ImageCombobox();
+                StatusFilterImgCmBx = new DialogueUILib.Assets.ImageCombobox();
                 StatusFilterImgCmBx.evtSelectedItem += StatusFilterImgCmBx_evtSelectedItem; ;
                 StatusFilterImgCmBx.SetDataToCombobox(obRequestsLogic.CreateStatusFilterList());
 
@@ -181,7 +181,7 @@ namespace Dialogue.CustomControl.Requests1
                 SearchStack.Orientation = Orientation.Horizontal;
                 SearchStack.Margin = new Thickness(0, 0, 0, 0);
 
-                SearchTxt = new LanreRen.Assets.PlaceHolderTextBox();
+                SearchTxt = new VisualPanel.PlaceHolderTextBox();
                 SearchTxt.isBoldText = false;SearchTxt.isBlackText = true;
                 SearchTxt.Padding = new Thickness(3, 0, 3, 0);
                 SearchTxt.VerticalContentAlignment = VerticalAlignment.Center;

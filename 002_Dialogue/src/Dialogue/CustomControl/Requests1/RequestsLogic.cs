@@ -1,6 +1,4 @@
-using DialogueNotesPopUp;
 using DialogueVisualPanel;
-using BramevelNotesLogic;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -9,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using TelleTra;
-using LanreRen.Assets;
 
 namespace Dialogue.CustomControl.Requests1
 {
@@ -70,8 +67,8 @@ namespace Dialogue.CustomControl.Requests1
                                     {
                                         obData.queuestatus = "live";
                                         obData.dbRequestItemWidth = dbWidth;
-                                        obData.scbBackground = LanreRen.Assets.StyleLibrary.Instance().scbBGColorWhite;
-                                        obData.scbBorder = LanreRen.Assets.StyleLibrary.Instance().scbBdrColorGray;
+                                        obData.scbBackground = DialogueUILib.StyleLibrary.Instance().scbBGColorWhite;
+                                        obData.scbBorder = DialogueUILib.StyleLibrary.Instance().scbBdrColorGray;
                                         lstRequests.Add(obData);
                                     }
                                 }));
@@ -94,7 +91,7 @@ namespace Dialogue.CustomControl.Requests1
             bool blResult = false;
             try
             {
-                
+                blResult = DeclineRequestFromServer(obRefRequest.id, dispatcher);
             }
             catch (Exception ex)
             {
@@ -121,6 +118,7 @@ namespace Dialogue.CustomControl.Requests1
                 }
                 if (!blLoad)
                 {
+                    obSelectedRequestData = null;
                     foreach (RequestData obRequest in lstRequests)
                     {
                         if (obRequest.id == strSelectedId)

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
 using System.Windows;
+using MessageBox = DialogueLibrary.Logic.DialogueLibMessageBox;
 using System.IO;
 using System.IO.Compression;
 using DialogueLibrary.CustomControl.Message.Logic;

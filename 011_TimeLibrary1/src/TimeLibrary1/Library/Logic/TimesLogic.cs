@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Threading;
 using System.Windows.Threading;
 using AssistantLib.Data;
 using AssistantLib.Logic;
@@ -32,7 +31,7 @@ namespace TimeLibrary1.Library.Logic
         public event EventHandler evtUpdateDuration;
 
         public ObservableCollection<TimeVisualPanelData> lstTimes = null;
-        public List<VisualPanelData> lstTimeAccounts = null;
+        public ObservableCollection<VisualPanelData> lstTimeAccounts = null;
         public TimeVisualPanelData obHeaderData = null;
         public string strTotalDuration = "00:00";
         public int intTotalDuration = 0;
@@ -69,7 +68,7 @@ namespace TimeLibrary1.Library.Logic
             this.lstRemovableApis = lstRemovableApis;
             obWebServiceAPI = new WebServiceAPI();
             lstTimes = new ObservableCollection<TimeVisualPanelData>();
-            lstTimeAccounts = new List<VisualPanelData>();
+            lstTimeAccounts = new ObservableCollection<VisualPanelData>();
             obHeaderData = new TimeVisualPanelData() { id = "header", isHeader = true, queuestatus = "live", datastatus = "active" };
             strSelcetedDate = DateTime.Today.ToString("yyyy-MM-dd");
             strSelectedDisplaydate = DateTime.Today.ToString("dd-MM-yyyy");
@@ -152,7 +151,7 @@ namespace TimeLibrary1.Library.Logic
             try
             {
                 TimesParsingData obTimesParsingData = string.IsNullOrEmpty(strResult) ? null : (TimesParsingData)obWebServiceAPI.GetServiceResponse(strResult, typeof(TimesParsingData));
-                dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(() =>
+                InvokeUI(dispatcher, () =>
                 {
                     lstTimes.Clear();
                     lstTimes.Add(obHeaderData);
@@ -168,7 +167,7 @@ namespace TimeLibrary1.Library.Logic
                             intTotalDuration += GetMinutes(obTime.duration);
                         }
                     }
-                }));
+                });
                 AddQueueTimesAtTopOfList(dispatcher);
                 UpdateTotalDuration(0);
             }
@@ -188,7 +187,7 @@ namespace TimeLibrary1.Library.Logic
                 List<ClsHeaderQueue> lstQueue = objClsQueueLogic == null ? null : objClsQueueLogic.getArrHeaderQueueData(false);
                 if (lstQueue == null)
                     return;
-                dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(() =>
+                InvokeUI(dispatcher, () =>
                 {
                     foreach (ClsHeaderQueue objClsHeaderQueue in lstQueue.Where(k => k.strObjType == "time"))
                     {
@@ -213,7 +212,7 @@ namespace TimeLibrary1.Library.Logic
                             }
                         }
                     }
-                }));
+                });
                 if (lstQueue.Count > 0)
                     objClsQueueLogic.StartQueue();
             }
@@ -248,14 +247,14 @@ namespace TimeLibrary1.Library.Logic
             try
             {
                 TimeAccountsParsingData obParsingData = string.IsNullOrEmpty(strResult) ? null : (TimeAccountsParsingData)obWebServiceAPI.GetServiceResponse(strResult, typeof(TimeAccountsParsingData));
-                dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(() =>
+                InvokeUI(dispatcher, () =>
                 {
                     lstTimeAccounts.Clear();
                     lstTimeAccounts.Add(new VisualPanelData() { strId = "none", strName = "None", strImagePath = TimeCommonStaticData.strImagePath + "type.png" });
                     if (obParsingData != null && obParsingData.status == 1 && obParsingData.list != null)
                         foreach (TimeAccountData obAccount in obParsingData.list)
                             lstTimeAccounts.Add(new VisualPanelData() { strId = obAccount.id, strName = obAccount.name, strImagePath = TimeCommonStaticData.strImagePath + "type.png" });
-                }));
+                });
             }
             catch (Exception ex)
             {
@@ -278,12 +277,12 @@ namespace TimeLibrary1.Library.Logic
                 TimesParsingData obData = string.IsNullOrEmpty(strResult) ? null : (TimesParsingData)obWebServiceAPI.GetServiceResponse(strResult, typeof(TimesParsingData));
                 if (obData == null || obData.status != 1)
                     return "error";
-                dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(() =>
+                InvokeUI(dispatcher, () =>
                 {
                     obRefTime.name = obData.name;
                     obRefTime.description = obData.description;
                     obRefTime.datastatus = obData.datastatus ?? obRefTime.datastatus;
-                }));
+                });
                 return "done";
             }
             catch (Exception ex)
@@ -341,11 +340,11 @@ namespace TimeLibrary1.Library.Logic
         {
             try
             {
-                dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(() =>
+                InvokeUI(dispatcher, () =>
                 {
                     obTimeData.verify = DateTime.Now.ToString("yyyyMMddHHmmssfff");
                     obTimeData.queuestatus = "queue";
-                }));
+                });
                 AddTimeinQueue(obTimeData, strOperation);
                 return true;
             }
@@ -401,7 +400,7 @@ namespace TimeLibrary1.Library.Logic
             {
                 dicResult = string.IsNullOrEmpty(e.strResult) ? null : obWebServiceAPI.GetServiceResponse(e.strResult);
                 bool blDone = dicResult != null && dicResult.ContainsKey("status") && dicResult["status"] == "1";
-                dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(() =>
+                InvokeUI(dispatcher, () =>
                 {
                     TimeVisualPanelData obTime = lstTimes.FirstOrDefault(k => k.verify == e.objClsHeaderQueue.strVerifyId);
                     if (obTime == null)
@@ -420,7 +419,7 @@ namespace TimeLibrary1.Library.Logic
                             intTotalDuration -= GetMinutes(obTime.duration);
                             break;
                     }
-                }));
+                });
                 UpdateTotalDuration(0);
             }
             catch (Exception ex)
@@ -432,7 +431,18 @@ namespace TimeLibrary1.Library.Logic
 
         #endregion
 
-        #region Duration
+        #region Helpers
+
+        /// <summary>
+        /// Runs on the UI thread: directly when already on it, else through the dispatcher.
+        /// </summary>
+        private static void InvokeUI(Dispatcher dispatcher, Action fnAction)
+        {
+            if (dispatcher.CheckAccess())
+                fnAction();
+            else
+                dispatcher.Invoke(DispatcherPriority.Normal, fnAction);
+        }
 
         private int GetMinutes(string strDuration)
         {

@@ -14,6 +14,7 @@ namespace DialogueLibrary.CustomControl.Message.Logic
     using System.Linq;
     using System.Threading;
     using System.Windows;
+    using MessageBox = DialogueLibrary.Logic.DialogueLibMessageBox;
 
     using Microsoft.Win32;
 

@@ -58,7 +58,7 @@ namespace DialogueLibrary.CustomControl.Message.Logic
         public ObservableCollection<DialogueVisualPanelData> lstArchiveCommunities = new ObservableCollection<DialogueVisualPanelData>();
         public ObservableCollection<DialogueVisualPanelData> lstTopics = new ObservableCollection<DialogueVisualPanelData>();
         public ObservableCollection<DialogueVisualPanelData> lstRecieverSenderFilterName = new ObservableCollection<DialogueVisualPanelData>();
-        public ObservableCollection<DialogueVisualPanelData> lstConversationMembers = new ObservableCollection<DialogueVisualPanelData>();
+        public List<DialogueVisualPanelData> lstConversationMembers = new List<DialogueVisualPanelData>();
         public ObservableCollection<DialogueInvitationData> lstInvitations = new ObservableCollection<DialogueInvitationData>();
         public List<DialogueVisualPanelData> lstMemberDt = new List<DialogueVisualPanelData>();
         public List<DialogueVisualPanelData> lstGroupDt = new List<DialogueVisualPanelData>();
@@ -572,8 +572,8 @@ namespace DialogueLibrary.CustomControl.Message.Logic
         }
 
         /// <summary>
-        /// The shown (filtered) messages as text for a note / .txt / .xlsx ("text", and "rows": one string[] per message:
-        /// date, author, to, text, link, file) and their attachments ("files": List&lt;SaveFileData&gt;).
+        /// The shown (filtered) messages as text for a note / .txt / .xlsx ("Text", and "Rows": one string[] per message:
+        /// date, author, to, text, link, file) and their attachments ("Files": List&lt;SaveFileData&gt;).
         /// </summary>
         public Dictionary<string, object> GetFilteredMessageString(bool blText, bool blFiles = false)
         {
@@ -595,9 +595,9 @@ namespace DialogueLibrary.CustomControl.Message.Logic
                         lstFiles.Add(new SaveFileData() { strPath = strPath, strFileName = obMsg.strOrignalFileName });
                 }
             }
-            dicResult["text"] = sbText.ToString();
-            dicResult["rows"] = lstRows;
-            dicResult["files"] = lstFiles;
+            dicResult["Text"] = sbText.ToString();
+            dicResult["Rows"] = lstRows;
+            dicResult["Files"] = lstFiles;
             return dicResult;
         }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Windows;
+using MessageBox = DialogueLibrary.Logic.DialogueLibMessageBox;
 using System.Windows.Threading;
 using DialogueLibrary.Logic;
 using DialogueLibrary.Message.Logic;

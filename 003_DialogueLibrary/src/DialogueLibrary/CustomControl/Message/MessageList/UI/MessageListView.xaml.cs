@@ -1,4 +1,6 @@
 using Formatting = JiveLib.Formatting;
+using CircularProgressBar = JiveLib.CircularProgressBar;
+using BindableRichTextBox = JiveLib.BindableRichTextBox;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -658,7 +660,7 @@ namespace DialogueLibrary.CustomControl.Message.MessageList.UI
                 // check if its incoming message and the application current page is inbox page 
                 // In sent page, reply button need not display.
                 // reply permission for each message has to be checked
-                if (obMsg.io == "in" && messageListViewLogic.obMessageType == TypeOfMessage.Inbox && messageListViewLogic.HasMessageReplyPermission(obMsg))
+                if (obMsg.io == "in" && messageListViewLogic.obMessageType == MessagesType.live && messageListViewLogic.HasMessageReplyPermission(obMsg))
                 {
                     // Binding the content to show the cursor
                     obMsg.replytooltip = DialogueLibCommonStaticData.GetText("replytitle", "");

@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using System.Windows.Controls;
+using Dialogue.Library;
+
+namespace Dialogue.CustomControl.Communities
+{
+    /// <summary>The communities as a list or a table (CommunitiesListUC).</summary>
+    public class CommunitiesGridView : ItemsGridView<CommunityData>
+    {
+        public CommunitiesLogic objCommunitiesLogic;
+
+        public CommunitiesGridView(CommunitiesLogic objCommunitiesLogic)
+        {
+            this.objCommunitiesLogic = objCommunitiesLogic;
+        }
+
+        public ListBox Communitieslstbx { get { return lstbx; } }
+        public DataGrid Communitytbx { get { return tbx; } }
+        public StackPanel CommunityTableStack { get { return TableStack; } }
+        public List<CommunityData> lstSelectedCommunity { get { return lstSelected; } }
+
+        public void UnselectAllCommunities()
+        {
+            UnselectAll();
+        }
+    }
+}

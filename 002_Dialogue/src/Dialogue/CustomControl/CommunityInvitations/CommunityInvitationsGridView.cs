@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+using System.Windows.Controls;
+using Dialogue.Library;
+
+namespace Dialogue.CustomControl.CommunityInvitations
+{
+    /// <summary>The invitations a community sent (CommunityInvitationsListUC), selectable for delete.</summary>
+    public class CommunityInvitationsGridView : ItemsGridView<CommunityInvitationData>
+    {
+        public CommunityInvitationsLogic objCommunityInvitationsLogic;
+
+        public CommunityInvitationsGridView(CommunityInvitationsLogic objCommunityInvitationsLogic)
+        {
+            this.objCommunityInvitationsLogic = objCommunityInvitationsLogic;
+            lstbx.ItemsSource = objCommunityInvitationsLogic.lstCommunityInvitations;
+        }
+
+        public ListBox CommunityInvitationslstbx { get { return lstbx; } }
+        public List<CommunityInvitationData> lstSelectedCommunityInvitation { get { return lstSelected; } }
+
+        public void UnselectAllCommunityInvitations()
+        {
+            UnselectAll();
+        }
+    }
+}

@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using System.Windows.Input;
+using DialogueUILib;
+
+namespace Dialogue.Library
+{
+    /// <summary>
+    /// The list view of the program's lists (cases' groups, communities, groups, invitations, requests): a list of
+    /// rows (name, description, status; optional row buttons) with multiple selection, and an optional table view.
+    /// evtSelection: the selection changed (sender = the item); evtView: double click (sender = the item).
+    /// </summary>
+    public class ItemsGridView<T> : UserControl where T : class
+    {
+        public event EventHandler evtSelection, evtView, evtChangePage, evtProgress, evtUpdateStatus, evtUpdateCount;
+
+        /// <summary>The rows.</summary>
+        protected ListBox lstbx;
+        /// <summary>The table view (hidden until a list shows it).</summary>
+        protected DataGrid tbx;
+        protected StackPanel TableStack;
+        /// <summary>The selected rows, in selection order.</summary>
+        protected List<T> lstSelected = new List<T>();
+
+        private string strSortField = "";
+        private ListSortDirection obSortDirection = ListSortDirection.Ascending;
+
+        public ItemsGridView(params string[] arrButtons)
+        {
+            StyleLibrary obStyle = StyleLibrary.Instance();
+            FrameworkElementFactory obRow = new FrameworkElementFactory(typeof(StackPanel));
+            obRow.SetValue(StackPanel.MarginProperty, new Thickness(4));
+            obRow.SetValue(StackPanel.BackgroundProperty, new Binding("scbBackground"));
+            foreach (string strField in new[] { "name", "description", "datastatus" })
+            {
+                FrameworkElementFactory obText = new FrameworkElementFactory(typeof(TextBlock));
+                obText.SetBinding(TextBlock.TextProperty, new Binding(strField));
+                obText.SetValue(TextBlock.FontFamilyProperty, obStyle.ffApp);
+                obText.SetValue(TextBlock.FontSizeProperty, strField == "name" ? obStyle.dbContentFontSize : obStyle.dbMetaFontSize);
+                obText.SetValue(TextBlock.ForegroundProperty, strField == "name" ? obStyle.scbTextColor : obStyle.scbGrayColor);
+                obRow.AppendChild(obText);
+            }
+            if (arrButtons.Length > 0)
+            {
+                FrameworkElementFactory obButtons = new FrameworkElementFactory(typeof(StackPanel));
+                obButtons.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
+                foreach (string strButton in arrButtons)
+                {
+                    FrameworkElementFactory obButton = new FrameworkElementFactory(typeof(Button));
+                    obButton.SetValue(Button.ContentProperty, strButton);
+                    obButton.SetValue(Button.TagProperty, strButton);
+                    obButton.SetValue(Button.MarginProperty, new Thickness(0, 4, 8, 0));
+                    obButton.SetValue(Button.PaddingProperty, new Thickness(8, 2, 8, 2));
+                    obButton.AddHandler(Button.ClickEvent, new RoutedEventHandler(RowButton_Click));
+                    obButtons.AppendChild(obButton);
+                }
+                obRow.AppendChild(obButtons);
+            }
+            lstbx = new ListBox() { SelectionMode = SelectionMode.Multiple, BorderThickness = new Thickness(0), ItemTemplate = new DataTemplate() { VisualTree = obRow } };
+            ScrollViewer.SetHorizontalScrollBarVisibility(lstbx, ScrollBarVisibility.Disabled);
+            lstbx.SelectionChanged += Lstbx_SelectionChanged;
+            lstbx.MouseDoubleClick += (s, e) => View(lstbx.SelectedItem as T);
+
+            tbx = new DataGrid() { AutoGenerateColumns = false, IsReadOnly = true, CanUserAddRows = false, SelectionMode = DataGridSelectionMode.Single };
+            foreach (string strField in new[] { "name", "description", "datastatus" })
+                tbx.Columns.Add(new DataGridTextColumn() { Header = strField, Binding = new Binding(strField), SortMemberPath = strField });
+            tbx.MouseDoubleClick += (s, e) => View(tbx.SelectedItem as T);
+            TableStack = new StackPanel() { Visibility = Visibility.Hidden };
+            TableStack.Children.Add(tbx);
+
+            Grid obGrid = new Grid();
+            obGrid.Children.Add(lstbx);
+            obGrid.Children.Add(TableStack);
+            Content = obGrid;
+        }
+
+        /// <summary>A row button was pressed (sender: the button; Tag its name, DataContext the item).</summary>
+        protected virtual void OnRowButton(string strButton, T obItem)
+        {
+        }
+
+        private void RowButton_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                FrameworkElement obButton = (FrameworkElement)sender;
+                OnRowButton((string)obButton.Tag, obButton.DataContext as T);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.StackTrace);
+            }
+        }
+
+        private void Lstbx_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            try
+            {
+                foreach (T obItem in e.RemovedItems)
+                    lstSelected.Remove(obItem);
+                foreach (T obItem in e.AddedItems)
+                    lstSelected.Add(obItem);
+                object obChanged = e.AddedItems.Count > 0 ? e.AddedItems[0] : e.RemovedItems.Count > 0 ? e.RemovedItems[0] : null;
+                evtSelection?.Invoke(obChanged, null);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.StackTrace);
+            }
+        }
+
+        private void View(T obItem)
+        {
+            if (obItem != null)
+                evtView?.Invoke(obItem, null);
+        }
+
+        /// <summary>Clears the selection (raises evtSelection).</summary>
+        public void UnselectAll()
+        {
+            lstbx.UnselectAll();
+            lstSelected.Clear();
+        }
+
+        /// <summary>Sorts the rows by a field; the same field again turns the order.</summary>
+        public void SortGrid(string strField)
+        {
+            obSortDirection = strField == strSortField && obSortDirection == ListSortDirection.Ascending ? ListSortDirection.Descending : ListSortDirection.Ascending;
+            strSortField = strField;
+            Sort(lstbx.ItemsSource, strField, obSortDirection);
+        }
+
+        /// <summary>Sorts the table by a field.</summary>
+        public void ResetSort(string strField, ListSortDirection obDirection)
+        {
+            strSortField = strField;
+            obSortDirection = obDirection;
+            Sort(tbx.ItemsSource, strField, obDirection);
+        }
+
+        private static void Sort(System.Collections.IEnumerable obSource, string strField, ListSortDirection obDirection)
+        {
+            if (obSource == null)
+                return;
+            ICollectionView obView = CollectionViewSource.GetDefaultView(obSource);
+            obView.SortDescriptions.Clear();
+            obView.SortDescriptions.Add(new SortDescription(strField, obDirection));
+        }
+
+        protected void RaiseProgress(bool blVisible)
+        {
+            Dispatcher.Invoke(() => evtProgress?.Invoke(blVisible, null));
+        }
+
+        protected void RaiseUpdateStatus(string strMessage)
+        {
+            Dispatcher.Invoke(() => evtUpdateStatus?.Invoke(strMessage, null));
+        }
+
+        protected void RaiseUpdateCount()
+        {
+            Dispatcher.Invoke(() => evtUpdateCount?.Invoke(null, null));
+        }
+    }
+}

@@ -1,0 +1,277 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Threading;
+using Backend;
+using Cases.Library;
+using Cases.Library.Logic;
+using Dialogue.CustomControl.Communities;
+using Dialogue.CustomControl.CommunityInvitations;
+using Dialogue.CustomControl.Groups;
+using Dialogue.CustomControl.Invitations1;
+using Dialogue.CustomControl.Requests1;
+using Dialogue.Tasks1;
+using DialogueLibrary.Logic;
+using DialogueVisualPanel;
+using GalveLio.Data;
+using GalveLio.Logic;
+using TelleTra;
+using TelleTra.Model;
+using Xunit;
+
+namespace Dialogue.Tests
+{
+    /// <summary>
+    /// The lists of 002 (cases, case groups, tasks, communities, groups, community invitations, invitations, join requests)
+    /// through their logic classes against the backend stand-in; queued operations come back through the queue's
+    /// evtOperationResult routed to OnOperationResult as the host does. One class: the static data is shared.
+    /// </summary>
+    public class ListsTests : IDisposable
+    {
+        private readonly BackendServer obServer = BackendServer.Start();
+        private readonly Account obMe;
+        private readonly Dispatcher obDispatcher;
+        private readonly ClsQueueLogic obQueue;
+        private readonly BlockingCollection<ClsQResultArgs> colResults = new BlockingCollection<ClsQResultArgs>();
+        private readonly EventHandler<ClsQResultArgs> fnResult;
+        private readonly string strCommunityId;
+
+        public ListsTests()
+        {
+            obMe = obServer.NewAccount("me@dialogue.test", "Me", "pw", new Request());
+            obServer.dicSessions["s1"] = obMe.strId;
+            CytazaStaticData.strBaseAPIURL = obServer.strBaseURL;
+            CytazaStaticData.obSessionStatus = new SessionStatus() { strSessionStatus = "s1", strMemberAPIId = obMe.strId, strMemberId = obMe.strId };
+            DialogueLibCommonStaticData.dicBaseURLs["newbase"] = obServer.strBaseURL;
+            DialogueLibCommonStaticData.obSessionStatus = CytazaStaticData.obSessionStatus;
+
+            ManualResetEvent obReady = new ManualResetEvent(false);
+            Dispatcher obUIDispatcher = null;
+            Thread tdUI = new Thread(() => { obUIDispatcher = Dispatcher.CurrentDispatcher; obReady.Set(); Dispatcher.Run(); }) { IsBackground = true };
+            tdUI.Start();
+            obReady.WaitOne();
+            obDispatcher = obUIDispatcher;
+
+            string strDir = Path.Combine(Path.GetTempPath(), "DialogueTests") + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(strDir);
+            obQueue = ClsQueueLogic.GetInstance(strDir, strDir, obServer.strBaseURL, true);
+            obQueue.updateBaseUrl(obServer.strBaseURL);
+            obQueue.updateSessionId("s1");
+            fnResult = (s, e) => colResults.Add(e);
+            obQueue.evtOperationResult += fnResult;
+
+            strCommunityId = Record("community", "name", "Team A", "status", "active", "members", obMe.strId, "owner", obMe.strId);
+        }
+
+        public void Dispose()
+        {
+            obQueue.evtOperationResult -= fnResult;
+            obDispatcher.InvokeShutdown();
+            obServer.Dispose();
+        }
+
+        private string Record(string strKind, params string[] arrFields)
+        {
+            Dictionary<string, object> dicRecord = new Dictionary<string, object>() { { "id", obServer.NewId() } };
+            for (int i = 0; i + 1 < arrFields.Length; i += 2)
+                dicRecord[arrFields[i]] = arrFields[i + 1];
+            lock (obServer.objLock)
+                obServer.Records(strKind).Add(dicRecord);
+            return (string)dicRecord["id"];
+        }
+
+        private string Status(string strKind, string strId)
+        {
+            Dictionary<string, object> dicRecord = obServer.FindRecord(strKind, strId);
+            return dicRecord == null ? null : (string)dicRecord["status"];
+        }
+
+        /// <summary>The next queue result, passed on as the host does.</summary>
+        private T NextResult<T>(Func<ClsQResultArgs, T> fnRoute)
+        {
+            ClsQResultArgs obArgs;
+            Assert.True(colResults.TryTake(out obArgs, 15000), "no queue result");
+            return fnRoute(obArgs);
+        }
+
+        [Fact]
+        public void CasesListAddViewAndCompleteThroughTheQueue()
+        {
+            Record("case", "ref", strCommunityId, "name", "Leak", "status", "active", "persons", obMe.strId);
+            Record("case", "ref", "other", "name", "Elsewhere", "status", "active");
+            CasesLogic obLogic = new CasesLogic(obQueue, null, obMe.strId, strCommunityId, null,
+                new List<DialogueVisualPanelData>() { new DialogueVisualPanelData() { strId = obMe.strId, strName = "Me" } }, new List<DialogueVisualPanelData>());
+
+            obLogic.GetCasesListFromServer(1, obDispatcher);
+            Assert.Equal(new[] { "Leak" }, obLogic.lstCases.Select(c => c.name));
+            Assert.Equal("done", obLogic.CaseFromServer(obLogic.lstCases[0], obDispatcher));
+            Assert.Equal(obMe.strId, obLogic.lstMembers.Single().id);
+
+            obDispatcher.Invoke(() => obLogic.AddCaseinList(new CaseVisualPanelData() { id = "v1", verify = "v1", name = "Broken door", description = "", scheduled = "",
+                community = strCommunityId, datastatus = "Active", queuestatus = "queue" }, true, "add", true));
+            NextResult(e => obLogic.OnOperationResult(e, obDispatcher));
+            CaseVisualPanelData obNew = obLogic.lstCases.First(c => c.name == "Broken door");
+            Assert.Equal("live", obNew.queuestatus);
+            Assert.Equal(strCommunityId, obServer.FindRecord("case", obNew.id)["ref"]);
+
+            obLogic.AddOtherCaseOperationToQueue(obNew, "complete", obDispatcher);
+            Dictionary<string, string> dicResult = NextResult(e => obLogic.OnOperationResult(e, obDispatcher));
+            Assert.Equal(obNew.id, dicResult["id"]);
+            Assert.Equal("complete", Status("case", obNew.id));
+            Assert.DoesNotContain(obNew, obLogic.lstCases);
+        }
+
+        [Fact]
+        public void CaseGroupsAddListAndDelete()
+        {
+            string strCase = Record("case", "ref", strCommunityId, "name", "Leak", "status", "active");
+            string strG1 = Record("group", "name", "Plumbers"), strG2 = Record("group", "name", "Owners");
+            Account obOther = obServer.NewAccount("other@dialogue.test", "Other", "pw", new Request());
+            obServer.FindRecord("community", strCommunityId)["members"] = obMe.strId + "," + obOther.strId;
+            CasesLogic obLogic = new CasesLogic(obQueue, null, obMe.strId, strCommunityId, null, new List<DialogueVisualPanelData>(),
+                new List<DialogueVisualPanelData>() { new DialogueVisualPanelData() { strId = strG1 }, new DialogueVisualPanelData() { strId = strG2 } });
+            CaseVisualPanelData obCase = new CaseVisualPanelData() { id = strCase };
+
+            obLogic.NewGroupMembers("", strG1 + "," + strG2, obCase, obDispatcher);
+            Assert.Equal(2, obLogic.lstGroups.Count);
+            Assert.Empty(obLogic.lstEligbleGroups);
+
+            ManualResetEvent obEligible = new ManualResetEvent(false);
+            obLogic.evtEligibleMembersDownloaded += (s, e) => obEligible.Set();
+            obLogic.GetGroupMembers("eligible", strCase, obDispatcher);
+            Assert.True(obEligible.WaitOne(10000));
+            Assert.Equal(new[] { obMe.strId, obOther.strId }, obLogic.lstEligbleMembers.Select(m => m.strId).OrderBy(s => s));
+
+            // every group sent was removed: nothing left undone
+            Assert.Equal(0, obLogic.DeleteCaseMemberFromServer("", strG1 + "," + strG2, obCase, obDispatcher));
+            Assert.Empty(obLogic.lstGroups);
+            Assert.Equal(2, obLogic.lstEligbleGroups.Count);
+        }
+
+        [Fact]
+        public void TasksAddFromTextListApproveAndComplete()
+        {
+            TasksLogic obLogic = new TasksLogic(obQueue, null, obMe.strId, strCommunityId);
+            obDispatcher.Invoke(() => obLogic.AddTaskinList(new DialogueVisualPanelData() { strId = "t1", strVerify = "t1", strName = "Call", strText = "Call the bank\nPay rent",
+                strMethod = "multiple", strEditSchedule = "", strMeta = "", strMessageCounter = "", strCommunityId = strCommunityId, strDataStatus = "Active", strQueueStatus = "queue" }, true, true, true));
+            NextResult(e => obLogic.OnOperationResult(e, obDispatcher));
+            Assert.Equal(new[] { "Call the bank", "Pay rent" }, obLogic.lstTasks.Select(t => t.strName).OrderBy(s => s));
+            Assert.All(obLogic.lstTasks, t => Assert.Equal("live", t.strQueueStatus));
+
+            obLogic.strStatusFilter = "draft";
+            obLogic.GetTasksListFromServer(obServer.strBaseURL, "s1", 1, obDispatcher);
+            Assert.Empty(obLogic.lstTasks);
+            obLogic.strStatusFilter = "live";
+            obLogic.GetTasksListFromServer(obServer.strBaseURL, "s1", 1, obDispatcher);
+            DialogueVisualPanelData obTask = obLogic.lstTasks.Single(t => t.strName == "Pay rent");
+            Assert.Equal("done", obLogic.TaskFromServer(obTask, obDispatcher));
+
+            Assert.True(obLogic.DraftTaskFromServer(obTask, obDispatcher));
+            Assert.Equal("Draft", obTask.strDataStatus);
+            Assert.True(obLogic.CompleteTaskFromServer(obTask, obDispatcher));
+            Assert.Equal("complete", Status("task", obTask.strId));
+            Assert.DoesNotContain(obTask, obLogic.lstTasks);
+        }
+
+        [Fact]
+        public void CommunitiesAddViewApproveAndDeleteQueued()
+        {
+            CommunitiesLogic obLogic = new CommunitiesLogic(obQueue, null);
+            obLogic.GetInMainThreadCommunityCategories();
+            Assert.Equal(new[] { "None", "General", "Work" }, obLogic.lstCategoriesVD.Select(c => c.strName));
+
+            CommunityData obNew = new CommunityData() { id = "c1", verify = "c1", name = "Club", description = "", category = "", datastatus = "Draft", queuestatus = "queue" };
+            obLogic.lstCommunities.Add(obNew);
+            obLogic.AddCommunityinQueue(obNew, true);
+            NextResult(e => obLogic.OnOperationResult(e, obDispatcher));
+            Assert.Equal("live", obNew.queuestatus);
+            Assert.Equal("Club", obServer.FindRecord("community", obNew.id)["name"]);
+
+            CommunityData obDetails = obLogic.GetSelectedCommunity(obNew);
+            Assert.Equal("managecommunity,managegroups", obDetails.settings);
+            Assert.NotEmpty(obDetails.grouptypes);
+            Assert.True(obLogic.ApproveCommunityFromServer(obNew.id, obDispatcher));
+            Assert.Equal("Active", obNew.datastatus);
+            Assert.Equal("active", Status("community", obNew.id));
+
+            // a queued community leaves the queue and the list: that is a success
+            CommunityData obQueued = new CommunityData() { id = "c2", verify = "c2", name = "Later", queuestatus = "queue" };
+            obLogic.lstCommunities.Add(obQueued);
+            Assert.True(obLogic.DeleteCommunityLogic(obQueued, obDispatcher));
+            Assert.DoesNotContain(obQueued, obLogic.lstCommunities);
+            Assert.Contains(obNew, obLogic.lstCommunities);
+        }
+
+        [Fact]
+        public void GroupsListViewCompleteAndDelete()
+        {
+            string strGroup = Record("group", "ref", strCommunityId, "name", "Cooks", "description", "Kitchen", "status", "active");
+            GroupsLogic obLogic = new GroupsLogic(obQueue, null, new CommunityData() { id = strCommunityId, settings = "managegroups" }, null);
+            obLogic.GetGroupsListFromServer(obServer.strBaseURL, "s1", 1, 200, obDispatcher, "none", "", "live");
+            GroupData obGroup = obLogic.lstGroups.Single(g => g.id == strGroup);
+            Assert.NotNull(obLogic.GetSelectedGroup(obGroup, obDispatcher));
+            Assert.Equal("Kitchen", obGroup.description);
+
+            Assert.True(obLogic.CompleteGroupFromServer(strGroup, obDispatcher));
+            Assert.Equal("complete", Status("group", strGroup));
+            Assert.True(obLogic.DeleteGroupLogic(obGroup, obDispatcher));
+            Assert.Null(obServer.FindRecord("group", strGroup));
+            Assert.DoesNotContain(obGroup, obLogic.lstGroups);
+        }
+
+        [Fact]
+        public void CommunityInvitationsInviteListAndDelete()
+        {
+            CommunityInvitationsLogic obLogic = new CommunityInvitationsLogic(new CommunityData() { id = strCommunityId });
+            Assert.True(obLogic.InviteMemberFromServer("friend@dialogue.test"));
+            obLogic.GetCommunityInvitationsListFromServer(obServer.strBaseURL, "s1", 1, 200, obDispatcher);
+            CommunityInvitationData obInvitation = obLogic.lstCommunityInvitations.Single();
+            Assert.Equal("Draft", obInvitation.datastatus);
+
+            Assert.True(obLogic.DeleteCommunityInvitationLogic(obInvitation, obDispatcher));
+            Assert.Empty(obLogic.lstCommunityInvitations);
+            Assert.Empty(obServer.Records("communityinvitation"));
+        }
+
+        [Fact]
+        public void InvitationsAcceptJoinsTheCommunityAndDeclineRemoves()
+        {
+            string strOther = Record("community", "name", "Team B", "status", "active", "members", "");
+            string strAccept = Record("communityinvitation", "ref", strOther, "member", obMe.dicFields["email"], "status", "draft");
+            string strDecline = Record("communityinvitation", "ref", strCommunityId, "member", obMe.dicFields["email"], "status", "draft");
+            InvitationsLogic obLogic = new InvitationsLogic();
+            obLogic.lstInvitations.Add(new DialogueInvitationData() { id = strAccept, community = strOther });
+            obLogic.lstInvitations.Add(new DialogueInvitationData() { id = strDecline, community = strCommunityId });
+
+            Assert.True(obLogic.AcceptInvitationFromServer(strAccept, strOther, obDispatcher));
+            Assert.Equal(obMe.strId, obServer.FindRecord("community", strOther)["members"]);
+            Assert.True(obLogic.DeleteInvitationLogic(obLogic.lstInvitations.Single(), obDispatcher));
+            Assert.Equal("cancelled", Status("communityinvitation", strDecline));
+            Assert.Empty(obLogic.lstInvitations);
+        }
+
+        [Fact]
+        public void RequestsApproveAddsTheMemberAndDeclineKeepsOtherRows()
+        {
+            Account obAsker = obServer.NewAccount("asker@dialogue.test", "Asker", "pw", new Request());
+            string strApprove = Record("request", "ref", strCommunityId, "member", obAsker.strId, "status", "draft");
+            string strDecline = Record("request", "ref", strCommunityId, "member", obAsker.strId, "status", "draft");
+            RequestsLogic obLogic = new RequestsLogic(new CommunityData() { id = strCommunityId });
+            RequestData obApprove = new RequestData() { id = strApprove };
+            obLogic.lstRequests.Add(obApprove);
+
+            Assert.True(obLogic.AcceptRequestFromServer(strApprove, obDispatcher));
+            Assert.Equal("Active", obApprove.datastatus);
+            Assert.Contains(obAsker.strId, (string)obServer.FindRecord("community", strCommunityId)["members"]);
+
+            // declining a request the list does not show leaves the previously selected row there
+            obLogic.obSelectedRequestData = obApprove;
+            Assert.True(obLogic.DeclineRequestFromServer(strDecline, obDispatcher));
+            Assert.Equal(new[] { obApprove }, obLogic.lstRequests);
+            Assert.Equal("cancelled", Status("request", strDecline));
+        }
+    }
+}

@@ -1,0 +1,178 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Threading;
+using Backend;
+using DialogueLibrary.ConversationMembers;
+using DialogueLibrary.CustomControl.Message.Logic;
+using DialogueLibrary.Logic;
+using DialogueVisualPanel;
+using TelleTra.Model;
+using Xunit;
+
+namespace DialogueLibrary.Tests
+{
+    /// <summary>The backend stand-in with two members of one community, the library's paths in a temp folder, a running dispatcher.</summary>
+    public class MessagesFixture : IDisposable
+    {
+        public readonly BackendServer obServer = BackendServer.Start();
+        public readonly string strDir = Path.Combine(Path.GetTempPath(), "DialogueLibraryTests", Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+        public Dispatcher obDispatcher;
+        public const string strMe = "me", strOther = "other";
+
+        public MessagesFixture()
+        {
+            foreach (string strId in new[] { strMe, strOther })
+            {
+                obServer.dicAccounts[strId] = new Account() { strId = strId, dicFields = { { "name", strId + " name" } } };
+                obServer.dicSessions["s-" + strId] = strId;
+            }
+            obServer.Records("community").Add(new Dictionary<string, object>() { { "id", "c1" }, { "name", "Team" }, { "messagesettings", "person,group,everyone" } });
+            ManualResetEvent obReady = new ManualResetEvent(false);
+            new Thread(() => { obDispatcher = Dispatcher.CurrentDispatcher; obReady.Set(); Dispatcher.Run(); }) { IsBackground = true }.Start();
+            obReady.WaitOne();
+        }
+
+        /// <summary>The library signed in as strMe (static state is shared: set it in each test).</summary>
+        public void SignIn()
+        {
+            DialogueLibCommonStaticData.dicBaseURLs["newbase"] = obServer.strBaseURL + "/";
+            DialogueLibCommonStaticData.internet = 1;
+            DialogueLibCommonStaticData.obSessionStatus = new SessionStatus() { strSessionStatus = "s-" + strMe, strMemberId = strMe, strMemberAPIId = strMe, strUserName = "me name" };
+            DialogueLibCommonStaticData.obSettingDetails = new SettingDetails() { intArchive = 1, strAutoDownload = "" };
+            DialogueLibCommonStaticData.strPathUserFolder = strDir + "User" + Path.DirectorySeparatorChar;
+            new DialogueLibCommonFunction().UserFolderCreation(strMe, true);
+        }
+
+        /// <summary>Posts a message as the program's send queue does (MessageSend.sendMessage); returns the reply.</summary>
+        public MessageSendResponse Send(string strSession, string strText, string strPerson, string strVerify)
+        {
+            WebServiceAPI obAPI = new WebServiceAPI();
+            string strReply = obAPI.GetPost(obServer.strBaseURL + "/", "newmessage", strSession, 20000, "name", "", "conversation", "none", "ref", "c1",
+                "text", new DialogueLibCommonFunction().ReplaceSpecialCharToAscii(strText, DialogueLibCommonStaticData.strArrSpecialChar, DialogueLibCommonStaticData.strArrSpecialCharAscii),
+                "url", "", "person", strPerson, "group", "none", "everyone", strPerson == "none" ? "yes" : "no", "author", "", "fe", "", "data", "",
+                "action", "new", "message", "none", "la", "en", "ge", "", "set", "1", "verify", strVerify);
+            return (MessageSendResponse)obAPI.GetServiceResponse(strReply, typeof(MessageSendResponse));
+        }
+
+        public void Dispose()
+        {
+            obDispatcher.InvokeShutdown();
+            obServer.Dispose();
+        }
+    }
+
+    public class MessageLogicTests : IClassFixture<MessagesFixture>
+    {
+        private readonly MessagesFixture obFixture;
+
+        public MessageLogicTests(MessagesFixture obFixture)
+        {
+            this.obFixture = obFixture;
+            obFixture.SignIn();
+        }
+
+        private MessageLogic NewLogic()
+        {
+            return new MessageLogic(obFixture.obDispatcher, "check", null, null, MessagesType.live, "reply,forward,delete", false, false, false, false);
+        }
+
+        [Fact]
+        public void SendThenVerifyThenResendAnswersSent()
+        {
+            string strVerify = "v" + Guid.NewGuid().ToString("N");
+            MessageSendResponse obSent = obFixture.Send("s-" + MessagesFixture.strMe, "Hello & 'you'", MessagesFixture.strOther, strVerify);
+            Assert.Equal(1, obSent.status);
+            Assert.Equal("person", obSent.list.Single().type);
+
+            WebServiceAPI obAPI = new WebServiceAPI();
+            MessageSendResponse obVerify = (MessageSendResponse)obAPI.GetServiceResponse(obAPI.GetPost(obFixture.obServer.strBaseURL + "/", "verify", "s-me", 20000,
+                "type", "message", "action", "add", "ref", "none", "verify", strVerify), typeof(MessageSendResponse));
+            Assert.Equal(1, obVerify.status);
+            Assert.Equal(obSent.id, obVerify.id);
+
+            MessageSendResponse obAgain = obFixture.Send("s-" + MessagesFixture.strMe, "Hello & 'you'", MessagesFixture.strOther, strVerify);
+            Assert.Equal(0, obAgain.status);
+            Assert.Equal("sent", obAgain.messages);
+        }
+
+        [Fact]
+        public void RefreshTakesOnlyMessagesAfterTheLastCode()
+        {
+            MessageSendResponse obFirst = obFixture.Send("s-" + MessagesFixture.strOther, "first", "none", "v" + Guid.NewGuid().ToString("N"));
+            MessageSendResponse obSecond = obFixture.Send("s-" + MessagesFixture.strOther, "second #2", MessagesFixture.strMe, "v" + Guid.NewGuid().ToString("N"));
+            MessageLogic obLogic = NewLogic();
+            obLogic.strLastMessageCode = obFirst.id;
+
+            obLogic.UpdateMessage("all", obFixture.obDispatcher, -1);
+
+            NewMessageDetails1 obMsg = obLogic.lstMsgDetails.Single();
+            Assert.Equal(obSecond.id, obMsg.id);
+            Assert.Equal("second #2", obMsg.tx);
+            Assert.Equal("in", obMsg.io);
+            Assert.Equal(obSecond.id, obLogic.strLastMessageCode);
+            Assert.True(File.Exists(DialogueLibCommonStaticData.strPathMemberIdFolder + "MessageConfig.bin"));
+        }
+
+        [Fact]
+        public void MessageFileReloadsAndOldDaysGoToTheArchive()
+        {
+            MessageLogic obLogic = NewLogic();
+            obLogic.AddHeaderObjectToTop(obLogic.lstMsgDetails);
+            string strToday = DateTime.Now.ToString("dd-MMM-yy HH:mm", System.Globalization.CultureInfo.InvariantCulture);
+            string strOld = DateTime.Now.AddDays(-3).ToString("dd-MMM-yy HH:mm", System.Globalization.CultureInfo.InvariantCulture);
+            obLogic.lstMsgDetails.Add(new NewMessageDetails1() { id = "3", dt = strToday, tx = "today", intMsgStatus = 2 });
+            obLogic.lstMsgDetails.Add(new NewMessageDetails1() { id = "2", dt = strOld, tx = "old", intMsgStatus = 2 });
+            obLogic.lstMsgDetails.Add(new NewMessageDetails1() { id = "1", dt = strOld, tx = "draft", intMsgStatus = 0 });
+            obLogic.WriteMessageFile();
+
+            obLogic.ArchiveMessage(true);
+
+            string strDay = DateTime.Now.AddDays(-3).ToString("yyyyMMdd");
+            Assert.Contains(strDay, File.ReadAllText(DialogueLibCommonStaticData.strPathUserArchiveFolder + "ArchiveFileDetails.txt").Split('|'));
+            List<NewMessageDetails1> lstArchived = obLogic.GetListNewMessageDetails1(new TelleTra.Logic.BinaryFormating(), DialogueLibCommonStaticData.strPathUserArchiveFolder + strDay + ".bin");
+            Assert.Equal(new[] { "old" }, lstArchived.Select(k => k.tx).ToArray());
+            List<NewMessageDetails1> lstDrafts = obLogic.GetListNewMessageDetails1(new TelleTra.Logic.BinaryFormating(), DialogueLibCommonStaticData.strPathMemberIdFolder + "QueueDraft.bin");
+            Assert.Equal(new[] { "draft" }, lstDrafts.Select(k => k.tx).ToArray());
+        }
+
+        [Fact]
+        public void ConversationFilterKeepsOnlyThePartnersMessages()
+        {
+            MessageLogic obLogic = NewLogic();
+            NewMessageDetails1 obFromAnn = new NewMessageDetails1() { id = "1", io = "in", ty = "Personal", au = "ann", an = "Ann", co = "c1", intMsgStatus = 2 };
+            NewMessageDetails1 obToAnn = new NewMessageDetails1() { id = "2", io = "out", ty = "Personal", ps = "ann", pn = "Ann", co = "c1", intMsgStatus = 2 };
+            NewMessageDetails1 obFromBob = new NewMessageDetails1() { id = "3", io = "in", ty = "Personal", au = "bob", an = "Bob", co = "c1", intMsgStatus = 2 };
+            NewMessageDetails1 obGroup = new NewMessageDetails1() { id = "4", io = "in", ty = "Group", au = "bob", gr = "ann", gn = "A group", co = "c1", intMsgStatus = 2 };
+            obLogic.strFilterConId = "ann";
+            obLogic.strFilterConType = "Personal";
+
+            string[] arrShown = new[] { obFromAnn, obToAnn, obFromBob, obGroup }.Select(m => obLogic.VerifyingMessage(m, "c1", true, obFixture.obDispatcher)).ToArray();
+
+            Assert.Equal(new[] { "1", "2", "", "" }, arrShown);
+            Assert.Equal(2, obLogic.intMainMessageCount);
+            Assert.Equal(new[] { "ann" }, obLogic.strLstFilterUsrName.Select(k => k.strId).Distinct().ToArray());
+        }
+
+        [Fact]
+        public void ConversationMemberIsAddedListedAndDeleted()
+        {
+            Dictionary<string, object> dicConversation = new Dictionary<string, object>() { { "id", "cv1" }, { "community", "c1" }, { "name", "Plan" }, { "datastatus", "live" } };
+            obFixture.obServer.Records("conversation").Add(dicConversation);
+            ConversationMembersLogic obLogic = new ConversationMembersLogic(null, new DialogueVisualPanelData() { strId = "cv1", strCommunityId = "c1", strName = "Plan" },
+                null, new List<DialogueVisualPanelData>(), new List<DialogueVisualPanelData>());
+
+            Assert.Equal(1, obLogic.NewConversationMemberFromServer(MessagesFixture.strOther, obFixture.obDispatcher));
+            obLogic.GetConversationMembersListFromServer(DialogueLibCommonStaticData.dicBaseURLs["newbase"], "s-me", 1, 300, obFixture.obDispatcher);
+            ConversationMemberData obMember = obLogic.lstConversationMembers.Single();
+            Assert.Equal("other name", obMember.name);
+            Assert.Equal("Plan", obLogic.obDiaConversationData.name);
+
+            Assert.True(obLogic.DeleteConversationMemberFromServer(obMember.id, obFixture.obDispatcher));
+            Assert.Equal("deleted", obFixture.obServer.FindRecord("conversationmember", obMember.id)["datastatus"]);
+        }
+    }
+}
