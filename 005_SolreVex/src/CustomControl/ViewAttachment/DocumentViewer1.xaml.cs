@@ -155,7 +155,7 @@ namespace SolreVex.CustomControl.ViewAttachment
                 if (ContainerGrid.Children.Count == 1 && ContainerGrid.Children[0] is GifFullScreen)
                 {
                     GifFullScreen obGif = ContainerGrid.Children[0] as GifFullScreen;
-                    //TEMP obGif.ResetGif();
+                    obGif.ResetGif();
                 }
 
                 if (evtCloseViewer != null)
