@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Threading;
 using Backend;
-using GalveLio.Data;
 using GalveLio.Logic;
 using SolreVex.ObneRix.Data;
 using SolreVex.ObneRix.Library.Logic;
@@ -51,17 +50,6 @@ namespace SolreVex.Tests
             this.obFixture = obFixture;
         }
 
-        /// <summary>Drops a local file or folder as FileSelector does: list + queue, then the queue runs.</summary>
-        private void Upload(string strPath)
-        {
-            obLogic.GetFilesAndAddToQueue1(true, strPath);
-            foreach (ClsHeaderQueue obItem in obLogic.lstFolderQueue.Concat(obLogic.lstFileQueue))
-                obLogic.objClsQueueLogic.handleObject(obItem);
-            obLogic.lstFolderQueue.Clear();
-            obLogic.lstFileQueue.Clear();
-            obLogic.objClsQueueLogic.StartQueue();
-        }
-
         private static void WaitFor(Func<bool> fnDone)
         {
             for (int i = 0; i < 300 && !fnDone(); i++)
@@ -69,6 +57,7 @@ namespace SolreVex.Tests
             Assert.True(fnDone(), "timed out");
         }
 
+        /// <summary>The folder's list. Mono's Dispatcher.Invoke never returns: the list thread stays blocked after the list is shown.</summary>
         private List<ClsFileData> List(string strDirId)
         {
             AutoResetEvent obGot = new AutoResetEvent(false);
@@ -80,36 +69,42 @@ namespace SolreVex.Tests
             return obLogic.lstClsFileData.ToList();
         }
 
-        private ClsFileData UploadedFile(string strName, string strText)
+        /// <summary>A new folder as the "New Folder" item is queued (the item is not put in the shown list: that needs Dispatcher.Invoke).</summary>
+        private string NewFolder(string strName, string strParent)
         {
-            string strPath = Path.Combine(obFixture.strDir, strName);
-            File.WriteAllText(strPath, strText);
-            Upload(strPath);
-            WaitFor(() => obFixture.obServer.Records("file").Any(f => Convert.ToString(f["name"]) == strName));
-            return List("root").Single(f => f.name == strName);
+            obLogic.AddNewDirectoryToQueue(new ClsFileData() { name = "New Folder", icontype = "Folder", dir = strParent, isEdit = true, isNew = true }, strName);
+            WaitFor(() => obFixture.obServer.Records("directory").Any(d => Convert.ToString(d["name"]) == strName));
+            return Convert.ToString(obFixture.obServer.Records("directory").Single(d => Convert.ToString(d["name"]) == strName)["id"]);
+        }
+
+        /// <summary>A file the stand-in keeps (its upload path is GalveLio's, tested there).</summary>
+        private ClsFileData StoredFile(string strName, string strText, string strDir = "root")
+        {
+            string strId = obFixture.obServer.NewId(), strStored = Path.Combine(obFixture.obServer.strFilesFolder, strId + "_" + strName);
+            File.WriteAllText(strStored, strText);
+            obFixture.obServer.Records("file").Add(new Dictionary<string, object>() { { "id", strId }, { "name", strName }, { "filename", strName }, { "filesize", strText.Length.ToString() }, { "filetype", "Text" }, { "stored", strStored }, { "ref", strDir }, { "datastatus", "Active" } });
+            return List(strDir).Single(f => f.id == strId);
         }
 
         [Fact]
-        public void DroppedFolderIsUploadedWithItsFile()
+        public void QueuedFolderIsListedWithItsFiles()
         {
-            string strFolder = Path.Combine(obFixture.strDir, "src", "Reports");
-            Directory.CreateDirectory(strFolder);
-            File.WriteAllText(Path.Combine(strFolder, "q1.txt"), "quarter one");
-            Upload(strFolder);
-            WaitFor(() => obFixture.obServer.Records("file").Any(f => Convert.ToString(f["name"]) == "q1.txt"));
+            string strFolder = NewFolder("Reports", "root");
+            StoredFile("q1.txt", "quarter one", strFolder);
 
             ClsFileData obFolder = List("root").Single(f => f.name == "Reports");
             Assert.Equal("Folder", obFolder.icontype);
-            ClsFileData obFile = List(obFolder.id).Single();
+            Assert.Equal("Active", obFolder.directorystatus);
+            ClsFileData obFile = List(strFolder).Single();
             Assert.Equal("q1.txt", obFile.filename);
-            Assert.Equal("Text", obFile.filetype);
+            Assert.Equal("File", obFile.icontype);
             Assert.Equal("live", obFile.queuestatus);
         }
 
         [Fact]
-        public void DownloadWritesTheUploadedBytes()
+        public void DownloadWritesTheFileBytes()
         {
-            ClsFileData obFile = UploadedFile("notes.txt", "downloaded text");
+            ClsFileData obFile = StoredFile("notes.txt", "downloaded text");
             AutoResetEvent obDone = new AutoResetEvent(false);
             EventHandler fnDone = (s, e) => obDone.Set();
             obLogic.evtDownloadedFile += fnDone;
@@ -122,7 +117,7 @@ namespace SolreVex.Tests
         [Fact]
         public void DeleteReportsAFailedServerDelete()
         {
-            ClsFileData obFile = UploadedFile("old.txt", "x");
+            ClsFileData obFile = StoredFile("old.txt", "x");
             List<EventArgs> lstArgs = new List<EventArgs>();
             AutoResetEvent obDone = new AutoResetEvent(false);
             EventHandler fnDone = (s, e) => { lstArgs.Add(e); obDone.Set(); };
@@ -139,29 +134,24 @@ namespace SolreVex.Tests
         }
 
         [Fact]
-        public void CutAndPasteMovesTheFileIntoTheFolder()
+        public void PastedFileMovesIntoTheFolderButAFolderNotIntoItself()
         {
-            ClsFileData obFile = UploadedFile("move.txt", "x");
-            AutoResetEvent obAdded = new AutoResetEvent(false);
-            EventHandler<ClsQResultArgs> fnAdded = (s, e) => { if (e.objClsHeaderQueue.strApiName == "newdirectory") obAdded.Set(); };
-            obLogic.objClsQueueLogic.evtOperationResult += fnAdded;
-            obLogic.AddNewDirectoryUI();
-            WaitFor(() => obLogic.lstClsFileData.Any(f => f.isNew));
-            obLogic.AddNewDirectoryToQueue(obLogic.lstClsFileData.First(f => f.isNew), "Archive");
-            Assert.True(obAdded.WaitOne(15000));
-            obLogic.objClsQueueLogic.evtOperationResult -= fnAdded;
-            ClsFileData obFolder = List("root").Single(f => f.name == "Archive");
-
+            ClsFileData obFile = StoredFile("move.txt", "x");
+            string strFolder = NewFolder("Archive", "root");
+            ClsFileData obFolder = List("root").Single(f => f.id == strFolder);
+            List<EventArgs> lstArgs = new List<EventArgs>();
             AutoResetEvent obMoved = new AutoResetEvent(false);
-            EventArgs obArgs = null;
-            EventHandler fnMoved = (s, e) => { obArgs = e; obMoved.Set(); };
+            EventHandler fnMoved = (s, e) => { lstArgs.Add(e); obMoved.Set(); };
             obLogic.evtMoveFileFolderData += fnMoved;
-            obLogic.MoveFileFolder(obFile, obFolder.id);
+            obLogic.MoveFileFolder(obFile, strFolder);
+            Assert.True(obMoved.WaitOne(15000));
+            obLogic.MoveFileFolder(obFolder, strFolder);
             Assert.True(obMoved.WaitOne(15000));
             obLogic.evtMoveFileFolderData -= fnMoved;
 
-            Assert.NotNull(obArgs);
-            Assert.Contains(List(obFolder.id), f => f.id == obFile.id);
+            Assert.NotNull(lstArgs[0]);
+            Assert.Null(lstArgs[1]);
+            Assert.Contains(List(strFolder), f => f.id == obFile.id);
         }
     }
 }

@@ -259,7 +259,7 @@ namespace Backend
             bool blFolder = !dicRecord.ContainsKey("stored");
             Dictionary<string, object> dicGroup = Text(dicRecord, "group").Length > 0 ? FindRecord("group", Text(dicRecord, "group")) : null;
             Dictionary<string, object> dicReply = new Dictionary<string, object>();
-            foreach (string strKey in new[] { "id", "name", "description", "group", "filename", "filesize", "filetype", "created", "updated", "datastatus", "verify" })
+            foreach (string strKey in new[] { "id", "name", "description", "group", "filename", "filesize", "filetype", "created", "updated", "datastatus" })
                 dicReply[strKey] = Text(dicRecord, strKey);
             dicReply["groupname"] = dicGroup == null ? "" : Text(dicGroup, "name");
             dicReply["dir"] = Parent(dicRecord);

@@ -31,7 +31,7 @@ namespace Dialogue.CustomControl
 
             // intitalize MessengerObject
             obDialogueArchive = new DialogueLibrary.DialogueStartUpClass(TelleTra.CytazaStaticData.obSessionStatus.strMessageUpdateType,
-                                                                        MessagesType.Archive, obDialogueHome, "", null, null, null, null,
+                                                                        MessagesType.localarchive, obDialogueHome, "", null, null, null, null,
                                                                         false, false, true, false, false);
             obDialogueArchive.evtShowProgress += ObDialogueArchive_evtShowProgress;
             obDialogueArchive.evtProfilePic += ObDialogueArchive_evtProfilePic;

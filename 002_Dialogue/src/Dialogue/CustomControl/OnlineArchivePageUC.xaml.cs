@@ -39,7 +39,7 @@ namespace Dialogue.CustomControl
                 lstData.Add(new DialogueVisualPanelData() { strId = "SaveFile", strName = "Save Files", strImagePath = "savefile.png", strType = "none" });
 
                 obDialogueArchive = new DialogueLibrary.DialogueStartUpClass(TelleTra.CytazaStaticData.obSessionStatus.strMessageUpdateType,
-                                                                            MessagesType.OnlineArchive, obDialogueHome, "", null, null, null, null,
+                                                                            MessagesType.onlinearchive, obDialogueHome, "", null, null, null, null,
                                                                             false, false, true, false, false);
                 obDialogueArchive.evtShowProgress += ObDialogueArchive_evtShowProgress;
                 obDialogueArchive.evtUpdateStatus += ObDialogueArchive_evtUpdateStatus;

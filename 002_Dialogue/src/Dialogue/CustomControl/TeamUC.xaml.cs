@@ -5,6 +5,7 @@ using Dialogue.Library;
 using DialogueLibrary.Logic;
 using DialogueUILib;
 using JiveLib;
+using JiveLib.Jive.CommunicationProtocol.DataStructure;
 using NotificationClientLib;
 using NotificationClientLib.NotificationClient.Data;
 using System;
@@ -17,6 +18,9 @@ using System.Windows.Input;
 using TelleTra;
 using LanreRen;
 using LanreRen.Assets;
+using System.Configuration;
+using ToastMessage = JiveLib.Assets.ToastMessage;
+using CytazaToastMessage = JiveLib.Assets.ToastMessage;
 
 namespace Dialogue.CustomControl
 {
@@ -70,7 +74,7 @@ namespace Dialogue.CustomControl
         #endregion
 
         #region Private Veriables
-        private List<Dialogue.CustomControl.DialogueVisualPanel.DialogueVisualPanelData> lstMemberForCallingRequest = null;
+        private List<DialogueVisualPanel.DialogueVisualPanelData> lstMemberForCallingRequest = null;
         private ITeamUC obITeamUC;
         private Window obParentWindows = null;
 
@@ -113,9 +117,9 @@ namespace Dialogue.CustomControl
 
             this.obParentWindows = obParentWindows;
 
-            lstMemberForCallingRequest = new List<Dialogue.CustomControl.DialogueVisualPanel.DialogueVisualPanelData>();
+            lstMemberForCallingRequest = new List<DialogueVisualPanel.DialogueVisualPanelData>();
 
-            obJiveUC = new JiveUC("Dialogue", CytazaStaticData.strBasePath, "http://meeting-server.example/", CytazaStaticData.intTimeOut, "text,file,screen,audio,maudio,saudio,paudio,multimeet,grid,multimember,speaker,close,edit,info,typeaction,control", false, true, false, MeetingCollectionType.Default, 10, this);
+            obJiveUC = new JiveUC("Dialogue", CytazaStaticData.strBasePath, DialogueCommonStaticData.strJiveBaseAPIURL, CytazaStaticData.intTimeOut, "text,file,screen,audio,maudio,saudio,paudio,multimeet,grid,multimember,speaker,close,edit,info,typeaction,control", false, true, false, MeetingCollectionType.Default, 10, this);
             obJiveUC.evtClose += ObJiveUC_evtClose;
             obJiveUC.evtUpdateNotification += ObJiveUC_evtUpdateNotification;
             obJiveUC.evtCompleteMeeting += ObJiveUC_evtCompleteMeeting;
@@ -839,7 +843,7 @@ namespace Dialogue.CustomControl
                 {
                     if (CytazaStaticData.obSettingDetails.isNotificationEnabled == 2)
                     {
-                        CytazaToastMessage.ShowMessage("Dialogue Team", "Team has notification.");
+                        CytazaToastMessage.ShowMessage("Team has notification.", "Dialogue Team");
                     }
                 }
 
@@ -1060,7 +1064,7 @@ namespace Dialogue.CustomControl
                 obDialogueNotificationClientLogic.SendDataInThread(new notifydata() { action = "requestmember", appid = TelleTra.CytazaStaticData.strAppId, appname = TelleTra.CytazaStaticData.strDisplayAppName, memberid = obData.strId, deviceid = obDialogueNotificationClientLogic.obNotificationClientLogic.strDeviceId, senderdeviceid = obDialogueNotificationClientLogic.obNotificationClientLogic.strDeviceId, devicename = obDialogueNotificationClientLogic.obNotificationClientLogic.strDeviceName, sendermemberid = CytazaStaticData.obSessionStatus.strMemberAPIId });
                 Thread obThread = new Thread(sender =>
                 {
-                    Dialogue.CustomControl.DialogueVisualPanel.DialogueVisualPanelData obDialogueVisualPanelData = sender as Dialogue.CustomControl.DialogueVisualPanel.DialogueVisualPanelData;
+                    DialogueVisualPanel.DialogueVisualPanelData obDialogueVisualPanelData = sender as DialogueVisualPanel.DialogueVisualPanelData;
                     int attempt = 0;
 
                     while (attempt < 10 && lstMemberForCallingRequest.Find(k => k.strId == obDialogueVisualPanelData.strId) != null)
@@ -1568,7 +1572,7 @@ namespace Dialogue.CustomControl
 
                 if (isAutoScreenQuality)
                 {
-                    obSetupSpeedTest.StartNewSpeedTest("203.0.113.20", 61, jiveLogic.strPeerSessionId, jiveLogic.obOwnDetails.id, 60000);
+                    obSetupSpeedTest.StartNewSpeedTest(ConfigurationManager.AppSettings["SpeedTestIP"] ?? "203.0.113.20", int.Parse(ConfigurationManager.AppSettings["SpeedTestPort"] ?? "61"), jiveLogic.strPeerSessionId, jiveLogic.obOwnDetails.id, 60000);
                 }
                 else
                 {

@@ -1,14 +1,9 @@
-using DialogueLibrary.Business_Logic;
+using DialogueUILib;
 using DialogueLibrary.Logic;
 using DialogueUILib.CustomControl;
 using DialogueVisualPanel;
 using JiveLib;
-using JiveUI.Logic;
 using Microsoft.Win32;
-using SolreVex.Data;
-using SolreVex.Logic;
-using BramevelNotes.Data;
-using TelmeRel.Data;
 using NotificationClientLib;
 using NotificationClientLib.NotificationClient.Data;
 using PingLib;
@@ -34,23 +29,14 @@ using Cases;
 using TimeLibrary1;
 using GalveLio.Data;
 using GalveLio.Logic;
-using TelmeRelrary.Logic;
 using Dialogue.CustomControl.SystemMonitor.Library.Logic;
 using Dialogue.CustomControl;
 using System.Windows.Media.Animation;
-using Dialogue.CustomControl.SystemMonitor.Library.Data;
-using NotificationClientLib.PushNotification;
-using AutoUpdateLibrary;
 using System.Diagnostics.Eventing.Reader;
 using System.Text.RegularExpressions;
 using AssistantLib.Data;
-using GalveLio.Library;
 using System.Windows.Interop;
-using Dialogue.CustomControl.Tinkit;
-using Capture = NotificationClientLib.Capture;
 using PelreZo;
-using JiveUI;
-using JiveUI.Library;
 using VisualPanel;
 
 namespace Dialogue.Screen
@@ -126,7 +112,7 @@ namespace Dialogue.Screen
                         }
 
                         Application.Current.MainWindow = this;
-                        obWSA = new WebServiceAPI();
+                        obWSA = new Library.WebServiceAPI();
                         DesignHome();
                         UpdateStyle();
 
@@ -166,6 +152,7 @@ namespace Dialogue.Screen
 
                 CreateQueueLibrary();
                 CreateAssistantQueueLibrary();
+                CreateSystemMonitor();
 
 
                 CreateHomePageObject();
@@ -195,6 +182,7 @@ namespace Dialogue.Screen
                 Application.Current.MainWindow.SizeChanged += MainWindow_SizeChanged;
                 Thread daDownload = new Thread(onDownload);
                 daDownload.IsBackground = true;
+                daDownload.Start();
                 DispatcherTimer DisTimer = new DispatcherTimer();
                 DisTimer.Interval = TimeSpan.FromMilliseconds(3000);
                 DisTimer.Tick += DisTimer_Tick;
@@ -721,7 +709,7 @@ namespace Dialogue.Screen
                     {
                         if (obTeamUC.obJiveUC != null)
                         {
-                            if (DialogueLibCommonStaticData.strCurrentPage != "Team")
+                            if (DialogueCommonStaticData.strCurrentPage != "Team")
                             {
                                 int intCurrentCallCount = obTeamUC.obJiveUC.GetMeetingCount();
                                 if (intCurrentCallCount > 0)

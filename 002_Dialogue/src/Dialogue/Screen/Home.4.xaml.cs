@@ -1,4 +1,3 @@
-using AssistantLib.Assistant;
 using AssistantLib.Logic;
 using Dialogue.CustomControl;
 using Dialogue.Library;
@@ -16,11 +15,7 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using TimeLibrary1.TimeAccount;
 using TelleTra;
-using static Dialogue.CustomControl.Communities.CommunitiesTabs;
-using static Dialogue.CustomControl.Members.MembersTabs;
-using static Dialogue.Library.CommonDelegateHandlers;
 using static Dialogue.Library.DialogueCommonStaticData;
-using static Dialogue.Library.DilaogueCommonEvents;
 using Application = System.Windows.Application;
 using Brushes = System.Windows.Media.Brushes;
 
@@ -41,17 +36,9 @@ namespace Dialogue.Screen
                 if (TelleTra.CytazaStaticData.obSessionStatus != null && TelleTra.CytazaStaticData.obSessionStatus.strNewestVersion != null && TelleTra.CytazaStaticData.obSessionStatus.strNewestVersion.Length > 0)
                 {
 
-                    string strWebVersion = TelleTra.CytazaStaticData.obSessionStatus.strNewestVersion.Replace(".", "");
-                    string strAppversion = DialogueCommonStaticData.appVersion.Replace(".", "");
-
-                    int outAppWebVersion = 0;
-                    int outAppVersion = 0;
-                    if (System.Int32.TryParse(strWebVersion, out outAppWebVersion) && Int32.TryParse(strAppversion, out outAppVersion))
+                    if (IsNewerVersion(TelleTra.CytazaStaticData.obSessionStatus.strNewestVersion, DialogueCommonStaticData.appVersion))
                     {
-                        if (outAppWebVersion > outAppVersion)
-                        {
-                            UpdateVersion();
-                        }
+                        UpdateVersion();
                     }
                 }
             }

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using LanreRen.Assets;
+using DialogueUILib;
 using TelleTra;
 using Dialogue.Library;
 
@@ -154,13 +154,13 @@ namespace Dialogue.CustomControl.Assets
                 RenderOptions.SetBitmapScalingMode(SubmitImg, BitmapScalingMode.HighQuality);
                 Grid.SetColumn(SubmitImg, 0); Grid.SetRow(SubmitImg, 1);
                 ChangePinImg = new Image();
-                ChangePinImg.ToolTip=CytazaStaticData.dicAllTexts["changepintitle"];
+                ChangePinImg.ToolTip=CytazaStaticData.GetText("changepintitle", "");
                 ChangePinImg.Cursor = System.Windows.Input.Cursors.Hand;
                 obCF.ChangeImage("changepin.png", ChangePinImg);
                 RenderOptions.SetBitmapScalingMode(ChangePinImg, BitmapScalingMode.HighQuality);
                 Grid.SetColumn(ChangePinImg, 1);
                 SignoutImg = new Image();
-                SignoutImg.ToolTip=CytazaStaticData.dicAllTexts["signoutmenutitle"];
+                SignoutImg.ToolTip=CytazaStaticData.GetText("signoutmenutitle", "");
                 SignoutImg.Cursor = System.Windows.Input.Cursors.Hand;
                 obCF.ChangeImage("signout.png", SignoutImg);
                 RenderOptions.SetBitmapScalingMode(SignoutImg, BitmapScalingMode.HighQuality);
@@ -186,7 +186,7 @@ namespace Dialogue.CustomControl.Assets
 
                 TitleTxt = new TextBlock();
                 TitleTxt.Padding = new Thickness(0);
-                TitleTxt.Text = CytazaStaticData.dicAllTexts["savecredentialstitle"];
+                TitleTxt.Text = CytazaStaticData.GetText("savecredentialstitle", "");
                 Grid.SetColumn(TitleTxt, 1); Grid.SetRow(TitleTxt, 1);
                 ErrorTxt = new TextBlock();
                 ErrorTxt.Padding = new Thickness(0);

@@ -205,7 +205,7 @@ namespace Dialogue.DialogueMeeting.Logic
             {
                 if (!string.IsNullOrEmpty(strMessage))
                 {
-                    NotificationClient.Data.parsing objDataParser = GetServiceResponse(strMessage, typeof(NotificationClient.Data.parsing)) as NotificationClient.Data.parsing;
+                    parsing objDataParser = GetServiceResponse(strMessage, typeof(parsing)) as parsing;
                     if (objDataParser != null)
                     {
                         if (objDataParser.notifydata != null)
