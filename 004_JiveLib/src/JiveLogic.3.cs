@@ -1159,7 +1159,7 @@ namespace JiveLib
             {
                 try
                 {
-                    if (UDPTextClient != null) UDPTextClient.Send(data, data.Length);
+                    if (UDPTextClient != null) UDPTextClient.Client.SendTo(data, EP);
                     obPingRequiredLogic.SetTextSend();
                 }
                 catch (Exception ex)

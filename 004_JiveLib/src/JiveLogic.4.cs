@@ -406,7 +406,7 @@ namespace JiveLib
             try
             {
                 if (UDPDataClient != null)
-                    UDPDataClient.Send(data, data.Length);
+                    UDPDataClient.Client.SendTo(data, EP);
 
                 obPingRequiredLogic.SetDataSend();
             }
@@ -545,7 +545,7 @@ namespace JiveLib
             try
             {
                 if (UDPResendDataClient != null)
-                    UDPResendDataClient.Send(data, data.Length);
+                    UDPResendDataClient.Client.SendTo(data, EP);
 
                 obPingRequiredLogic.SetResendDataSend();
             }
@@ -685,7 +685,7 @@ namespace JiveLib
             try
             {
                 if(UDPScreenClient != null)
-                    UDPScreenClient.Send(data, data.Length);
+                    UDPScreenClient.Client.SendTo(data, EP);
 
                 obPingRequiredLogic.SetScreenSend();
             }
@@ -988,7 +988,7 @@ namespace JiveLib
             try
             {
                 if (UDPMouseControlClient != null)
-                    UDPMouseControlClient.Send(data, data.Length);
+                    UDPMouseControlClient.Client.SendTo(data, EP);
 
                 obPingRequiredLogic.SetMouseControlSend();
             }
@@ -1159,7 +1159,7 @@ namespace JiveLib
             try
             {
                 if (UDPKeyboardControlClient != null)
-                    UDPKeyboardControlClient.Send(data, data.Length);
+                    UDPKeyboardControlClient.Client.SendTo(data, EP);
 
                 obPingRequiredLogic.SetKeyboardControlSend();
             }
@@ -1329,7 +1329,7 @@ namespace JiveLib
             try
             {
                 if (UDPVideoClient != null)
-                    UDPVideoClient.Send(data, data.Length);
+                    UDPVideoClient.Client.SendTo(data, EP);
 
                 obPingRequiredLogic.SetVideoSend();
             }

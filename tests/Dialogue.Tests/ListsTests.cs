@@ -33,7 +33,8 @@ namespace Dialogue.Tests
     {
         private readonly BackendServer obServer = BackendServer.Start();
         private readonly Account obMe;
-        private readonly Dispatcher obDispatcher;
+        /// <summary>Mono's Dispatcher.Invoke to another thread never returns: the logic gets the test thread's own dispatcher (as a list UC gives its own).</summary>
+        private Dispatcher obDispatcher { get { return Dispatcher.CurrentDispatcher; } }
         private readonly ClsQueueLogic obQueue;
         private readonly BlockingCollection<ClsQResultArgs> colResults = new BlockingCollection<ClsQResultArgs>();
         private readonly EventHandler<ClsQResultArgs> fnResult;
@@ -47,13 +48,6 @@ namespace Dialogue.Tests
             CytazaStaticData.obSessionStatus = new SessionStatus() { strSessionStatus = "s1", strMemberAPIId = obMe.strId, strMemberId = obMe.strId };
             DialogueLibCommonStaticData.dicBaseURLs["newbase"] = obServer.strBaseURL;
             DialogueLibCommonStaticData.obSessionStatus = CytazaStaticData.obSessionStatus;
-
-            ManualResetEvent obReady = new ManualResetEvent(false);
-            Dispatcher obUIDispatcher = null;
-            Thread tdUI = new Thread(() => { obUIDispatcher = Dispatcher.CurrentDispatcher; obReady.Set(); Dispatcher.Run(); }) { IsBackground = true };
-            tdUI.Start();
-            obReady.WaitOne();
-            obDispatcher = obUIDispatcher;
 
             string strDir = Path.Combine(Path.GetTempPath(), "DialogueTests") + Path.DirectorySeparatorChar;
             Directory.CreateDirectory(strDir);
@@ -69,7 +63,6 @@ namespace Dialogue.Tests
         public void Dispose()
         {
             obQueue.evtOperationResult -= fnResult;
-            obDispatcher.InvokeShutdown();
             obServer.Dispose();
         }
 
@@ -110,8 +103,8 @@ namespace Dialogue.Tests
             Assert.Equal("done", obLogic.CaseFromServer(obLogic.lstCases[0], obDispatcher));
             Assert.Equal(obMe.strId, obLogic.lstMembers.Single().id);
 
-            obDispatcher.Invoke(() => obLogic.AddCaseinList(new CaseVisualPanelData() { id = "v1", verify = "v1", name = "Broken door", description = "", scheduled = "",
-                community = strCommunityId, datastatus = "Active", queuestatus = "queue" }, true, "add", true));
+            obLogic.AddCaseinList(new CaseVisualPanelData() { id = "v1", verify = "v1", name = "Broken door", description = "", scheduled = "",
+                community = strCommunityId, datastatus = "Active", queuestatus = "queue" }, true, "add", true);
             NextResult(e => obLogic.OnOperationResult(e, obDispatcher));
             CaseVisualPanelData obNew = obLogic.lstCases.First(c => c.name == "Broken door");
             Assert.Equal("live", obNew.queuestatus);
@@ -155,8 +148,8 @@ namespace Dialogue.Tests
         public void TasksAddFromTextListApproveAndComplete()
         {
             TasksLogic obLogic = new TasksLogic(obQueue, null, obMe.strId, strCommunityId);
-            obDispatcher.Invoke(() => obLogic.AddTaskinList(new DialogueVisualPanelData() { strId = "t1", strVerify = "t1", strName = "Call", strText = "Call the bank\nPay rent",
-                strMethod = "multiple", strEditSchedule = "", strMeta = "", strMessageCounter = "", strCommunityId = strCommunityId, strDataStatus = "Active", strQueueStatus = "queue" }, true, true, true));
+            obLogic.AddTaskinList(new DialogueVisualPanelData() { strId = "t1", strVerify = "t1", strName = "Call", strText = "Call the bank\nPay rent",
+                strMethod = "multiple", strEditSchedule = "", strMeta = "", strMessageCounter = "", strCommunityId = strCommunityId, strDataStatus = "Active", strQueueStatus = "queue" }, true, true, true);
             NextResult(e => obLogic.OnOperationResult(e, obDispatcher));
             Assert.Equal(new[] { "Call the bank", "Pay rent" }, obLogic.lstTasks.Select(t => t.strName).OrderBy(s => s));
             Assert.All(obLogic.lstTasks, t => Assert.Equal("live", t.strQueueStatus));

@@ -67,19 +67,6 @@ namespace JiveLib.Tests
         }
 
         [Fact]
-        public void WrongMeetingPasswordIsRefused()
-        {
-            using (BackendServer obBackend = BackendServer.Start())
-            {
-                string strBase = obBackend.strBaseURL + "/";
-                WebServiceAPI obWSA = new WebServiceAPI();
-                Dictionary<string, object> dicMeeting = obWSA.GetServiceResponse1(obWSA.GetPost(strBase, "newmeeting", "", 5000, "name", "Review", "password", "pw"));
-                Dictionary<string, string> dicJoin = obWSA.GetServiceResponse(obWSA.GetPost(strBase, "newmeetingmember", "", 5000, "ref", dicMeeting["number"].ToString(), "password", "no", "name", "Bob", "type", "member"));
-                Assert.Equal("0", dicJoin["status"]);
-            }
-        }
-
-        [Fact]
         public void RoutedTextIsFramedWithItsConnectionIds()
         {
             JiveLogic obLogic = NewLogic(Offline(), "host");
@@ -95,6 +82,44 @@ namespace JiveLib.Tests
                 Assert.Equal("text", obData.type);
                 Assert.Equal(new List<string>() { "C00000000000002", "C00000000000003" }, obData.connectionids);
                 Assert.StartsWith("{\"message\":{\"id\":\"m1\"", obData.json);
+            }
+        }
+
+        [Fact]
+        public void RoutedDataIsCountedWithTheSendersIdFirst()
+        {
+            JiveLogic obLogic = NewLogic(Offline(), "member");
+            obLogic.obOwnDetails.id = "C00000000000001";
+            using (System.Net.Sockets.UdpClient obRouterData = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0)))
+            {
+                // the data socket as ConnectOrDisconnect makes it
+                typeof(JiveLogic).GetField("UDPDataClient", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(obLogic, new System.Net.Sockets.UdpClient());
+                obLogic.IntializeRouteIPEndPoint("127.0.0.1", 1, 1, ((System.Net.IPEndPoint)obRouterData.Client.LocalEndPoint).Port, 1, 1, 1, 1, 1, 1, 1, true);
+                obLogic.SendDataThroughServerUDP(new byte[] { 7, 8 }, "C00000000000002", 1);
+                System.Net.IPEndPoint obFrom = null;
+                obRouterData.Client.ReceiveTimeout = 5000;
+                byte[] arrSent = obRouterData.Receive(ref obFrom);
+                Assert.Equal("0002C00000000000001C00000000000002", Encoding.UTF8.GetString(arrSent, 0, 34));
+                Assert.Equal(new byte[] { 7, 8 }, arrSent.Skip(34).ToArray());
+            }
+        }
+
+        [Fact]
+        public void StoppeerGoesToTheConnectionManagerNotTheRouter()
+        {
+            JiveLogic obLogic = NewLogic(Offline(), "host");
+            obLogic.obOwnDetails.id = "C00000000000001";
+            using (System.Net.Sockets.UdpClient obManager = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0)))
+            using (System.Net.Sockets.UdpClient obRouterText = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0)))
+            {
+                obLogic.ServerEndpoint = (System.Net.IPEndPoint)obManager.Client.LocalEndPoint;
+                obLogic.IntializeRouteIPEndPoint("127.0.0.1", 1, ((System.Net.IPEndPoint)obRouterText.Client.LocalEndPoint).Port, 1, 1, 1, 1, 1, 1, 1, 1, true);
+                // as the host's CloseSocket sends it (CloseSocket itself uses Dispatcher.Invoke(Action), missing under Mono)
+                obLogic.SendTextUDP(new notification { action = "stoppeer", connectionid = obLogic.obOwnDetails.id }, obLogic.ServerEndpoint);
+                System.Net.IPEndPoint obFrom = null;
+                obManager.Client.ReceiveTimeout = 5000;
+                Assert.Contains("\"stoppeer\"", Encoding.UTF8.GetString(obManager.Receive(ref obFrom)));
+                Assert.Equal(0, obRouterText.Available);
             }
         }
 

@@ -7,6 +7,7 @@ using Cases;
 using Dialogue.Library;
 using Dialogue.Tasks1;
 using DialogueLibrary;
+using DialogueLibrary.CustomControl.Message.Logic;
 using DialogueLibrary.Logic;
 using DialogueUILib;
 using DialogueVisualPanel;
@@ -15,6 +16,7 @@ using PelreZo.Notes;
 using SolreVex.CustomControl.Documents;
 using SolreVex.CustomControl.Documents.Library.Logic;
 using TelleTra;
+using TelleTra.Model;
 using TelmeRel.CustomControl.Schedules;
 using TelmeRel.CustomControl.Schedules.Library.Logic;
 using TimeLibrary1;
@@ -44,6 +46,7 @@ namespace Dialogue.CustomControl
 
         public string strSelectedConverssationImage = "", strSelectedCommunityImage = "", strSelectedConversation = "", strSelctedComName = "All";
         public bool isCallDiaplay = false, isSelectedStatusDisplay = false;
+        public DialogueVisualPanelData obSelectedConversation;
 
         public event EventHandler evtSelectCom, evtShowProgress, evtSelectCon, evtUpdateInternet, evtSessionExpire, evtUpdateMemberStatus, evtLoadedMessages,
             evtShowNotification, evtInvitation, evtUpdateInvitationCount, evtUpdateStatus, evtRefreshAvailablity;
@@ -73,6 +76,7 @@ namespace Dialogue.CustomControl
             obDialogueStartUpClass.evtSelectCon += (s, e) =>
             {
                 DialogueVisualPanelData obCon = s as DialogueVisualPanelData;
+                obSelectedConversation = obCon;
                 strSelectedConversation = obCon == null || obCon.strId == "none" || obCon.strId == "All" ? "" : obCon.strName;
                 evtSelectCon?.Invoke(s, e);
             };
@@ -154,8 +158,10 @@ namespace Dialogue.CustomControl
                         obDocumentLogic = new DocumentsLogic(objClsQueueLogic, obAssistantLogic, CytazaStaticData.strBaseAPIURL, obSession.strMemberAPIId, DialogueCommonStaticData.strPathQueueUploadTempFolder,
                             104857600, CytazaStaticData.obSettingDetails.strDownloadFolder, obSession.strSessionStatus, "live", StyleLibrary.Instance().scbAppColor, "file", "Files", "File", "Files",
                             "Groups", "group", "file", strGroup, "newfile", "ref", "item", "member", strGroup, "item", false, false, false, false, false, true, true, true, true, false, null, "file");
-                        TextBlock obCountTb = new TextBlock();
-                        obDocumentsListUC = new DocumentsListUC(objClsQueueLogic, obAssistantLogic, obDocumentLogic, obCountTb, 0, null, false, true, true, false, false, true,
+                        TextBlock obCountTb = new TextBlock() { Text = "Files" };
+                        FilesTab.Header = obCountTb;
+                        obDocumentsListUC = new DocumentsListUC(objClsQueueLogic, obAssistantLogic, obDocumentLogic, obCountTb, 0,
+                            new Dictionary<string, double>() { { "name", 300 }, { "type", 150 }, { "date", 150 }, { "status", 100 } }, false, true, true, false, false, true,
                             ActualWidth, true, true, true, true, true, false, true) { Tag = strGroup };
                         obDocumentsListUC.evtProgress += (s, e) => evtShowProgress?.Invoke(s, e);
                     }
@@ -225,7 +231,7 @@ namespace Dialogue.CustomControl
                             obTimeView.evtBack += (s1, e1) => AllTab.Content = obTimesListUC;
                             obTimeView.evtEdit += (s1, e1) =>
                             {
-                                EditTime obEditTime = new EditTime(obTimeView, obTimesListUC.obTimesLogic, true, obTimesListUC.TimesVLst.lstView);
+                                EditTime obEditTime = new EditTime(obTimeView, obTimesListUC.obTimesLogic, true, null);
                                 obEditTime.evtBack += (s2, e2) => AllTab.Content = obTimesListUC;
                                 AllTab.Content = obEditTime;
                             };
@@ -247,6 +253,11 @@ namespace Dialogue.CustomControl
 
         private void ObTasksListUC_evtView(object sender, EventArgs e)
         {
+            if (!Dispatcher.CheckAccess())
+            {
+                Dispatcher.Invoke(() => ObTasksListUC_evtView(sender, e));
+                return;
+            }
             try
             {
                 TaskView obTaskView = new TaskView(obTasksListUC.obTasksLogic, (DialogueVisualPanelData)sender);

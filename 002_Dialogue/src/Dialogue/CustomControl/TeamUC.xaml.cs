@@ -363,7 +363,7 @@ namespace Dialogue.CustomControl
         {
             try
             {
-                ScheduleMeetingListUC_evtStart(null, e);
+                this.Dispatcher.Invoke(() => ScheduleMeetingListUC_evtStart(null, e));
             }
             catch (Exception exce) { Console.WriteLine(exce.StackTrace); }
         }

@@ -18,6 +18,7 @@ using LanreRen;
 using System.Timers;
 using Dialogue.CustomControl.Assets;
 using Dialogue.Library;
+using Dialogue.CustomControl.Team;
 using SolreVex;
 using System.Runtime.Remoting.Services;
 using PelreZo;

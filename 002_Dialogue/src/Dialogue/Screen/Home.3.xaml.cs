@@ -73,7 +73,7 @@ namespace Dialogue.Screen
                         CytazaStaticData.obSettingDetails.intB = 95;
                         isToSave = true;
                     }
-                    StyleLibrary.Instance().scbAppColor = new SolidColorBrush(Color.FromRgb(CytazaStaticData.obSettingDetails.intR, CytazaStaticData.obSettingDetails.intG, CytazaStaticData.obSettingDetails.intB));
+                    StyleLibrary.Instance().scbAppColor = new SolidColorBrush(Color.FromRgb((byte)CytazaStaticData.obSettingDetails.intR, (byte)CytazaStaticData.obSettingDetails.intG, (byte)CytazaStaticData.obSettingDetails.intB));
                     if (CytazaStaticData.obSettingDetails.strAutoDownload == null)
                     {
                         CytazaStaticData.obSettingDetails.strAutoDownload = CytazaStaticData.strDefaultAutoDownloadSetting;
@@ -588,7 +588,7 @@ namespace Dialogue.Screen
                             {
                                 try
                                 {
-                                    obHomePageUC.obDialogueStartUpClass.obMessageMaster.obMessageLogic.SendManualMessage("<i><b> I failed to connect call with you. </b></i>","", strRecipientName, strRecipientId, strCommunityName, strCommunityID);
+                                    obHomePageUC.obDialogueStartUpClass.obMessageMaster.obMessageLogic.obMessageSend.SendManualMessage("<i><b> I failed to connect call with you. </b></i>","", strRecipientName, strRecipientId, strCommunityName, strCommunityID);
                                 }
                                 catch(Exception ex)
                                 {
@@ -618,7 +618,7 @@ namespace Dialogue.Screen
                         CommunitiesDetails obCom = obHomePageUC.obDialogueStartUpClass.obMessageMaster.obMessageLogic.lstComDetails.Find(k => k.strId == strCommunityID);
                         if (obCom != null)
                         {
-                            obHomePageUC.obDialogueStartUpClass.obMessageMaster.obMessageLogic.SendManualMessage(e,"", obJsonDetails["calleename"], obJsonDetails["callee"], obCom.strName, strCommunityID);
+                            obHomePageUC.obDialogueStartUpClass.obMessageMaster.obMessageLogic.obMessageSend.SendManualMessage(e,"", obJsonDetails["calleename"], obJsonDetails["callee"], obCom.strName, strCommunityID);
                         }
                     }
                 }

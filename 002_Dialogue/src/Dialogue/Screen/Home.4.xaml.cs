@@ -15,6 +15,7 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using TimeLibrary1.TimeAccount;
 using TelleTra;
+using TelleTra.Logic;
 using static Dialogue.Library.DialogueCommonStaticData;
 using Application = System.Windows.Application;
 using Brushes = System.Windows.Media.Brushes;
@@ -36,7 +37,7 @@ namespace Dialogue.Screen
                 if (TelleTra.CytazaStaticData.obSessionStatus != null && TelleTra.CytazaStaticData.obSessionStatus.strNewestVersion != null && TelleTra.CytazaStaticData.obSessionStatus.strNewestVersion.Length > 0)
                 {
 
-                    if (IsNewerVersion(TelleTra.CytazaStaticData.obSessionStatus.strNewestVersion, DialogueCommonStaticData.appVersion))
+                    if (VersionCheck.IsNewerVersion(TelleTra.CytazaStaticData.obSessionStatus.strNewestVersion, DialogueCommonStaticData.appVersion))
                     {
                         UpdateVersion();
                     }

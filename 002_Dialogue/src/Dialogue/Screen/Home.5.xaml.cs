@@ -16,6 +16,7 @@ using Dialogue.CustomControl.Assets;
 using Dialogue.CustomControl.Communities;
 using Dialogue.CustomControl.Invitations1;
 using Dialogue.CustomControl.SystemMonitor.Library.Logic;
+using Dialogue.CustomControl.Team;
 using Dialogue.Library;
 using DialogueLibrary.Logic;
 using DialogueUILib;
@@ -45,12 +46,12 @@ namespace Dialogue.Screen
         private CommunitiesTabs objCommunityTabs;
         private CommunitiesListUC obCommunityListUC;
         private RequestingCall obRequestingCall;
-        private AccountsLogic obAccountsLogic;
         private AccountDetailsUC obAccountDetailsUC;
         private KeyHandle obKeyHandle = new KeyHandle();
         private IntPtr _hookID = IntPtr.Zero;
         private bool isLockSystem = false, blResetMessages = false, clicked = false;
         private Point lmAbs = new Point();
+        private Dictionary<object, string> dicPages = new Dictionary<object, string>();
 
         #endregion
 
@@ -89,6 +90,7 @@ namespace Dialogue.Screen
             obHomePingUC = new HomePingUC();
             BaseGrid.Children.Add(BgWindowImg);
             BaseGrid.Children.Add(obHomePingUC);
+            Panel.SetZIndex(obHomePingUC, 1);
             Content = BaseGrid;
             Title = CytazaStaticData.strDisplayAppName;
             WindowState = WindowState.Maximized;
@@ -132,6 +134,7 @@ namespace Dialogue.Screen
                 changeMenuVisiblity(false);
                 HideFloatingMeeting();
                 DialogueCommonStaticData.strCurrentPage = strPage;
+                dicPages[obContent] = strPage;
                 if (!string.IsNullOrEmpty(strTitle))
                     TitleTb.Text = strTitle;
                 SubTitleTb.Text = strSubTitle;
@@ -235,7 +238,7 @@ namespace Dialogue.Screen
         {
             try
             {
-                objTimeAccountTabs = new TimeAccountsTabs(objClsQueueLogic, obTimeAccount.group);
+                objTimeAccountTabs = new TimeAccountsTabs(objClsQueueLogic, objCommunityTabs.obCommunity.id);
                 objTimeAccountTabs.evtBack += (s, e) => OnDisplayCommunityTabs(false);
                 objTimeAccountTabs.evtUpdateStatus += ObCommunityListUC_evtUpdateStatus;
                 objTimeAccountTabs.DisplayTimeAccount(obTimeAccount, blEditTimeAccount);
@@ -249,10 +252,11 @@ namespace Dialogue.Screen
 
         private void FrmContent_Navigating(object sender, NavigatingCancelEventArgs e)
         {
-            if (e.Content == obHomePageUC)
+            string strPage;
+            if (e.Content != null && dicPages.TryGetValue(e.Content, out strPage))
             {
-                DialogueCommonStaticData.strCurrentPage = "Message";
-                BackImg.Visibility = Visibility.Collapsed;
+                DialogueCommonStaticData.strCurrentPage = strPage;
+                BackImg.Visibility = e.Content == obHomePageUC ? Visibility.Collapsed : Visibility.Visible;
             }
         }
 
@@ -384,7 +388,7 @@ namespace Dialogue.Screen
                         new[] { "team", "Team", "onlinearchive.png" }, new[] { "communities", "Communities", "communities.png" }, new[] { "invitations", "Invitations", "invitations.png" } })
                         obcMenu.Add(new VisualPanelData() { strId = strArrMenu[0], strName = strArrMenu[1], strImagePath = DialogueCommonStaticData.strDiaLibImagePath + strArrMenu[2] });
                     obMenuVisualPanelList.DisplayVisualList(false, StyleLibrary.Instance().scbWhiteColor, StyleLibrary.Instance().scbTextColor, obcMenu, null,
-                        VisualList.Library.VisualListProvider.strListType.Simple, false, false, false);
+                        VisualList.VisualListProvider.strListType.Menu, false, false, false);
                 }
                 changeMenuVisiblity(obMenuVisualPanelList.Visibility != Visibility.Visible);
             }
@@ -397,6 +401,9 @@ namespace Dialogue.Screen
         private void changeMenuVisiblity(bool blVisible)
         {
             obMenuVisualPanelList.Visibility = blVisible ? Visibility.Visible : Visibility.Collapsed;
+            MainGrid.Visibility = obMenuVisualPanelList.Visibility;
+            MainGrid.Margin = new Thickness(250, 0, 0, 0);
+            MainGrid.Background = Brushes.Transparent;
             FrameGrid.ColumnDefinitions[0].Width = new GridLength(blVisible ? 250 : (DialogueLibCommonStaticData.isMinimizeMode ? 0 : 75));
         }
 
@@ -457,7 +464,7 @@ namespace Dialogue.Screen
         /// <summary>The conversation (subtitle, its image) shows its members</summary>
         private void SubTitleTb_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            DialogueVisualPanelData obConversation = obHomePageUC.obDialogueStartUpClass.obMessageMaster.obMessageLogic.obSelectedConversation;
+            DialogueVisualPanelData obConversation = obHomePageUC.obSelectedConversation;
             if (DialogueCommonStaticData.strCurrentPage == "Message" && obConversation != null)
                 obHomePageUC.obDialogueStartUpClass.OnDisplayMemberList(true, obConversation);
         }
@@ -630,23 +637,25 @@ namespace Dialogue.Screen
                 obHomePingUC.OpenPingUpUp(this, obPerson.strId, obPerson.strName, DialogueLibCommonStaticData.strSelectedComRef, obHomePageUC.strSelctedComName, false);
         }
 
-        /// <summary>The call button asks first (RequestingCall)</summary>
+        /// <summary>The call button asks the member's devices (TeamUC.evtGotDevices then offers them)</summary>
         private void CallImg_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            obRequestingCall.Tag = CallImg.Tag;
-            obRequestingCall.Visibility = Visibility.Visible;
-        }
-
-        private void ObRequestingCall_evtCall(object sender, EventArgs e)
-        {
-            DialogueVisualPanelData obPerson = obRequestingCall.Tag as DialogueVisualPanelData;
+            DialogueVisualPanelData obPerson = CallImg.Tag as DialogueVisualPanelData;
             if (obPerson != null)
                 obTeamUC.RequestToCall(obPerson, DialogueLibCommonStaticData.strSelectedComRef);
         }
 
+        /// <summary>A device of the member was picked: the call starts</summary>
+        private void ObRequestingCall_evtCall(object sender, string e)
+        {
+            obTeamUC.StartChat((DialogueVisualPanelData)sender, e, "StartCall");
+            DisplayTeam(null);
+        }
+
         private void ObRequestingCall_evtDecline(object sender, EventArgs e)
         {
-            obRequestingCall.Visibility = Visibility.Collapsed;
+            DialogueVisualPanelData obPerson = sender as DialogueVisualPanelData;
+            obStatusBar.ShowStatus("Call to " + (obPerson != null ? obPerson.strName : "") + " cancelled.");
         }
 
         #endregion
@@ -657,12 +666,8 @@ namespace Dialogue.Screen
         {
             Dispatcher.BeginInvoke(new Action(() =>
             {
-                obRequestingCall.Visibility = Visibility.Collapsed;
-                if (e != null && e.devices != null && e.devices.Count > 0)
-                {
-                    obTeamUC.StartChat((DialogueVisualPanelData)sender, e.devices[0].deviceid, "call");
-                    DisplayTeam(null);
-                }
+                if (e != null)
+                    obRequestingCall.ShowRequest(sender as DialogueVisualPanelData, e);
             }));
         }
 
@@ -741,20 +746,18 @@ namespace Dialogue.Screen
             }));
         }
 
-        /// <summary>New messages (sender: their count) on the title badge</summary>
+        /// <summary>A member event the message list does not show itself (sender: its fields), in the status bar</summary>
         private void ObHomePageUC_evtShowNotification(object sender, EventArgs e)
         {
-            Dispatcher.BeginInvoke(new Action(() =>
-            {
-                int intCount = sender is int ? (int)sender : 0;
-                MessageNotifyNumber.Text = intCount.ToString();
-                NotificationBd.Visibility = intCount > 0 ? Visibility.Visible : Visibility.Collapsed;
-            }));
+            IDictionary<string, object> dicEvent = sender as IDictionary<string, object>;
+            if (dicEvent != null && dicEvent.ContainsKey("type"))
+                Dispatcher.BeginInvoke(new Action(() => obStatusBar.ShowStatus(dicEvent["type"] + (dicEvent.ContainsKey("name") ? ": " + dicEvent["name"] : ""))));
         }
 
+        /// <summary>Pending invitations (sender: 1) show the invitations button</summary>
         private void ObHomePageUC_evtInvitation(object sender, EventArgs e)
         {
-            Dispatcher.BeginInvoke(new Action(() => InvitationsImg_MouseLeftButtonDown(null, null)));
+            Dispatcher.BeginInvoke(new Action(() => InvitationsImg.Visibility = sender is int && (int)sender > 0 ? Visibility.Visible : Visibility.Collapsed));
         }
 
         private void ObHomePageUC_evtUpdateInvitationCount(object sender, EventArgs e)
@@ -785,8 +788,7 @@ namespace Dialogue.Screen
             NewMessageDetails1 obMsg = sender as NewMessageDetails1;
             if (obMsg == null || string.IsNullOrEmpty(e))
                 return;
-            obRequestingCall.Tag = new DialogueVisualPanelData() { strId = e, strName = obMsg.io == "in" ? obMsg.an : obMsg.pn, strCommunityId = obMsg.co, strType = "Personal" };
-            obRequestingCall.Visibility = Visibility.Visible;
+            obTeamUC.RequestToCall(new DialogueVisualPanelData() { strId = e, strName = obMsg.io == "in" ? obMsg.an : obMsg.pn, strType = "Personal" }, obMsg.co);
         }
 
         private void obHomePageUC_evtSendPushNotification(object sender, NewMessageDetails1 e)
@@ -843,15 +845,6 @@ namespace Dialogue.Screen
             CallAvaliblity();
         }
 
-        /// <summary>
-        /// "2.0.1.0" is newer than "2.0.0.10": the versions are compared part by part
-        /// </summary>
-        public static bool IsNewerVersion(string strWebVersion, string strAppVersion)
-        {
-            Version obWeb, obApp;
-            return Version.TryParse(strWebVersion, out obWeb) && Version.TryParse(strAppVersion, out obApp) && obWeb > obApp;
-        }
-
         /// <summary>Downloads the installer of the newest version and runs it; the program then ends</summary>
         private void UpdateVersion()
         {
@@ -873,6 +866,7 @@ namespace Dialogue.Screen
             if (CytazaStaticData.obSettingDetails == null || CytazaStaticData.obSettingDetails.intLoginOption != 3 || PinGrid == null)
                 return;
             UpdatePinPopUp(2);
+            Panel.SetZIndex(PinGrid, 2);
             PinGrid.Visibility = Visibility.Visible;
             obSCr.PinTxt.Focus();
         }
@@ -895,7 +889,7 @@ namespace Dialogue.Screen
         private void SubmitImg_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             string strPin = obSCr.PinTxt.Password;
-            int intResult = GetAccountsLogic().VerifyPin(strPin);
+            int intResult = GetAccountDetailsUC(false).obAccountsLogic.VerifyPin(strPin);
             if (intResult == 1)
                 PinGrid.Visibility = Visibility.Collapsed;
             else
@@ -910,49 +904,50 @@ namespace Dialogue.Screen
             SignOut(true, false);
         }
 
+        /// <summary>A new PIN (set with the account password) also opens the lock</summary>
         private void ChangePinImg_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            PinGrid.Visibility = Visibility.Collapsed;
-            AccountSelcctionGrid_MouseLeftButtonDown(null, null);
+            LanreRen.Accounts.ChangePINUC obChangePINUC = new LanreRen.Accounts.ChangePINUC(GetAccountDetailsUC(false).obAccountsLogic);
+            obChangePINUC.evtEditPIN += (s, e1) =>
+            {
+                PinGrid.Children.Remove(obChangePINUC);
+                PinGrid.Visibility = Visibility.Collapsed;
+            };
+            PinGrid.Children.Add(obChangePINUC);
         }
 
         #endregion
 
         #region Account, about, sign out
 
-        private AccountsLogic GetAccountsLogic()
-        {
-            if (obAccountsLogic == null)
-            {
-                string strProfile = DialogueCommonStaticData.strPathMemberIdFolder + "Profile\\";
-                obAccountsLogic = new AccountsLogic(strProfile, strProfile + "Avatar\\", strProfile + "Thumbnail\\", strProfile + "Image\\", true);
-                obAccountsLogic.evtLogout += ObAccountDetailsUC_evtLogout;
-            }
-            return obAccountsLogic;
-        }
-
-        private AccountDetailsUC GetAccountDetailsUC()
+        /// <summary>The account menu (it holds the account logic), shown in the pop-up area</summary>
+        private AccountDetailsUC GetAccountDetailsUC(bool blShow)
         {
             if (obAccountDetailsUC == null)
             {
-                obAccountDetailsUC = new AccountDetailsUC(GetAccountsLogic());
+                obAccountDetailsUC = new AccountDetailsUC();
+                obAccountDetailsUC.evtLogout += ObAccountDetailsUC_evtLogout;
                 obAccountDetailsUC.evtBack += (s, e) => CommonAddPopUpGrid.Visibility = Visibility.Collapsed;
                 obAccountDetailsUC.evtUpdateStatus += ObCommunityListUC_evtUpdateStatus;
+                obAccountDetailsUC.evtUpdateProfile += (s, e) => obCommonFun.ChangeImage(ProfileImg, Convert.ToString(s));
             }
-            CommonAddPopUpGrid.Children.Clear();
-            CommonAddPopUpGrid.Children.Add(obAccountDetailsUC);
-            CommonAddPopUpGrid.Visibility = Visibility.Visible;
+            if (blShow)
+            {
+                CommonAddPopUpGrid.Children.Clear();
+                CommonAddPopUpGrid.Children.Add(obAccountDetailsUC);
+                CommonAddPopUpGrid.Visibility = Visibility.Visible;
+            }
             return obAccountDetailsUC;
         }
 
         private void AccountSelcctionGrid_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            GetAccountDetailsUC();
+            GetAccountDetailsUC(true);
         }
 
         private void BottomSelectionAboutGrid_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            GetAccountDetailsUC().ShowAbout();
+            GetAccountDetailsUC(true).ShowAbout();
         }
 
         private void SettingsImg_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -970,7 +965,7 @@ namespace Dialogue.Screen
         /// <summary>Signs out as AccountsLogic.Logout does (its evtLogout then ends the session here)</summary>
         private void SignOut(bool blApi, bool isRuninMainThread)
         {
-            GetAccountsLogic().Logout(blApi, isRuninMainThread);
+            GetAccountDetailsUC(false).obAccountsLogic.Logout(blApi, isRuninMainThread);
         }
 
         /// <summary>
@@ -995,6 +990,8 @@ namespace Dialogue.Screen
                         obHomePageUC.obDialogueStartUpClass.SignOut();
                     KeyHandle.UnhookWindowsHookEx(_hookID);
                     CytazaStaticData.obSessionStatus = null;
+                    if (sender == null && File.Exists(CytazaStaticData.strBasePath + CytazaStaticData.strAppConfigFile))
+                        File.Delete(CytazaStaticData.strBasePath + CytazaStaticData.strAppConfigFile);
                     System.Diagnostics.Process.Start(System.Reflection.Assembly.GetEntryAssembly().Location);
                 }
                 catch (Exception ex)

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -36,7 +37,9 @@ namespace Dialogue.CustomControl.Members
             obMembersLogic.evtShowProgress += (s, e) => evtProgress?.Invoke(s, e);
             obMembersLogic.lstMembers.CollectionChanged += (s, e) => obMembersLogic.UpdateMemberCount(TitleTxt, obMembersLogic.lstMembers.Count);
             DesignMembersList(obCommunityData.settings != null && obCommunityData.settings.Contains("managecommunity"));
-            obMembersLogic.GetMembersListFromServer(this.Dispatcher);
+            Thread tdMembers = new Thread(() => obMembersLogic.GetMembersListFromServer(this.Dispatcher));
+            tdMembers.IsBackground = true;
+            tdMembers.Start();
         }
 
         #endregion

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using System.Threading;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using Dialogue.CustomControl.Communities;
@@ -27,41 +26,40 @@ namespace Dialogue.CustomControl.Members
         }
 
         /// <summary>
-        /// Reads the members in the background and puts them in lstMembers on the dispatcher's thread
+        /// Reads the members and puts them in lstMembers on the dispatcher's thread (call it off the UI thread)
         /// </summary>
         public void GetMembersListFromServer(Dispatcher dispatcher)
         {
-            evtShowProgress?.Invoke(true, null);
-            Thread tdMembers = new Thread(() =>
+            try
             {
-                try
+                evtShowProgress?.Invoke(true, null);
+                string strResponse = obWebServiceAPI.GetPost(CytazaStaticData.strBaseAPIURL, "communitymembers", CytazaStaticData.obSessionStatus.strSessionStatus, "ref", obCommunityData.id);
+                MembersParsingData obParsing = strResponse != string.Empty ? (MembersParsingData)obWebServiceAPI.GetServiceResponse(strResponse, typeof(MembersParsingData)) : null;
+                if (obParsing != null && obParsing.status == 1 && obParsing.list != null)
                 {
-                    string strResponse = obWebServiceAPI.GetPost(CytazaStaticData.strBaseAPIURL, "communitymembers", CytazaStaticData.obSessionStatus.strSessionStatus, "ref", obCommunityData.id);
-                    MembersParsingData obParsing = strResponse != string.Empty ? (MembersParsingData)obWebServiceAPI.GetServiceResponse(strResponse, typeof(MembersParsingData)) : null;
-                    if (obParsing != null && obParsing.status == 1 && obParsing.list != null)
+                    Action fnFill = () =>
                     {
-                        dispatcher.BeginInvoke(new Action(() =>
+                        lstMembers.Clear();
+                        foreach (MemberData obMember in obParsing.list)
                         {
-                            lstMembers.Clear();
-                            foreach (MemberData obMember in obParsing.list)
-                            {
-                                obMember.queuestatus = Library.DialogueConstants.StatusLive;
-                                lstMembers.Add(obMember);
-                            }
-                        }));
-                    }
+                            obMember.queuestatus = Library.DialogueConstants.StatusLive;
+                            lstMembers.Add(obMember);
+                        }
+                    };
+                    if (dispatcher.CheckAccess())
+                        fnFill();
+                    else
+                        dispatcher.Invoke(DispatcherPriority.Normal, fnFill);
                 }
-                catch (Exception ex)
-                {
-                    Console.WriteLine(ex.StackTrace);
-                }
-                finally
-                {
-                    evtShowProgress?.Invoke(false, null);
-                }
-            });
-            tdMembers.IsBackground = true;
-            tdMembers.Start();
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.StackTrace);
+            }
+            finally
+            {
+                evtShowProgress?.Invoke(false, null);
+            }
         }
 
         public void UpdateMemberCount(TextBlock txt, int intCount)

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Threading;
 using Dialogue.Library;
 using DialogueUILib;
 using GalveLio.Data;
@@ -129,9 +131,12 @@ namespace Dialogue.CustomControl.Members
                 objClsQueueLogic.evtOperationResult -= ObjClsQueueLogic_evtOperationResult;
                 Dictionary<string, string> dicResult = e.strResult != null ? new WebServiceAPI().GetServiceResponse(e.strResult) : null;
                 bool blOk = dicResult != null && dicResult["status"] == "1";
-                obMember.queuestatus = blOk ? DialogueConstants.StatusLive : DialogueConstants.StatusError;
-                evtShowProgress?.Invoke(false, null);
-                evtUpdateStatus?.Invoke(blOk ? obMember.name + " saved." : obMember.name + " is not saved.", null);
+                this.Dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(() =>
+                {
+                    obMember.queuestatus = blOk ? DialogueConstants.StatusLive : DialogueConstants.StatusError;
+                    evtShowProgress?.Invoke(false, null);
+                    evtUpdateStatus?.Invoke(blOk ? obMember.name + " saved." : obMember.name + " is not saved.", null);
+                }));
             }
             catch (Exception ex)
             {

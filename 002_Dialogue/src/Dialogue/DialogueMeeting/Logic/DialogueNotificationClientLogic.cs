@@ -664,7 +664,8 @@ namespace Dialogue.DialogueMeeting.Logic
                     try
                     {
                         notifydata objMeetingInvitationAckData = obj as notifydata;
-                        AddMeetingInvitation(objMeetingInvitationAckData);
+                        if (GetMeetingInvitation(objMeetingInvitationAckData.meetingid) == null)
+                            AddMeetingInvitation(objMeetingInvitationAckData);
                         obNotificationClientLogic.SendData(objMeetingInvitationAckData);
                         if (objMeetingInvitationAckData.wait == "yes")
                             WaitForAckMeetingInvitation(obInvitationData);

@@ -273,7 +273,7 @@ namespace DialogueLibrary.CustomControl.Message.Logic
                 }
                 if (obResponse.list.Count > 0)
                     strLastMessageCode = obResponse.list[0].id;
-                dispatcher.Invoke(new Action(() =>
+                dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                 {
                     int intAt = lstMsgDetails.Count > 0 && lstMsgDetails[0].blHeaderVisiblity ? 1 : 0;
                     for (int i = lstNew.Count - 1; i >= 0; i--)
@@ -311,7 +311,7 @@ namespace DialogueLibrary.CustomControl.Message.Logic
             }
             if (lstNew_Count(obResponse) > 0)
             {
-                dispatcher.Invoke(new Action(() => { RefreshMessageListView(); }));
+                dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => { RefreshMessageListView(); }));
                 DisplayNumMessage(0, dispatcher);
                 if (intInCount > 0 && obLastIn != null)
                     ShowLocalNotification(intInCount, obLastIn.an);
@@ -562,7 +562,7 @@ namespace DialogueLibrary.CustomControl.Message.Logic
             Dictionary<string, string> dicResult = string.IsNullOrEmpty(strResponse) ? null : new WebServiceAPI().GetServiceResponse(strResponse);
             bool blDone = dicResult != null && dicResult.ContainsKey("status") && dicResult["status"] == "1";
             if (blDone)
-                dispatcher.Invoke(new Action(() =>
+                dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                 {
                     DialogueVisualPanelData obTopic = lstTopics.FirstOrDefault(k => k.strId == strConversationId);
                     if (obTopic != null) lstTopics.Remove(obTopic);
