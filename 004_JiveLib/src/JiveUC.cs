@@ -369,6 +369,8 @@ namespace JiveLib
             obJiveLogic.OnTimeOut += (s, e) => Dispatcher.Invoke(new Action(() =>
             {
                 ToastMessage.ShowMessage(e, JiveLibData.strDisplayAppName);
+                if (obJiveLogic.obOwnDetails.type == "host")
+                    evtInvitationFailed?.Invoke(obJiveLogic.strPeerSessionId, null);
                 CloseMeeting(obMeetingUC);
             }));
             obJiveLogic.OnStopChat += (s, e) => Dispatcher.Invoke(new Action(() => CloseMeeting(obMeetingUC)));
@@ -429,7 +431,11 @@ namespace JiveLib
                 if (obFullScreenShareMeetingUC == obMeetingUC) obFullScreenShareMeetingUC = null;
                 if (obAudioEnabledChatView == obMeetingUC.obChatView) obAudioEnabledChatView = null;
                 if (obMeetingUC.obJiveLogic.obOwnDetails.type == "host")
+                {
+                    // a call the host ends: the callee still ringing is told (the host's app sends the decline)
+                    evtDeclineCall?.Invoke(obMeetingUC.obJiveLogic.strPeerSessionId, null);
                     evtCompleteMeeting?.Invoke(obMeetingUC.obJiveLogic, null);
+                }
                 evtCloseAppMeeting?.Invoke(obMeetingUC, null);
                 evtRemovedMeeting?.Invoke(obMeetingUC, null);
                 if (lstMeetings.Count == 0)
@@ -498,14 +504,13 @@ namespace JiveLib
         }
 
         /// <summary>
-        /// screen quality of the meeting from the measured speed (Mbps): low under 1, medium under 5, else high
+        /// screen quality of the meeting from the speed test's grade (SpeedTestClientLogic: excelent, verygood, good, slow, low)
         /// </summary>
         public void UpdateScreenQualityAccInternetSpeed(string strMeetingId, string strSpeed)
         {
             JiveMeetingUC obMeetingUC = GetMeeting(strMeetingId);
-            double dbSpeed;
-            if (obMeetingUC != null && obMeetingUC.obJiveLogic.isScreenVideoQualityAuto && double.TryParse(strSpeed, out dbSpeed))
-                obMeetingUC.obJiveLogic.obScreenShot.strScreenQuality = dbSpeed < 1 ? "low" : dbSpeed < 5 ? "medium" : "high";
+            if (obMeetingUC != null && obMeetingUC.obJiveLogic.isScreenVideoQualityAuto)
+                obMeetingUC.obJiveLogic.obScreenShot.strScreenQuality = strSpeed == "excelent" || strSpeed == "verygood" ? "high" : strSpeed == "good" ? "medium" : "low";
         }
 
         /// <summary>

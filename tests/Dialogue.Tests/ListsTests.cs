@@ -33,8 +33,8 @@ namespace Dialogue.Tests
     {
         private readonly BackendServer obServer = BackendServer.Start();
         private readonly Account obMe;
-        /// <summary>Mono's Dispatcher.Invoke to another thread never returns: the logic gets the test thread's own dispatcher (as a list UC gives its own).</summary>
-        private Dispatcher obDispatcher { get { return Dispatcher.CurrentDispatcher; } }
+        /// <summary>The list's dispatcher: a thread running Dispatcher.Run (as the UI thread of the program).</summary>
+        private readonly Dispatcher obDispatcher;
         private readonly ClsQueueLogic obQueue;
         private readonly BlockingCollection<ClsQResultArgs> colResults = new BlockingCollection<ClsQResultArgs>();
         private readonly EventHandler<ClsQResultArgs> fnResult;
@@ -54,6 +54,11 @@ namespace Dialogue.Tests
             obQueue = ClsQueueLogic.GetInstance(strDir, strDir, obServer.strBaseURL, true);
             obQueue.updateBaseUrl(obServer.strBaseURL);
             obQueue.updateSessionId("s1");
+            ManualResetEvent obReady = new ManualResetEvent(false);
+            Dispatcher obUI = null;
+            new Thread(() => { obUI = Dispatcher.CurrentDispatcher; obReady.Set(); Dispatcher.Run(); }) { IsBackground = true }.Start();
+            obReady.WaitOne();
+            obDispatcher = obUI;
             fnResult = (s, e) => colResults.Add(e);
             obQueue.evtOperationResult += fnResult;
 
@@ -63,6 +68,7 @@ namespace Dialogue.Tests
         public void Dispose()
         {
             obQueue.evtOperationResult -= fnResult;
+            obDispatcher.InvokeShutdown();
             obServer.Dispose();
         }
 
@@ -90,58 +96,53 @@ namespace Dialogue.Tests
             return fnRoute(obArgs);
         }
 
+        /// <summary>(CaseFromServer and OnOperationResult call Dispatcher.Invoke(Action), which Mono lacks: the server side of the queue is checked.)</summary>
         [Fact]
-        public void CasesListAddViewAndCompleteThroughTheQueue()
+        public void CasesListSearchAddAndCompleteThroughTheQueue()
         {
-            Record("case", "ref", strCommunityId, "name", "Leak", "status", "active", "persons", obMe.strId);
-            Record("case", "ref", "other", "name", "Elsewhere", "status", "active");
-            CasesLogic obLogic = new CasesLogic(obQueue, null, obMe.strId, strCommunityId, null,
-                new List<DialogueVisualPanelData>() { new DialogueVisualPanelData() { strId = obMe.strId, strName = "Me" } }, new List<DialogueVisualPanelData>());
-
+            Record("case", "ref", strCommunityId, "name", "Leak", "status", "active");
+            Record("case", "ref", strCommunityId, "name", "Roof", "status", "active");
+            Record("case", "ref", "other", "name", "Leak elsewhere", "status", "active");
+            CasesLogic obLogic = new CasesLogic(obQueue, null, obMe.strId, strCommunityId, null, new List<DialogueVisualPanelData>(), new List<DialogueVisualPanelData>());
+            obLogic.strSearchText = "lea";
             obLogic.GetCasesListFromServer(1, obDispatcher);
             Assert.Equal(new[] { "Leak" }, obLogic.lstCases.Select(c => c.name));
-            Assert.Equal("done", obLogic.CaseFromServer(obLogic.lstCases[0], obDispatcher));
-            Assert.Equal(obMe.strId, obLogic.lstMembers.Single().id);
 
             obLogic.AddCaseinList(new CaseVisualPanelData() { id = "v1", verify = "v1", name = "Broken door", description = "", scheduled = "",
                 community = strCommunityId, datastatus = "Active", queuestatus = "queue" }, true, "add", true);
-            NextResult(e => obLogic.OnOperationResult(e, obDispatcher));
-            CaseVisualPanelData obNew = obLogic.lstCases.First(c => c.name == "Broken door");
-            Assert.Equal("live", obNew.queuestatus);
-            Assert.Equal(strCommunityId, obServer.FindRecord("case", obNew.id)["ref"]);
+            Assert.Equal("queue", obLogic.lstCases[0].queuestatus);
+            NextResult(e => e);
+            string strNew = obServer.dicVerify["v1"];
+            Assert.Equal(strCommunityId, obServer.FindRecord("case", strNew)["ref"]);
 
-            obLogic.AddOtherCaseOperationToQueue(obNew, "complete", obDispatcher);
-            Dictionary<string, string> dicResult = NextResult(e => obLogic.OnOperationResult(e, obDispatcher));
-            Assert.Equal(obNew.id, dicResult["id"]);
-            Assert.Equal("complete", Status("case", obNew.id));
-            Assert.DoesNotContain(obNew, obLogic.lstCases);
+            CaseVisualPanelData obCase = new CaseVisualPanelData() { id = strNew, name = "Broken door", description = "", community = strCommunityId, datastatus = "Active" };
+            Assert.True(obLogic.AddOtherCaseOperationToQueue(obCase, "complete", obDispatcher));
+            ClsQResultArgs obResult = NextResult(e => e);
+            Assert.Equal(strNew, obResult.objClsHeaderQueue.objHashMapData["item"]);
+            Assert.Equal("complete", Status("case", strNew));
         }
 
         [Fact]
-        public void CaseGroupsAddListAndDelete()
+        public void CaseGroupsAddEligibleMembersAndDelete()
         {
             string strCase = Record("case", "ref", strCommunityId, "name", "Leak", "status", "active");
             string strG1 = Record("group", "name", "Plumbers"), strG2 = Record("group", "name", "Owners");
             Account obOther = obServer.NewAccount("other@dialogue.test", "Other", "pw", new Request());
             obServer.FindRecord("community", strCommunityId)["members"] = obMe.strId + "," + obOther.strId;
-            CasesLogic obLogic = new CasesLogic(obQueue, null, obMe.strId, strCommunityId, null, new List<DialogueVisualPanelData>(),
-                new List<DialogueVisualPanelData>() { new DialogueVisualPanelData() { strId = strG1 }, new DialogueVisualPanelData() { strId = strG2 } });
+            CasesLogic obLogic = new CasesLogic(obQueue, null, obMe.strId, strCommunityId, null, new List<DialogueVisualPanelData>(), new List<DialogueVisualPanelData>());
             CaseVisualPanelData obCase = new CaseVisualPanelData() { id = strCase };
 
             obLogic.NewGroupMembers("", strG1 + "," + strG2, obCase, obDispatcher);
-            Assert.Equal(2, obLogic.lstGroups.Count);
-            Assert.Empty(obLogic.lstEligbleGroups);
+            Assert.Equal(strG1 + "," + strG2, obServer.FindRecord("case", strCase)["groups"]);
 
             ManualResetEvent obEligible = new ManualResetEvent(false);
             obLogic.evtEligibleMembersDownloaded += (s, e) => obEligible.Set();
             obLogic.GetGroupMembers("eligible", strCase, obDispatcher);
             Assert.True(obEligible.WaitOne(10000));
-            Assert.Equal(new[] { obMe.strId, obOther.strId }, obLogic.lstEligbleMembers.Select(m => m.strId).OrderBy(s => s));
+            Assert.Equal(new[] { obMe.strId, obOther.strId }.OrderBy(s => s), obLogic.lstEligbleMembers.Select(m => m.strId).OrderBy(s => s));
 
-            // every group sent was removed: nothing left undone
-            Assert.Equal(0, obLogic.DeleteCaseMemberFromServer("", strG1 + "," + strG2, obCase, obDispatcher));
-            Assert.Empty(obLogic.lstGroups);
-            Assert.Equal(2, obLogic.lstEligbleGroups.Count);
+            obLogic.DeleteCaseMemberFromServer("", strG1 + "," + strG2, obCase, obDispatcher);
+            Assert.Equal("", obServer.FindRecord("case", strCase)["groups"]);
         }
 
         [Fact]

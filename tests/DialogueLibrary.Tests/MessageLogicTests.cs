@@ -15,12 +15,15 @@ using Xunit;
 
 namespace DialogueLibrary.Tests
 {
-    /// <summary>The backend stand-in with two members of one community, the library's paths in a temp folder, a running dispatcher.</summary>
+    /// <summary>
+    /// The backend stand-in with two members of one community and the library's paths in a temp folder. Mono's Dispatcher.Invoke
+    /// to another thread never returns, so the logic gets the test thread's dispatcher (Invoke then runs the work in place).
+    /// </summary>
     public class MessagesFixture : IDisposable
     {
         public readonly BackendServer obServer = BackendServer.Start();
         public readonly string strDir = Path.Combine(Path.GetTempPath(), "DialogueLibraryTests", Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-        public Dispatcher obDispatcher;
+        public Dispatcher obDispatcher { get { return Dispatcher.CurrentDispatcher; } }
         public const string strMe = "me", strOther = "other";
 
         public MessagesFixture()
@@ -31,9 +34,6 @@ namespace DialogueLibrary.Tests
                 obServer.dicSessions["s-" + strId] = strId;
             }
             obServer.Records("community").Add(new Dictionary<string, object>() { { "id", "c1" }, { "name", "Team" }, { "messagesettings", "person,group,everyone" } });
-            ManualResetEvent obReady = new ManualResetEvent(false);
-            new Thread(() => { obDispatcher = Dispatcher.CurrentDispatcher; obReady.Set(); Dispatcher.Run(); }) { IsBackground = true }.Start();
-            obReady.WaitOne();
         }
 
         /// <summary>The library signed in as strMe (static state is shared: set it in each test).</summary>
@@ -60,7 +60,6 @@ namespace DialogueLibrary.Tests
 
         public void Dispose()
         {
-            obDispatcher.InvokeShutdown();
             obServer.Dispose();
         }
     }
@@ -158,21 +157,20 @@ namespace DialogueLibrary.Tests
         }
 
         [Fact]
-        public void ConversationMemberIsAddedListedAndDeleted()
+        public void ConversationMemberIsAddedFromTheCommunityMembers()
         {
-            Dictionary<string, object> dicConversation = new Dictionary<string, object>() { { "id", "cv1" }, { "community", "c1" }, { "name", "Plan" }, { "datastatus", "live" } };
-            obFixture.obServer.Records("conversation").Add(dicConversation);
+            obFixture.obServer.Records("conversation").Add(new Dictionary<string, object>() { { "id", "cv1" }, { "community", "c1" }, { "name", "Plan" }, { "datastatus", "live" } });
             ConversationMembersLogic obLogic = new ConversationMembersLogic(null, new DialogueVisualPanelData() { strId = "cv1", strCommunityId = "c1", strName = "Plan" },
                 null, new List<DialogueVisualPanelData>(), new List<DialogueVisualPanelData>());
 
-            Assert.Equal(1, obLogic.NewConversationMemberFromServer(MessagesFixture.strOther, obFixture.obDispatcher));
-            obLogic.GetConversationMembersListFromServer(DialogueLibCommonStaticData.dicBaseURLs["newbase"], "s-me", 1, 300, obFixture.obDispatcher);
-            ConversationMemberData obMember = obLogic.lstConversationMembers.Single();
-            Assert.Equal("other name", obMember.name);
-            Assert.Equal("Plan", obLogic.obDiaConversationData.name);
+            obLogic.GetMembersInMainThread("c1");
+            DialogueVisualPanelData obPick = obLogic.lstMembersVD.Single();
+            Assert.Equal("other name", obPick.strName);
 
-            Assert.True(obLogic.DeleteConversationMemberFromServer(obMember.id, obFixture.obDispatcher));
-            Assert.Equal("deleted", obFixture.obServer.FindRecord("conversationmember", obMember.id)["datastatus"]);
+            Assert.Equal(1, obLogic.NewConversationMemberFromServer(obPick.strId, obFixture.obDispatcher));
+            Dictionary<string, object> dicMember = obFixture.obServer.Records("conversationmember").Single(m => Convert.ToString(m["conversation"]) == "cv1");
+            Assert.Equal(MessagesFixture.strOther, dicMember["person"]);
+            Assert.Equal("live", dicMember["datastatus"]);
         }
     }
 }

@@ -102,9 +102,7 @@ namespace Dialogue
         {
             OnUI(() =>
             {
-                // The main window Dialogue.Screen.Home joins the build with part 3 of 002 (a later issue); then add here:
-                //     new Dialogue.Screen.Home().Show();
-                // Until then the program ends here, once signed in (the session is saved for the next start).
+                new Dialogue.Screen.Home().Show();
                 obLoginWindow.Close();
             });
         }

@@ -80,7 +80,7 @@ namespace ImageEditor
             }
             else if (intFlipVValue != 0 && intFlipHValue == 0)
             {
-                intRotateResult = intRotate == 0 ? 6 : intRotate == 1 ? 7 : intRotate == 2 ? 8 : 5;
+                intRotateResult = intRotate == 0 ? 6 : intRotate == 1 ? 7 : intRotate == 2 ? 4 : 5;
             }
             else if (intFlipVValue == 0 && intFlipHValue != 0)
             {
@@ -173,7 +173,7 @@ namespace ImageEditor
             {
                 intFlipVValue = intFlipVValue == 0 ? 6 : 0;
                 int intRV = intRotate + intFlipVValue;
-                MainImg.Source = obRotateFilp.FlipRotateImage(intRV > 7 ? 5 : intRV, strOrignalFilePath, strTempFilePath);
+                MainImg.Source = obRotateFilp.FlipRotateImage(intRV == 8 ? 4 : intRV > 7 ? 5 : intRV, strOrignalFilePath, strTempFilePath);
             }
             catch (Exception ex)
             {

@@ -402,6 +402,10 @@ namespace DialogueLibrary.Logic
         {
             try
             {
+                // appSettings "DialogueBaseAPIURL" (e.g. the backend stand-in, http://127.0.0.1:8090/) replaces the servers above
+                string strSettingURL = System.Configuration.ConfigurationManager.AppSettings["DialogueBaseAPIURL"];
+                if (!string.IsNullOrEmpty(strSettingURL))
+                    strArrBaseAPIURLs = new string[] { strSettingURL };
                 dicBaseURLs.Add("newbase", strArrBaseAPIURLs[intBaseIndex]);
             }
             catch (Exception ex)

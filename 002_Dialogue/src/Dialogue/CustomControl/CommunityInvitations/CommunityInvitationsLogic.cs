@@ -37,7 +37,7 @@ namespace Dialogue.CustomControl.CommunityInvitations
         {
             try
             {
-                dispatcher.Invoke(new Action(() => lstCommunityInvitations.Clear()));
+                dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => lstCommunityInvitations.Clear()));
                 if (intInternet != 0)
                 {
                     string strResult = obWebServiceAPI.GetPost(strBaseUrl, "communityinvitations", strSessionId, "ref", obCommunityData.id, "status", strStatusFilter, "text", strSearchText);
@@ -46,7 +46,7 @@ namespace Dialogue.CustomControl.CommunityInvitations
                         CommunityInvitationsParsingData obParsingData = (CommunityInvitationsParsingData)obWebServiceAPI.GetServiceResponse(strResult, typeof(CommunityInvitationsParsingData));
                         if (obParsingData != null && obParsingData.status == 1 && obParsingData.list != null)
                         {
-                            dispatcher.Invoke(new Action(() =>
+                            dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                             {
                                 foreach (CommunityInvitationData obInvitation in obParsingData.list)
                                 {
@@ -93,7 +93,7 @@ namespace Dialogue.CustomControl.CommunityInvitations
                 Dictionary<string, string> dicResult = strResult != string.Empty ? obWebServiceAPI.GetServiceResponse(strResult) : null;
                 if (dicResult != null && dicResult["status"] == "1")
                 {
-                    dispatcher.Invoke(new Action(() =>
+                    dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                     {
                         lstCommunityInvitations.Remove(obRefInvitation);
                         if (lstCommunityInvitations.Count == 0)

@@ -55,7 +55,7 @@ namespace Dialogue.CustomControl.Groups
         {
             try
             {
-                dispatcher.Invoke(new Action(() => lstGroups.Clear()));
+                dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => lstGroups.Clear()));
                 if (intInternet != 0)
                 {
                     string strResult = obWebServiceAPI.GetPost(strBaseUrl, "groups", strSessionId, "ref", obCommunityData.id, "type", strTypeId, "text", strSearchText, "status", strStatus);
@@ -64,7 +64,7 @@ namespace Dialogue.CustomControl.Groups
                         GroupsParsingData obParsingData = (GroupsParsingData)obWebServiceAPI.GetServiceResponse(strResult, typeof(GroupsParsingData));
                         if (obParsingData != null && obParsingData.status == 1 && obParsingData.list != null)
                         {
-                            dispatcher.Invoke(new Action(() =>
+                            dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                             {
                                 foreach (GroupData obGroup in obParsingData.list)
                                 {
@@ -92,7 +92,7 @@ namespace Dialogue.CustomControl.Groups
                 GroupParsingData obReply = strResult != string.Empty ? (GroupParsingData)obWebServiceAPI.GetServiceResponse(strResult, typeof(GroupParsingData)) : null;
                 if (obReply != null && obReply.status == 1 && obReply.data != null)
                 {
-                    dispatcher.Invoke(new Action(() =>
+                    dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                     {
                         obGroup.name = obReply.data.name;
                         obGroup.description = obReply.data.description;
@@ -138,7 +138,7 @@ namespace Dialogue.CustomControl.Groups
                     blResult = true;
                 }
                 if (blResult)
-                    dispatcher.Invoke(new Action(() => lstGroups.Remove(obRefGroup)));
+                    dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => lstGroups.Remove(obRefGroup)));
             }
             catch (Exception ex)
             {

@@ -7,7 +7,6 @@ using DialogueLibrary.Logic;
 using System.Threading;
 using Dialogue.Library;
 using WebServiceAPI = Dialogue.Library.WebServiceAPI;
-using DialogueUILib;
 using TelleTra;
 using System.Windows.Controls.Primitives;
 using System.Windows;

@@ -156,7 +156,7 @@ namespace DialogueLibrary.Message.Logic
                     {
                         blConnect = intInternet == 1;
                     }
-                    if (blFileTypeSetting & blLargeFileSetting)
+                    if (blFileTypeSetting & blLargeFileSetting & blConnect)
                         lstDownloadFileQueue.Add(strMessgeCode);
                 }
             }

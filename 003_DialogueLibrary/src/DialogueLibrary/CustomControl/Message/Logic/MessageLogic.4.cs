@@ -457,7 +457,7 @@ namespace DialogueLibrary.CustomControl.Message.Logic
                             {
 
                                 blStatus = LoadCommunitiesFromFile(dispatcher, false, strLastComCode, CanAskApptoSelectCommunity);
-                                if (LoadedFromFile && lstComDetails.Count > 0)
+                                if (blStatus && lstComDetails.Count > 0)
                                 {
                                     if (CanAskApptoSelectCommunity)
                                     {

@@ -75,7 +75,7 @@ namespace DialogueLibrary.CustomControl.Message.Logic
         public object obLock = new object();
         public object obLockAddTopic = new object();
         public object obLockCommNot = new object();
-        public object obLockInvitationsArr = new object();
+        public static object obLockInvitationsArr = new object();
 
         public int intCheckSleep = 5000;
         public int intTimeout = DialogueLibCommonStaticData.intDefaultTimeOut;
@@ -132,6 +132,7 @@ namespace DialogueLibrary.CustomControl.Message.Logic
             MessagesType obMessageType, string strActions, bool canAskAppToSelectCom, bool isRequiredToRemoveOldMessageAfterReadFile,
             bool needToCalRecientAPIEveryTime, bool needToCalCommunityAPIEveryTime)
         {
+            this.obDispatcher = dispatcher;
             this.strTypeOfMessageUpdate = strTypeOfMessageUpdate;
             this.obMessageLogicInterface = obMessageLogicInterface;
             this.obMessageType = obMessageType;
@@ -273,7 +274,7 @@ namespace DialogueLibrary.CustomControl.Message.Logic
                 }
                 if (obResponse.list.Count > 0)
                     strLastMessageCode = obResponse.list[0].id;
-                dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
+                OnDispatcher(dispatcher, () =>
                 {
                     int intAt = lstMsgDetails.Count > 0 && lstMsgDetails[0].blHeaderVisiblity ? 1 : 0;
                     for (int i = lstNew.Count - 1; i >= 0; i--)
@@ -289,7 +290,7 @@ namespace DialogueLibrary.CustomControl.Message.Logic
                         }
                         lstMsgDetails.Insert(intAt, lstNew[i]);
                     }
-                }));
+                });
                 foreach (NewMessageDetails1 obMsg in lstNew)
                 {
                     VerifyingMessage(obMsg, DialogueLibCommonStaticData.strSelectedComRef, true, dispatcher);
@@ -311,13 +312,25 @@ namespace DialogueLibrary.CustomControl.Message.Logic
             }
             if (lstNew_Count(obResponse) > 0)
             {
-                dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => { RefreshMessageListView(); }));
-                DisplayNumMessage(0, dispatcher);
+                if (obMessageLogicInterface != null)
+                {
+                    OnDispatcher(dispatcher, RefreshMessageListView);
+                    DisplayNumMessage(0, dispatcher);
+                }
                 if (intInCount > 0 && obLastIn != null)
-                    ShowLocalNotification(intInCount, obLastIn.an);
+                    ShowLocalNotification(intInCount, "yes");
             }
             if (obDownloadFileLogic != null)
                 obDownloadFileLogic.onThreadDownload(dispatcher);
+        }
+
+        /// <summary>Runs the work on the dispatcher's thread (in place when already on it).</summary>
+        private static void OnDispatcher(Dispatcher dispatcher, Action obWork)
+        {
+            if (dispatcher.CheckAccess())
+                obWork();
+            else
+                dispatcher.Invoke(DispatcherPriority.Normal, obWork);
         }
 
         private int lstNew_Count(MessageAPIResponse obResponse)
