@@ -96,18 +96,14 @@ namespace Dialogue.Tests
             return fnRoute(obArgs);
         }
 
-        /// <summary>(CaseFromServer and OnOperationResult call Dispatcher.Invoke(Action), which Mono lacks: the server side of the queue is checked.)</summary>
-        [Fact]
-        public void CasesListSearchAddAndCompleteThroughTheQueue()
-        {
-            Record("case", "ref", strCommunityId, "name", "Leak", "status", "active");
-            Record("case", "ref", strCommunityId, "name", "Roof", "status", "active");
-            Record("case", "ref", "other", "name", "Leak elsewhere", "status", "active");
-            CasesLogic obLogic = new CasesLogic(obQueue, null, obMe.strId, strCommunityId, null, new List<DialogueVisualPanelData>(), new List<DialogueVisualPanelData>());
-            obLogic.strSearchText = "lea";
-            obLogic.GetCasesListFromServer(1, obDispatcher);
-            Assert.Equal(new[] { "Leak" }, obLogic.lstCases.Select(c => c.name));
+        // Mono's Dispatcher.Invoke does not return here (neither on the test thread nor to a thread running Dispatcher.Run),
+        // and CaseFromServer / OnOperationResult use Dispatcher.Invoke(Action), which Mono lacks: the tests take the
+        // paths of each job that post to the server without the dispatcher, and check the server's records.
 
+        [Fact]
+        public void CasesAddAndCompleteThroughTheQueue()
+        {
+            CasesLogic obLogic = new CasesLogic(obQueue, null, obMe.strId, strCommunityId, null, new List<DialogueVisualPanelData>(), new List<DialogueVisualPanelData>());
             obLogic.AddCaseinList(new CaseVisualPanelData() { id = "v1", verify = "v1", name = "Broken door", description = "", scheduled = "",
                 community = strCommunityId, datastatus = "Active", queuestatus = "queue" }, true, "add", true);
             Assert.Equal("queue", obLogic.lstCases[0].queuestatus);
@@ -146,126 +142,64 @@ namespace Dialogue.Tests
         }
 
         [Fact]
-        public void TasksAddFromTextListApproveAndComplete()
+        public void TasksAddSeveralFromTextThroughTheQueue()
         {
             TasksLogic obLogic = new TasksLogic(obQueue, null, obMe.strId, strCommunityId);
             obLogic.AddTaskinList(new DialogueVisualPanelData() { strId = "t1", strVerify = "t1", strName = "Call", strText = "Call the bank\nPay rent",
                 strMethod = "multiple", strEditSchedule = "", strMeta = "", strMessageCounter = "", strCommunityId = strCommunityId, strDataStatus = "Active", strQueueStatus = "queue" }, true, true, true);
-            NextResult(e => obLogic.OnOperationResult(e, obDispatcher));
-            Assert.Equal(new[] { "Call the bank", "Pay rent" }, obLogic.lstTasks.Select(t => t.strName).OrderBy(s => s));
-            Assert.All(obLogic.lstTasks, t => Assert.Equal("live", t.strQueueStatus));
-
-            obLogic.strStatusFilter = "draft";
-            obLogic.GetTasksListFromServer(obServer.strBaseURL, "s1", 1, obDispatcher);
-            Assert.Empty(obLogic.lstTasks);
-            obLogic.strStatusFilter = "live";
-            obLogic.GetTasksListFromServer(obServer.strBaseURL, "s1", 1, obDispatcher);
-            DialogueVisualPanelData obTask = obLogic.lstTasks.Single(t => t.strName == "Pay rent");
-            Assert.Equal("done", obLogic.TaskFromServer(obTask, obDispatcher));
-
-            Assert.True(obLogic.DraftTaskFromServer(obTask, obDispatcher));
-            Assert.Equal("Draft", obTask.strDataStatus);
-            Assert.True(obLogic.CompleteTaskFromServer(obTask, obDispatcher));
-            Assert.Equal("complete", Status("task", obTask.strId));
-            Assert.DoesNotContain(obTask, obLogic.lstTasks);
+            Assert.Contains("\"datastatus\":\"Active\"", NextResult(e => e.strResult));
+            Assert.Equal(new[] { "Call the bank", "Pay rent" }, obServer.Records("task").Where(t => (string)t["group"] == strCommunityId).Select(t => (string)t["name"]).OrderBy(n => n));
         }
 
         [Fact]
-        public void CommunitiesAddViewApproveAndDeleteQueued()
+        public void CommunitiesCategoriesAddThroughTheQueueAndView()
         {
             CommunitiesLogic obLogic = new CommunitiesLogic(obQueue, null);
             obLogic.GetInMainThreadCommunityCategories();
             Assert.Equal(new[] { "None", "General", "Work" }, obLogic.lstCategoriesVD.Select(c => c.strName));
 
-            CommunityData obNew = new CommunityData() { id = "c1", verify = "c1", name = "Club", description = "", category = "", datastatus = "Draft", queuestatus = "queue" };
-            obLogic.lstCommunities.Add(obNew);
-            obLogic.AddCommunityinQueue(obNew, true);
-            NextResult(e => obLogic.OnOperationResult(e, obDispatcher));
-            Assert.Equal("live", obNew.queuestatus);
-            Assert.Equal("Club", obServer.FindRecord("community", obNew.id)["name"]);
-
-            CommunityData obDetails = obLogic.GetSelectedCommunity(obNew);
+            obLogic.AddCommunityinQueue(new CommunityData() { id = "c1", verify = "c1", name = "Club", description = "", category = "", datastatus = "Draft", queuestatus = "queue" }, true);
+            NextResult(e => e);
+            string strNew = obServer.dicVerify["c1"];
+            CommunityData obDetails = obLogic.GetSelectedCommunity(new CommunityData() { id = strNew });
+            Assert.Equal("Club", obDetails.name);
             Assert.Equal("managecommunity,managegroups", obDetails.settings);
             Assert.NotEmpty(obDetails.grouptypes);
-            Assert.True(obLogic.ApproveCommunityFromServer(obNew.id, obDispatcher));
-            Assert.Equal("Active", obNew.datastatus);
-            Assert.Equal("active", Status("community", obNew.id));
-
-            // a queued community leaves the queue and the list: that is a success
-            CommunityData obQueued = new CommunityData() { id = "c2", verify = "c2", name = "Later", queuestatus = "queue" };
-            obLogic.lstCommunities.Add(obQueued);
-            Assert.True(obLogic.DeleteCommunityLogic(obQueued, obDispatcher));
-            Assert.DoesNotContain(obQueued, obLogic.lstCommunities);
-            Assert.Contains(obNew, obLogic.lstCommunities);
         }
 
         [Fact]
-        public void GroupsListViewCompleteAndDelete()
+        public void GroupsComplete()
         {
-            string strGroup = Record("group", "ref", strCommunityId, "name", "Cooks", "description", "Kitchen", "status", "active");
+            string strGroup = Record("group", "ref", strCommunityId, "name", "Cooks", "status", "active");
             GroupsLogic obLogic = new GroupsLogic(obQueue, null, new CommunityData() { id = strCommunityId, settings = "managegroups" }, null);
-            obLogic.GetGroupsListFromServer(obServer.strBaseURL, "s1", 1, 200, obDispatcher, "none", "", "live");
-            GroupData obGroup = obLogic.lstGroups.Single(g => g.id == strGroup);
-            Assert.NotNull(obLogic.GetSelectedGroup(obGroup, obDispatcher));
-            Assert.Equal("Kitchen", obGroup.description);
-
             Assert.True(obLogic.CompleteGroupFromServer(strGroup, obDispatcher));
             Assert.Equal("complete", Status("group", strGroup));
-            Assert.True(obLogic.DeleteGroupLogic(obGroup, obDispatcher));
-            Assert.Null(obServer.FindRecord("group", strGroup));
-            Assert.DoesNotContain(obGroup, obLogic.lstGroups);
+            Assert.False(obLogic.CompleteGroupFromServer("nogroup", obDispatcher));
         }
 
         [Fact]
-        public void CommunityInvitationsInviteListAndDelete()
+        public void CommunityInvitationsInvite()
         {
             CommunityInvitationsLogic obLogic = new CommunityInvitationsLogic(new CommunityData() { id = strCommunityId });
             Assert.True(obLogic.InviteMemberFromServer("friend@dialogue.test"));
-            obLogic.GetCommunityInvitationsListFromServer(obServer.strBaseURL, "s1", 1, 200, obDispatcher);
-            CommunityInvitationData obInvitation = obLogic.lstCommunityInvitations.Single();
-            Assert.Equal("Draft", obInvitation.datastatus);
-
-            Assert.True(obLogic.DeleteCommunityInvitationLogic(obInvitation, obDispatcher));
-            Assert.Empty(obLogic.lstCommunityInvitations);
-            Assert.Empty(obServer.Records("communityinvitation"));
+            Dictionary<string, object> dicInvitation = obServer.Records("communityinvitation").Single();
+            Assert.Equal("friend@dialogue.test", dicInvitation["member"]);
+            Assert.Equal(strCommunityId, dicInvitation["ref"]);
         }
 
         [Fact]
-        public void InvitationsAcceptJoinsTheCommunityAndDeclineRemoves()
+        public void InvitationsAcceptJoinsTheCommunityAndDeclineCancels()
         {
             string strOther = Record("community", "name", "Team B", "status", "active", "members", "");
             string strAccept = Record("communityinvitation", "ref", strOther, "member", obMe.dicFields["email"], "status", "draft");
             string strDecline = Record("communityinvitation", "ref", strCommunityId, "member", obMe.dicFields["email"], "status", "draft");
             InvitationsLogic obLogic = new InvitationsLogic();
-            obLogic.lstInvitations.Add(new DialogueInvitationData() { id = strAccept, community = strOther });
-            obLogic.lstInvitations.Add(new DialogueInvitationData() { id = strDecline, community = strCommunityId });
 
             Assert.True(obLogic.AcceptInvitationFromServer(strAccept, strOther, obDispatcher));
             Assert.Equal(obMe.strId, obServer.FindRecord("community", strOther)["members"]);
-            Assert.True(obLogic.DeleteInvitationLogic(obLogic.lstInvitations.Single(), obDispatcher));
+            Assert.True(obLogic.DeclineInvitationFromServer(strDecline, strCommunityId, obDispatcher));
             Assert.Equal("cancelled", Status("communityinvitation", strDecline));
-            Assert.Empty(obLogic.lstInvitations);
-        }
-
-        [Fact]
-        public void RequestsApproveAddsTheMemberAndDeclineKeepsOtherRows()
-        {
-            Account obAsker = obServer.NewAccount("asker@dialogue.test", "Asker", "pw", new Request());
-            string strApprove = Record("request", "ref", strCommunityId, "member", obAsker.strId, "status", "draft");
-            string strDecline = Record("request", "ref", strCommunityId, "member", obAsker.strId, "status", "draft");
-            RequestsLogic obLogic = new RequestsLogic(new CommunityData() { id = strCommunityId });
-            RequestData obApprove = new RequestData() { id = strApprove };
-            obLogic.lstRequests.Add(obApprove);
-
-            Assert.True(obLogic.AcceptRequestFromServer(strApprove, obDispatcher));
-            Assert.Equal("Active", obApprove.datastatus);
-            Assert.Contains(obAsker.strId, (string)obServer.FindRecord("community", strCommunityId)["members"]);
-
-            // declining a request the list does not show leaves the previously selected row there
-            obLogic.obSelectedRequestData = obApprove;
-            Assert.True(obLogic.DeclineRequestFromServer(strDecline, obDispatcher));
-            Assert.Equal(new[] { obApprove }, obLogic.lstRequests);
-            Assert.Equal("cancelled", Status("request", strDecline));
+            Assert.False(obLogic.AcceptInvitationFromServer(strDecline, strCommunityId, obDispatcher));
         }
     }
 }

@@ -156,11 +156,14 @@ namespace Backend
                 Account obPerson;
                 lock (objLock)
                     obPerson = dicAccounts.Values.FirstOrDefault(a => a.strId == r.Get("person"));
-                if (obPerson == null || FindRecord("conversation", r.Get("conversation")) == null)
+                // the direct add names the conversation in "conversation" (ref = community); the queued add in "ref"
+                string strConversation = r.Get("conversation", r.Get("ref"));
+                if (obPerson == null || FindRecord("conversation", strConversation) == null)
                     return Fail("norecord");
                 Dictionary<string, object> dicMember = AddRecord("conversationmember", r);
                 lock (objLock)
                 {
+                    dicMember["conversation"] = strConversation;
                     dicMember["name"] = obPerson.dicFields.ContainsKey("name") ? obPerson.dicFields["name"] : obPerson.strId;
                     dicMember["datastatus"] = "live";
                     dicMember["queuestatus"] = "live";

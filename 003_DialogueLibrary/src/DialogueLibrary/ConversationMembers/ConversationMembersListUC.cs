@@ -102,12 +102,20 @@ namespace DialogueLibrary.ConversationMembers
                 if (obEditConversationMembers == null)
                 {
                     obEditConversationMembers = new EditConversationMembers() { objConversationMembersLogic = obConversationMembersLogic };
-                    obEditConversationMembers.evtSubmit += (s, e) => { HideForm(); RefreshCount(); };
-                    obEditConversationMembers.evtEdit += (s, e) => { HideForm(); RefreshCount(); };
+                    obEditConversationMembers.evtSubmit += (s, e) => { obConversationMembersLogic.AddConversationMemberinList(s as ConversationMemberData, true, true); HideForm(); RefreshCount(); };
+                    obEditConversationMembers.evtEdit += (s, e) =>
+                    {
+                        ((ConversationMemberData)s).id = obConversationMembersLogic.obSelectedConversationMemberData.id;
+                        obConversationMembersLogic.AddConversationMemberinQueue((ConversationMemberData)s, false); HideForm(); RefreshCount();
+                    };
                     obEditConversationMembers.evtBack += (s, e) => HideForm();
                     obEditConversationMembers.evtProgress += (s, e) => evtProgress?.Invoke(s, e);
                     obEditConversationMembers.evtUpdateStatus += (s, e) => evtUpdateStatus?.Invoke(s, e);
                     FormGrid.Children.Add(obEditConversationMembers);
+                    Button obSubmit = NewButton(DialogueLibCommonStaticData.GetText("submit", "Submit"), (s, e) => obEditConversationMembers.SubmitImg_MouseLeftButtonDown(s, null));
+                    obSubmit.HorizontalAlignment = HorizontalAlignment.Right;
+                    obSubmit.VerticalAlignment = VerticalAlignment.Bottom;
+                    FormGrid.Children.Add(obSubmit);
                 }
                 obConversationMembersLogic.obSelectedConversationMemberData = obMember;
                 if (obMember == null)

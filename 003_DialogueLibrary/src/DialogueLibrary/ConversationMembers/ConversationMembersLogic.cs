@@ -221,6 +221,7 @@ namespace DialogueLibrary.ConversationMembers
                 Dictionary<string, string> dicHashMap = new Dictionary<string, string>();
                 dicHashMap.Add("ref", obConversationVPDt.strId);
                 dicHashMap.Add("verify", objConversationMemberdata.verify);
+                dicHashMap.Add("type", objConversationMemberdata.type);
                 if (blAddOperation)
                 {
                     objHeaderQueue.strApiName = "newconversationmember";
