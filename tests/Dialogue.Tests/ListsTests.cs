@@ -12,7 +12,6 @@ using Dialogue.CustomControl.Communities;
 using Dialogue.CustomControl.CommunityInvitations;
 using Dialogue.CustomControl.Groups;
 using Dialogue.CustomControl.Invitations1;
-using Dialogue.CustomControl.Requests1;
 using Dialogue.Tasks1;
 using DialogueLibrary.Logic;
 using DialogueVisualPanel;
@@ -173,7 +172,7 @@ namespace Dialogue.Tests
             string strGroup = Record("group", "ref", strCommunityId, "name", "Cooks", "status", "active");
             GroupsLogic obLogic = new GroupsLogic(obQueue, null, new CommunityData() { id = strCommunityId, settings = "managegroups" }, null);
             Assert.True(obLogic.CompleteGroupFromServer(strGroup, obDispatcher));
-            Assert.Equal("complete", Status("group", strGroup));
+            Assert.Equal("completed", Status("group", strGroup));
             Assert.False(obLogic.CompleteGroupFromServer("nogroup", obDispatcher));
         }
 

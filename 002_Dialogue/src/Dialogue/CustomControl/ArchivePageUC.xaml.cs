@@ -42,6 +42,7 @@ namespace Dialogue.CustomControl
             lstData.Add(new DialogueVisualPanelData() { strId = "SaveText", strName = "Save to Text", strImagePath = "savefile.png", strType = "none" });
             lstData.Add(new DialogueVisualPanelData() { strId = "SaveExcel", strName = "Save to Spreadsheet", strImagePath = "saveexcel.png", strType = "none" });
             lstData.Add(new DialogueVisualPanelData() { strId = "SaveFile", strName = "Save Files", strImagePath = "savefile.png", strType = "none" });
+            lstData.Add(new DialogueVisualPanelData() { strId = "ShareArchive", strName = "Share", strImagePath = "forwardoption.png", strType = "none" });
 
             obDialogueArchive.IntitialzeArchiveDialogueLibrary(true, true, true, true, false, false, false, true, false, false, false, true, true, false, false, false,
                                                                     "Communities", "Contacts", "Conversations", "Conversation", strActions, "Community", lstData);

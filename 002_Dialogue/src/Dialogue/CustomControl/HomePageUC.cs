@@ -7,6 +7,7 @@ using Cases;
 using Dialogue.Library;
 using Dialogue.Tasks1;
 using DialogueLibrary;
+using DialogueLibrary.ConversationMember;
 using DialogueLibrary.CustomControl.Message.Logic;
 using DialogueLibrary.Logic;
 using DialogueUILib;
@@ -97,6 +98,13 @@ namespace Dialogue.CustomControl
             obDialogueStartUpClass.evtAddTask += ObDialogueStartUpClass_evtAddTask;
             obDialogueStartUpClass.evtAddCase += ObDialogueStartUpClass_evtAddCase;
             obDialogueStartUpClass.evtSaveNotes += ObDialogueStartUpClass_evtSaveNotes;
+            obDialogueStartUpClass.evtAddTopic += ObDialogueStartUpClass_evtAddTopic;
+            objClsQueueLogic.evtProgress += (s, e) =>
+            {
+                GalveLio.Data.ClsHeaderQueue obHeader = s as GalveLio.Data.ClsHeaderQueue;
+                if (obHeader != null && obHeader.strObjType == "file" && obDocumentLogic != null)
+                    obDocumentLogic.UpdateProgress(obHeader.intFileProgress.ToString(), obHeader.strVerifyId, Dispatcher);
+            };
 
             UpdateSessionAndBaseURL(CytazaStaticData.strBaseAPIURL, obSession.strSessionStatus);
             SettingDetails obSettings = CytazaStaticData.obSettingDetails;
@@ -156,14 +164,15 @@ namespace Dialogue.CustomControl
                     if (obDocumentsListUC == null || (string)obDocumentsListUC.Tag != strGroup)
                     {
                         obDocumentLogic = new DocumentsLogic(objClsQueueLogic, obAssistantLogic, CytazaStaticData.strBaseAPIURL, obSession.strMemberAPIId, DialogueCommonStaticData.strPathQueueUploadTempFolder,
-                            104857600, CytazaStaticData.obSettingDetails.strDownloadFolder, obSession.strSessionStatus, "live", StyleLibrary.Instance().scbAppColor, "file", "Files", "File", "Files",
-                            "Groups", "group", "file", strGroup, "newfile", "ref", "item", "member", strGroup, "item", false, false, false, false, false, true, true, true, true, false, null, "file");
+                            104857600, CytazaStaticData.obSettingDetails.strDownloadFolder, obSession.strSessionStatus, "Active", StyleLibrary.Instance().scbAppColor, "file", "File", "File", "Files",
+                            "Group", "group", "websitefile", "none", "Add ", "ref", "item", "member", strGroup, "item", false, false, true, true, false, false, true, true, true, true, null, "viewfile");
                         TextBlock obCountTb = new TextBlock() { Text = "Files" };
                         FilesTab.Header = obCountTb;
                         obDocumentsListUC = new DocumentsListUC(objClsQueueLogic, obAssistantLogic, obDocumentLogic, obCountTb, 0,
-                            new Dictionary<string, double>() { { "name", 300 }, { "type", 150 }, { "date", 150 }, { "status", 100 } }, false, true, true, false, false, true,
+                            new Dictionary<string, double>() { { "name", 300 }, { "type", 150 }, { "date", 150 }, { "status", 100 } }, true, true, false, false, false, true,
                             ActualWidth, true, true, true, true, true, false, true) { Tag = strGroup };
                         obDocumentsListUC.evtProgress += (s, e) => evtShowProgress?.Invoke(s, e);
+                        obDocumentsListUC.evtView += ObDocumentsListUC_evtView;
                     }
                     FilesTab.Content = obDocumentsListUC;
                 }
@@ -279,6 +288,44 @@ namespace Dialogue.CustomControl
             }
         }
 
+        /// <summary>A document of the Files tab: its details (e != null: its edit form)</summary>
+        private void ObDocumentsListUC_evtView(object sender, EventArgs e)
+        {
+            try
+            {
+                SolreVex.CustomControl.Documents.Library.document obDocument = (SolreVex.CustomControl.Documents.Library.document)sender;
+                DocumentViewUC obDocumentView = new DocumentViewUC(objClsQueueLogic, obAssistantLogic, obDocumentLogic, obDocument, true, true, true, true);
+                obDocumentView.evtBack += (s, e1) => Dispatcher.Invoke(() => FilesTab.Content = obDocumentsListUC);
+                obDocumentView.evtShowProgress += (s, e1) => evtShowProgress?.Invoke(s, e1);
+                if (e != null)
+                    obDocumentView.SetDocumentEdit(obDocument, true);
+                else
+                    obDocumentView.SetDocumentView(obDocument);
+                FilesTab.Content = obDocumentView;
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.StackTrace);
+            }
+        }
+
+        /// <summary>"+" of the topics: the new topic form in the All tab; a topic made is added to the topics</summary>
+        private void ObDialogueStartUpClass_evtAddTopic(object sender, EventArgs e)
+        {
+            AddConversation obAddConversation = new AddConversation(strSelctedComName, DialogueLibCommonStaticData.strSelectedComRef,
+                new List<DialogueVisualPanelData>(obDialogueStartUpClass.obMessageMaster.obMessageLogic.lstComPopUpData), false);
+            obAddConversation.evtBack += (s, e1) => Dispatcher.Invoke(() =>
+            {
+                if (s != null)
+                    obDialogueStartUpClass.AddNewTopic((DialogueVisualPanelData)s);
+                AllTab.Content = obDialogueStartUpClass;
+            });
+            obAddConversation.evtProgress += (s, e1) => evtShowProgress?.Invoke(s, e1);
+            obAddConversation.evtUpdateStatus += (s, e1) => evtUpdateStatus?.Invoke(s, e1);
+            AllTab.Content = obAddConversation;
+            AllTab.IsSelected = true;
+        }
+
         /// <summary>"Add task" of a message: the task is added in the Tasks tab</summary>
         private void ObDialogueStartUpClass_evtAddTask(object sender, EventArgs e)
         {
@@ -346,6 +393,8 @@ namespace Dialogue.CustomControl
         {
             if (obTasksListUC != null && TasksTab.Content != null)
                 TasksTab.Content = obTasksListUC;
+            if (FilesTab.Content is DocumentViewUC)
+                FilesTab.Content = obDocumentsListUC;
             if (AllTab.Content is TimeView || AllTab.Content is EditTime)
                 AllTab.Content = obTimesListUC;
             if (AllTab.Content is CaseGroupsListUC || AllTab.Content is EditCase)
