@@ -199,7 +199,7 @@ namespace JiveLib.Tests
             Assert.Equal(new[] { 1, 2, 3, 4 }, obSender.receivedFile.blocks.Select(k => k.index).ToArray());
             Assert.Equal(new byte[] { 2 }, obSender.receivedFile.blocks[1].data);
             Assert.Null(obSender.receivedFile.blocks[2].data);
-            Assert.Contains("sending requestedlastmissing", lstDebug);
+            lock (lstDebug) Assert.Contains("sending requestedlastmissing", lstDebug);
         }
 
         [Fact]
