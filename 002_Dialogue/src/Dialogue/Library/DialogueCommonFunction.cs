@@ -34,22 +34,10 @@ namespace Dialogue.Library
 
         #region Layout and images
 
-        /// <summary>Adds columns (intRowCol 1) or rows (0) to a grid; unit 0 pixel, 1 auto, other star.</summary>
+        /// <summary>Adds columns (intRowCol 1) or rows (0) to a grid: the message library's layout helper.</summary>
         public void AddRowCol(double[] dbArrSize, double[] dbArrUnit, int intRowCol, Grid obGrid, int intPercent = 0)
         {
-            try
-            {
-                for (int i = 0; i < dbArrSize.Length; i++)
-                {
-                    double dbUnit = i < dbArrUnit.Length ? dbArrUnit[i] : 0;
-                    GridLength obLength = dbUnit == 0 ? new GridLength(dbArrSize[i]) : dbUnit == 1 ? GridLength.Auto : new GridLength(dbArrSize[i], GridUnitType.Star);
-                    if (intRowCol == 1)
-                        obGrid.ColumnDefinitions.Add(new ColumnDefinition() { Width = obLength });
-                    else
-                        obGrid.RowDefinitions.Add(new RowDefinition() { Height = obLength });
-                }
-            }
-            catch (Exception ex) { Console.WriteLine(ex.StackTrace); }
+            new DialogueLibrary.Logic.DialogueLibCommonFunction().AddRowCol(dbArrSize, dbArrUnit, intRowCol, obGrid, intPercent);
         }
 
         /// <summary>Sets an image of the program's image folder.</summary>
