@@ -31,7 +31,8 @@ namespace Dialogue
 
                 obStartUpLogic = new ClsStartUpLogic();
                 obStartUpLogic.evtShowSplashScreen += ObStartUpLogic_evtShowSplashScreen;
-                obStartUpLogic.evtShowVerifyScreen += (s, ea) => OnUI(() => obLoginWindow.ShowLogin(null));
+                obStartUpLogic.evtShowVerifyScreen += (s, ea) => OnUI(() => obLoginWindow.ShowVerify());
+                obStartUpLogic.evtVerifyAccount += (s, strDataStatus) => OnUI(() => obLoginWindow.ShowVerified(((Dictionary<string, string>)s)["email"], strDataStatus == "1"));
                 obStartUpLogic.evtShowLoginScreen += (s, ea) => OnUI(() => obLoginWindow.ShowLogin(s as string));
                 obStartUpLogic.evtShowError += (s, strPage) => OnUI(() => obLoginWindow.ShowError((int)s));
                 obStartUpLogic.evtShowProgress += (s, ea) => OnUI(() => obLoginWindow.SetBusy(true));
@@ -40,6 +41,7 @@ namespace Dialogue
                 obStartUpLogic.evtUpdateInternetUI += (s, ea) => OnUI(() => obLoginWindow.ShowMessage((int)s == 0 ? "No connection to the server" : ""));
                 obStartUpLogic.evtShowActiveAcc += (s, ea) => OnUI(() => obLoginWindow.ShowMessage("Activate the account from the email, then sign in"));
                 obStartUpLogic.evtSentOTP += (s, ea) => OnUI(() => obLoginWindow.ShowOtp(s as string));
+                obStartUpLogic.evtResentOTP += (s, strPage) => OnUI(() => obLoginWindow.ShowOtp(s as string));
                 obStartUpLogic.evtVerifiedOTP += ObStartUpLogic_evtVerifiedOTP;
                 obStartUpLogic.evtShowHomeScreen += ObStartUpLogic_evtShowHomeScreen;
 

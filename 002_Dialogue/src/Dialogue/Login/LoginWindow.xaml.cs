@@ -7,14 +7,15 @@ using TelleTra.Logic;
 namespace DialogueUILib.CustomControl.Login
 {
     /// <summary>
-    /// Splash and login window of the start: sign in, sign up, password reset with an OTP. It calls ClsStartUpLogic;
-    /// the App answers ClsStartUpLogic's events through ShowSplash, ShowLogin, ShowOtp, ShowError, ShowMessage, SetBusy.
+    /// Splash and login window of the start: the email step, sign in, sign up (with or without details), password reset
+    /// with an OTP (sent again on request). It calls ClsStartUpLogic; the App answers ClsStartUpLogic's events through
+    /// ShowSplash, ShowVerify, ShowVerified, ShowLogin, ShowOtp, ShowError, ShowMessage, SetBusy.
     /// </summary>
     public partial class LoginWindow : Window
     {
         private readonly ClsStartUpLogic obStartUpLogic;
         private readonly bool canNoInternetGoHome;
-        // "login", "signup", "reset" (email for the OTP), "otp" (code and new password)
+        // "verify" (email: has it an account?), "login", "signup", "reset" (email for the OTP), "otp" (code and new password)
         private string strMode = "login";
         private string strResetRef = "";
 
@@ -37,6 +38,18 @@ namespace DialogueUILib.CustomControl.Login
         {
             SplashPanel.Visibility = Visibility.Visible;
             LoginPanel.Visibility = Visibility.Collapsed;
+        }
+
+        public void ShowVerify()
+        {
+            SetMode("verify");
+        }
+
+        /// <summary>The email step's answer: the password if the email has an account, else the sign-up.</summary>
+        public void ShowVerified(string strEmail, bool blAccount)
+        {
+            UserIdTxt.Text = strEmail;
+            SetMode(blAccount ? "login" : "signup");
         }
 
         public void ShowLogin(string strUserId)
@@ -76,14 +89,16 @@ namespace DialogueUILib.CustomControl.Login
             strMode = strNewMode;
             SplashPanel.Visibility = Visibility.Collapsed;
             LoginPanel.Visibility = Visibility.Visible;
-            TitleTb.Text = strMode == "signup" ? CytazaStaticData.GetText("signuptitle", "Sign up") : strMode == "login" ? CytazaStaticData.GetText("logintitle", "Sign in") : "New password";
-            SubmitBtn.Content = strMode == "reset" ? "Send code" : TitleTb.Text;
+            TitleTb.Text = strMode == "signup" ? CytazaStaticData.GetText("signuptitle", "Sign up") : strMode == "login" || strMode == "verify" ? CytazaStaticData.GetText("logintitle", "Sign in") : "New password";
+            SubmitBtn.Content = strMode == "reset" ? "Send code" : strMode == "verify" ? "Next" : TitleTb.Text;
             UserIdLb.Text = strMode == "login" ? "Email or member number" : "Email";
             Show(UserIdLb, UserIdTxt, strMode != "otp");
             Show(NameLb, NameTxt, strMode == "signup");
             Show(OtpLb, OtpTxt, strMode == "otp");
-            Show(PasswordLb, PasswordTxt, strMode != "reset");
+            Show(PasswordLb, PasswordTxt, strMode != "reset" && strMode != "verify");
             Show(KeepSignedInChBx, KeepSignedInChBx, strMode == "login");
+            Show(ResendTb, ResendTb, strMode == "otp");
+            Show(AutoSignUpTb, AutoSignUpTb, strMode == "signup");
             ShowMessage("");
         }
 
@@ -99,7 +114,9 @@ namespace DialogueUILib.CustomControl.Login
                 string strUserId = UserIdTxt.Text.Trim();
                 string strPassword = PasswordTxt.Password;
                 ShowMessage("");
-                if (strMode == "login")
+                if (strMode == "verify")
+                    obStartUpLogic.VerifyAccount(new BinaryFormating(), strUserId, "verify");
+                else if (strMode == "login")
                 {
                     obStartUpLogic.blConditaionAllwaysActive = true;
                     obStartUpLogic.blAlwaysActiveCheckBox = KeepSignedInChBx.IsChecked == true;
@@ -135,6 +152,21 @@ namespace DialogueUILib.CustomControl.Login
         private void BackLink_Click(object sender, RoutedEventArgs e)
         {
             SetMode("login");
+        }
+
+        private void ResendLink_Click(object sender, RoutedEventArgs e)
+        {
+            ShowMessage("");
+            obStartUpLogic.AccountOtp(new BinaryFormating(), strResetRef, "password", "reset");
+            SetBusy(true);
+        }
+
+        // sign-up without details (newaccount type "auto"): signs in, or the App shows evtShowActiveAcc
+        private void AutoSignUpLink_Click(object sender, RoutedEventArgs e)
+        {
+            ShowMessage("");
+            new Thread(() => obStartUpLogic.AutoSighUp(new BinaryFormating())) { IsBackground = true }.Start();
+            SetBusy(true);
         }
     }
 }
