@@ -990,6 +990,7 @@ namespace TelleTra
                                 string strProfilePath = "";
                                 string strRetrieveUrl = "";
                                 string strAction = "";
+                                obCommonFunction.CreateDirectory(strPathMemberProfileAvatarFolder);
                                 foreach (Avatar obAvatar in objMain.list)
                                 {
                                     strProfile = obAvatar.id + "_" + obAvatar.updated + ".png";

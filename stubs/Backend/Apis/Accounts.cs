@@ -37,12 +37,17 @@ namespace Backend
                 { "en", new Dictionary<string, string>() { { "logintitle", "Sign in" }, { "signuptitle", "Sign up" }, { "passwordtitle", "Password" } } },
                 { "de", new Dictionary<string, string>() { { "logintitle", "Anmelden" }, { "signuptitle", "Registrieren" }, { "passwordtitle", "Passwort" } } } } },
             { "months", new Dictionary<string, Dictionary<string, string>>() {
-                { "en", new[] { "jan", "feb", "mar", "apr", "may", "jun", "jul", "aug", "sep", "oct", "nov", "dec" }.ToDictionary(m => m + "title", m => char.ToUpper(m[0]) + m.Substring(1)) } } }
+                { "en", new[] { "jan", "feb", "mar", "apr", "may", "jun", "jul", "aug", "sep", "oct", "nov", "dec" }.ToDictionary(m => m + "title", m => char.ToUpper(m[0]) + m.Substring(1)) } } },
+            // keys the screens read by index without a default (Tasks1/TasksListUC, SolreVex FileSelector)
+            { "tasks", new Dictionary<string, Dictionary<string, string>>() {
+                { "en", new Dictionary<string, string>() { { "viewtitle", "View" } } } } },
+            { "files", new Dictionary<string, Dictionary<string, string>>() {
+                { "en", new Dictionary<string, string>() { { "confirmdeletealert", "Delete the selected item?" } } } } }
         };
         public readonly List<string> lstAvatars = new List<string>() { "1", "2", "3" };
 
-        // a 1x1 transparent PNG: the avatars and the default account image
-        private static readonly byte[] arrBlankPng = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
+        // a 32x32 grey PNG: the avatars and the default account image
+        private static readonly byte[] arrBlankPng = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAACAAAAAgCAIAAAD8GO2jAAAAJ0lEQVR42u3NMQ0AAAwDoPpXUalVsWMJGCA9FoFAIBAIBAKBQPAlGLZGgGoXs1TMAAAAAElFTkSuQmCC");
 
         #endregion
 
