@@ -53,6 +53,8 @@ namespace TelleTra.Tests
             obStartUp.evtShowError += (s, e) => colEvents.Add("error " + s);
             obStartUp.evtSentOTP += (s, e) => colEvents.Add("sentotp");
             obStartUp.evtVerifiedOTP += (s, e) => colEvents.Add("verifiedotp");
+            obStartUp.evtVerifyAccount += (s, e) => colEvents.Add("emailstatus " + ((Dictionary<string, string>)s)["email"] + " " + e);
+            obStartUp.evtResentOTP += (s, e) => colEvents.Add("resentotp " + s);
             strBaseURL = strBaseURL ?? obServer.strBaseURL;
             obStartUp.UpdateAppData(true, true, false, "1.0.0.0", "2026-01-01", "Company", strAppName, "Dialogue", "dialogue", "", "", "", "",
                 strBaseURL, strBaseURL, new[] { strBaseURL }, "testapi", "", "d-m-y24");
@@ -79,6 +81,9 @@ namespace TelleTra.Tests
             Assert.Equal("verify", Next("verify"));
             Assert.Equal("Sign in", CytazaStaticData.GetText("logintitle", ""));
             Assert.Equal("Jan", CytazaStaticData.strMonth[0]);
+            // read by index without a default: the Tasks tab's constructor, the file selector's delete
+            Assert.Equal("View", CytazaStaticData.dicAllTexts["viewtitle"]);
+            Assert.NotEmpty(CytazaStaticData.dicAllTexts["confirmdeletealert"]);
             Assert.True(File.Exists(CytazaStaticData.strAppDataPath + CytazaStaticData.strAppVersionFileName));
         }
 
@@ -142,6 +147,40 @@ namespace TelleTra.Tests
         }
 
         [Fact]
+        public void EmailStepTellsWhetherTheEmailHasAnAccount()
+        {
+            obServer.NewAccount("fay@example.org", "Fay", "secret1", new Request());
+            ClsStartUpLogic obStartUp = StartUp();
+            obStartUp.VerifyAccount(null, "fay@example.org", "verify");
+            Assert.Equal("emailstatus fay@example.org 1", Next("emailstatus"));
+            obStartUp.VerifyAccount(null, "gil@example.org", "verify");
+            Assert.Equal("emailstatus gil@example.org 0", Next("emailstatus"));
+        }
+
+        [Fact]
+        public void SignUpWithoutDetailsSignsIn()
+        {
+            StartUp().AutoSighUp(null);
+
+            Assert.Equal("home autosignup", Next("home"));
+            Assert.Equal("Guest", CytazaStaticData.obSessionStatus.strUserName);
+            Assert.Equal("Guest", obServer.FindAccount(CytazaStaticData.obSessionStatus.strMemberId).dicFields["name"]);
+        }
+
+        [Fact]
+        public void CodeCanBeSentAgain()
+        {
+            obServer.NewAccount("hal@example.org", "Hal", "old", new Request());
+            ClsStartUpLogic obStartUp = StartUp();
+            obStartUp.NewPassword(null, "hal@example.org", "reset");
+            Assert.Equal("sentotp", Next("sentotp"));
+            obStartUp.AccountOtp(null, "hal@example.org", "password", "reset");
+            Assert.Equal("resentotp hal@example.org", Next("resentotp"));
+            obStartUp.AccountConfirm(null, "hal@example.org", obServer.dicOtps["hal@example.org"], "password", "reset");
+            Assert.Equal("verifiedotp", Next("verifiedotp"));
+        }
+
+        [Fact]
         public void PasswordResetWithOtpSetsTheNewPassword()
         {
             obServer.NewAccount("dee@example.org", "Dee", "old", new Request());
@@ -175,6 +214,29 @@ namespace TelleTra.Tests
             Assert.Equal("edited 1", Next("edited"));
             obAccounts.GetAccdata();
             Assert.Equal("account Eve O'Neil", Next("account"));
+        }
+
+        [Fact]
+        public void AvatarsListDownloadAndOneIsChosen()
+        {
+            obServer.NewAccount("ivy@example.org", "Ivy", "secret1", new Request());
+            StartUp().AuthenticateUser("ivy@example.org", "secret1", "", 1, false, true, false);
+            Assert.NotNull(Next("home"));
+
+            // the folders of the account menu (AccountDetailsUC)
+            string strProfileFolder = CytazaStaticData.strPathMemberIdFolder + "Profile\\";
+            AccountsLogic obAccounts = new AccountsLogic(strProfileFolder, strProfileFolder + "Avatar\\", strProfileFolder + "Thumbnail\\", strProfileFolder + "Image\\", true);
+            List<VisualPanel.VisualPanelData> lstAvatars = null;
+            obAccounts.evtDisplayAvatars += (s, e) => { lstAvatars = (List<VisualPanel.VisualPanelData>)s; colEvents.Add("avatars " + lstAvatars.Count); };
+            obAccounts.evtUpdateAvatar += (s, e) => colEvents.Add("downloaded " + ((VisualPanel.VisualPanelData)s).strId);
+            obAccounts.evtUpdateProfile += (s, e) => colEvents.Add("profile " + File.Exists((string)s));
+            obAccounts.GetAvatarList();
+            Assert.Equal("avatars 3", Next("avatars"));
+            Assert.Equal("downloaded 3", Next("downloaded 3"));
+
+            obAccounts.EditAccountImage(lstAvatars[1], "");
+            Assert.Equal("profile True", Next("profile"));
+            Assert.EndsWith("/avatar/2", obServer.FindAccount("ivy@example.org").dicFields["image"]);
         }
     }
 }
