@@ -56,11 +56,11 @@ namespace TimeLibrary1.Tests
             return obLogic;
         }
 
-        private static TimeVisualPanelData AddTime(TimesLogic obLogic, string strName, string strFrom, string strTo)
+        private static TimeVisualPanelData AddTime(TimesLogic obLogic, string strName, string strFrom, string strTo, string strAccount = "none")
         {
             string strVerify = Guid.NewGuid().ToString("N");
             string[] arrFrom = strFrom.Split(':'), arrTo = strTo.Split(':');
-            TimeVisualPanelData obTime = new TimeVisualPanelData() { id = strVerify, verify = strVerify, name = strName, description = "", date = obLogic.strSelcetedDate, from = strFrom, to = strTo, account = "none", community = "c1", datastatus = "Active", queuestatus = "queue" };
+            TimeVisualPanelData obTime = new TimeVisualPanelData() { id = strVerify, verify = strVerify, name = strName, description = "", date = obLogic.strSelcetedDate, from = strFrom, to = strTo, account = strAccount, community = "c1", datastatus = "Active", queuestatus = "queue" };
             obTime.duration = obLogic.GetDuration(arrFrom[0], arrFrom[1], arrTo[0], arrTo[1]);
             obLogic.AddTimeinList(obTime, true, "add", false);
             obLogic.OnOperationResult(NextResult("time"), Dispatcher.CurrentDispatcher);
@@ -95,6 +95,30 @@ namespace TimeLibrary1.Tests
             obReload.strSelcetedDate = "2026-12-06";
             obReload.GetTimesListFromServer(1, Dispatcher.CurrentDispatcher, false);
             Assert.Single(obReload.lstTimes);
+        }
+
+        /// <summary>An edit saves the account the picker shows (EditTime.UpdateAccount selects the time's own account).</summary>
+        [Fact]
+        public void EditedTime_KeepsItsAccount()
+        {
+            obServer.Records("timeaccount").Add(new Dictionary<string, object>() { { "id", "ta1" }, { "name", "Billable" }, { "ref", "c1" }, { "status", "active" } });
+            TimesLogic obLogic = NewTimesLogic();
+            obLogic.strSelcetedDate = "2026-12-08";
+            obLogic.GetTimeAccountsListFromServer(Dispatcher.CurrentDispatcher);
+            TimeVisualPanelData obTime = AddTime(obLogic, "Plan", "09:00", "09:30", obLogic.lstTimeAccounts.Single(k => k.strName == "Billable").strId);
+
+            obTime.name = "Plan again";
+            obTime.verify = Guid.NewGuid().ToString("N");
+            obTime.oldduration = obTime.duration;
+            obLogic.AddTimeinList(obTime, true, "edit", false);
+            obLogic.OnOperationResult(NextResult("time"), Dispatcher.CurrentDispatcher);
+            TimesLogic obReload = NewTimesLogic();
+            obReload.strSelcetedDate = "2026-12-08";
+            obReload.GetTimesListFromServer(1, Dispatcher.CurrentDispatcher, false);
+            TimeVisualPanelData obListed = obReload.lstTimes.Single(k => !k.isHeader);
+            Assert.Equal("Plan again", obListed.name);
+            Assert.Equal("ta1", obListed.account);
+            Assert.Equal("Billable", obListed.accountname);
         }
 
         [Fact]

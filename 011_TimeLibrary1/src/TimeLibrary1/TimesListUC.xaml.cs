@@ -86,6 +86,7 @@ namespace TimeLibrary1
             obEditTime = new EditTime(null,obTimesLogic,false, TimesVLst.lstView);
             obEditTime.evtAccountSelected += ObEditTime_evtAccountSelected;
             obEditTime.evtUpdateStatus += ObEditTime_evtUpdateStatus;
+            obEditTime.evtBack += (s, e) => evtBack?.Invoke(null, null);
             obEditTime.HorizontalAlignment = HorizontalAlignment.Left;
             obEditTime.DatePick.SelectedDate = TimesVLst.SelectDatePick.SelectedDate;
             obEditTime.Tag = strCommunityId;

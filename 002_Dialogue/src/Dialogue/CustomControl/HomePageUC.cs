@@ -241,12 +241,15 @@ namespace Dialogue.CustomControl
                             obTimeView.evtEdit += (s1, e1) =>
                             {
                                 EditTime obEditTime = new EditTime(obTimeView, obTimesListUC.obTimesLogic, true, null);
+                                obEditTime.UpdateAccount();
                                 obEditTime.evtBack += (s2, e2) => AllTab.Content = obTimesListUC;
                                 AllTab.Content = obEditTime;
                             };
                             AllTab.Content = obTimeView;
                         });
                         obTimesListUC.evtProgress += (s, e) => evtShowProgress?.Invoke(s, e);
+                        // the add form's back image (status changes raise evtBack with their time): the messages again
+                        obTimesListUC.evtBack += (s, e) => { if (s == null) DisplayAllTabList("messages"); };
                     }
                     AllTab.Content = obTimesListUC;
                 }
