@@ -6,6 +6,8 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
+using AssistantLib.Data;
+using AssistantLib.Logic;
 using Backend;
 using GalveLio.Data;
 using GalveLio.Logic;
@@ -62,10 +64,10 @@ namespace TelmeRel.Tests
             obTarget.GetType().GetField(strField, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(obTarget, obValue);
         }
 
-        private static Activity AddLive(SchedulesLogic obLogic, string strName)
+        private static Activity AddLive(SchedulesLogic obLogic, string strName, string strGroup = "none")
         {
             ClsQueueLogic.setIntInternet(1);
-            Activity obActivity = new Activity() { verify = Guid.NewGuid().ToString("N"), name = strName, description = "d", date = "2026-12-05", time = "10:00", duration = "01:00", groupid = "none", group = "", strQueueStatus = "queue", datastatus = "Active" };
+            Activity obActivity = new Activity() { verify = Guid.NewGuid().ToString("N"), name = strName, description = "d", date = "2026-12-05", time = "10:00", duration = "01:00", groupid = strGroup, group = "", strQueueStatus = "queue", datastatus = "Active" };
             obLogic.lstSchedules[0].lstDateActivity.Insert(0, obActivity);
             int intAdded = 0;
             obLogic.evtAddQueueListData += (s, e) => Interlocked.Increment(ref intAdded);
@@ -86,6 +88,47 @@ namespace TelmeRel.Tests
             Assert.Equal("Review", obDetail.name);
             Assert.Equal("2026-12-05", obDetail.date);
             Assert.Equal("01:00", obDetail.duration);
+        }
+
+        /// <summary>The list reply as SchedulesLogic.HandleResponse reads it (its SchedulesParsingData is internal).</summary>
+        public class ListReply
+        {
+            public int status { get; set; }
+            public List<Activity> list { get; set; }
+        }
+
+        /// <summary>
+        /// The Schedules tab of a community (HomePageUC: ref = community, group filter "none"): an activity of the group
+        /// picked in the form goes live, the assistant's list (routed by Home on the logic's ref) holds it, it is edited and deleted.
+        /// </summary>
+        [Fact]
+        public void CommunitySchedule_AddListEditDelete()
+        {
+            SchedulesLogic obLogic = NewLogic();
+            obLogic.strIdType = "c5";
+            obLogic.strDataType = "community";
+            AssistantLogic obAssistant = new AssistantLogic(obServer.strBaseURL, "s1", 10000, 1, 3);
+            BlockingCollection<AssistantQResultArgs> obListed = new BlockingCollection<AssistantQResultArgs>();
+            obAssistant.evtOperationResult += (s, e) => obListed.Add(e);
+            Set(obLogic, "obAssistantLogic", obAssistant);
+            Activity obActivity = AddLive(obLogic, "Standup", "g1");
+            Assert.Equal("live", obActivity.strQueueStatus);
+
+            obLogic.GetSchedulesListFromServerUsingAssistant("1226", "live", false, "12", 2026);
+            AssistantQResultArgs obResult;
+            Assert.True(obListed.TryTake(out obResult, 15000));
+            Assert.Equal(obLogic.strIdType, obResult.obAssistantData.parameters["ref"]);
+            ListReply obList = (ListReply)new WebServiceAPI().GetServiceResponse(obResult.strResult, typeof(ListReply));
+            Assert.Equal("Standup", obList.list.Single(k => k.id == obActivity.id).name);
+
+            Activity obEdit = new Activity() { id = obActivity.id, verify = Guid.NewGuid().ToString("N"), name = "Retro", description = "d", date = "2026-12-05", time = "11:00", duration = "00:30", groupid = "g1" };
+            obLogic.lstSchedules[0].lstDateActivity.Add(obEdit);
+            obLogic.AddInQueue(obEdit, false);
+            for (int i = 0; i < 500 && obEdit.strQueueStatus != "live"; i++)
+                Thread.Sleep(20);
+            Assert.Equal("Retro", obLogic.GetSelectedActivity(obActivity.id).name);
+            Assert.True(obLogic.DeleteScheduleLogic(obActivity, obQueue));
+            Assert.Null(obLogic.GetSelectedActivity(obActivity.id));
         }
 
         [Fact]

@@ -181,7 +181,7 @@ namespace Dialogue.CustomControl
                     if (objSchedulesListUC == null || (string)objSchedulesListUC.Tag != strGroup)
                     {
                         objSchedulesLogic = new SchedulesLogic(objClsQueueLogic, obAssistantLogic, CytazaStaticData.strBaseAPIURL, strGroup == "none" ? obSession.strMemberAPIId : strGroup,
-                            strGroup == "none" ? "member" : "community", obSession.strSessionStatus, "live", StyleLibrary.Instance().scbAppColor, strGroup, false, null);
+                            strGroup == "none" ? "member" : "community", obSession.strSessionStatus, "live", StyleLibrary.Instance().scbAppColor, "none", false, null);
                         objSchedulesListUC = new SchedulesListUC(objSchedulesLogic, true) { Tag = strGroup };
                         objSchedulesListUC.evtProgress += (s, e) => evtShowProgress?.Invoke(s, e);
                     }

@@ -381,8 +381,7 @@ namespace Dialogue.Screen
                             });
                             if (blSchedulesSelected && obHomePageUC.objSchedulesListUC != null && obHomePageUC.objSchedulesLogic != null)
                             {
-                                String strCurrentGroup = DialogueLibCommonStaticData.strSelectedComRef == "0" ? "none" : DialogueLibCommonStaticData.strSelectedComRef;
-                                if (strCurrentGroup == e.obAssistantData.parameters["group"])
+                                if (obHomePageUC.objSchedulesLogic.strIdType == e.obAssistantData.parameters["ref"])
                                 {
                                     obHomePageUC.objSchedulesListUC.HandleResponse(e.strResult, e.obAssistantData);
                                 }
