@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Windows;
 using System.Windows.Controls;
 using AssistantLib.Data;
 using AssistantLib.Logic;
@@ -11,7 +12,8 @@ namespace PelreZo.Notes
 {
     /// <summary>
     /// The notes list of the Notes tab: shows the group's notes (pages asked through the assistant,
-    /// the "notes" results handed in by HandleNotesResponse) and saves notes through the queue.
+    /// the "notes" results handed in by HandleNotesResponse) and saves, edits and deletes (DeleteBtn, shown while
+    /// notes are selected) notes through the queue.
     /// </summary>
     public class NotesListUC : UserControl
     {
@@ -20,13 +22,17 @@ namespace PelreZo.Notes
         public NotesLogic obNotesLogic;
         public NotesGridView obNotesGridView;
         public List<NoteDetails> lstSelectedNote = new List<NoteDetails>();
+        public Button DeleteBtn;
 
         public NotesListUC(ClsQueueLogic obQueueLogic, AssistantLogic obAssistantLogic)
         {
             obNotesLogic = new NotesLogic(obQueueLogic, obAssistantLogic);
             obNotesGridView = new NotesGridView(obNotesLogic, false);
             obNotesGridView.evtChangePage += (s, e) => obNotesLogic.GetNotesUsingAssistant(obNotesLogic.strGroup);
-            Content = obNotesGridView;
+            DeleteBtn = new Button() { Content = "Delete", HorizontalAlignment = HorizontalAlignment.Right, Margin = new Thickness(5), Padding = new Thickness(15, 5, 15, 5), Visibility = Visibility.Collapsed };
+            DeleteBtn.Click += (s, e) => DeleteSelectedNotes();
+            DockPanel.SetDock(DeleteBtn, Dock.Top);
+            Content = new DockPanel() { Children = { DeleteBtn, obNotesGridView } };
             obQueueLogic.evtOperationResult += ObQueueLogic_evtOperationResult;
         }
 
@@ -49,6 +55,7 @@ namespace PelreZo.Notes
                     {
                         obNotesGridView.UnselectAllNotes(lstSelectedNote);
                         NotesLogic.blSelection = false;
+                        DeleteBtn.Visibility = Visibility.Collapsed;
                         obNotesGridView.Noteslstbx.Items.Clear();
                         foreach (NoteData obQueued in obNotesLogic.lstNotes.FindAll(k => k.strQueueStatus != "live"))
                             obNotesGridView.AddNoteToGridView(CreateNoteDetails(obQueued), false);
@@ -70,6 +77,24 @@ namespace PelreZo.Notes
                 obNotesGridView.AddNoteToGridView(CreateNoteDetails(obNoteData), true);
         }
 
+        /// <summary>Queues the note's new text (an opened note's Done, a message added to the note) and shows it.</summary>
+        public void EditNote(NoteData obNoteData, string strText)
+        {
+            obNotesLogic.EditNote(obNoteData, strText);
+            obNotesGridView.EditNoteDetailsObj(obNoteData);
+        }
+
+        /// <summary>Queues the deletion of the selected notes and takes their cards out of the list.</summary>
+        public void DeleteSelectedNotes()
+        {
+            obNotesLogic.DeleteNotes(lstSelectedNote.ConvertAll(k => (NoteData)k.Tag));
+            foreach (NoteDetails obNoteDetails in lstSelectedNote)
+                obNotesGridView.DeleteNoteDetailsObj(obNoteDetails);
+            lstSelectedNote.Clear();
+            NotesLogic.blSelection = false;
+            DeleteBtn.Visibility = Visibility.Collapsed;
+        }
+
         private NoteDetails CreateNoteDetails(NoteData obNoteData)
         {
             NoteDetails obNoteDetails = new NoteDetails(true) { Tag = obNoteData };
@@ -87,6 +112,7 @@ namespace PelreZo.Notes
             else
                 lstSelectedNote.Remove(obNoteDetails);
             NotesLogic.blSelection = lstSelectedNote.Count > 0;
+            DeleteBtn.Visibility = NotesLogic.blSelection ? Visibility.Visible : Visibility.Collapsed;
         }
 
         private void ObQueueLogic_evtOperationResult(object sender, ClsQResultArgs e)

@@ -62,6 +62,35 @@ namespace PelreZo.Tests
             Assert.StartsWith("Ann ", obListed.strMeta);
         }
 
+        /// <summary>An opened note edited (editnote), then selected and deleted (deletenote), as NotesListUC does.</summary>
+        [Fact]
+        public void NoteIsEditedAndDeletedThroughTheQueue()
+        {
+            ClsQueueLogic.setIntInternet(1);
+            ClsQueueLogic obQueue = ClsQueueLogic.GetInstance(strDir, strDir + "/", obServer.strBaseURL, false);
+            obQueue.updateBaseUrl(obServer.strBaseURL);
+            obQueue.updateSessionId("s1");
+            NotesLogic obNotes = new NotesLogic(obQueue, null);
+            BlockingCollection<ClsQResultArgs> obQueueResults = new BlockingCollection<ClsQResultArgs>();
+            obQueue.evtOperationResult += (s, e) => obQueueResults.Add(e);
+            ClsQResultArgs obResult;
+            NoteData obNote = obNotes.SaveNotes(new List<string>() { "buy paper" }, "none").Single();
+            Assert.True(obQueueResults.TryTake(out obResult, 15000));
+            obNotes.OnOperationResult(obResult);
+
+            obNotes.EditNote(obNote, "buy paper and ink");
+            Assert.Equal("queue", obNote.strQueueStatus);
+            Assert.True(obQueueResults.TryTake(out obResult, 15000));
+            Assert.Same(obNote, obNotes.OnOperationResult(obResult));
+            Assert.Equal("live", obNote.strQueueStatus);
+            Assert.Equal("buy paper and ink", Convert.ToString(obServer.FindRecord("note", obNote.strId)["text"]));
+
+            obNotes.DeleteNotes(new List<NoteData>() { obNote });
+            Assert.DoesNotContain(obNote, obNotes.lstNotes);
+            Assert.True(obQueueResults.TryTake(out obResult, 15000));
+            Assert.Null(obServer.FindRecord("note", obNote.strId));
+        }
+
         [Fact]
         public void FirstPageReplacesLiveNotesAndKeepsQueuedOnes()
         {

@@ -144,20 +144,10 @@ namespace PelreZo.Library
                 foreach (string strText in lstTexts)
                 {
                     string strVerify = DateTime.Now.ToString("yyyyMMddHHmmssFFF") + lstAdded.Count;
-                    ClsHeaderQueue obClsHeaderQueue = new ClsHeaderQueue();
-                    obClsHeaderQueue.intAttempt = 0;
-                    obClsHeaderQueue.isFileUploading = false;
-                    obClsHeaderQueue.strApiName = "newnote";
-                    obClsHeaderQueue.strObjectId = strVerify;
-                    obClsHeaderQueue.strObjType = "note";
-                    obClsHeaderQueue.strOperation = "add";
-                    obClsHeaderQueue.strStatus = "queue";
-                    obClsHeaderQueue.strVerifyId = strVerify;
-                    obClsHeaderQueue.objHashMapData = new Dictionary<string, string>() { { "verify", strVerify }, { "group", strGroup }, { "text", strText } };
                     NoteData obNoteData = new NoteData() { strId = strVerify, strVerify = strVerify, strText = strText, strMeta = DateTime.Now.ToString("dd-MMM-yyyy HH:mm"), strEditingMeta = "", strStatus = "Active", strQueueStatus = "queue" };
                     lstNotes.Insert(0, obNoteData);
                     lstAdded.Add(obNoteData);
-                    obQueueLogic.handleObject(obClsHeaderQueue);
+                    AddInQueue("newnote", "add", strVerify, new Dictionary<string, string>() { { "verify", strVerify }, { "group", strGroup }, { "text", strText } });
                 }
                 obQueueLogic.StartQueue();
             }
@@ -166,6 +156,62 @@ namespace PelreZo.Library
                 Console.WriteLine(ex.StackTrace);
             }
             return lstAdded;
+        }
+
+        /// <summary>
+        /// Queues the note's new text (editnote: verify, ref = the note's id, text); the note waits as "queue" until its result.
+        /// </summary>
+        public void EditNote(NoteData obNoteData, string strText)
+        {
+            try
+            {
+                obNoteData.strVerify = DateTime.Now.ToString("yyyyMMddHHmmssFFF");
+                obNoteData.strText = strText;
+                obNoteData.strEditingMeta = DateTime.Now.ToString("dd-MMM-yyyy HH:mm");
+                obNoteData.strQueueStatus = "queue";
+                AddInQueue("editnote", "edit", obNoteData.strId, new Dictionary<string, string>() { { "verify", obNoteData.strVerify }, { "ref", obNoteData.strId }, { "text", strText } });
+                obQueueLogic.StartQueue();
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.StackTrace);
+            }
+        }
+
+        /// <summary>
+        /// Queues a deletenote (verify, ref = the note's id) of each note and takes them out of the list.
+        /// </summary>
+        public void DeleteNotes(List<NoteData> lstDelete)
+        {
+            try
+            {
+                foreach (NoteData obNoteData in lstDelete)
+                {
+                    string strVerify = DateTime.Now.ToString("yyyyMMddHHmmssFFF") + lstDelete.IndexOf(obNoteData);
+                    lstNotes.Remove(obNoteData);
+                    AddInQueue("deletenote", "delete", obNoteData.strId, new Dictionary<string, string>() { { "verify", strVerify }, { "ref", obNoteData.strId } });
+                }
+                obQueueLogic.StartQueue();
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.StackTrace);
+            }
+        }
+
+        private void AddInQueue(string strApiName, string strOperation, string strObjectId, Dictionary<string, string> dicData)
+        {
+            ClsHeaderQueue obClsHeaderQueue = new ClsHeaderQueue();
+            obClsHeaderQueue.intAttempt = 0;
+            obClsHeaderQueue.isFileUploading = false;
+            obClsHeaderQueue.strApiName = strApiName;
+            obClsHeaderQueue.strObjectId = strObjectId;
+            obClsHeaderQueue.strObjType = "note";
+            obClsHeaderQueue.strOperation = strOperation;
+            obClsHeaderQueue.strStatus = "queue";
+            obClsHeaderQueue.strVerifyId = dicData["verify"];
+            obClsHeaderQueue.objHashMapData = dicData;
+            obQueueLogic.handleObject(obClsHeaderQueue);
         }
 
         /// <summary>

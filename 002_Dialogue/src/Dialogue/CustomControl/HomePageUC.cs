@@ -155,7 +155,7 @@ namespace Dialogue.CustomControl
                 else if (NotesTab.IsSelected)
                 {
                     if (obNotesListUC == null)
-                        obNotesListUC = new NotesListUC(objClsQueueLogic, obAssistantLogic);
+                        CreateNotesListUC();
                     NotesTab.Content = obNotesListUC;
                     obNotesListUC.DisplayNotes(strGroup);
                 }
@@ -291,6 +291,34 @@ namespace Dialogue.CustomControl
             }
         }
 
+        /// <summary>The notes list of the Notes tab (made on first use); a note clicked opens in its edit form</summary>
+        private void CreateNotesListUC()
+        {
+            obNotesListUC = new NotesListUC(objClsQueueLogic, obAssistantLogic);
+            obNotesListUC.evtView += ObNotesListUC_evtView;
+        }
+
+        /// <summary>A note of the Notes tab opened: Done queues its new text, the list shows again</summary>
+        private void ObNotesListUC_evtView(object sender, EventArgs e)
+        {
+            try
+            {
+                PelreZo.Library.NoteData obNote = (PelreZo.Library.NoteData)sender;
+                EditNote obEditNote = new EditNote(obNote.strText);
+                obEditNote.evtSubmit += (s, e1) =>
+                {
+                    obNotesListUC.EditNote(obNote, (string)s);
+                    NotesTab.Content = obNotesListUC;
+                };
+                obEditNote.evtBack += (s, e1) => NotesTab.Content = obNotesListUC;
+                NotesTab.Content = obEditNote;
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.StackTrace);
+            }
+        }
+
         /// <summary>A document of the Files tab: its details (e != null: its edit form)</summary>
         private void ObDocumentsListUC_evtView(object sender, EventArgs e)
         {
@@ -398,6 +426,8 @@ namespace Dialogue.CustomControl
                 TasksTab.Content = obTasksListUC;
             if (FilesTab.Content is DocumentViewUC)
                 FilesTab.Content = obDocumentsListUC;
+            if (NotesTab.Content is EditNote)
+                NotesTab.Content = obNotesListUC;
             if (AllTab.Content is TimeView || AllTab.Content is EditTime)
                 AllTab.Content = obTimesListUC;
             if (AllTab.Content is CaseGroupsListUC || AllTab.Content is EditCase)
@@ -428,12 +458,16 @@ namespace Dialogue.CustomControl
             return lstNotes;
         }
 
-        /// <summary>A message saved as a (new) note</summary>
+        /// <summary>A message saved as a new note, or (blNew false) added to the end of the note obData of GetNotesActionList</summary>
         public void UpdateNewNote(NewMessageDetails1 obMSg, string strName, bool blNew, DialogueVisualPanelData obData)
         {
             if (obNotesListUC == null)
-                obNotesListUC = new NotesListUC(objClsQueueLogic, obAssistantLogic);
-            obNotesListUC.SaveNotes(new List<string>() { obMSg.tx }, GetSelectedGroup());
+                CreateNotesListUC();
+            PelreZo.Library.NoteData obNote = blNew || obData == null ? null : obNotesListUC.obNotesLogic.lstNotes.Find(k => k.strId == obData.strId);
+            if (obNote != null)
+                obNotesListUC.EditNote(obNote, obNote.strText + Environment.NewLine + obMSg.tx);
+            else
+                obNotesListUC.SaveNotes(new List<string>() { obMSg.tx }, GetSelectedGroup());
         }
 
         #endregion
