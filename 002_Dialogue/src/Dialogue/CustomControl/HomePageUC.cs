@@ -155,7 +155,7 @@ namespace Dialogue.CustomControl
                 else if (NotesTab.IsSelected)
                 {
                     if (obNotesListUC == null)
-                        obNotesListUC = new NotesListUC(objClsQueueLogic, obAssistantLogic);
+                        CreateNotesListUC();
                     NotesTab.Content = obNotesListUC;
                     obNotesListUC.DisplayNotes(strGroup);
                 }
@@ -181,7 +181,7 @@ namespace Dialogue.CustomControl
                     if (objSchedulesListUC == null || (string)objSchedulesListUC.Tag != strGroup)
                     {
                         objSchedulesLogic = new SchedulesLogic(objClsQueueLogic, obAssistantLogic, CytazaStaticData.strBaseAPIURL, strGroup == "none" ? obSession.strMemberAPIId : strGroup,
-                            strGroup == "none" ? "member" : "community", obSession.strSessionStatus, "live", StyleLibrary.Instance().scbAppColor, strGroup, false, null);
+                            strGroup == "none" ? "member" : "community", obSession.strSessionStatus, "live", StyleLibrary.Instance().scbAppColor, "none", false, null);
                         objSchedulesListUC = new SchedulesListUC(objSchedulesLogic, true) { Tag = strGroup };
                         objSchedulesListUC.evtProgress += (s, e) => evtShowProgress?.Invoke(s, e);
                     }
@@ -241,12 +241,15 @@ namespace Dialogue.CustomControl
                             obTimeView.evtEdit += (s1, e1) =>
                             {
                                 EditTime obEditTime = new EditTime(obTimeView, obTimesListUC.obTimesLogic, true, null);
+                                obEditTime.UpdateAccount();
                                 obEditTime.evtBack += (s2, e2) => AllTab.Content = obTimesListUC;
                                 AllTab.Content = obEditTime;
                             };
                             AllTab.Content = obTimeView;
                         });
                         obTimesListUC.evtProgress += (s, e) => evtShowProgress?.Invoke(s, e);
+                        // the add form's back image (status changes raise evtBack with their time): the messages again
+                        obTimesListUC.evtBack += (s, e) => { if (s == null) DisplayAllTabList("messages"); };
                     }
                     AllTab.Content = obTimesListUC;
                 }
@@ -281,6 +284,34 @@ namespace Dialogue.CustomControl
                     TasksTab.Content = obEditTask;
                 };
                 TasksTab.Content = obTaskView;
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.StackTrace);
+            }
+        }
+
+        /// <summary>The notes list of the Notes tab (made on first use); a note clicked opens in its edit form</summary>
+        private void CreateNotesListUC()
+        {
+            obNotesListUC = new NotesListUC(objClsQueueLogic, obAssistantLogic);
+            obNotesListUC.evtView += ObNotesListUC_evtView;
+        }
+
+        /// <summary>A note of the Notes tab opened: Done queues its new text, the list shows again</summary>
+        private void ObNotesListUC_evtView(object sender, EventArgs e)
+        {
+            try
+            {
+                PelreZo.Library.NoteData obNote = (PelreZo.Library.NoteData)sender;
+                EditNote obEditNote = new EditNote(obNote.strText);
+                obEditNote.evtSubmit += (s, e1) =>
+                {
+                    obNotesListUC.EditNote(obNote, (string)s);
+                    NotesTab.Content = obNotesListUC;
+                };
+                obEditNote.evtBack += (s, e1) => NotesTab.Content = obNotesListUC;
+                NotesTab.Content = obEditNote;
             }
             catch (Exception ex)
             {
@@ -395,6 +426,8 @@ namespace Dialogue.CustomControl
                 TasksTab.Content = obTasksListUC;
             if (FilesTab.Content is DocumentViewUC)
                 FilesTab.Content = obDocumentsListUC;
+            if (NotesTab.Content is EditNote)
+                NotesTab.Content = obNotesListUC;
             if (AllTab.Content is TimeView || AllTab.Content is EditTime)
                 AllTab.Content = obTimesListUC;
             if (AllTab.Content is CaseGroupsListUC || AllTab.Content is EditCase)
@@ -425,12 +458,16 @@ namespace Dialogue.CustomControl
             return lstNotes;
         }
 
-        /// <summary>A message saved as a (new) note</summary>
+        /// <summary>A message saved as a new note, or (blNew false) added to the end of the note obData of GetNotesActionList</summary>
         public void UpdateNewNote(NewMessageDetails1 obMSg, string strName, bool blNew, DialogueVisualPanelData obData)
         {
             if (obNotesListUC == null)
-                obNotesListUC = new NotesListUC(objClsQueueLogic, obAssistantLogic);
-            obNotesListUC.SaveNotes(new List<string>() { obMSg.tx }, GetSelectedGroup());
+                CreateNotesListUC();
+            PelreZo.Library.NoteData obNote = blNew || obData == null ? null : obNotesListUC.obNotesLogic.lstNotes.Find(k => k.strId == obData.strId);
+            if (obNote != null)
+                obNotesListUC.EditNote(obNote, obNote.strText + Environment.NewLine + obMSg.tx);
+            else
+                obNotesListUC.SaveNotes(new List<string>() { obMSg.tx }, GetSelectedGroup());
         }
 
         #endregion
