@@ -30,7 +30,7 @@ namespace SolreVex.Library
         }
 
         /// <summary>
-        /// Adds rows (intType 0) or columns (intType 1) of the given sizes; unit 0 = pixel, 1 = star, 2 = auto.
+        /// Adds rows (intType 0) or columns (intType 1) of the given sizes; unit 0 = pixel, 1 = auto, 3 (and others) = star.
         /// </summary>
         public void AddRowCol(double[] dbArrSize, double[] dbArrUnit, int intType, Grid obGrid, int intStart)
         {
@@ -38,7 +38,7 @@ namespace SolreVex.Library
             {
                 for (int i = intStart; i < dbArrSize.Length; i++)
                 {
-                    GridUnitType obUnit = dbArrUnit[i] == 1 ? GridUnitType.Star : dbArrUnit[i] == 2 ? GridUnitType.Auto : GridUnitType.Pixel;
+                    GridUnitType obUnit = dbArrUnit[i] == 0 ? GridUnitType.Pixel : dbArrUnit[i] == 1 ? GridUnitType.Auto : GridUnitType.Star;
                     if (intType == 0)
                         obGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(dbArrSize[i], obUnit) });
                     else
