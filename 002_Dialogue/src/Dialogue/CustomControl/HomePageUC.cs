@@ -163,9 +163,9 @@ namespace Dialogue.CustomControl
                 {
                     if (obDocumentsListUC == null || (string)obDocumentsListUC.Tag != strGroup)
                     {
-                        obDocumentLogic = new DocumentsLogic(objClsQueueLogic, obAssistantLogic, CytazaStaticData.strBaseAPIURL, obSession.strMemberAPIId, DialogueCommonStaticData.strPathQueueUploadTempFolder,
+                        obDocumentLogic = new DocumentsLogic(objClsQueueLogic, obAssistantLogic, CytazaStaticData.strBaseAPIURL, strGroup == "none" ? obSession.strMemberAPIId : strGroup, DialogueCommonStaticData.strPathQueueUploadTempFolder,
                             104857600, CytazaStaticData.obSettingDetails.strDownloadFolder, obSession.strSessionStatus, "Active", StyleLibrary.Instance().scbAppColor, "file", "File", "File", "Files",
-                            "Group", "group", "websitefile", "none", "Add ", "ref", "item", "member", strGroup, "item", false, false, true, true, false, false, true, true, true, true, null, "viewfile");
+                            "Group", "group", "websitefile", "none", "Add ", "ref", "item", strGroup == "none" ? "member" : "community", strGroup, "item", false, false, true, true, false, false, true, true, true, true, null, "viewfile");
                         TextBlock obCountTb = new TextBlock() { Text = "Files" };
                         FilesTab.Header = obCountTb;
                         obDocumentsListUC = new DocumentsListUC(objClsQueueLogic, obAssistantLogic, obDocumentLogic, obCountTb, 0,
