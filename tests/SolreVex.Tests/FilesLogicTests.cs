@@ -101,6 +101,17 @@ namespace SolreVex.Tests
             Assert.Equal("live", obFile.queuestatus);
         }
 
+        /// <summary>"Rename" sets isEdit, the name box hands the new name on (a copy of the row: its queue result would need Dispatcher.Invoke).</summary>
+        [Fact]
+        public void RenamedFolderIsListedUnderItsNewName()
+        {
+            string strFolder = NewFolder("Drafts", "root");
+            obLogic.AddNewDirectoryToQueue(new ClsFileData() { id = strFolder, name = "Drafts", icontype = "Folder", dir = "root", isEdit = true, isNew = false }, "Final");
+            WaitFor(() => Convert.ToString(obFixture.obServer.FindRecord("directory", strFolder)["name"]) == "Final");
+
+            Assert.Equal("Final", List("root").Single(f => f.id == strFolder).name);
+        }
+
         [Fact]
         public void DownloadWritesTheFileBytes()
         {

@@ -41,6 +41,7 @@ namespace Dialogue.Screen
 
         private HomePageUC obHomePageUC;
         private TeamUC obTeamUC;
+        private SolreVex.ObneRix.ObneRixUC obObneRixUC;
         private AssistantLogic obAssistantLogic;
         private SystemMonitoringLogic obSystemMonitoringLogic;
         private CommunitiesTabs objCommunityTabs;
@@ -189,6 +190,26 @@ namespace Dialogue.Screen
                 }
                 else
                     SetContentToFrame(obTeamUC, "Team", "Team", "", true, true, false);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.StackTrace);
+            }
+        }
+
+        /// <summary>
+        /// The ObneRix cloud file manager (made once: its files logic is one for the program)
+        /// </summary>
+        private void DisplayCloudFiles()
+        {
+            try
+            {
+                if (obObneRixUC == null)
+                {
+                    obObneRixUC = new SolreVex.ObneRix.ObneRixUC(DialogueCommonStaticData.strPathQueueUploadTempFolder, CytazaStaticData.obSettingDetails.strDownloadFolder);
+                    obObneRixUC.obFileSelector.evtProgress += ObHomePageUC_evtShowProgress;
+                }
+                SetContentToFrame(obObneRixUC, "CloudFiles", "Cloud Files", "", true, true, false);
             }
             catch (Exception ex)
             {
@@ -385,7 +406,8 @@ namespace Dialogue.Screen
                 {
                     System.Collections.ObjectModel.ObservableCollection<VisualPanelData> obcMenu = new System.Collections.ObjectModel.ObservableCollection<VisualPanelData>();
                     foreach (string[] strArrMenu in new[] { new[] { "messages", "Messages", "all.png" }, new[] { "cases", "Cases", "cases.png" }, new[] { "times", "Times", "times.png" },
-                        new[] { "team", "Team", "onlinearchive.png" }, new[] { "communities", "Communities", "communities.png" }, new[] { "invitations", "Invitations", "invitations.png" } })
+                        new[] { "team", "Team", "onlinearchive.png" }, new[] { "communities", "Communities", "communities.png" }, new[] { "invitations", "Invitations", "invitations.png" },
+                        new[] { "cloudfiles", "Cloud Files", "savefile.png" } })
                         obcMenu.Add(new VisualPanelData() { strId = strArrMenu[0], strName = strArrMenu[1], strImagePath = DialogueCommonStaticData.strDiaLibImagePath + strArrMenu[2] });
                     obMenuVisualPanelList.DisplayVisualList(false, StyleLibrary.Instance().scbWhiteColor, StyleLibrary.Instance().scbTextColor, obcMenu, null,
                         VisualList.VisualListProvider.strListType.Menu, false, false, false);
@@ -417,6 +439,7 @@ namespace Dialogue.Screen
                 case "team": DisplayTeam(null); break;
                 case "communities": CommunitiesImg_MouseLeftButtonDown(null, null); break;
                 case "invitations": InvitationsImg_MouseLeftButtonDown(null, null); break;
+                case "cloudfiles": DisplayCloudFiles(); break;
                 default:
                     obHomePageUC.DisplayAllTabList(obItem.strId);
                     DisplayHomePage();
