@@ -1,7 +1,7 @@
 // Stand-in APIs of 002 Dialogue's lists: cases (and their members / groups), tasks, communities (profiles, details,
 // categories, status changes, join / leave), community invitations, my invitations and join requests. Records of kinds
 // "case", "task", "community", "communitycategory", "grouptype", "communityinvitation", "request" (groups: kind "group",
-// answered by Schedules.cs's "groups"); a community's members are the account ids in its field "members".
+// answered by Schedules.cs's "groups" / "group"); a community's members are the account ids in its field "members".
 // Replies carry "datastatus" (Active / Draft / Complete / Cancelled / Inactive) as the lists compare it.
 using System;
 using System.Collections.Generic;
@@ -206,20 +206,7 @@ namespace Backend
                 return Ok("id", AddRequestRecord("communityinvitation", dicCommunity, r.Get("email"), r.Get("email"))["id"]);
             });
             Api("deletecommunityinvitation", r => StatusReply("communityinvitation", r.Get("item"), "delete"));
-            // the invitations to the session's email
-            Api("invitations", r =>
-            {
-                List<Dictionary<string, object>> lstList;
-                lock (objLock)
-                    lstList = Records("communityinvitation").Where(i => Field(i, "status") == "draft"
-                        && string.Equals(Field(i, "member"), r.obAccount.dicFields["email"], StringComparison.OrdinalIgnoreCase)).Select(i =>
-                        {
-                            Dictionary<string, object> dicCommunity = FindRecord("community", Field(i, "ref"));
-                            return new Dictionary<string, object>() { { "id", i["id"] }, { "community", Field(i, "ref") }, { "name", dicCommunity == null ? "" : Field(dicCommunity, "name") },
-                                { "author", Field(i, "owner") }, { "created", Field(i, "created") }, { "status", Field(i, "status") } };
-                        }).ToList();
-                return Ok("messages", "", "list", lstList);
-            });
+            Api("invitations", r => Ok("messages", "", "list", InvitationsOf(r.obAccount)));
             Api("acceptinvitation", r => AnswerReply("communityinvitation", r.Get("ref"), true, r.obAccount.strId));
             Api("declineinvitation", r => AnswerReply("communityinvitation", r.Get("ref"), false, r.obAccount.strId));
             Api("newmemberrequests", r => Ok("messages", "", "list", Find("request", r, "ref").Select(InvitationRow).ToList()));
@@ -318,6 +305,19 @@ namespace Backend
                 { "id", dicRecord["id"] }, { "community", Field(dicRecord, "ref") }, { "member", Field(dicRecord, "member") }, { "name", Field(dicRecord, "name") },
                 { "description", Field(dicRecord, "description") }, { "created", Field(dicRecord, "created") }, { "datastatus", DataStatus(dicRecord) }
             };
+        }
+
+        /// <summary>The open invitations to the account's email (also counted by "communities").</summary>
+        private List<Dictionary<string, object>> InvitationsOf(Account obAccount)
+        {
+            lock (objLock)
+                return Records("communityinvitation").Where(i => Field(i, "status") == "draft"
+                    && string.Equals(Field(i, "member"), obAccount.dicFields["email"], StringComparison.OrdinalIgnoreCase)).Select(i =>
+                    {
+                        Dictionary<string, object> dicCommunity = FindRecord("community", Field(i, "ref"));
+                        return new Dictionary<string, object>() { { "id", i["id"] }, { "community", Field(i, "ref") }, { "name", dicCommunity == null ? "" : Field(dicCommunity, "name") },
+                            { "author", Field(i, "owner") }, { "created", Field(i, "created") }, { "status", Field(i, "status") } };
+                    }).ToList();
         }
 
         private Dictionary<string, object> AddRequestRecord(string strKind, Dictionary<string, object> dicCommunity, string strMember, string strName)

@@ -67,10 +67,7 @@ namespace Backend
             Api("communities", r =>
             {
                 List<Dictionary<string, object>> lstList = MyCommunities(r.obAccount.strId).Select(c => CommunityRow(c)).ToList();
-                List<Dictionary<string, object>> lstInvitations;
-                lock (objLock)
-                    lstInvitations = Records("invitation").Where(i => Field(i, "person") == r.obAccount.strId && Field(i, "status") != "deleted").ToList();
-                return Ok("messages", "", "list", lstList, "invitations", lstInvitations);
+                return Ok("messages", "", "list", lstList, "invitations", InvitationsOf(r.obAccount));
             });
 
             // communities that have messages of the account on "date"

@@ -1,6 +1,7 @@
 // Stand-in APIs of the Schedules screen (008 TelmeRel's SchedulesLogic): the month list "schedule", the pickers
-// "activities" (activity types) and "groups", the detail "activity". Activities are records of kind "activity",
-// written by the generic newactivity / editactivity and changed by complete/cancel/draft/approve/deleteactivity.
+// "activities" (activity types) and "groups" (also the groups of a community, with their detail "group"), the detail
+// "activity". Activities are records of kind "activity", written by the generic newactivity / editactivity and changed
+// by complete/cancel/draft/approve/deleteactivity.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,14 +37,20 @@ namespace Backend
 
             Api("activities", r => Ok("messages", "", "volume", Records("activitytype").Count, "activities", IdNames("activitytype")));
 
-            // SolreVex reads "list", the schedules "groups": both are the group records (filtered by type when given).
+            // SolreVex and the groups of a community (GroupsLogic) read "list", the schedules "groups": both are the group records
+            // of the community "ref" ("none" or none sent: all), of the type sent ("none" or none: all), status and text as sent.
             Api("groups", r =>
             {
-                List<Dictionary<string, object>> lstGroups;
-                lock (objLock)
-                    lstGroups = Records("group").Where(g => r.Get("type").Length == 0 || !g.ContainsKey("type") || Field(g, "type") == r.Get("type")).ToList();
-                return Ok("messages", "", "datastatus", lstGroups.Count > 0 ? "1" : "0", "volume", lstGroups.Count, "list", lstGroups,
+                string strType = r.Get("type", "none");
+                List<Dictionary<string, object>> lstGroups = Find("group", r, "ref").Where(g => strType == "none" || strType.Length == 0 || !g.ContainsKey("type") || Field(g, "type") == strType).ToList();
+                return Ok("messages", "", "datastatus", lstGroups.Count > 0 ? "1" : "0", "volume", lstGroups.Count, "list", lstGroups.Select(GroupRow).ToList(),
                     "groups", lstGroups.Select(g => new Dictionary<string, object>() { { "id", g["id"] }, { "name", Field(g, "name") } }).ToList());
+            });
+            // the details of a group (GroupsLogic reads "data")
+            Api("group", r =>
+            {
+                Dictionary<string, object> dicGroup = FindRecord("group", r.Get("ref"));
+                return dicGroup == null ? Fail("norecord") : Ok("data", GroupRow(dicGroup));
             });
 
             Api("activity", r =>
@@ -61,6 +68,16 @@ namespace Backend
         {
             object obValue;
             return dicRecord.TryGetValue(strKey, out obValue) ? Convert.ToString(obValue) : string.Empty;
+        }
+
+        /// <summary>A group as GroupData reads it ("ref" is its community; datastatus Active / Draft / ...).</summary>
+        private static Dictionary<string, object> GroupRow(Dictionary<string, object> dicGroup)
+        {
+            return new Dictionary<string, object>()
+            {
+                { "id", dicGroup["id"] }, { "name", Field(dicGroup, "name") }, { "description", Field(dicGroup, "description") }, { "type", Field(dicGroup, "type") },
+                { "community", Field(dicGroup, "ref") }, { "directory", Field(dicGroup, "directory") }, { "datastatus", DataStatus(dicGroup) }
+            };
         }
 
         private List<Dictionary<string, object>> IdNames(string strKind)
