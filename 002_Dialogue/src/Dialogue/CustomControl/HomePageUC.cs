@@ -207,7 +207,8 @@ namespace Dialogue.CustomControl
                 {
                     if (obCasesListUC == null || (string)obCasesListUC.Tag != strGroup)
                     {
-                        obCasesListUC = new CasesListUC(objClsQueueLogic, obAssistantLogic, obSession.strMemberAPIId, strGroup, true, true, null, null, null) { Tag = strGroup };
+                        MessageLogic obMessageLogic = obDialogueStartUpClass.obMessageMaster.obMessageLogic;
+                        obCasesListUC = new CasesListUC(objClsQueueLogic, obAssistantLogic, obSession.strMemberAPIId, strGroup, true, true, null, obMessageLogic.lstMemberDt, obMessageLogic.lstGroupDt) { Tag = strGroup };
                         obCasesListUC.evtView += (s, e) => Dispatcher.Invoke(() =>
                         {
                             CaseGroupsListUC obCaseGroups = new CaseGroupsListUC(objClsQueueLogic, obCasesListUC.obCasesLogic, (Cases.Library.CaseVisualPanelData)s);
