@@ -218,15 +218,38 @@ namespace Dialogue.Screen
             }
         }
 
-        /// <summary>A group of the community: its details</summary>
+        /// <summary>A group of the community: its details, or (blEditGroup) its form, whose submit queues editgroup</summary>
         private void OnDisplayGroupTabs(bool blNewObject, Dialogue.CustomControl.Groups.GroupData obGroup, bool blEditGroup)
         {
             try
             {
-                StackPanel obGroupStack = new StackPanel() { Margin = new Thickness(20) };
-                foreach (string strLine in new[] { obGroup.name, obGroup.description, obGroup.type, obGroup.datastatus })
-                    obGroupStack.Children.Add(new TextBlock() { Text = strLine, FontFamily = StyleLibrary.Instance().ffApp, FontSize = StyleLibrary.Instance().dbContentFontSize, Margin = new Thickness(0, 0, 0, 10) });
-                SetContentToFrame(obGroupStack, "GroupTabs", "", obGroup.name, true, true, false);
+                if (blEditGroup)
+                {
+                    Dialogue.CustomControl.Groups.GroupsLogic obGroupsLogic = objCommunityTabs.obGroupListUC.obGroupsLogic;
+                    Dialogue.CustomControl.Groups.EditGroup obEditGroup = new Dialogue.CustomControl.Groups.EditGroup() { objGroupsLogic = obGroupsLogic };
+                    obEditGroup.CategoryCmBx.SetDataToCombobox(obGroupsLogic.lstTypesVD);
+                    obEditGroup.ShowGroup(obGroup);
+                    obEditGroup.evtBack += (s, e) => OnDisplayCommunityTabs(false);
+                    obEditGroup.evtSubmit += (s, e) =>
+                    {
+                        Dialogue.CustomControl.Groups.GroupData obEdited = (Dialogue.CustomControl.Groups.GroupData)s;
+                        obGroup.name = obEdited.name;
+                        obGroup.description = obEdited.description;
+                        obGroup.type = obEdited.type;
+                        obGroup.verify = obEdited.verify;
+                        obGroup.queuestatus = obEdited.queuestatus;
+                        obGroupsLogic.AddGroupinList(obGroup, true, false);
+                        OnDisplayCommunityTabs(false);
+                    };
+                    SetContentToFrame(obEditGroup, "GroupTabs", "", obGroup.name, true, true, false);
+                }
+                else
+                {
+                    StackPanel obGroupStack = new StackPanel() { Margin = new Thickness(20) };
+                    foreach (string strLine in new[] { obGroup.name, obGroup.description, obGroup.type, obGroup.datastatus })
+                        obGroupStack.Children.Add(new TextBlock() { Text = strLine, FontFamily = StyleLibrary.Instance().ffApp, FontSize = StyleLibrary.Instance().dbContentFontSize, Margin = new Thickness(0, 0, 0, 10) });
+                    SetContentToFrame(obGroupStack, "GroupTabs", "", obGroup.name, true, true, false);
+                }
             }
             catch (Exception ex)
             {

@@ -24,13 +24,14 @@ namespace Dialogue.CustomControl.Groups
         }
     }
 
-    /// <summary>Name, description and type (CategoryCmBx: the community's group types) of a new group.</summary>
+    /// <summary>Name, description and type (CategoryCmBx: the community's group types) of a new group, or of a group to edit (ShowGroup).</summary>
     public class EditGroup : EditForm
     {
         public GroupsLogic objGroupsLogic;
         public ImageCombobox CategoryCmBx;
         private TextBox NameTxt, DescriptionTxt;
         private string strType = "";
+        private GroupData obGroup;
 
         public EditGroup() : base("New Group")
         {
@@ -46,6 +47,20 @@ namespace Dialogue.CustomControl.Groups
             CategoryCmBx.SelectZeroToCombobox();
         }
 
+        /// <summary>The form filled in with a group: its submit keeps the group's id (editgroup).</summary>
+        public void ShowGroup(GroupData obGroup)
+        {
+            this.obGroup = obGroup;
+            TitleTb.Text = "Edit Group";
+            NameTxt.Text = obGroup.name;
+            DescriptionTxt.Text = obGroup.description;
+            DialogueVisualPanelData obType = objGroupsLogic.lstTypesVD.Find(k => k.strId == obGroup.type);
+            if (obType != null)
+                CategoryCmBx.SelectDataToCombobox(obType);
+            else
+                CategoryCmBx.SelectZeroToCombobox();
+        }
+
         protected override object Submit()
         {
             if (NameTxt.Text.Trim().Length == 0)
@@ -56,8 +71,9 @@ namespace Dialogue.CustomControl.Groups
             string strVerifyId = DateTime.Now.ToString("yyyyMMddHHmmssfff");
             return new GroupData()
             {
-                id = strVerifyId, verify = strVerifyId, name = NameTxt.Text.Trim(), description = DescriptionTxt.Text.Trim(),
-                type = strType == "none" ? "" : strType, community = objGroupsLogic.obCommunityData.id, datastatus = "Draft", queuestatus = DialogueConstants.StatusQueue
+                id = obGroup != null ? obGroup.id : strVerifyId, verify = strVerifyId, name = NameTxt.Text.Trim(), description = DescriptionTxt.Text.Trim(),
+                type = strType == "none" ? "" : strType, community = objGroupsLogic.obCommunityData.id, datastatus = obGroup != null ? obGroup.datastatus : "Draft",
+                queuestatus = DialogueConstants.StatusQueue
             };
         }
     }
