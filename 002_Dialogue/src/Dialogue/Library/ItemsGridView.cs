@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
@@ -12,7 +13,9 @@ namespace Dialogue.Library
     /// <summary>
     /// The list view of the program's lists (cases' groups, communities, groups, invitations, requests): a list of
     /// rows (name, description, status; optional row buttons) with multiple selection, and an optional table view.
-    /// evtSelection: the selection changed (sender = the item); evtView: double click (sender = the item).
+    /// evtSelection: the selection changed (sender = the item); evtView: double click (sender = the item); evtChangePage: scrolled to
+    /// the end of a full page (100 rows), as NotesGridView. A selected row that leaves the list stays selected until the list takes it
+    /// off (the lists' loops take the first selected and then RemoveAt(0)).
     /// </summary>
     public class ItemsGridView<T> : UserControl where T : class
     {
@@ -22,10 +25,12 @@ namespace Dialogue.Library
         protected ListBox lstbx;
         /// <summary>The table view (hidden until a list shows it).</summary>
         protected DataGrid tbx;
-        protected StackPanel TableStack;
+        protected Grid TableStack;
         /// <summary>The selected rows, in selection order.</summary>
         protected List<T> lstSelected = new List<T>();
 
+        /// <summary>Pages shown (a new list starts again at 1).</summary>
+        private int intPageNumber = 1;
         private string strSortField = "";
         private ListSortDirection obSortDirection = ListSortDirection.Ascending;
 
@@ -63,13 +68,19 @@ namespace Dialogue.Library
             lstbx = new ListBox() { SelectionMode = SelectionMode.Multiple, BorderThickness = new Thickness(0), ItemTemplate = new DataTemplate() { VisualTree = obRow } };
             ScrollViewer.SetHorizontalScrollBarVisibility(lstbx, ScrollBarVisibility.Disabled);
             lstbx.SelectionChanged += Lstbx_SelectionChanged;
-            lstbx.MouseDoubleClick += (s, e) => View(lstbx.SelectedItem as T);
+            lstbx.MouseDoubleClick += Lstbx_MouseDoubleClick;
 
-            tbx = new DataGrid() { AutoGenerateColumns = false, IsReadOnly = true, CanUserAddRows = false, SelectionMode = DataGridSelectionMode.Single };
+            tbx = new DataGrid() { AutoGenerateColumns = false, IsReadOnly = true, CanUserAddRows = false, SelectionMode = DataGridSelectionMode.Extended };
             foreach (string strField in new[] { "name", "description", "datastatus" })
                 tbx.Columns.Add(new DataGridTextColumn() { Header = strField, Binding = new Binding(strField), SortMemberPath = strField });
+            tbx.SelectionChanged += Lstbx_SelectionChanged;
             tbx.MouseDoubleClick += (s, e) => View(tbx.SelectedItem as T);
-            TableStack = new StackPanel() { Visibility = Visibility.Hidden };
+            foreach (ItemsControl obList in new ItemsControl[] { lstbx, tbx })
+            {
+                obList.AddHandler(ScrollViewer.ScrollChangedEvent, new ScrollChangedEventHandler(List_ScrollChanged));
+                ((INotifyCollectionChanged)obList.Items).CollectionChanged += List_CollectionChanged;
+            }
+            TableStack = new Grid() { Visibility = Visibility.Hidden };
             TableStack.Children.Add(tbx);
 
             Grid obGrid = new Grid();
@@ -96,12 +107,14 @@ namespace Dialogue.Library
             }
         }
 
+        /// <summary>The selection of the list or the table changed: a row unselected leaves lstSelected, one that left the list stays.</summary>
         private void Lstbx_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             try
             {
                 foreach (T obItem in e.RemovedItems)
-                    lstSelected.Remove(obItem);
+                    if (((ItemsControl)sender).Items.Contains(obItem))
+                        lstSelected.Remove(obItem);
                 foreach (T obItem in e.AddedItems)
                     lstSelected.Add(obItem);
                 object obChanged = e.AddedItems.Count > 0 ? e.AddedItems[0] : e.RemovedItems.Count > 0 ? e.RemovedItems[0] : null;
@@ -110,6 +123,44 @@ namespace Dialogue.Library
             catch (Exception ex)
             {
                 Console.WriteLine(ex.StackTrace);
+            }
+        }
+
+        /// <summary>The row double-clicked is viewed, and stays selected (the second click of the double click unselected it).</summary>
+        private void Lstbx_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            ListBoxItem obRow = ItemsControl.ContainerFromElement(lstbx, e.OriginalSource as DependencyObject) as ListBoxItem;
+            if (obRow != null)
+            {
+                obRow.IsSelected = true;
+                View(obRow.DataContext as T);
+            }
+        }
+
+        /// <summary>Scrolled down to the end of a full page: the next page (evtChangePage).</summary>
+        private void List_ScrollChanged(object sender, ScrollChangedEventArgs e)
+        {
+            try
+            {
+                if (e.VerticalChange > 0 && e.VerticalOffset == ((ScrollViewer)e.OriginalSource).ScrollableHeight && ((ItemsControl)sender).Items.Count / 100 == intPageNumber)
+                {
+                    intPageNumber++;
+                    evtChangePage?.Invoke(null, null);
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.StackTrace);
+            }
+        }
+
+        /// <summary>A new list (Reset: the list cleared or set): nothing selected, the first page.</summary>
+        private void List_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                lstSelected.Clear();
+                intPageNumber = 1;
             }
         }
 

@@ -16,7 +16,7 @@ namespace Dialogue.CustomControl.Communities
 
         public ListBox Communitieslstbx { get { return lstbx; } }
         public DataGrid Communitytbx { get { return tbx; } }
-        public StackPanel CommunityTableStack { get { return TableStack; } }
+        public Grid CommunityTableStack { get { return TableStack; } }
         public List<CommunityData> lstSelectedCommunity { get { return lstSelected; } }
 
         public void UnselectAllCommunities()

@@ -16,7 +16,7 @@ namespace Dialogue.CustomControl.Groups
 
         public ListBox Groupslstbx { get { return lstbx; } }
         public DataGrid Grouptbx { get { return tbx; } }
-        public StackPanel GroupTableStack { get { return TableStack; } }
+        public Grid GroupTableStack { get { return TableStack; } }
         public List<GroupData> lstSelectedGroup { get { return lstSelected; } }
 
         public void UnselectAllGroups()
