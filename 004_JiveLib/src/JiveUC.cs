@@ -362,18 +362,26 @@ namespace JiveLib
             obJiveLogic.OnSyncedWithRoute += (s, e) => obJiveLogic.UpdateOwnDetailsToServer("");
             obJiveLogic.OnServerResponse += (s, e) => OnServerResponse?.Invoke(obJiveLogic, e);
             obJiveLogic.OnMeetingStartedOnce += (s, e) => OnMeetingStartedOnce?.Invoke(obJiveLogic, e);
-            obJiveLogic.onWrongMeetingid += (s, e) => onWrongMeetingid?.Invoke(obJiveLogic, e);
+            bool blWaitingForHost = false;
+            obJiveLogic.onWrongMeetingid += (s, e) => { blWaitingForHost = true; onWrongMeetingid?.Invoke(obJiveLogic, e); };
             obJiveLogic.OnUpadteDuration += (s, e) => OnUpadteDuration?.Invoke(obJiveLogic, e);
             obJiveLogic.evtUpdateAvailablity += (s, e) => evtUpdateAvailablity?.Invoke(obJiveLogic, e);
             obJiveLogic.OnStartChat += (s, e) => Dispatcher.Invoke(new Action(() => evtStartChat?.Invoke(obMeetingUC, null)));
             obJiveLogic.OnTimeOut += (s, e) => Dispatcher.Invoke(new Action(() =>
             {
+                // a member before the host: the meeting stays the waiting entry that its start (TeamUC) closes and joins anew
+                if (blWaitingForHost)
+                {
+                    MeetingsGrid.Children.Remove(obMeetingUC);
+                    return;
+                }
                 ToastMessage.ShowMessage(e, JiveLibData.strDisplayAppName);
                 if (obJiveLogic.obOwnDetails.type == "host")
                     evtInvitationFailed?.Invoke(obJiveLogic.strPeerSessionId, null);
                 CloseMeeting(obMeetingUC);
             }));
             obJiveLogic.OnStopChat += (s, e) => Dispatcher.Invoke(new Action(() => CloseMeeting(obMeetingUC)));
+            obJiveLogic.evtScreenVideoQualityAuto += (s, e) => { if (obIJiveLib != null) obIJiveLib.evtScreenQualityAuto(obJiveLogic, e); };
             obMeetingUC.evtGetAppData += (s, e) => evtGetAppData?.Invoke(obMeetingUC, e);
             obMeetingUC.obChatView.evtUpdateNotification += (s, e) => evtUpdateNotification?.Invoke(obMeetingUC, e);
             obMeetingUC.obChatView.evtMicStatus += (s, e) => { obAudioEnabledChatView = obMeetingUC.obChatView; evtMicMute?.Invoke(obMeetingUC.obChatView, e); };
@@ -428,6 +436,8 @@ namespace JiveLib
                 if (!lstMeetings.Remove(obMeetingUC))
                     return;
                 MeetingsGrid.Children.Remove(obMeetingUC);
+                foreach (WaitingHostPage obWaitingHostPage in MeetingsGrid.Children.OfType<WaitingHostPage>().Where(k => k.strMeetingNumber == obMeetingUC.obJiveLogic.strPeerSessionNumber).ToList())
+                    MeetingsGrid.Children.Remove(obWaitingHostPage);
                 if (obFullScreenShareMeetingUC == obMeetingUC) obFullScreenShareMeetingUC = null;
                 if (obAudioEnabledChatView == obMeetingUC.obChatView) obAudioEnabledChatView = null;
                 if (obMeetingUC.obJiveLogic.obOwnDetails.type == "host")
@@ -494,6 +504,11 @@ namespace JiveLib
         {
             WaitingHostPage obWaitingHostPage = new WaitingHostPage();
             obWaitingHostPage.UpdateMeeetingData(strMeetingNumber, strMeetingName);
+            obWaitingHostPage.evtClose += (s, e) =>
+            {
+                MeetingsGrid.Children.Remove(obWaitingHostPage);
+                CloseMeeting(GetMeeting(strMeetingNumber));
+            };
             MeetingsGrid.Children.Add(obWaitingHostPage);
         }
 

@@ -5,8 +5,11 @@
 //   {"info":{ipaddress, port, portinfo}} (portinfo, the router's ports, for the text socket's "$n" requests);
 // - router (strRouterIP, another loopback address so the clients tell it from the connection manager):
 //   TCP "[!]json[@][#]": reqroute -> routeack (a new 15-character connection id when the client has none),
-//   addmembers -> addmembersresult Done and the members sent to each other, removemembers / stoppeer / a closed
-//   connection -> the member dropped, serverdata -> its json relayed to the connection ids it lists;
+//   addmembers -> addmembersresult Done and the members sent to each other (a member that is not a host while no
+//   host is there -> wrongmeetingid on its text channel, once, and it stays out), responsemake{host|cohost|member}
+//   (a member's yes to a role request, data "requester id[,requester's role after]") -> ackreqmake{role} (data: the
+//   member) to the requester and ackresponse{role} to the member, removemembers / stoppeer / a closed connection ->
+//   the member dropped, serverdata -> its json relayed to the connection ids it lists;
 //   UDP text and message: reqroute -> routeack, serverdata relayed; UDP data, resend, screen, audio, mouse, keyboard,
 //   video: an id or {1,1} -> a one-byte ack, a counted packet (4-digit count, 15-character ids, payload) -> relayed
 //   as "0001" + sender id + payload to the ids listed (or to the sender's meeting).
@@ -34,6 +37,7 @@ namespace Meeting
             public TcpClient obTcp = null;
             public Dictionary<string, IPEndPoint> dicEndpoints = new Dictionary<string, IPEndPoint>();
             public Dictionary<string, object> dicMember = null;
+            public bool blRefused = false;
         }
 
         public static readonly string[] arrJsonChannels = { "udpmessage", "text" };
@@ -208,14 +212,16 @@ namespace Meeting
                 }
                 if (strAction == "stoppeer")
                     DropClient(strId, true);
+                if (strAction.StartsWith("responsemake"))
+                    RelayRoleResponse(strAction.Substring(12), FindClient(strId), Get(dicNotification, "data"));
                 return FindClient(strId);
             }
             if (dicMessage.ContainsKey("addmembers"))
             {
                 Dictionary<string, object> dicAdd = (Dictionary<string, object>)dicMessage["addmembers"];
                 Client obClient = FindClient(Get(dicAdd, "connectionid"));
-                if (obClient == null)
-                    return null;
+                if (obClient == null || obClient.blRefused)
+                    return obClient;
                 object[] arrMembers = dicAdd.ContainsKey("members") ? dicAdd["members"] as object[] : null;
                 if (arrMembers == null || arrMembers.Length == 0)
                 {
@@ -225,7 +231,23 @@ namespace Meeting
                 List<Client> lstOthers;
                 lock (objLock)
                 {
-                    obClient.strMeeting = Get(dicAdd, "id");
+                    // a member early for a (scheduled) meeting: its host is not there yet
+                    obClient.blRefused = Get((Dictionary<string, object>)arrMembers[0], "type") != "host"
+                        && !MeetingClients(Get(dicAdd, "id")).Any(k => k != obClient && k.dicMember != null && Get(k.dicMember, "type") == "host");
+                    if (!obClient.blRefused)
+                        obClient.strMeeting = Get(dicAdd, "id");
+                }
+                if (obClient.blRefused)
+                {
+                    // on the member's text channel, where the client takes it once (JiveLogic.ProcessText)
+                    IPEndPoint obText = Endpoint(obClient.strId, "text");
+                    byte[] arrWrong = Encoding.UTF8.GetBytes(Notification("wrongmeetingid", ""));
+                    if (obText != null)
+                        dicUdp["text"].Send(arrWrong, arrWrong.Length, obText);
+                    return obClient;
+                }
+                lock (objLock)
+                {
                     obClient.dicMember = (Dictionary<string, object>)arrMembers[0];
                     if (!dicMeetingStart.ContainsKey(obClient.strMeeting))
                         dicMeetingStart[obClient.strMeeting] = DateTime.Now;
@@ -423,6 +445,24 @@ namespace Meeting
             SendTcp(obClient, Notification("routeremove", ""));
         }
 
+        /// <summary>A member's yes to a role request: the requester and the member get their acks; the new roles are kept.</summary>
+        private void RelayRoleResponse(string strRole, Client obMember, string strData)
+        {
+            string[] arrData = strData.Split(',');
+            Client obRequester = FindClient(arrData[0]);
+            if (obMember == null || obRequester == null)
+                return;
+            lock (objLock)
+            {
+                if (obMember.dicMember != null)
+                    obMember.dicMember["type"] = strRole;
+                if (strRole == "host" && arrData.Length > 1 && obRequester.dicMember != null)
+                    obRequester.dicMember["type"] = arrData[1];
+            }
+            SendTcp(obRequester, Notification("ackreqmake" + strRole, obMember.strId, obMember.strId));
+            SendTcp(obMember, Notification("ackresponse" + strRole, "", obRequester.strId));
+        }
+
         #endregion
 
         #region JSON
@@ -437,9 +477,9 @@ namespace Meeting
             return obSerializer.Serialize(new Dictionary<string, object>() { { "notification", new Dictionary<string, object>() { { "action", "routeack" }, { "connectionid", obClient.strId }, { "member", "" }, { "data", strDuration } } } });
         }
 
-        private string Notification(string strAction, string strData)
+        private string Notification(string strAction, string strData, string strConnectionId = "")
         {
-            return obSerializer.Serialize(new Dictionary<string, object>() { { "notification", new Dictionary<string, object>() { { "action", strAction }, { "connectionid", "" }, { "data", strData } } } });
+            return obSerializer.Serialize(new Dictionary<string, object>() { { "notification", new Dictionary<string, object>() { { "action", strAction }, { "connectionid", strConnectionId }, { "data", strData } } } });
         }
 
         private string AddMembers(string strMeeting, IEnumerable<Dictionary<string, object>> lstMembers)

@@ -3,10 +3,13 @@
 // sticker, ScheduleMeetingData; it sends SendMemberData and communitymemberstatus too). It keeps the devices it
 // has seen by member, device and app (latest address wins), acks each message and relays it as the client
 // library expects (ping -> ackping; pushnotification / sticker -> ack and delivery to the members' devices;
-// ScheduleMeetingData -> ack then status; meeting request / ack / decline -> the other member's device;
+// ScheduleMeetingData -> ack then status, and at its date and time (yyyy-MM-dd, HH:mm, this machine's clock) the
+// ScheduleMeetingData back to the owner's device (memberid, deviceid) to start it; meeting request / ack / decline ->
+// the other member's device;
 // requestmember -> SendMemberData or nomember).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -45,6 +48,9 @@ namespace Notify
         public readonly Dictionary<string, Dictionary<string, object>> dicMeetings = new Dictionary<string, Dictionary<string, object>>();
         /// <summary>Join requests waiting for a meeting to start, by meeting id.</summary>
         public readonly Dictionary<string, List<Dictionary<string, object>>> dicJoinRequests = new Dictionary<string, List<Dictionary<string, object>>>();
+        /// <summary>When each scheduled meeting's owner is told to start it, by meeting id (until told).</summary>
+        public readonly Dictionary<string, DateTime> dicStartTimes = new Dictionary<string, DateTime>();
+        private bool blRunning = true;
 
         public string strHost { get; private set; }
         public int intPort { get; private set; }
@@ -61,11 +67,13 @@ namespace Notify
             obServer.intPort = ((IPEndPoint)obServer.obUdp.Client.LocalEndPoint).Port;
             Thread thListen = new Thread(obServer.ListenLoop) { IsBackground = true, Name = "NotifyStandIn" };
             thListen.Start();
+            new Thread(obServer.StartScheduledMeetings) { IsBackground = true, Name = "NotifyStandInSchedule" }.Start();
             return obServer;
         }
 
         public void Dispose()
         {
+            blRunning = false;
             try
             {
                 obUdp.Close();
@@ -143,6 +151,10 @@ namespace Notify
                 {
                     Thread.Sleep(200);
                     Send(obFrom, Notify("statusschedulemeeting", "data", strId, "message", "success"));
+                    DateTime dtStart;
+                    if (DateTime.TryParseExact(Str(dicData, "date") + " " + Str(dicData, "time"), "yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture, DateTimeStyles.None, out dtStart))
+                        lock (objLock)
+                            dicStartTimes[strId] = dtStart;
                 });
             }
         }
@@ -205,6 +217,7 @@ namespace Notify
                         {
                             if (dicMeetings.TryGetValue(strId, out dicMeeting))
                                 dicMeetings.Remove(strId);
+                            dicStartTimes.Remove(strId);
                             if (dicJoinRequests.TryGetValue(strId, out lstWaiting))
                                 dicJoinRequests.Remove(strId);
                         }
@@ -240,6 +253,25 @@ namespace Notify
                         });
                         break;
                     }
+            }
+        }
+
+        /// <summary>Each second: the owner's device of every scheduled meeting whose time has come gets it back, once.</summary>
+        private void StartScheduledMeetings()
+        {
+            while (blRunning)
+            {
+                List<Dictionary<string, object>> lstDue;
+                lock (objLock)
+                {
+                    lstDue = dicStartTimes.Where(p => p.Value <= DateTime.Now && dicMeetings.ContainsKey(p.Key)).Select(p => dicMeetings[p.Key]).ToList();
+                    foreach (Dictionary<string, object> dicMeeting in lstDue)
+                        dicStartTimes.Remove(Str(dicMeeting, "id"));
+                }
+                foreach (Dictionary<string, object> dicMeeting in lstDue)
+                    foreach (NotifyDevice obDevice in Devices(Str(dicMeeting, "memberid"), Str(dicMeeting, "deviceid")))
+                        Send(obDevice.obEndPoint, new Dictionary<string, object>() { { "ScheduleMeetingData", dicMeeting } });
+                Thread.Sleep(1000);
             }
         }
 

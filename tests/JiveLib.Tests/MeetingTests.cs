@@ -66,6 +66,53 @@ namespace JiveLib.Tests
             }
         }
 
+        /// <summary>A member of the meeting strNumber through the backend and the router, with its details sent to the
+        /// router as UpdateOwnDetailsToServer sends them (that method itself uses Dispatcher.Invoke(Action), missing under Mono).</summary>
+        private static JiveLogic Join(MeetingServer obMeeting, BackendServer obBackend, string strNumber, string strType, EventHandler<string> fnWrongMeetingid = null)
+        {
+            WebServiceAPI obWSA = new WebServiceAPI();
+            NewPeerSessionParsing obParsing = obWSA.GetServiceResponse(obWSA.GetPost(obBackend.strBaseURL + "/", "newmeetingmember", "", 5000, "ref", strNumber, "password", "pw", "name", strType, "type", strType), typeof(NewPeerSessionParsing)) as NewPeerSessionParsing;
+            JiveLogic obLogic = NewLogic(obParsing, strType);
+            obLogic.strPeerSessionNumber = strNumber;
+            obLogic.obOwnDetails.name = strType;
+            obLogic.onWrongMeetingid += fnWrongMeetingid;
+            obLogic.ConnectOrDisconnect(false);
+            WaitFor(() => obMeeting.FindClient(obLogic.obOwnDetails.id) != null && obMeeting.FindClient(obLogic.obOwnDetails.id).dicEndpoints.ContainsKey("text"));
+            obLogic.SendMessageTCP(typeof(JiveLogic).GetMethod("GetOwnMemberAddMemberOb", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(obLogic, null));
+            return obLogic;
+        }
+
+        private static string NewMeeting(BackendServer obBackend)
+        {
+            WebServiceAPI obWSA = new WebServiceAPI();
+            return obWSA.GetServiceResponse1(obWSA.GetPost(obBackend.strBaseURL + "/", "newmeeting", "", 5000, "name", "Review", "password", "pw"))["number"].ToString();
+        }
+
+        [Fact]
+        public void MemberBeforeTheHostIsToldOnceAndNotAfterIt()
+        {
+            using (MeetingServer obMeeting = MeetingServer.Start())
+            using (BackendServer obBackend = BackendServer.Start())
+            {
+                obBackend.intConnectPort = obMeeting.intConnectPort;
+                string strNumber = NewMeeting(obBackend);
+                int intEarly = 0, intLater = 0;
+                JiveLogic obEarly = Join(obMeeting, obBackend, strNumber, "member", (s, e) => Interlocked.Increment(ref intEarly));
+                WaitFor(() => intEarly > 0);
+                // its details again, as UpdateOwnDetailsToServer repeats them every 5 s until added
+                obEarly.SendMessageTCP(typeof(JiveLogic).GetMethod("GetOwnMemberAddMemberOb", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(obEarly, null));
+
+                JiveLogic obHost = Join(obMeeting, obBackend, strNumber, "host");
+                JiveLogic obMember = Join(obMeeting, obBackend, strNumber, "member", (s, e) => Interlocked.Increment(ref intLater));
+                WaitFor(() => obMeeting.FindClient(obMember.obOwnDetails.id).strMeeting == strNumber);
+                Thread.Sleep(500);
+                obEarly.isClosingMeeting = obHost.isClosingMeeting = obMember.isClosingMeeting = true;
+
+                Assert.Equal(1, intEarly);
+                Assert.Equal(0, intLater);
+            }
+        }
+
         [Fact]
         public void RoutedTextIsFramedWithItsConnectionIds()
         {

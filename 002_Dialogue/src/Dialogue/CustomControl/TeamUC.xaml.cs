@@ -271,6 +271,7 @@ namespace Dialogue.CustomControl
                     {
                         try
                         {
+                            obJiveUC.CloseMeeting(obJiveUC.GetMeeting(strPin));
                             ScheduleMeetingListUC_evtStart(null, obdata);
                         }
                         catch (Exception exce) { Console.WriteLine(exce.StackTrace); }
@@ -384,6 +385,7 @@ namespace Dialogue.CustomControl
                         else
                         {
                             ToastMessage.ShowMessage("Meeting is not valid, please verify details.");
+                            obJiveUC.CloseMeeting(obJiveUC.GetMeeting(e.data));
                         }
                     }
                     catch (Exception exce) { Console.WriteLine(exce.StackTrace); }
