@@ -65,7 +65,7 @@ namespace Dialogue.CustomControl
             this.objClsQueueLogic = objClsQueueLogic;
             this.obAssistantLogic = obAssistantLogic;
             SessionStatus obSession = CytazaStaticData.obSessionStatus;
-            obDialogueStartUpClass = new DialogueStartUpClass(obSession.strMessageUpdateType, MessagesType.live, null, "", this, objClsQueueLogic, obAssistantLogic, obWindow, true);
+            obDialogueStartUpClass = new DialogueStartUpClass(obSession.strMessageUpdateType, MessagesType.live, null, "reply,forward,delete,usetext,sendfile,savefile,copy,addnote,addtask,addcase", this, objClsQueueLogic, obAssistantLogic, obWindow, true);
             obDialogueStartUpClass.evtSelectCom += (s, e) =>
             {
                 CommunitiesDetails obCom = s as CommunitiesDetails;
@@ -359,8 +359,9 @@ namespace Dialogue.CustomControl
         {
             try
             {
-                DialogueLibCommonStaticData.dicBaseURLs["newbase"] = strBaseURL;
-                DialogueLibCommonStaticData.dicBaseURLs["oldbase"] = strBaseURL;
+                // the message library appends "api/" to its base: hand it on with its trailing "/"
+                DialogueLibCommonStaticData.dicBaseURLs["newbase"] = strBaseURL.TrimEnd('/') + "/";
+                DialogueLibCommonStaticData.dicBaseURLs["oldbase"] = strBaseURL.TrimEnd('/') + "/";
                 TimeLibrary1.Library.Logic.TimeCommonStaticData.strBaseURL = strBaseURL;
                 if (strSession != null)
                 {

@@ -161,7 +161,7 @@ namespace Dialogue.Screen
                 obCommonFun.SetInternetValue(value);
                 if (value == 1)
                 {
-                    TelleTra.CytazaStaticData.strBaseAPIURL = DialogueLibCommonStaticData.dicBaseURLs["newbase"];
+                    TelleTra.CytazaStaticData.strBaseAPIURL = DialogueLibCommonStaticData.dicBaseURLs["newbase"].TrimEnd('/');
                     if (obHomePageUC != null)
                     {
                         obHomePageUC.UpdateSessionAndBaseURL(TelleTra.CytazaStaticData.strBaseAPIURL, null);
