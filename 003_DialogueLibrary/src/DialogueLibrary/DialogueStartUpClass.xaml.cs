@@ -848,6 +848,8 @@ namespace DialogueLibrary
                         isShowTopics, isDateArchive, isShowLeftPanelInLibrary, isBottomMessageDisplay,
                         isReuiredTopicsForAll, isAllRequired, isShowTopicsContext, isMsgEditInAll4Conversation, isBadgeRequiredInAll, isAddTopic, null, strCommunityTabName, strConversationTabName,
                         strTopicsTabName, strConversationOrTopic, strCommunityDisplay, lstMenuItem);
+                    // first load (communities, conversations, messages); it starts the poll thread
+                    obMessageMaster.obMessageLogic.CallUpdateMessageThread(false, false, true, false, false, true, true, obMessageMaster.Dispatcher);
                 }
                  
 
