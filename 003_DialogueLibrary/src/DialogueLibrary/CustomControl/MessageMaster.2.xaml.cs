@@ -192,6 +192,11 @@ namespace DialogueLibrary.CustomControl
                         obCommonFun.AddRowCol(dbArrMainGridCol, dbArrMainGridColUnit, 1, this.MainGrid, DialogueLibCommonStaticData.intPercent);
 
                         MainGridMsgCom.Children.Add(messageListView);
+                        // compose box, filters, search, archive dates and actions below the list
+                        MainGridMsgCom.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
+                        MainGridMsgCom.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Auto });
+                        Grid.SetRow(obMsgComSubPart, 1);
+                        MainGridMsgCom.Children.Add(obMsgComSubPart);
                         obMsgLeftPanel = new MessageLeftPanel(obMessageType == MessagesType.live ? obMessageLogic.lstComPopUpData : obMessageLogic.lstArchiveCommunities, 
                             obMessageLogic.lstRecieverSenderFilterName, obMessageLogic.lstTopics,
                             isShowCommunities, isShowConversation, isShowTopics, strCommunityTabName,  strConversationTabName,  strTopicsTabName, 
