@@ -261,6 +261,7 @@ namespace DialogueLibrary.CustomControl
                 obSubMenu.evtSelectedNote += (s, e) => UpdateNewNote(obMsg, obMessageLogic.GetNoteName(obMsg.tx, "Note"), true, null);
                 obSubMenu.evtSelectedNote1 += (s, e) => UpdateNewNote(obMsg, obMessageLogic.GetNoteName(obMsg.tx, "Note"), false, (s as FrameworkElement)?.Tag as DialogueVisualPanelData);
                 obSubMenu.SendForwardImg.MouseLeftButtonDown += onSendForward;
+                obSubMenu.SendForwardImg.Tag = obMsg;
                 obSubMenu.YesTxt.Tag = obMsg;
                 obSubMenu.YesTxt.MouseLeftButtonDown += onYesDeleteTap;
                 obSubMenu.NoTxt.MouseLeftButtonDown += (s, e) => obSubMenu.DeleteMsgGrid.Visibility = Visibility.Collapsed;
