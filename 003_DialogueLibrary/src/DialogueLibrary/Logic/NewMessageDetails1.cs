@@ -14,19 +14,15 @@ namespace DialogueLibrary.Logic
         #region Server fields
 
         public string id = "";
-        public string dt = "";
         public string tx = "";
-        public string ul = "";
         public string fl = "No";
         public string fn = "";
-        public string fs = "0";
         public string ft = "";
         public string ty = "";
         public string pn = "";
         public string ps = "";
         public string gn = "";
         public string gr = "";
-        public string an = "";
         public string au = "";
         public string cn = "";
         public string co = "";
@@ -44,7 +40,6 @@ namespace DialogueLibrary.Logic
 
         #region Client fields
 
-        public string strOrignalFileName = "";
         public string strSentMsgCode = "";
         public string strFormJSON = "none";
         public bool blUpdateMsgCode = false;
@@ -74,14 +69,9 @@ namespace DialogueLibrary.Logic
         public WebServiceAPI obWSA = null;
         public bool blReply = false;
         public bool blCancel = false;
-        public bool blProgress = false;
-        public bool blViewFile = false;
         public bool blDownloadImage = false;
-        public bool isViewFileName = false;
-        public bool blHeaderVisiblity = false;
         public bool blFooterVisiblity = false;
         public bool isActionOpened = false;
-        public bool isOnlyMesssage = true;
         public bool isProfileView = false;
         public bool isVisible = true;
         public int intActionColor = 1;
@@ -101,6 +91,20 @@ namespace DialogueLibrary.Logic
             get { return _blActionVisiblity; }
             set { _blActionVisiblity = value; OnPropertyChanged("blActionVisiblity"); }
         }
+
+        // Fields the row binds (MessageListView.xaml): author, date, link, file name and size, and the row's parts shown
+        private string _an = "", _dt = "", _ul = "", _fs = "0", _strOrignalFileName = "";
+        private bool _blHeaderVisiblity = false, _isOnlyMesssage = true, _isViewFileName = false, _blProgress = false, _blViewFile = false;
+        public string an { get { return _an; } set { _an = value; OnPropertyChanged("an"); } }
+        public string dt { get { return _dt; } set { _dt = value; OnPropertyChanged("dt"); } }
+        public string ul { get { return _ul; } set { _ul = value; OnPropertyChanged("ul"); } }
+        public string fs { get { return _fs; } set { _fs = value; OnPropertyChanged("fs"); } }
+        public string strOrignalFileName { get { return _strOrignalFileName; } set { _strOrignalFileName = value; OnPropertyChanged("strOrignalFileName"); } }
+        public bool blHeaderVisiblity { get { return _blHeaderVisiblity; } set { _blHeaderVisiblity = value; OnPropertyChanged("blHeaderVisiblity"); } }
+        public bool isOnlyMesssage { get { return _isOnlyMesssage; } set { _isOnlyMesssage = value; OnPropertyChanged("isOnlyMesssage"); } }
+        public bool isViewFileName { get { return _isViewFileName; } set { _isViewFileName = value; OnPropertyChanged("isViewFileName"); } }
+        public bool blProgress { get { return _blProgress; } set { _blProgress = value; OnPropertyChanged("blProgress"); } }
+        public bool blViewFile { get { return _blViewFile; } set { _blViewFile = value; OnPropertyChanged("blViewFile"); } }
 
         // Cursor / tooltip / TextDecorationCollection of the action and reply links (WPF values, not saved)
         [NonSerialized] private object _actioncursor, _actiontooltip, _actiontextdecoration, _replycursor, _replytooltip, _replytextdecoration;
