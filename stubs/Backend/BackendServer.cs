@@ -383,7 +383,7 @@ namespace Backend
         /// <summary>new{kind}: stores the fields as a record, answers its id; the verify id is remembered.</summary>
         public Dictionary<string, object> AddRecord(string strKind, Request obRequest)
         {
-            Dictionary<string, object> dicRecord = obRequest.dicFields.ToDictionary(p => p.Key, p => (object)p.Value);
+            Dictionary<string, object> dicRecord = obRequest.dicFields.ToDictionary(p => p.Key, p => (object)Unescape(p.Value));
             string strId = NewId();
             dicRecord["id"] = strId;
             if (!dicRecord.ContainsKey("status"))
@@ -430,7 +430,7 @@ namespace Backend
                 {
                     foreach (KeyValuePair<string, string> obField in obRequest.dicFields)
                         if (obField.Key != "id" && obField.Key != "ref")
-                            dicRecord[obField.Key] = obField.Value;
+                            dicRecord[obField.Key] = Unescape(obField.Value);
                     if (obRequest.Get("verify").Length > 0)
                         dicVerify[obRequest.Get("verify")] = Convert.ToString(dicRecord["id"]);
                 }
