@@ -103,12 +103,13 @@ namespace Dialogue.Tests
         public void CasesAddAndCompleteThroughTheQueue()
         {
             CasesLogic obLogic = new CasesLogic(obQueue, null, obMe.strId, strCommunityId, null, new List<DialogueVisualPanelData>(), new List<DialogueVisualPanelData>());
-            obLogic.AddCaseinList(new CaseVisualPanelData() { id = "v1", verify = "v1", name = "Broken door", description = "", scheduled = "",
+            obLogic.AddCaseinList(new CaseVisualPanelData() { id = "v1", verify = "v1", name = "Case & 'one'?", description = "", scheduled = "",
                 community = strCommunityId, datastatus = "Active", queuestatus = "queue" }, true, "add", true);
             Assert.Equal("queue", obLogic.lstCases[0].queuestatus);
             NextResult(e => e);
             string strNew = obServer.dicVerify["v1"];
             Assert.Equal(strCommunityId, obServer.FindRecord("case", strNew)["ref"]);
+            Assert.Equal("Case & 'one'?", obServer.FindRecord("case", strNew)["name"]);
 
             CaseVisualPanelData obCase = new CaseVisualPanelData() { id = strNew, name = "Broken door", description = "", community = strCommunityId, datastatus = "Active" };
             Assert.True(obLogic.AddOtherCaseOperationToQueue(obCase, "complete", obDispatcher));

@@ -111,9 +111,44 @@ namespace DialogueLibrary.Tests
             NewMessageDetails1 obMsg = obLogic.lstMsgDetails.Single();
             Assert.Equal(obSecond.id, obMsg.id);
             Assert.Equal("second #2", obMsg.tx);
+            Assert.Equal("other name", obMsg.an);
             Assert.Equal("in", obMsg.io);
             Assert.Equal(obSecond.id, obLogic.strLastMessageCode);
             Assert.True(File.Exists(DialogueLibCommonStaticData.strPathMemberIdFolder + "MessageConfig.bin"));
+        }
+
+        [Fact]
+        public void InOutFilterAndSearchShowOnlyMatchingMessages()
+        {
+            MessageLogic obLogic = NewLogic();
+            NewMessageDetails1[] arrMsg = {
+                new NewMessageDetails1() { id = "1", io = "in", ty = "Everyone", tx = "Lunch at noon?", an = "Ann", co = "c1" },
+                new NewMessageDetails1() { id = "2", io = "out", ty = "Everyone", tx = "Lunch is late", co = "c1" },
+                new NewMessageDetails1() { id = "3", io = "in", ty = "Everyone", tx = "Build is green", an = "Bob", co = "c1" } };
+
+            obLogic.strMsgType = "in";
+            Assert.Equal(new[] { "1", "", "3" }, arrMsg.Select(m => obLogic.VerifyingMessage(m, "0", false, obFixture.obDispatcher)).ToArray());
+            obLogic.strMsgType = "out";
+            Assert.Equal(new[] { "", "2", "" }, arrMsg.Select(m => obLogic.VerifyingMessage(m, "0", false, obFixture.obDispatcher)).ToArray());
+            obLogic.strMsgType = "all";
+            obLogic.strMsgSearchText = "lunch, noon";
+            Assert.Equal(new[] { "1", "", "" }, arrMsg.Select(m => obLogic.VerifyingMessage(m, "0", false, obFixture.obDispatcher)).ToArray());
+        }
+
+        [Fact]
+        public void DeleteTakesTheOwnMessageOffTheServerAndTheList()
+        {
+            MessageSendResponse obMine = obFixture.Send("s-" + MessagesFixture.strMe, "to delete", MessagesFixture.strOther, "v" + Guid.NewGuid().ToString("N"));
+            MessageSendResponse obTheirs = obFixture.Send("s-" + MessagesFixture.strOther, "not mine", MessagesFixture.strMe, "v" + Guid.NewGuid().ToString("N"));
+            MessageLogic obLogic = NewLogic();
+            NewMessageDetails1 obMsg = new NewMessageDetails1() { id = obMine.id, io = "out", co = "c1", intMsgStatus = 2 };
+            obLogic.lstMsgDetails.Add(obMsg);
+
+            Assert.True(obLogic.DeleteMessage(obMine.id, "c1", obMsg));
+            Assert.Empty(obLogic.lstMsgDetails);
+            Assert.Null(obFixture.obServer.FindRecord("message", obMine.id));
+            Assert.False(obLogic.DeleteMessage(obTheirs.id, "c1", new NewMessageDetails1() { id = obTheirs.id, io = "in", intMsgStatus = 2 }));
+            Assert.NotNull(obFixture.obServer.FindRecord("message", obTheirs.id));
         }
 
         [Fact]
