@@ -48,7 +48,8 @@ namespace Dialogue.Library
         /// </summary>
         public string GetURL(string strUrl, string strAPI = "", string strSessionId = "", params string[] strArrPostData)
         {
-            strUrl += (strAPI != null && strAPI.Length > 0 ? "/" + strAPI : "") + (strSessionId != null && strSessionId.Length > 0 ? "/" + strSessionId : "");
+            // the program's base has no trailing "/", the message library's (dicBaseURLs) has one
+            strUrl = strUrl.TrimEnd('/') + (strAPI != null && strAPI.Length > 0 ? "/" + strAPI : "") + (strSessionId != null && strSessionId.Length > 0 ? "/" + strSessionId : "");
             return strUrl + "/?" + JoinFields(strArrPostData);
         }
 
