@@ -263,8 +263,9 @@ namespace JiveLib {
             bool blStatus = false;
             try
             {
-                byte[] saltBytes = System.Text.Encoding.ASCII.GetBytes("<SALT_PLACEHOLDER>");
-                byte[] passwordBytes = System.Text.Encoding.UTF8.GetBytes(strPassword);
+                // as GalveLio's QEncryptDecrypt.Encrypt writes the uploaded file
+                byte[] saltBytes = new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 };
+                byte[] passwordBytes = System.Text.Encoding.ASCII.GetBytes(strPassword);
                 byte[] strIv = new byte[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
 
                 using (FileStream fs = new FileStream(strInputFile, FileMode.Open))

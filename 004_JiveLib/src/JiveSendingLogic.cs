@@ -276,7 +276,7 @@ namespace JiveLib
                 {
                     id = obMessage.id,
                     fl = "No",
-                    tx = strContent,
+                    tx = obMessage.contenttype == "text" || obMessage.contenttype == "url" ? EncryptDecrypt.Decrypt(strContent, client.strPeerSessionKey) : strContent,
                     content = obMessage.contenttype,
                     io = obMessage.messagetype,
                     an = obMessage.from,
@@ -577,7 +577,8 @@ namespace JiveLib
     /// </summary>
     public class FileSendingLogic
     {
-        public int intMaxFileUploadAPI = 100;
+        /// <summary>largest file sent through the API, in bytes (100 MB)</summary>
+        public int intMaxFileUploadAPI = 100 * 1024 * 1024;
         public event EventHandler<string> evtUpdate;
         public event EventHandler<file> evtAddFile;
 
@@ -612,9 +613,9 @@ namespace JiveLib
                 FileInfo obInfo = new FileInfo(strFilePath);
                 if (!obInfo.Exists)
                     return;
-                if (obInfo.Length > (long)intMaxFileUploadAPI * 1024 * 1024)
+                if (obInfo.Length > intMaxFileUploadAPI)
                 {
-                    evtUpdate?.Invoke(this, "File size must be less than " + intMaxFileUploadAPI + " MB.");
+                    evtUpdate?.Invoke(this, "File size must be less than " + intMaxFileUploadAPI / 1024 / 1024 + " MB.");
                     return;
                 }
                 file obFile = new file()

@@ -58,6 +58,7 @@ namespace JiveLib
             obJiveLogic.OnRecievingData += obChatView.Client_OnFilesUpdate;
             obJiveLogic.OnDisplayScreen += ObJiveLogic_OnDisplayScreen;
             obJiveLogic.OnStartedScreenShare += ObJiveLogic_OnStartedScreenShare;
+            obJiveLogic.evtPrivateCall += ObJiveLogic_evtPrivateCall;
             obChatView.evtPin += (s, e) => evtPin?.Invoke(this, null);
             obChatView.evtDisplayPopUp += (s, e) => evtDisplayPopUp?.Invoke(s, e);
             obChatView.evtHidePopUp += (s, e) => evtHidePopUp?.Invoke(s, e);
@@ -148,6 +149,47 @@ namespace JiveLib
                     Console.WriteLine(ex.StackTrace);
                 }
             }));
+        }
+
+        /// <summary>
+        /// a private call: the callee is asked and accepts or declines it; the caller acks the answer
+        /// </summary>
+        private void ObJiveLogic_evtPrivateCall(object sender, string e)
+        {
+            try
+            {
+                PeerSessionMemberData obMember = sender as PeerSessionMemberData;
+                if (e == "startprivatecall")
+                {
+                    Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        if (MessageBox.Show(obMember.name + " calls you privately. Accept?", obJiveLogic.strAppName, MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
+                        {
+                            obJiveLogic.obPrivateCallMember = obMember;
+                            obJiveLogic.AcceptPrivateCall(obMember);
+                            obChatView.obMemberListUC.SetPrivateCallRunning(obMember, true);
+                        }
+                        else
+                            obJiveLogic.DeclinePrivateCall(obMember);
+                    }));
+                }
+                else if (e == "acceptprivatecall" || e == "declineprivatecall" || e == "busyprivatecall")
+                {
+                    obJiveLogic.obStratingPrivateCall = null;
+                    if (e != "busyprivatecall")
+                        obJiveLogic.AckAcceptDeclinePrivateCall(obMember);
+                    if (e == "acceptprivatecall")
+                        obChatView.obMemberListUC.SetPrivateCallRunning(obMember, true);
+                    else
+                        obChatView.obMemberListUC.ResetPrivateCallRunning();
+                }
+                else if (e == "errorinstartprivatecall")
+                    obChatView.obMemberListUC.ResetPrivateCallRunning();
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.StackTrace);
+            }
         }
 
         private void SendMouse(MouseEventArgs e, string strAction)

@@ -36,8 +36,8 @@ namespace Dialogue.Library
 
         #region Servers and versions
 
-        /// <summary>Meeting (Jive) server: appSettings "JiveBaseAPIURL", else the main server.</summary>
-        public static string strJiveBaseAPIURL = ConfigurationManager.AppSettings["JiveBaseAPIURL"] ?? CytazaStaticData.strBaseAPIURL;
+        /// <summary>Meeting (Jive) server: appSettings "JiveBaseAPIURL", else the main server; ends with "/" as JiveLib's WebServiceAPI appends the API name.</summary>
+        public static string strJiveBaseAPIURL = (ConfigurationManager.AppSettings["JiveBaseAPIURL"] ?? CytazaStaticData.strBaseAPIURL).TrimEnd('/') + "/";
 
         /// <summary>The program's version (kept by TelleTra at start).</summary>
         public static string appVersion { get { return CytazaStaticData.appVersion; } }
