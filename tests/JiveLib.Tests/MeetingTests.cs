@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -64,6 +65,115 @@ namespace JiveLib.Tests
                 Assert.True(fnRouted().dicEndpoints.ContainsKey("text") && fnRouted().dicEndpoints.ContainsKey("udpmessage"));
                 Assert.False(string.IsNullOrEmpty(obLogic.obOwnDetails.dataport));
             }
+        }
+
+        /// <summary>
+        /// joins the meeting by number and password (newmeetingmember) and starts its engine as JiveUC.HostMemberJoinJive does;
+        /// returns once the router knows its text and message sockets, null when the backend refuses
+        /// </summary>
+        private static JiveLogic Join(MeetingServer obMeeting, BackendServer obBackend, string strNumber, string strPassword, string strName, string strType)
+        {
+            WebServiceAPI obWSA = new WebServiceAPI();
+            NewPeerSessionParsing obParsing = obWSA.GetServiceResponse(obWSA.GetPost(obBackend.strBaseURL + "/", "newmeetingmember", "", 5000, "ref", strNumber, "password", strPassword, "name", strName, "type", strType), typeof(NewPeerSessionParsing)) as NewPeerSessionParsing;
+            if (obParsing == null || obParsing.status != 1)
+                return null;
+            JiveLogic obLogic = NewLogic(obParsing, strType);
+            obLogic.strPeerSessionId = obParsing.meeting;
+            obLogic.strPeerSessionNumber = obParsing.number;
+            obLogic.strPeerSessionKey = obParsing.key;
+            obLogic.strBaseAPIURL = obBackend.strBaseURL + "/";
+            obLogic.obOwnDetails.name = strName;
+            obLogic.ConnectOrDisconnect(false);
+            WaitFor(() => obMeeting.FindClient(obLogic.obOwnDetails.id) != null && obMeeting.FindClient(obLogic.obOwnDetails.id).dicEndpoints.ContainsKey("text") && obMeeting.FindClient(obLogic.obOwnDetails.id).dicEndpoints.ContainsKey("udpmessage"));
+            return obLogic;
+        }
+
+        /// <summary>
+        /// host and member of one meeting, each listing the other as AddMembers does from the router's addmembers
+        /// (under Mono the TCP notifications stop at Dispatcher.Invoke(Action), which Mono's WindowsBase lacks)
+        /// </summary>
+        private static void Meet(MeetingServer obMeeting, BackendServer obBackend, Action<JiveLogic, JiveLogic> actMeeting)
+        {
+            obBackend.intConnectPort = obMeeting.intConnectPort;
+            WebServiceAPI obWSA = new WebServiceAPI();
+            string strNumber = obWSA.GetServiceResponse1(obWSA.GetPost(obBackend.strBaseURL + "/", "newmeeting", "", 5000, "name", "Review", "password", "pw"))["number"].ToString();
+            Assert.Null(Join(obMeeting, obBackend, strNumber, "wrong", "Bob", "member"));
+            JiveLogic obHost = Join(obMeeting, obBackend, strNumber, "pw", "Ann", "host");
+            JiveLogic obMember = Join(obMeeting, obBackend, strNumber, "pw", "Bob", "member");
+            try
+            {
+                obHost.lstPeerSessionMembers.Add(new PeerSessionMemberData() { id = obMember.obOwnDetails.id, name = "Bob", type = "member", way = "route" });
+                obMember.lstPeerSessionMembers.Add(new PeerSessionMemberData() { id = obHost.obOwnDetails.id, name = "Ann", type = "host", way = "route" });
+                actMeeting(obHost, obMember);
+            }
+            finally
+            {
+                obHost.isClosingMeeting = obMember.isClosingMeeting = true;
+            }
+        }
+
+        /// <summary>a chat line as ChatView.SendMessage sends it (the text encrypted with the meeting key); obTo null: to everyone</summary>
+        private static void SendLine(JiveLogic obLogic, string strText, PeerSessionMemberData obTo)
+        {
+            message obMessage = new message() { id = Guid.NewGuid().ToString("N"), meetingid = obLogic.strPeerSessionId, connectionid = obLogic.obOwnDetails.id, from = obLogic.obOwnDetails.name,
+                content = EncryptDecrypt.Encrypt(strText, obLogic.strPeerSessionKey), contenttype = "text", messagetype = "out", encrypted = "yes", attempt = 1,
+                to = obTo == null ? "none" : obTo.id, toname = obTo == null ? "Everyone" : obTo.name };
+            if (obTo == null)
+                obLogic.SendTextThroughServerUDP(new AcknowledgementData() { obMessageDetails = obMessage });
+            else
+                obLogic.SendTextThroughServerUDP(obMessage, obTo, "text");
+        }
+
+        [Fact]
+        public void MembersJoinByPasswordAndSeeEachOthersLines()
+        {
+            using (MeetingServer obMeeting = MeetingServer.Start())
+            using (BackendServer obBackend = BackendServer.Start())
+                Meet(obMeeting, obBackend, (obHost, obMember) =>
+                {
+                    // the rows as ChatView.Client_OnResultsUpdate adds them
+                    obHost.OnGotText += (s, e) => obHost.obTextSendingLogic.AddMessageInList(e, obHost.strPeerSessionId, e.content, null, true);
+                    obMember.OnGotText += (s, e) => obMember.obTextSendingLogic.AddMessageInList(e, obMember.strPeerSessionId, e.content, null, true);
+                    SendLine(obHost, "hello all", null);
+                    SendLine(obMember, "only for Ann", obMember.lstPeerSessionMembers.Last());
+                    WaitFor(() => obMember.obTextSendingLogic.lstAllMessageDt.Count > 0 && obHost.obTextSendingLogic.lstAllMessageDt.Count > 0);
+
+                    JiveMessageDetails obAtBob = obMember.obTextSendingLogic.lstAllMessageDt.First(), obAtAnn = obHost.obTextSendingLogic.lstAllMessageDt.First();
+                    Assert.Equal(new[] { "Ann", "hello all", "none" }, new[] { obAtBob.an, obAtBob.tx, obAtBob.obMessage.to });
+                    Assert.Equal(new[] { "Bob", "only for Ann", obHost.obOwnDetails.id }, new[] { obAtAnn.an, obAtAnn.tx, obAtAnn.obMessage.to });
+                });
+        }
+
+        [Fact]
+        public void FileSentInTheMeetingArrivesEqual()
+        {
+            JiveLibData.strJiveDir = Path.Combine(Path.GetTempPath(), "jive" + Guid.NewGuid().ToString("N")) + "/";
+            string strPath = JiveLibData.strJiveDir + "notes.bin";
+            byte[] arrSent = Enumerable.Range(0, 5000).Select(k => (byte)(k * 7)).ToArray();
+            Directory.CreateDirectory(JiveLibData.strJiveDir);
+            File.WriteAllBytes(strPath, arrSent);
+            using (MeetingServer obMeeting = MeetingServer.Start())
+            using (BackendServer obBackend = BackendServer.Start())
+                Meet(obMeeting, obBackend, (obHost, obMember) =>
+                {
+                    file obGot = null;
+                    obMember.OnRecievingData += (s, e) => obGot = e;
+                    // the sender's chat view: the file is listed, then uploaded (encrypted) and announced
+                    FileSendingLogic obSending = new FileSendingLogic(obHost, null);
+                    obSending.evtAddFile += (s, e) => obHost.obTextSendingLogic.AddFileInList(e, "Ann", "out", obHost.strPeerSessionId, null);
+                    obSending.AddFileinQueue(strPath, obHost.lstPeerSessionMembers.Where(k => k.id != "none").ToList(), null, "none", "Everyone", "Everyone", false);
+                    WaitFor(() => obGot != null);
+
+                    // the receiver's download as DownloadFileLogic does it: the file API, then the meeting key
+                    string strDownloaded = JiveLibData.strJiveDir + "down", strSaved = JiveLibData.strJiveDir + "saved";
+                    int intProgress = 0, intStop = 0;
+                    WebServiceAPI obWSA = new WebServiceAPI();
+                    obWSA.DownloadFileMessage(obWSA.GetNewURL(obMember.strBaseAPIURL, "file", obMember.strSessionStatus, "meeting", obMember.strPeerSessionId, "ref", obMember.obOwnDetails.id, "item", obGot.obFileDetails.id),
+                        strDownloaded, ref intProgress, 1, null, ref intStop);
+                    Assert.Equal(100, intProgress);
+                    Assert.True(EncryptDecrypt.Decrypt(strDownloaded, strSaved, obMember.strPeerSessionKey));
+                    Assert.Equal(arrSent, File.ReadAllBytes(strSaved));
+                });
         }
 
         [Fact]
