@@ -34,9 +34,9 @@ namespace JiveLib.Tests
             return new NewPeerSessionParsing() { status = 1, connect = "127.0.0.1", connectport = "9" };
         }
 
-        private static void WaitFor(Func<bool> fnDone)
+        private static void WaitFor(Func<bool> fnDone, int intTries = 100)
         {
-            for (int i = 0; i < 100 && !fnDone(); i++)
+            for (int i = 0; i < intTries && !fnDone(); i++)
                 Thread.Sleep(100);
         }
 
@@ -162,7 +162,7 @@ namespace JiveLib.Tests
                     FileSendingLogic obSending = new FileSendingLogic(obHost, null);
                     obSending.evtAddFile += (s, e) => obHost.obTextSendingLogic.AddFileInList(e, "Ann", "out", obHost.strPeerSessionId, null);
                     obSending.AddFileinQueue(strPath, obHost.lstPeerSessionMembers.Where(k => k.id != "none").ToList(), null, "none", "Everyone", "Everyone", false);
-                    WaitFor(() => obGot != null);
+                    WaitFor(() => obGot != null, 300); // the announcement goes again every 10 s until acked
 
                     // the receiver's download as DownloadFileLogic does it: the file API, then the meeting key
                     string strDownloaded = JiveLibData.strJiveDir + "down", strSaved = JiveLibData.strJiveDir + "saved";
