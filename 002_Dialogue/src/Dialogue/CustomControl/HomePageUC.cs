@@ -456,7 +456,7 @@ namespace Dialogue.CustomControl
             System.Collections.ObjectModel.ObservableCollection<DialogueVisualPanelData> lstNotes = new System.Collections.ObjectModel.ObservableCollection<DialogueVisualPanelData>();
             if (obNotesListUC != null)
                 foreach (PelreZo.Library.NoteData obNote in obNotesListUC.obNotesLogic.lstNotes)
-                    lstNotes.Add(new DialogueVisualPanelData() { strId = obNote.strId, strName = obNote.strName });
+                    lstNotes.Add(new DialogueVisualPanelData() { strId = obNote.strId, strName = string.IsNullOrEmpty(obNote.strName) ? obNote.strText : obNote.strName }); // notes of messages have no name
             return lstNotes;
         }
 
