@@ -8,9 +8,10 @@ using System.Web.Script.Serialization;
 namespace TelleTra.Logic
 {
     /// <summary>
-    /// Calls of TelleTra to the server: POST {url}/{api}/{session}/? with k=v&amp;... fields, JSON replies.
+    /// Calls of TelleTra (and of the program, Dialogue.Library.WebServiceAPI) to the server: POST {url}/{api}/{session}/?
+    /// with k=v&amp;... fields, JSON replies.
     /// </summary>
-    class WebServiceAPI
+    public class WebServiceAPI
     {
         public string GetPost(string strUrl, string strAPI = "", string strSessionId = "", params string[] strArrPostData)
         {
@@ -18,9 +19,7 @@ namespace TelleTra.Logic
             {
                 string strResult = string.Empty;
                 byte[] arrPostData = new UTF8Encoding(true, true).GetBytes(JoinFields(strArrPostData));
-                strUrl += (strAPI != null && strAPI.Length > 0 ? "/" + strAPI : "") + (strSessionId != null && strSessionId.Length > 0 ? "/" + strSessionId : "");
-                strUrl += "/?";
-                WebRequest obRequest = WebRequest.Create(strUrl);
+                WebRequest obRequest = WebRequest.Create(GetURL(strUrl, strAPI, strSessionId));
                 obRequest.Method = "POST";
                 obRequest.ContentType = "application/x-www-form-urlencoded";
                 obRequest.ContentLength = arrPostData.Length;
@@ -49,7 +48,8 @@ namespace TelleTra.Logic
         /// </summary>
         public string GetURL(string strUrl, string strAPI = "", string strSessionId = "", params string[] strArrPostData)
         {
-            strUrl += (strAPI != null && strAPI.Length > 0 ? "/" + strAPI : "") + (strSessionId != null && strSessionId.Length > 0 ? "/" + strSessionId : "");
+            // the program's base has no trailing "/", the message library's (dicBaseURLs) has one
+            strUrl = strUrl.TrimEnd('/') + (strAPI != null && strAPI.Length > 0 ? "/" + strAPI : "") + (strSessionId != null && strSessionId.Length > 0 ? "/" + strSessionId : "");
             return strUrl + "/?" + JoinFields(strArrPostData);
         }
 
