@@ -166,6 +166,8 @@ namespace GalveLio.Tests
             Assert.Equal("dir1", dicFile["ref"]);
             Assert.Equal(new string('x', 20000), Encoding.UTF8.GetString(Uploads().Single()));
             Assert.False(File.Exists(strPath));
+            // WebClient may raise its last progress on another thread after the upload completed
+            SpinWait.SpinUntil(() => lstProgress.Count > 0, 5000);
             Assert.NotEmpty(lstProgress);
             Assert.Empty(Drained(obQueue.getArrHeaderQueueData(true)));
         }
