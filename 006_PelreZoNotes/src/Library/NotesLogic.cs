@@ -53,7 +53,6 @@ namespace PelreZo.Library
     {
         /// <summary>Set while notes are selected: a click selects instead of viewing.</summary>
         public static bool blSelection = false;
-        public const int intPageSize = 100;
         public int intPageNumber = 1;
         public List<NoteData> lstNotes = new List<NoteData>();
         public string strGroup = "none";

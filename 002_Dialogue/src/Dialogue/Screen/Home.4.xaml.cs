@@ -37,9 +37,17 @@ namespace Dialogue.Screen
                 if (TelleTra.CytazaStaticData.obSessionStatus != null && TelleTra.CytazaStaticData.obSessionStatus.strNewestVersion != null && TelleTra.CytazaStaticData.obSessionStatus.strNewestVersion.Length > 0)
                 {
 
-                    if (VersionCheck.IsNewerVersion(TelleTra.CytazaStaticData.obSessionStatus.strNewestVersion, DialogueCommonStaticData.appVersion))
+                    string strWebVersion = TelleTra.CytazaStaticData.obSessionStatus.strNewestVersion;
+                    string strAppversion = DialogueCommonStaticData.appVersion;
+
+                    Version outAppWebVersion = null;
+                    Version outAppVersion = null;
+                    if (Version.TryParse(strWebVersion, out outAppWebVersion) && Version.TryParse(strAppversion, out outAppVersion))
                     {
-                        UpdateVersion();
+                        if (outAppWebVersion > outAppVersion)
+                        {
+                            UpdateVersion();
+                        }
                     }
                 }
             }

@@ -31,7 +31,6 @@ namespace Dialogue.CustomControl.Groups
         public ImageCombobox CategoryCmBx;
         private TextBox NameTxt, DescriptionTxt;
         private string strType = "";
-        private GroupData obGroup;
 
         public EditGroup() : base("New Group")
         {
@@ -47,10 +46,9 @@ namespace Dialogue.CustomControl.Groups
             CategoryCmBx.SelectZeroToCombobox();
         }
 
-        /// <summary>The form filled in with a group: its submit keeps the group's id (editgroup).</summary>
+        /// <summary>The form filled in with a group to edit (editgroup).</summary>
         public void ShowGroup(GroupData obGroup)
         {
-            this.obGroup = obGroup;
             TitleTb.Text = "Edit Group";
             NameTxt.Text = obGroup.name;
             DescriptionTxt.Text = obGroup.description;
@@ -71,9 +69,8 @@ namespace Dialogue.CustomControl.Groups
             string strVerifyId = DateTime.Now.ToString("yyyyMMddHHmmssfff");
             return new GroupData()
             {
-                id = obGroup != null ? obGroup.id : strVerifyId, verify = strVerifyId, name = NameTxt.Text.Trim(), description = DescriptionTxt.Text.Trim(),
-                type = strType == "none" ? "" : strType, community = objGroupsLogic.obCommunityData.id, datastatus = obGroup != null ? obGroup.datastatus : "Draft",
-                queuestatus = DialogueConstants.StatusQueue
+                id = strVerifyId, verify = strVerifyId, name = NameTxt.Text.Trim(), description = DescriptionTxt.Text.Trim(),
+                type = strType == "none" ? "" : strType, community = objGroupsLogic.obCommunityData.id, datastatus = "Draft", queuestatus = DialogueConstants.StatusQueue
             };
         }
     }
