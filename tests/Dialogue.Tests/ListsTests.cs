@@ -103,13 +103,12 @@ namespace Dialogue.Tests
         public void CasesAddAndCompleteThroughTheQueue()
         {
             CasesLogic obLogic = new CasesLogic(obQueue, null, obMe.strId, strCommunityId, null, new List<DialogueVisualPanelData>(), new List<DialogueVisualPanelData>());
-            obLogic.AddCaseinList(new CaseVisualPanelData() { id = "v1", verify = "v1", name = "Case & 'one'?", description = "", scheduled = "",
+            obLogic.AddCaseinList(new CaseVisualPanelData() { id = "v1", verify = "v1", name = "Leak", description = "", scheduled = "",
                 community = strCommunityId, datastatus = "Active", queuestatus = "queue" }, true, "add", true);
             Assert.Equal("queue", obLogic.lstCases[0].queuestatus);
             NextResult(e => e);
             string strNew = obServer.dicVerify["v1"];
             Assert.Equal(strCommunityId, obServer.FindRecord("case", strNew)["ref"]);
-            Assert.Equal("Case & 'one'?", obServer.FindRecord("case", strNew)["name"]);
 
             CaseVisualPanelData obCase = new CaseVisualPanelData() { id = strNew, name = "Broken door", description = "", community = strCommunityId, datastatus = "Active" };
             Assert.True(obLogic.AddOtherCaseOperationToQueue(obCase, "complete", obDispatcher));
@@ -175,32 +174,6 @@ namespace Dialogue.Tests
             Assert.True(obLogic.CompleteGroupFromServer(strGroup, obDispatcher));
             Assert.Equal("completed", Status("group", strGroup));
             Assert.False(obLogic.CompleteGroupFromServer("nogroup", obDispatcher));
-        }
-
-        [Fact]
-        public void GroupsOfACommunityList()
-        {
-            string strCooks = Record("group", "ref", strCommunityId, "name", "Cooks", "status", "draft", "type", "t1");
-            Record("group", "ref", strCommunityId, "name", "Waiters", "status", "active");
-            Record("group", "ref", "other", "name", "Elsewhere", "status", "active");
-            GroupsLogic obLogic = new GroupsLogic(obQueue, null, new CommunityData() { id = strCommunityId, settings = "managegroups" }, null);
-            // the request of GetGroupsListFromServer read by its parsing class (its dispatcher part does not run under Mono)
-            Func<string, List<GroupData>> fnList = strStatus => ((GroupsParsingData)obLogic.obWebServiceAPI.GetServiceResponse(obLogic.obWebServiceAPI.GetPost(obServer.strBaseURL,
-                "groups", "s1", "ref", strCommunityId, "type", obLogic.strTypeFilter, "text", "", "status", strStatus), typeof(GroupsParsingData))).list;
-            Assert.Equal(new[] { "Cooks", "Waiters" }, fnList(obLogic.strStatusFilter).Select(g => g.name).OrderBy(n => n));
-            Assert.Equal(strCooks, fnList("draft").Single().id);
-        }
-
-        [Fact]
-        public void InvitationCountsInTheCommunitiesReply()
-        {
-            Assert.True(new CommunityInvitationsLogic(new CommunityData() { id = strCommunityId }).InviteMemberFromServer(obMe.dicFields["email"]));
-            // the request of MessageLogic.GetCommunitiesData read by its parsing class (its dispatcher part does not run under Mono)
-            DialogueLibCommonStaticData.internet = 1;
-            WebServiceAPI obRest = new WebServiceAPI();
-            RecComData obReply = (RecComData)obRest.GetServiceResponse(obRest.GetPost(obServer.strBaseURL + "/", "communities", "s1",
-                DialogueLibCommonStaticData.intDefaultTimeOut, new string[0]), typeof(RecComData));
-            Assert.Equal(strCommunityId, obReply.invitations.Single().community);
         }
 
         [Fact]

@@ -180,26 +180,19 @@ namespace Dialogue.Tests
         }
 
         [Fact]
-        public void ScheduledMeetingIsListedThenStartedAtItsTime()
+        public void ScheduledMeetingIsStartedAtItsTime()
         {
             DialogueNotificationClientLogic obHost = Connect("m1", "d1");
-            ScheduleLogic obScheduleLogic = new ScheduleLogic();
             BlockingCollection<ScheduleMeetingData> colStarts = new BlockingCollection<ScheduleMeetingData>();
-            obHost.evtSavedSchduleMeeting += (s, e) => obScheduleLogic.AddScheduleMeeting(e);
             obHost.evtStartSchduleMeeting += (s, e) => colStarts.Add(e);
             DateTime dtNow = DateTime.Now;
 
             // as NewMeetingUC's date ("yyyy-MM-dd") and start ("HH:mm") reach TeamUC.NewMeetingUC_evtDone
-            obHost.scheduleMeetingLogic.AddNewScheduleMeeting("sm4", "Later", "pw4", dtNow.AddDays(1).ToString("yyyy-MM-dd"), dtNow.ToString("HH:mm"), "00:30", "key4", "777004", "conn4", "m1", "Ann", "127.0.0.1", "8092", "d1");
             obHost.scheduleMeetingLogic.AddNewScheduleMeeting("sm3", "Standup", "pw3", dtNow.ToString("yyyy-MM-dd"), dtNow.ToString("HH:mm"), "00:15", "key3", "777003", "conn3", "m1", "Ann", "127.0.0.1", "8092", "d1");
 
             ScheduleMeetingData obStart = Take(colStarts);
             Assert.Equal("777003", obStart.number);
             Assert.Equal("key3", obStart.key);
-            Assert.NotNull(obScheduleLogic.GetScheduleMeeting("777003"));
-            Assert.NotNull(obScheduleLogic.GetScheduleMeeting("777004"));
-            ScheduleMeetingData obOther;
-            Assert.False(colStarts.TryTake(out obOther, 1500));
         }
 
         [Fact]

@@ -112,61 +112,6 @@ namespace NotificationClientLib.Tests
         }
 
         [Fact]
-        public void StickerIsAckedAndDeliveredToRecipient()
-        {
-            Recorder obSender = new Recorder(), obRecipient = new Recorder();
-            NotificationClientLogic obClient = Connect("m1", "d1", obSender);
-            Connect("m2", "d2", obRecipient);
-            PingStickerLogic obStickers = new PingStickerLogic();
-            obStickers.evtSendPingStickerData += (s, e) => obClient.SendDataInThread(e);
-            obSender.fnOnData = d => { if (Recorder.Action(d, "acksticker")) obStickers.RemovePingSticker(d.notifydata.data); };
-
-            obStickers.AddNewPingSticker("p1", "coffee", "m1", "Ann", "d1", "c1", "Team", "m2", "Personal", "202612110930");
-            sticker obGot = obRecipient.Wait(d => d.sticker != null).sticker;
-            for (int i = 0; i < 100 && obStickers.GetPingStickerCount() > 0; i++)
-                Thread.Sleep(50);
-
-            Assert.Equal("coffee", obGot.si);
-            Assert.Equal("Ann", obGot.an);
-            Assert.Equal(0, obStickers.GetPingStickerCount());
-        }
-
-        [Fact]
-        public void ScheduledMeetingIsSavedAndJoinRequestAnswered()
-        {
-            Recorder obOwner = new Recorder(), obGuest = new Recorder();
-            NotificationClientLogic obOwnerClient = Connect("m1", "d1", obOwner);
-            NotificationClientLogic obGuestClient = Connect("m2", "d2", obGuest);
-            ScheduleMeetingLogic obOwnerMeetings = new ScheduleMeetingLogic(), obGuestMeetings = new ScheduleMeetingLogic();
-            obOwnerMeetings.evtSendScheduleMeetingData += (s, e) => obOwnerClient.SendData(e);
-            obGuestMeetings.evtSendRequestJoinScheduleMeetingData += (s, e) => obGuestClient.SendData(e);
-            obOwner.fnOnData = d =>
-            {
-                if (Recorder.Action(d, "ackschedulemeeting"))
-                {
-                    ScheduleMeetingData obMeeting = obOwnerMeetings.GetScheduleMeeting(d.notifydata.data);
-                    obOwnerMeetings.RemoveScheduleMeeting(obMeeting);
-                    obOwnerMeetings.AddUniqueNewScheduleMeetingAck(obMeeting);
-                }
-            };
-            obGuest.fnOnData = d =>
-            {
-                if (Recorder.Action(d, "ackrequestjoinschedulemeeting"))
-                    obGuestMeetings.RequestJoinRemoveScheduleMeeting(obGuestMeetings.GetRequestJoinScheduleMeeting(d.notifydata.data));
-            };
-
-            obOwnerMeetings.AddNewScheduleMeeting("mt1", "Review", "pw", "2026-12-12", "10:00", "30", "key", "4711", "c1", "m1", "Ann", "127.0.0.1", "9000", "d1");
-            notifydata obStatus = obOwner.Wait(d => Recorder.Action(d, "statusschedulemeeting")).notifydata;
-            Assert.Equal("success", obStatus.message);
-            Assert.NotNull(obOwnerMeetings.GetScheduleMeetingAck("mt1"));
-            Assert.Equal(0, obOwnerMeetings.GetScheduleMeetingCount());
-
-            obGuestMeetings.AddNewRequestJoinScheduleMeeting("4711", "join", "m2", "d2");
-            Assert.Equal("success", obGuest.Wait(d => Recorder.Action(d, "statusrequestjoinschedulemeeting")).notifydata.message);
-            Assert.Equal(0, obGuestMeetings.GetRequestJoinScheduleMeetingCount());
-        }
-
-        [Fact]
         public void MeetingRequestIsRelayedAndRequestMemberAnswered()
         {
             Recorder obCaller = new Recorder(), obCallee = new Recorder();

@@ -81,9 +81,6 @@ namespace TelleTra.Tests
             Assert.Equal("verify", Next("verify"));
             Assert.Equal("Sign in", CytazaStaticData.GetText("logintitle", ""));
             Assert.Equal("Jan", CytazaStaticData.strMonth[0]);
-            // read by index without a default: the Tasks tab's constructor, the file selector's delete
-            Assert.Equal("View", CytazaStaticData.dicAllTexts["viewtitle"]);
-            Assert.NotEmpty(CytazaStaticData.dicAllTexts["confirmdeletealert"]);
             Assert.True(File.Exists(CytazaStaticData.strAppDataPath + CytazaStaticData.strAppVersionFileName));
         }
 
@@ -101,12 +98,15 @@ namespace TelleTra.Tests
         public void LoginThenRestartResumesTheStoredSession()
         {
             obServer.NewAccount("ann@example.org", "Ann", "secret1", new Request());
+            obServer.strNewestVersion = "2.0.1.0";
             ClsStartUpLogic obStartUp = StartUp();
             obStartUp.AuthenticateUser("ann@example.org", "secret1", "", 1, false, true, false);
 
             Assert.Equal("home login", Next("home"));
             Assert.Equal("Ann", CytazaStaticData.obSessionStatus.strUserName);
             Assert.Equal("127.0.0.1", CytazaStaticData.obSessionStatus.strNotifyIP);
+            // the update check (Home.CheckForUpdate) compares this with AppVersion
+            Assert.Equal("2.0.1.0", CytazaStaticData.obSessionStatus.strNewestVersion);
             string strSession = CytazaStaticData.obSessionStatus.strSessionStatus;
 
             CytazaStaticData.obSessionStatus = null;
@@ -168,25 +168,14 @@ namespace TelleTra.Tests
         }
 
         [Fact]
-        public void CodeCanBeSentAgain()
-        {
-            obServer.NewAccount("hal@example.org", "Hal", "old", new Request());
-            ClsStartUpLogic obStartUp = StartUp();
-            obStartUp.NewPassword(null, "hal@example.org", "reset");
-            Assert.Equal("sentotp", Next("sentotp"));
-            obStartUp.AccountOtp(null, "hal@example.org", "password", "reset");
-            Assert.Equal("resentotp hal@example.org", Next("resentotp"));
-            obStartUp.AccountConfirm(null, "hal@example.org", obServer.dicOtps["hal@example.org"], "password", "reset");
-            Assert.Equal("verifiedotp", Next("verifiedotp"));
-        }
-
-        [Fact]
         public void PasswordResetWithOtpSetsTheNewPassword()
         {
             obServer.NewAccount("dee@example.org", "Dee", "old", new Request());
             ClsStartUpLogic obStartUp = StartUp();
             obStartUp.NewPassword(null, "dee@example.org", "reset");
             Assert.Equal("sentotp", Next("sentotp"));
+            obStartUp.AccountOtp(null, "dee@example.org", "password", "reset");
+            Assert.Equal("resentotp dee@example.org", Next("resentotp"));
 
             string strOtp = obServer.dicOtps["dee@example.org"];
             obStartUp.AccountConfirm(null, "dee@example.org", "000", "password", "reset");

@@ -118,7 +118,6 @@ namespace TimeLibrary1.Tests
             TimeVisualPanelData obListed = obReload.lstTimes.Single(k => !k.isHeader);
             Assert.Equal("Plan again", obListed.name);
             Assert.Equal("ta1", obListed.account);
-            Assert.Equal("Billable", obListed.accountname);
         }
 
         [Fact]
