@@ -206,7 +206,7 @@ namespace Dialogue.Screen
             {
                 if (obObneRixUC == null)
                 {
-                    obObneRixUC = new SolreVex.ObneRix.ObneRixUC(DialogueCommonStaticData.strPathQueueUploadTempFolder, CytazaStaticData.obSettingDetails.strDownloadFolder);
+                    obObneRixUC = new SolreVex.ObneRix.ObneRixUC(DialogueCommonStaticData.strPathQueueUploadTempFolder, DialogueCommonStaticData.strPathMemberIdFolder + "CloudFilesView\\"); // its views' scratch folder, emptied at each view
                     obObneRixUC.obFileSelector.evtProgress += ObHomePageUC_evtShowProgress;
                 }
                 SetContentToFrame(obObneRixUC, "CloudFiles", "Cloud Files", "", true, true, false);
