@@ -70,10 +70,10 @@ namespace PelreZo.Notes
             }));
         }
 
-        /// <summary>Saves texts (e.g. the MessageMaster evtSaveNotes list) as notes of the group.</summary>
-        public void SaveNotes(List<string> lstTexts, string strGroup)
+        /// <summary>Saves texts (e.g. the MessageMaster evtSaveNotes list) as notes of the group (named strName, if given).</summary>
+        public void SaveNotes(List<string> lstTexts, string strGroup, string strName = null)
         {
-            foreach (NoteData obNoteData in obNotesLogic.SaveNotes(lstTexts, strGroup))
+            foreach (NoteData obNoteData in obNotesLogic.SaveNotes(lstTexts, strGroup, strName))
                 obNotesGridView.AddNoteToGridView(CreateNoteDetails(obNoteData), true);
         }
 

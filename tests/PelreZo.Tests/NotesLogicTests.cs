@@ -44,7 +44,7 @@ namespace PelreZo.Tests
             BlockingCollection<AssistantQResultArgs> obAssistantResults = new BlockingCollection<AssistantQResultArgs>();
             obAssistant.evtOperationResult += (s, e) => obAssistantResults.Add(e);
 
-            NoteData obSaved = obNotes.SaveNotes(new List<string>() { "call the bank" }, "c7").Single();
+            NoteData obSaved = obNotes.SaveNotes(new List<string>() { "call the bank" }, "c7", "Bank").Single();
             Assert.Equal("queue", obSaved.strQueueStatus);
             ClsQResultArgs obQueueResult;
             Assert.True(obQueueResults.TryTake(out obQueueResult, 15000));
@@ -58,6 +58,7 @@ namespace PelreZo.Tests
             Assert.Equal("c7", obResult.obAssistantData.parameters["group"]);
             NoteData obListed = obNotes.HandleNotesResponse(obResult.strResult, obResult.obAssistantData).Single();
             Assert.Equal("call the bank", obListed.strText);
+            Assert.Equal("Bank", obListed.strName);
             Assert.Equal("Active", obListed.strStatus);
             Assert.StartsWith("Ann ", obListed.strMeta);
         }

@@ -134,9 +134,9 @@ namespace PelreZo.Library
         }
 
         /// <summary>
-        /// Queues a new note (newnote) of the group for each text; they are put on top of the list.
+        /// Queues a new note (newnote) of the group for each text; they are put on top of the list. strName: their name, if any.
         /// </summary>
-        public List<NoteData> SaveNotes(List<string> lstTexts, string strGroup)
+        public List<NoteData> SaveNotes(List<string> lstTexts, string strGroup, string strName = null)
         {
             List<NoteData> lstAdded = new List<NoteData>();
             try
@@ -144,10 +144,13 @@ namespace PelreZo.Library
                 foreach (string strText in lstTexts)
                 {
                     string strVerify = DateTime.Now.ToString("yyyyMMddHHmmssFFF") + lstAdded.Count;
-                    NoteData obNoteData = new NoteData() { strId = strVerify, strVerify = strVerify, strText = strText, strMeta = DateTime.Now.ToString("dd-MMM-yyyy HH:mm"), strEditingMeta = "", strStatus = "Active", strQueueStatus = "queue" };
+                    NoteData obNoteData = new NoteData() { strId = strVerify, strVerify = strVerify, strText = strText, strName = strName, strMeta = DateTime.Now.ToString("dd-MMM-yyyy HH:mm"), strEditingMeta = "", strStatus = "Active", strQueueStatus = "queue" };
                     lstNotes.Insert(0, obNoteData);
                     lstAdded.Add(obNoteData);
-                    AddInQueue("newnote", "add", strVerify, new Dictionary<string, string>() { { "verify", strVerify }, { "group", strGroup }, { "text", strText } });
+                    Dictionary<string, string> dicData = new Dictionary<string, string>() { { "verify", strVerify }, { "group", strGroup }, { "text", strText } };
+                    if (strName != null)
+                        dicData.Add("name", strName);
+                    AddInQueue("newnote", "add", strVerify, dicData);
                 }
                 obQueueLogic.StartQueue();
             }

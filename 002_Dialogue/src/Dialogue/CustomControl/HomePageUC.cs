@@ -72,6 +72,12 @@ namespace Dialogue.CustomControl
                 strSelctedComName = obCom == null || obCom.strId == "0" ? "All" : obCom.strName;
                 strSelectedConversation = "";
                 DisplaySelectedTab();
+                if (!NotesTab.IsSelected) // the community's notes, offered by a message's "add to note" menu
+                {
+                    if (obNotesListUC == null)
+                        CreateNotesListUC();
+                    obNotesListUC.DisplayNotes(GetSelectedGroup());
+                }
                 evtSelectCom?.Invoke(s, e);
             };
             obDialogueStartUpClass.evtSelectCon += (s, e) =>
@@ -450,17 +456,18 @@ namespace Dialogue.CustomControl
 
         #region GetNotesInterface
 
-        /// <summary>The notes of the selected community, offered by a message's "add to note" menu</summary>
+        /// <summary>A new-note row and the notes of the selected community ("Old": the message is added to it), offered by a message's "add to note" menu</summary>
         public System.Collections.ObjectModel.ObservableCollection<DialogueVisualPanelData> GetNotesActionList()
         {
             System.Collections.ObjectModel.ObservableCollection<DialogueVisualPanelData> lstNotes = new System.Collections.ObjectModel.ObservableCollection<DialogueVisualPanelData>();
+            lstNotes.Add(new DialogueVisualPanelData() { strId = "new", strName = CytazaStaticData.GetText("newnotetitle", "New Note"), strType = "New" });
             if (obNotesListUC != null)
                 foreach (PelreZo.Library.NoteData obNote in obNotesListUC.obNotesLogic.lstNotes)
-                    lstNotes.Add(new DialogueVisualPanelData() { strId = obNote.strId, strName = string.IsNullOrEmpty(obNote.strName) ? obNote.strText : obNote.strName }); // notes of messages have no name
+                    lstNotes.Add(new DialogueVisualPanelData() { strId = obNote.strId, strName = string.IsNullOrEmpty(obNote.strName) ? obNote.strText : obNote.strName, strType = "Old" }); // notes of messages have no name
             return lstNotes;
         }
 
-        /// <summary>A message saved as a new note, or (blNew false) added to the end of the note obData of GetNotesActionList</summary>
+        /// <summary>A message saved as a new note named strName, or (blNew false) added to the end of the note obData of GetNotesActionList</summary>
         public void UpdateNewNote(NewMessageDetails1 obMSg, string strName, bool blNew, DialogueVisualPanelData obData)
         {
             if (obNotesListUC == null)
@@ -469,7 +476,7 @@ namespace Dialogue.CustomControl
             if (obNote != null)
                 obNotesListUC.EditNote(obNote, obNote.strText + Environment.NewLine + obMSg.tx);
             else
-                obNotesListUC.SaveNotes(new List<string>() { obMSg.tx }, GetSelectedGroup());
+                obNotesListUC.SaveNotes(new List<string>() { obMSg.tx }, GetSelectedGroup(), strName);
         }
 
         #endregion

@@ -281,19 +281,8 @@ namespace Dialogue.Screen
                     case "notes":
                         if (obHomePageUC != null)
                         {
-                            bool blNotesSelected = false;
-                            Dispatcher.Invoke( () =>
-                            {
-                                try
-                                {
-                                    blNotesSelected = obHomePageUC.NotesTab.IsSelected;
-                                }
-                                catch(Exception ex)
-                                {
-                                    Console.WriteLine(ex.StackTrace);
-                                }
-                            });
-                            if (blNotesSelected && obHomePageUC.obNotesListUC != null)
+                            // also while the Notes tab is not shown: a message's "add to note" menu offers these notes
+                            if (obHomePageUC.obNotesListUC != null)
                             {
                                 String strCurrentGroup = DialogueLibCommonStaticData.strSelectedComRef == "0" ? "none" : DialogueLibCommonStaticData.strSelectedComRef;
                                 if (strCurrentGroup == e.obAssistantData.parameters["group"])

@@ -258,7 +258,15 @@ namespace DialogueLibrary.CustomControl
                 obSubMenu.evtHideVisualPanel += EvtHideVisualPanel;
                 obSubMenu.evtDisplayDetails += MsgSend_evtDisplayDetails;
                 obSubMenu.evtShowProgress += (s, e) => ShowCircularProgress(s is bool && (bool)s, false, true);
-                obSubMenu.evtSelectedNote += (s, e) => UpdateNewNote(obMsg, obMessageLogic.GetNoteName(obMsg.tx, "Note"), true, null);
+                obSubMenu.evtSelectedNote += (s, e) =>
+                {
+                    // the row picked: an "Old" note gets the message, else a new note of the name typed (or the message's first words)
+                    DialogueVisualPanelData obRow = (s as FrameworkElement)?.Tag as DialogueVisualPanelData;
+                    string strName = obSubMenu.NoteNameTxt.Text.Trim();
+                    if (strName.Length == 0 || strName == obSubMenu.NoteNameTxt.PlaceHolderText)
+                        strName = obMessageLogic.GetNoteName(obMsg.tx, "Note");
+                    UpdateNewNote(obMsg, strName, obRow == null || obRow.strType != "Old", obRow);
+                };
                 obSubMenu.evtSelectedNote1 += (s, e) => UpdateNewNote(obMsg, obMessageLogic.GetNoteName(obMsg.tx, "Note"), false, (s as FrameworkElement)?.Tag as DialogueVisualPanelData);
                 obSubMenu.SendForwardImg.MouseLeftButtonDown += onSendForward;
                 obSubMenu.SendForwardImg.Tag = obMsg;
