@@ -335,6 +335,8 @@ namespace SolreVex.CustomControl.Documents
                 }
                 else
                 {
+                    TypeValTb.Content = obDocument.groupname; // the file keeps its own group (its community)
+                    TypeValTb.Tag = obDocument.group;
                     MainGrid.RowDefinitions[2].Height = new GridLength(0);
                     MainGrid.RowDefinitions[3].Height = new GridLength(0);
                     MainGrid.RowDefinitions[3].MinHeight = 0;
