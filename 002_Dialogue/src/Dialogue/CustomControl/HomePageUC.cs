@@ -245,16 +245,20 @@ namespace Dialogue.CustomControl
                         {
                             TimeView obTimeView = new TimeView(obTimesListUC.obTimesLogic, (TimeVisualList1.Library.TimeVisualPanelData)s);
                             obTimeView.evtBack += (s1, e1) => AllTab.Content = obTimesListUC;
+                            obTimeView.evtProgress += (s1, e1) => evtShowProgress?.Invoke(s1, e1);
+                            obTimeView.evtUpdateStatus += (s1, e1) => evtUpdateStatus?.Invoke(s1, e1);
                             obTimeView.evtEdit += (s1, e1) =>
                             {
                                 EditTime obEditTime = new EditTime(obTimeView, obTimesListUC.obTimesLogic, true, null);
                                 obEditTime.UpdateAccount();
                                 obEditTime.evtBack += (s2, e2) => AllTab.Content = obTimesListUC;
+                                obEditTime.evtUpdateStatus += (s2, e2) => evtUpdateStatus?.Invoke(s2, e2);
                                 AllTab.Content = obEditTime;
                             };
                             AllTab.Content = obTimeView;
                         });
                         obTimesListUC.evtProgress += (s, e) => evtShowProgress?.Invoke(s, e);
+                        obTimesListUC.evtUpdateStatus += (s, e) => evtUpdateStatus?.Invoke(s, e);
                         // the add form's back image (status changes raise evtBack with their time): the messages again
                         obTimesListUC.evtBack += (s, e) => { if (s == null) DisplayAllTabList("messages"); };
                     }
