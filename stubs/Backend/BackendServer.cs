@@ -399,6 +399,13 @@ namespace Backend
             return dicRecord;
         }
 
+        /// <summary>The page "page" (of 100) of a list when the request sends one, else the whole list.</summary>
+        public static List<T> Page<T>(List<T> lstList, Request obRequest)
+        {
+            int intPage;
+            return int.TryParse(obRequest.Get("page"), out intPage) && intPage > 0 ? lstList.Skip((intPage - 1) * 100).Take(100).ToList() : lstList;
+        }
+
         /// <summary>The id an edit or status call names: ref, item or id.</summary>
         public static string RecordId(Request obRequest)
         {

@@ -2,7 +2,8 @@
 // categories, status changes, join / leave), community invitations, my invitations and join requests. Records of kinds
 // "case", "task", "community", "communitycategory", "grouptype", "communityinvitation", "request" (groups: kind "group",
 // answered by Schedules.cs's "groups" / "group"); a community's members are the account ids in its field "members".
-// Replies carry "datastatus" (Active / Draft / Complete / Cancelled / Inactive) as the lists compare it.
+// Replies carry "datastatus" (Active / Draft / Complete / Cancelled / Inactive) as the lists compare it; the lists of
+// communities, community invitations and join requests (and "groups") answer the page of 100 "page" names when sent.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -141,7 +142,7 @@ namespace Backend
                 lock (objLock)
                     lstList = Records("community").Where(c => Ids(c, "members").Contains(r.obAccount.strId) && Matches(c, r)
                         && (r.Get("category", "none") == "none" || Field(c, "category") == r.Get("category"))).Select(c => CommunityRow(c, r)).ToList();
-                return Ok("messages", "", "list", lstList);
+                return Ok("messages", "", "list", Page(lstList, r));
             });
             Api("community", r =>
             {
@@ -197,7 +198,7 @@ namespace Backend
 
             #region Invitations and join requests
 
-            Api("communityinvitations", r => Ok("messages", "", "list", Find("communityinvitation", r, "ref").Select(InvitationRow).ToList()));
+            Api("communityinvitations", r => Ok("messages", "", "list", Page(Find("communityinvitation", r, "ref"), r).Select(InvitationRow).ToList()));
             Api("newcommunityinvitation", r =>
             {
                 Dictionary<string, object> dicCommunity = FindRecord("community", r.Get("ref"));
@@ -209,7 +210,7 @@ namespace Backend
             Api("invitations", r => Ok("messages", "", "list", InvitationsOf(r.obAccount)));
             Api("acceptinvitation", r => AnswerReply("communityinvitation", r.Get("ref"), true, r.obAccount.strId));
             Api("declineinvitation", r => AnswerReply("communityinvitation", r.Get("ref"), false, r.obAccount.strId));
-            Api("newmemberrequests", r => Ok("messages", "", "list", Find("request", r, "ref").Select(InvitationRow).ToList()));
+            Api("newmemberrequests", r => Ok("messages", "", "list", Page(Find("request", r, "ref"), r).Select(InvitationRow).ToList()));
             Api("processnewmemberrequest", r =>
             {
                 Dictionary<string, object> dicRequest = FindRecord("request", r.Get("item"));

@@ -47,9 +47,7 @@ namespace Backend
                         && (r.Get("to").Length == 0 || string.CompareOrdinal(Text(f, "date"), r.Get("to")) <= 0)).Select(FileReply).ToList();
                     lstDirs = Records("directory").Where(d => Parent(d) == r.Get("ref")).Select(FileReply).ToList();
                 }
-                int intPage;
-                if (int.TryParse(r.Get("page"), out intPage) && intPage > 0)
-                    lstFiles = lstFiles.Skip((intPage - 1) * 100).Take(100).ToList();
+                lstFiles = Page(lstFiles, r);
                 return Ok("datastatus", lstFiles.Count > 0 ? "1" : "0", "list", lstFiles, "files", lstFiles, "directories", lstDirs);
             }, true);
             Api("file", r =>

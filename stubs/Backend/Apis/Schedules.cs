@@ -38,11 +38,12 @@ namespace Backend
             Api("activities", r => Ok("messages", "", "volume", Records("activitytype").Count, "activities", IdNames("activitytype")));
 
             // SolreVex and the groups of a community (GroupsLogic) read "list", the schedules "groups": both are the group records
-            // of the community "ref" ("none" or none sent: all), of the type sent ("none" or none: all), status and text as sent.
+            // of the community "ref" ("none" or none sent: all), of the type sent ("none" or none: all), status and text as sent;
+            // the page of 100 "page" names when sent.
             Api("groups", r =>
             {
                 string strType = r.Get("type", "none");
-                List<Dictionary<string, object>> lstGroups = Find("group", r, "ref").Where(g => strType == "none" || strType.Length == 0 || !g.ContainsKey("type") || Field(g, "type") == strType).ToList();
+                List<Dictionary<string, object>> lstGroups = Page(Find("group", r, "ref").Where(g => strType == "none" || strType.Length == 0 || !g.ContainsKey("type") || Field(g, "type") == strType).ToList(), r);
                 return Ok("messages", "", "datastatus", lstGroups.Count > 0 ? "1" : "0", "volume", lstGroups.Count, "list", lstGroups.Select(GroupRow).ToList(),
                     "groups", lstGroups.Select(g => new Dictionary<string, object>() { { "id", g["id"] }, { "name", Field(g, "name") } }).ToList());
             });

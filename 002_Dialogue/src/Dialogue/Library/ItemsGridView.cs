@@ -29,8 +29,8 @@ namespace Dialogue.Library
         /// <summary>The selected rows, in selection order.</summary>
         protected List<T> lstSelected = new List<T>();
 
-        /// <summary>Pages shown (a new list starts again at 1).</summary>
-        private int intPageNumber = 1;
+        /// <summary>Pages shown: a list that pages gives its logic's page (advanced here before evtChangePage, as NotesGridView; the logic starts a new list at 1).</summary>
+        protected virtual int intPageNumber { get; set; } = 1;
         private string strSortField = "";
         private ListSortDirection obSortDirection = ListSortDirection.Ascending;
 
@@ -154,13 +154,12 @@ namespace Dialogue.Library
             }
         }
 
-        /// <summary>A new list (Reset: the list cleared or set): nothing selected, the first page.</summary>
+        /// <summary>A new list (Reset: the list cleared or set): nothing selected.</summary>
         private void List_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             if (e.Action == NotifyCollectionChangedAction.Reset)
             {
                 lstSelected.Clear();
-                intPageNumber = 1;
             }
         }
 

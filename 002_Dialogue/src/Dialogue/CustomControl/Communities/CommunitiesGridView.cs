@@ -9,6 +9,9 @@ namespace Dialogue.CustomControl.Communities
     {
         public CommunitiesLogic objCommunitiesLogic;
 
+        /// <summary>The logic's page (the next page is read from it and appended).</summary>
+        protected override int intPageNumber { get { return objCommunitiesLogic.intPageNumber; } set { objCommunitiesLogic.intPageNumber = value; } }
+
         public CommunitiesGridView(CommunitiesLogic objCommunitiesLogic)
         {
             this.objCommunitiesLogic = objCommunitiesLogic;

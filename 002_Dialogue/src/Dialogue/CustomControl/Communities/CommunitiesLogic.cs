@@ -332,7 +332,7 @@ namespace Dialogue.CustomControl.Communities
                 }
 
                 string jsonResult = this.obWebServiceAPI.GetPost(strBaseUrl, "communityprofiles", 
-                    strSessionId, new string[] {"text", strSearchText, "status", strStatus, "category", this.strCategoryFilter });
+                    strSessionId, new string[] {"text", strSearchText, "status", strStatus, "category", this.strCategoryFilter, "page", this.intPageNumber.ToString() });
                 if (jsonResult != string.Empty)
                 {
                     CommunitiesParsingData obCommunitiesParsingData = (CommunitiesParsingData)this.obWebServiceAPI.GetServiceResponse(jsonResult, typeof(CommunitiesParsingData));

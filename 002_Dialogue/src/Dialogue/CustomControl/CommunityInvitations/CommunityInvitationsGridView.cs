@@ -9,6 +9,9 @@ namespace Dialogue.CustomControl.CommunityInvitations
     {
         public CommunityInvitationsLogic objCommunityInvitationsLogic;
 
+        /// <summary>The logic's page (the next page is read from it and appended).</summary>
+        protected override int intPageNumber { get { return objCommunityInvitationsLogic.intPageNumber; } set { objCommunityInvitationsLogic.intPageNumber = value; } }
+
         public CommunityInvitationsGridView(CommunityInvitationsLogic objCommunityInvitationsLogic)
         {
             this.objCommunityInvitationsLogic = objCommunityInvitationsLogic;

@@ -621,6 +621,7 @@ namespace Dialogue.CustomControl.CommunityInvitations
         {
             try
             {
+                if (intRemove == 0) obCommunityInvitationsLogic.intPageNumber = 1;
                 ChangeProgressVisiblity(true);
                 Thread t = new Thread(delegate ()
                 {

@@ -22,6 +22,8 @@ namespace Dialogue.CustomControl.CommunityInvitations
         public CommunityInvitationData obSelectedCommunityInvitationData;
         public string strSearchText = "";
         public string strStatusFilter = "live";
+        /// <summary>The page read (a new list starts at 1).</summary>
+        public int intPageNumber = 1;
         public WebServiceAPI obWebServiceAPI = new WebServiceAPI();
 
         public event EventHandler evtShowProgress;
@@ -37,10 +39,11 @@ namespace Dialogue.CustomControl.CommunityInvitations
         {
             try
             {
-                dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => lstCommunityInvitations.Clear()));
+                if (intPageNumber == 1)
+                    dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => lstCommunityInvitations.Clear()));
                 if (intInternet != 0)
                 {
-                    string strResult = obWebServiceAPI.GetPost(strBaseUrl, "communityinvitations", strSessionId, "ref", obCommunityData.id, "status", strStatusFilter, "text", strSearchText);
+                    string strResult = obWebServiceAPI.GetPost(strBaseUrl, "communityinvitations", strSessionId, "ref", obCommunityData.id, "status", strStatusFilter, "text", strSearchText, "page", intPageNumber.ToString());
                     if (strResult != string.Empty)
                     {
                         CommunityInvitationsParsingData obParsingData = (CommunityInvitationsParsingData)obWebServiceAPI.GetServiceResponse(strResult, typeof(CommunityInvitationsParsingData));

@@ -9,6 +9,9 @@ namespace Dialogue.CustomControl.Groups
     {
         public GroupsLogic objGroupsLogic;
 
+        /// <summary>The logic's page (the next page is read from it and appended).</summary>
+        protected override int intPageNumber { get { return objGroupsLogic.intPageNumber; } set { objGroupsLogic.intPageNumber = value; } }
+
         public GroupsGridView(GroupsLogic objGroupsLogic)
         {
             this.objGroupsLogic = objGroupsLogic;

@@ -55,10 +55,11 @@ namespace Dialogue.CustomControl.Groups
         {
             try
             {
-                dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => lstGroups.Clear()));
+                if (intPageNumber == 1)
+                    dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => lstGroups.Clear()));
                 if (intInternet != 0)
                 {
-                    string strResult = obWebServiceAPI.GetPost(strBaseUrl, "groups", strSessionId, "ref", obCommunityData.id, "type", strTypeId, "text", strSearchText, "status", strStatus);
+                    string strResult = obWebServiceAPI.GetPost(strBaseUrl, "groups", strSessionId, "ref", obCommunityData.id, "type", strTypeId, "text", strSearchText, "status", strStatus, "page", intPageNumber.ToString());
                     if (strResult != string.Empty)
                     {
                         GroupsParsingData obParsingData = (GroupsParsingData)obWebServiceAPI.GetServiceResponse(strResult, typeof(GroupsParsingData));

@@ -9,6 +9,9 @@ namespace Dialogue.CustomControl.Requests1
     {
         public RequestsLogic objRequestsLogic;
 
+        /// <summary>The logic's page (the next page is read from it and appended).</summary>
+        protected override int intPageNumber { get { return objRequestsLogic.intPageNumber; } set { objRequestsLogic.intPageNumber = value; } }
+
         public RequestsGridView(RequestsLogic objRequestsLogic) : base("Approve", "Decline")
         {
             this.objRequestsLogic = objRequestsLogic;

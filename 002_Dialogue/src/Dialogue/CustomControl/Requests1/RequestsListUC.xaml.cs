@@ -474,6 +474,7 @@ namespace Dialogue.CustomControl.Requests1
         {
             try
             {
+                if (intRemove == 0) obRequestsLogic.intPageNumber = 1;
                 ChangeProgressVisiblity(true);
                 System.Threading.Thread obThread = new System.Threading.Thread(new System.Threading.ThreadStart(delegate
                 {

@@ -25,6 +25,8 @@ namespace Dialogue.CustomControl.Requests1
         public ObservableCollection<RequestData> lstRequests = null;
         public string strSearchText = "";
         public string strStatusFilter = "live";
+        /// <summary>The page read (a new list starts at 1).</summary>
+        public int intPageNumber = 1;
         public long lgMaxFileSize = 1024 * 1024 * 10;
 
         public RequestsLogic(Dialogue.CustomControl.Communities.CommunityData obCommunityData)
@@ -39,6 +41,7 @@ namespace Dialogue.CustomControl.Requests1
         {
             try
             {
+                if (intPageNumber == 1)
                 dispatcher.Invoke(DispatcherPriority.Normal, new Action(()=> 
                 {
                     if (lstRequests != null)
@@ -53,7 +56,7 @@ namespace Dialogue.CustomControl.Requests1
 
                 if (intInternet!=0)
                 {
-                    string strPostResponse = obWebServiceAPI.GetPost(strBaseUrl, "newmemberrequests", strSessionId, new string[] { "ref", obCommunityData.id, "status", strStatusFilter, "text",strSearchText });
+                    string strPostResponse = obWebServiceAPI.GetPost(strBaseUrl, "newmemberrequests", strSessionId, new string[] { "ref", obCommunityData.id, "status", strStatusFilter, "text",strSearchText, "page", intPageNumber.ToString() });
                     if (strPostResponse != string.Empty)
                     {
                         RequestsParsingData obRequestsParsingData = (RequestsParsingData)obWebServiceAPI.GetServiceResponse(strPostResponse, typeof(RequestsParsingData));
