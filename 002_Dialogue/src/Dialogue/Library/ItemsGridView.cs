@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -117,8 +118,10 @@ namespace Dialogue.Library
                         lstSelected.Remove(obItem);
                 foreach (T obItem in e.AddedItems)
                     lstSelected.Add(obItem);
-                object obChanged = e.AddedItems.Count > 0 ? e.AddedItems[0] : e.RemovedItems.Count > 0 ? e.RemovedItems[0] : null;
-                evtSelection?.Invoke(obChanged, null);
+                // rows that left the list (a multi-select action's) change no selection: the menu stays as the action left it
+                object obChanged = e.AddedItems.Count > 0 ? e.AddedItems[0] : e.RemovedItems.Cast<object>().FirstOrDefault(((ItemsControl)sender).Items.Contains);
+                if (obChanged != null)
+                    evtSelection?.Invoke(obChanged, null);
             }
             catch (Exception ex)
             {
@@ -173,6 +176,7 @@ namespace Dialogue.Library
         public void UnselectAll()
         {
             lstbx.UnselectAll();
+            tbx.UnselectAll();
             lstSelected.Clear();
         }
 
