@@ -923,6 +923,7 @@ namespace DialogueLibrary.CustomControl
             try
             {
                 evtInvitation?.Invoke(sender, e);
+                evtUpdateInvitationCount?.Invoke(sender, e);
             }
             catch (Exception ex)
             {

@@ -414,6 +414,8 @@ namespace DialogueLibrary.CustomControl.Message.Logic
 
                                                     Monitor.Exit(obLockCommNot);
                                                 }
+                                                DialogueLibCommonStaticData.intInvitationCount = intTotalInvitations;
+                                                ShowInvitation(intTotalInvitations);
                                             }));
 
                                         if (File.Exists(DialogueLibCommonStaticData.strPathMemberIdFolder + "CommunitiesDetails.bin")) File.Delete(DialogueLibCommonStaticData.strPathMemberIdFolder + "CommunitiesDetails.bin");
