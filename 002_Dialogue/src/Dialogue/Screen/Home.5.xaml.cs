@@ -267,7 +267,8 @@ namespace Dialogue.Screen
                 else
                 {
                     StackPanel obGroupStack = new StackPanel() { Margin = new Thickness(20) };
-                    foreach (string strLine in new[] { obGroup.name, obGroup.description, obGroup.type, obGroup.datastatus })
+                    DialogueVisualPanelData obType = objCommunityTabs.obGroupListUC.obGroupsLogic.lstTypesVD.Find(t => t.strId == obGroup.type);
+                    foreach (string strLine in new[] { obGroup.name, obGroup.description, obType == null ? "" : obType.strName, obGroup.datastatus })
                         obGroupStack.Children.Add(new TextBlock() { Text = strLine, FontFamily = StyleLibrary.Instance().ffApp, FontSize = StyleLibrary.Instance().dbContentFontSize, Margin = new Thickness(0, 0, 0, 10) });
                     SetContentToFrame(obGroupStack, "GroupTabs", "", obGroup.name, true, true, false);
                 }
