@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -29,8 +30,8 @@ namespace Dialogue.Library
         /// <summary>The selected rows, in selection order.</summary>
         protected List<T> lstSelected = new List<T>();
 
-        /// <summary>Pages shown (a new list starts again at 1).</summary>
-        private int intPageNumber = 1;
+        /// <summary>Pages shown: a list that pages gives its logic's page (advanced here before evtChangePage, as NotesGridView; the logic starts a new list at 1).</summary>
+        protected virtual int intPageNumber { get; set; } = 1;
         private string strSortField = "";
         private ListSortDirection obSortDirection = ListSortDirection.Ascending;
 
@@ -117,8 +118,10 @@ namespace Dialogue.Library
                         lstSelected.Remove(obItem);
                 foreach (T obItem in e.AddedItems)
                     lstSelected.Add(obItem);
-                object obChanged = e.AddedItems.Count > 0 ? e.AddedItems[0] : e.RemovedItems.Count > 0 ? e.RemovedItems[0] : null;
-                evtSelection?.Invoke(obChanged, null);
+                // rows that left the list (a multi-select action's) change no selection: the menu stays as the action left it
+                object obChanged = e.AddedItems.Count > 0 ? e.AddedItems[0] : e.RemovedItems.Cast<object>().FirstOrDefault(((ItemsControl)sender).Items.Contains);
+                if (obChanged != null)
+                    evtSelection?.Invoke(obChanged, null);
             }
             catch (Exception ex)
             {
@@ -154,13 +157,12 @@ namespace Dialogue.Library
             }
         }
 
-        /// <summary>A new list (Reset: the list cleared or set): nothing selected, the first page.</summary>
+        /// <summary>A new list (Reset: the list cleared or set): nothing selected.</summary>
         private void List_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             if (e.Action == NotifyCollectionChangedAction.Reset)
             {
                 lstSelected.Clear();
-                intPageNumber = 1;
             }
         }
 
@@ -174,6 +176,7 @@ namespace Dialogue.Library
         public void UnselectAll()
         {
             lstbx.UnselectAll();
+            tbx.UnselectAll();
             lstSelected.Clear();
         }
 
