@@ -6,7 +6,7 @@
 // - router (strRouterIP, another loopback address so the clients tell it from the connection manager):
 //   TCP "[!]json[@][#]": reqroute -> routeack (a new 15-character connection id when the client has none),
 //   addmembers -> addmembersresult Done and the members sent to each other (a member that is not a host while no
-//   host is there -> wrongmeetingid on its text channel, once, and it stays out), responsemake{host|cohost|member}
+//   host is there -> wrongmeetingid, once, and it stays out), responsemake{host|cohost|member}
 //   (a member's yes to a role request, data "requester id[,requester's role after]") -> ackreqmake{role} (data: the
 //   member) to the requester and ackresponse{role} to the member, removemembers / stoppeer / a closed connection ->
 //   the member dropped, serverdata -> its json relayed to the connection ids it lists;
@@ -239,11 +239,8 @@ namespace Meeting
                 }
                 if (obClient.blRefused)
                 {
-                    // on the member's text channel, where the client takes it once (JiveLogic.ProcessText)
-                    IPEndPoint obText = Endpoint(obClient.strId, "text");
-                    byte[] arrWrong = Encoding.UTF8.GetBytes(Notification("wrongmeetingid", ""));
-                    if (obText != null)
-                        dicUdp["text"].Send(arrWrong, arrWrong.Length, obText);
+                    // on its TCP stream, which the client has from its first reqroute (JiveLogic.ProcessMessageNotification)
+                    SendTcp(obClient, Notification("wrongmeetingid", ""));
                     return obClient;
                 }
                 lock (objLock)

@@ -223,7 +223,7 @@ namespace Notify
                         }
                         foreach (Dictionary<string, object> dicJoin in lstWaiting ?? new List<Dictionary<string, object>>())
                         {
-                            Dictionary<string, object> dicResponse = Notify("responsejoinschedulemeeting", "data", strId, "message", Str(dicData, "message"),
+                            Dictionary<string, object> dicResponse = Notify("responsejoinschedulemeeting", "data", Str(dicJoin, "data"), "message", Str(dicData, "message"),
                                 "memberid", Str(dicJoin, "memberid"), "deviceid", Str(dicJoin, "deviceid"));
                             ((Dictionary<string, object>)dicResponse["notifydata"])["otherdata"] = new Dictionary<string, object>() { { "password", dicMeeting == null ? "" : Str(dicMeeting, "password") } };
                             foreach (NotifyDevice obDevice in Devices(Str(dicJoin, "memberid"), Str(dicJoin, "deviceid")))

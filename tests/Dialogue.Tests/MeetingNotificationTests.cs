@@ -174,7 +174,7 @@ namespace Dialogue.Tests
             // the host starts it (TeamUC's OnMeetingStartedOnce of a scheduled meeting)
             obHost.scheduleMeetingLogic.AddNewRemoveScheduleMeeting("sm2", "started", "m1");
             notifydata obResponse = Take(colResponses);
-            Assert.Equal("sm2", obResponse.data);
+            Assert.Equal("777002", obResponse.data);
             Assert.Equal("started", obResponse.message);
             Assert.Equal("pw2", obResponse.otherdata["password"]);
         }
