@@ -25,6 +25,9 @@ namespace JiveLib
         public string connection { get; set; }
         public string way { get; set; }
         public string image { get; set; }
+        /// <summary>the name and image as the member picker (ImageCombobox) binds them</summary>
+        public string strName { get { return name; } }
+        public string strImagePath { get { return image; } }
         public string appstate { get; set; }
         public string screenstate { get; set; }
         public string videostate { get; set; }

@@ -94,19 +94,8 @@ namespace JiveLib
             obDispatcherTimer = new DispatcherTimer();
             obDispatcherTimer.Interval = TimeSpan.FromSeconds(1);
             obDispatcherTimer.Tick += ObDispatcherTimer_Tick;
-            MembersBd.Visibility = Visibility.Collapsed;
-            Memberslstbx.Visibility = Visibility.Collapsed;
-            if (client.isVisibleMemberList)
-            {
-                if (client.isMemebrDropDown)
-                {
-                    if (client.lstPeerSessionMembers.Count > 1) MembersBd.Visibility = Visibility.Visible;
-                }
-                else
-                {
-                    if (client.lstPeerSessionMembers.Count > 2) Memberslstbx.Visibility = Visibility.Visible;
-                }
-            }
+            ShowMemberList(client);
+            client.lstPeerSessionMembers.CollectionChanged += (s, e) => ShowMemberList(client);
             if (client.strFeature.Contains("screen"))
             {
                 ScreenShareImg.Visibility = Visibility.Visible;
@@ -255,6 +244,32 @@ namespace JiveLib
             if (client.needShowNotificationOnStartChat)
             {
                 ToastMessage.ShowMessage("A new chat has started.", client.strAppName);
+            }
+        }
+        /// <summary>
+        /// the member picker (or the member row) shows once the meeting has members beside "All"
+        /// </summary>
+        private void ShowMemberList(JiveLogic client)
+        {
+            try
+            {
+                MembersBd.Visibility = Visibility.Collapsed;
+                Memberslstbx.Visibility = Visibility.Collapsed;
+                if (client.isVisibleMemberList)
+                {
+                    if (client.isMemebrDropDown)
+                    {
+                        if (client.lstPeerSessionMembers.Count > 1) MembersBd.Visibility = Visibility.Visible;
+                    }
+                    else
+                    {
+                        if (client.lstPeerSessionMembers.Count > 2) Memberslstbx.Visibility = Visibility.Visible;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.StackTrace);
             }
         }
         private void AddAction(List<AppActionData> lstAppAction)
