@@ -185,6 +185,17 @@ namespace JiveLib
                 }
                 else if (e == "errorinstartprivatecall")
                     obChatView.obMemberListUC.ResetPrivateCallRunning();
+                else if (e == "endprivatecall")
+                {
+                    obJiveLogic.AckEndPrivateCall(obMember);
+                    obChatView.obMemberListUC.ResetPrivateCallRunning();
+                }
+                else if (e == "ackendprivatecall" || e == "errorinendprivatecall")
+                {
+                    obJiveLogic.obEndPrivateCall = null;
+                    obJiveLogic.obPrivateCallMember = null;
+                    obChatView.obMemberListUC.ResetPrivateCallRunning();
+                }
             }
             catch (Exception ex)
             {
