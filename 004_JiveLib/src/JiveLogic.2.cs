@@ -206,6 +206,7 @@ namespace JiveLib
         }
 
         private void ObMemberTypeControl_evtAckRequestMakeMember(object sender, bool e) {
+            ResetMembersPanelUIOnChangeMemberType();
             evtAckRequestMakeMember?.Invoke(sender, e);
         }
 
@@ -218,10 +219,12 @@ namespace JiveLib
         }
 
         private void ObMemberTypeControl_evtAckRequestMakeHost(object sender, bool e) {
+            ResetMembersPanelUIOnChangeMemberType();
             evtAckRequestMakeHost?.Invoke(sender, e);
         }
 
         private void ObMemberTypeControl_evtAckRequestMakeCoHost(object sender, bool e) {
+            ResetMembersPanelUIOnChangeMemberType();
             evtAckRequestMakeCoHost?.Invoke(sender, e);
         }
 
