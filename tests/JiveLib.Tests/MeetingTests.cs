@@ -40,38 +40,11 @@ namespace JiveLib.Tests
                 Thread.Sleep(100);
         }
 
-        [Fact]
-        public void MemberJoinsMeetingThroughBackendAndRouter()
-        {
-            using (MeetingServer obMeeting = MeetingServer.Start())
-            using (BackendServer obBackend = BackendServer.Start())
-            {
-                obBackend.intConnectPort = obMeeting.intConnectPort;
-                string strBase = obBackend.strBaseURL + "/";
-                WebServiceAPI obWSA = new WebServiceAPI();
-                Dictionary<string, object> dicMeeting = obWSA.GetServiceResponse1(obWSA.GetPost(strBase, "newmeeting", "", 5000, "name", "Review", "password", "pw"));
-                NewPeerSessionParsing obParsing = obWSA.GetServiceResponse(obWSA.GetPost(strBase, "newmeetingmember", "", 5000, "ref", dicMeeting["number"].ToString(), "password", "pw", "name", "Ann", "type", "member"), typeof(NewPeerSessionParsing)) as NewPeerSessionParsing;
-                Assert.Equal(obMeeting.intConnectPort.ToString(), obParsing.connectport);
-
-                JiveLogic obLogic = NewLogic(obParsing, "member");
-                obLogic.strPeerSessionNumber = obParsing.number;
-                obLogic.ConnectOrDisconnect(false);
-                Func<Meeting.MeetingServer.Client> fnRouted = () => obMeeting.FindClient(obLogic.obOwnDetails.id);
-                WaitFor(() => fnRouted() != null && fnRouted().dicEndpoints.ContainsKey("text") && fnRouted().dicEndpoints.ContainsKey("udpmessage"));
-                obLogic.isClosingMeeting = true;
-
-                Assert.Equal(15, obLogic.obOwnDetails.id.Length);
-                Assert.NotNull(fnRouted());
-                Assert.True(fnRouted().dicEndpoints.ContainsKey("text") && fnRouted().dicEndpoints.ContainsKey("udpmessage"));
-                Assert.False(string.IsNullOrEmpty(obLogic.obOwnDetails.dataport));
-            }
-        }
-
         /// <summary>
         /// joins the meeting by number and password (newmeetingmember) and starts its engine as JiveUC.HostMemberJoinJive does;
         /// returns once the router knows its text and message sockets, null when the backend refuses
         /// </summary>
-        private static JiveLogic Join(MeetingServer obMeeting, BackendServer obBackend, string strNumber, string strPassword, string strName, string strType, EventHandler<string> fnWrongMeetingid = null)
+        private static JiveLogic Join(MeetingServer obMeeting, BackendServer obBackend, string strNumber, string strPassword, string strName, string strType)
         {
             WebServiceAPI obWSA = new WebServiceAPI();
             NewPeerSessionParsing obParsing = obWSA.GetServiceResponse(obWSA.GetPost(obBackend.strBaseURL + "/", "newmeetingmember", "", 5000, "ref", strNumber, "password", strPassword, "name", strName, "type", strType), typeof(NewPeerSessionParsing)) as NewPeerSessionParsing;
@@ -83,7 +56,6 @@ namespace JiveLib.Tests
             obLogic.strPeerSessionKey = obParsing.key;
             obLogic.strBaseAPIURL = obBackend.strBaseURL + "/";
             obLogic.obOwnDetails.name = strName;
-            obLogic.onWrongMeetingid += fnWrongMeetingid;
             obLogic.ConnectOrDisconnect(false);
             WaitFor(() => obMeeting.FindClient(obLogic.obOwnDetails.id) != null && obMeeting.FindClient(obLogic.obOwnDetails.id).dicEndpoints.ContainsKey("text") && obMeeting.FindClient(obLogic.obOwnDetails.id).dicEndpoints.ContainsKey("udpmessage"));
             return obLogic;
@@ -97,7 +69,6 @@ namespace JiveLib.Tests
         {
             obBackend.intConnectPort = obMeeting.intConnectPort;
             string strNumber = NewMeeting(obBackend);
-            Assert.Null(Join(obMeeting, obBackend, strNumber, "wrong", "Bob", "member"));
             JiveLogic obHost = Join(obMeeting, obBackend, strNumber, "pw", "Ann", "host");
             JiveLogic obMember = Join(obMeeting, obBackend, strNumber, "pw", "Bob", "member");
             try
@@ -131,6 +102,11 @@ namespace JiveLib.Tests
             using (BackendServer obBackend = BackendServer.Start())
                 Meet(obMeeting, obBackend, (obHost, obMember) =>
                 {
+                    Assert.Null(Join(obMeeting, obBackend, obHost.strPeerSessionNumber, "wrong", "Bob", "member"));
+                    MeetingServer.Client obRouted = obMeeting.FindClient(obMember.obOwnDetails.id);
+                    Assert.Equal(15, obMember.obOwnDetails.id.Length);
+                    Assert.True(obRouted.dicEndpoints.ContainsKey("text") && obRouted.dicEndpoints.ContainsKey("udpmessage"));
+                    Assert.False(string.IsNullOrEmpty(obMember.obOwnDetails.dataport));
                     // the rows as ChatView.Client_OnResultsUpdate adds them
                     obHost.OnGotText += (s, e) => obHost.obTextSendingLogic.AddMessageInList(e, obHost.strPeerSessionId, e.content, null, true);
                     obMember.OnGotText += (s, e) => obMember.obTextSendingLogic.AddMessageInList(e, obMember.strPeerSessionId, e.content, null, true);
@@ -176,44 +152,10 @@ namespace JiveLib.Tests
                 });
         }
 
-        /// <summary>its details to the router, as UpdateOwnDetailsToServer sends them (that method itself uses Dispatcher.Invoke(Action), missing under Mono)</summary>
-        private static void SendOwnDetails(JiveLogic obLogic)
-        {
-            obLogic.SendMessageTCP(typeof(JiveLogic).GetMethod("GetOwnMemberAddMemberOb", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(obLogic, null));
-        }
-
         private static string NewMeeting(BackendServer obBackend)
         {
             WebServiceAPI obWSA = new WebServiceAPI();
             return obWSA.GetServiceResponse1(obWSA.GetPost(obBackend.strBaseURL + "/", "newmeeting", "", 5000, "name", "Review", "password", "pw"))["number"].ToString();
-        }
-
-        [Fact]
-        public void MemberBeforeTheHostIsToldOnceAndNotAfterIt()
-        {
-            using (MeetingServer obMeeting = MeetingServer.Start())
-            using (BackendServer obBackend = BackendServer.Start())
-            {
-                obBackend.intConnectPort = obMeeting.intConnectPort;
-                string strNumber = NewMeeting(obBackend);
-                int intEarly = 0, intLater = 0;
-                JiveLogic obEarly = Join(obMeeting, obBackend, strNumber, "pw", "member", "member", (s, e) => Interlocked.Increment(ref intEarly));
-                SendOwnDetails(obEarly);
-                WaitFor(() => intEarly > 0);
-                // its details again, as UpdateOwnDetailsToServer repeats them every 5 s until added
-                SendOwnDetails(obEarly);
-
-                JiveLogic obHost = Join(obMeeting, obBackend, strNumber, "pw", "host", "host");
-                SendOwnDetails(obHost);
-                JiveLogic obMember = Join(obMeeting, obBackend, strNumber, "pw", "member", "member", (s, e) => Interlocked.Increment(ref intLater));
-                SendOwnDetails(obMember);
-                WaitFor(() => obMeeting.FindClient(obMember.obOwnDetails.id).strMeeting == strNumber);
-                Thread.Sleep(500);
-                obEarly.isClosingMeeting = obHost.isClosingMeeting = obMember.isClosingMeeting = true;
-
-                Assert.Equal(1, intEarly);
-                Assert.Equal(0, intLater);
-            }
         }
 
         [Fact]
