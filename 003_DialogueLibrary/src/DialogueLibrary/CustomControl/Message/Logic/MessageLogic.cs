@@ -569,7 +569,8 @@ namespace DialogueLibrary.CustomControl.Message.Logic
                     {
                         blUpdateMessage = RequesEveryMsg(blChangeCommunity, blHideProgress, isFirstTime, dispatcher, isTopicChange, isContactChange, "live");
 
-                        if (blUpdateMessage == false)
+                        // the poll starts once at every start, also when the messages came from the file
+                        if (blUpdateMessage == false || intOneTime == 1)
                         {
                             if (intOneTime == 1)
                             {
@@ -587,7 +588,7 @@ namespace DialogueLibrary.CustomControl.Message.Logic
                                 {
 
                                 }
-                                if (strTypeOfMessageUpdate != "check")
+                                if (strTypeOfMessageUpdate != "check" && blUpdateMessage == false)
                                 {
                                     if (obDialogueAssistantLogic != null)
                                     {
