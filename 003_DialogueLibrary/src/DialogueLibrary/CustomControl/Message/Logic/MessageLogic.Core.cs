@@ -349,7 +349,7 @@ namespace DialogueLibrary.CustomControl.Message.Logic
             {
                 if (obDialogueAssistantLogic != null || DialogueLibCommonStaticData.obSessionStatus == null)
                     return;
-                obDialogueAssistantLogic = new AssistantLogic(DialogueLibCommonStaticData.dicBaseURLs["newbase"], DialogueLibCommonStaticData.obSessionStatus.strSessionStatus,
+                obDialogueAssistantLogic = new AssistantLogic(DialogueLibCommonStaticData.dicBaseURLs["newbase"].TrimEnd('/'), DialogueLibCommonStaticData.obSessionStatus.strSessionStatus,
                     DialogueLibCommonStaticData.intDefaultTimeOut, obCommonFun.GetInternetValue(), 3);
                 obDialogueAssistantLogic.evtOperationResult += ObDialogueAssistantLogic_evtOperationResult;
                 obDialogueAssistantLogic.StartAssistantQueue();

@@ -441,7 +441,7 @@ namespace DialogueLibrary.CustomControl.Message.Logic
                                     {
                                         if (obDialogueAssistantLogic != null)
                                         {
-                                            obDialogueAssistantLogic.SetBaseURL(DialogueLibCommonStaticData.dicBaseURLs["newbase"]);
+                                            obDialogueAssistantLogic.SetBaseURL(DialogueLibCommonStaticData.dicBaseURLs["newbase"].TrimEnd('/'));
                                         }
                                     }
                                     
