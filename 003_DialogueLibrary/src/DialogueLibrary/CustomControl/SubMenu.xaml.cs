@@ -176,7 +176,7 @@ namespace DialogueLibrary.CustomControl
                 obCommonFun.AddRowCol(dbDeleteMsgGridRow, dbDeleteMsgGridRowUnit, 0, DeleteMsgGrid, DialogueLibCommonStaticData.intPercent);
                 Grid.SetColumn(DeleteMsgGrid, 1);
                 Grid.SetRow(DeleteMsgGrid, 2);
-                DeleteMsgGrid.Visibility = Visibility.Hidden;
+                DeleteMsgGrid.Visibility = Visibility.Collapsed;
 
                 SubDeleteMsgGrid = new Grid();
                 obCommonFun.AddRowCol(dbSubDeleteMsgGridCol, dbSubDeleteMsgGridColUnit, 1, SubDeleteMsgGrid, DialogueLibCommonStaticData.intPercent);
@@ -184,7 +184,7 @@ namespace DialogueLibrary.CustomControl
                 ForwardPanelGrid = new Grid();
                 obCommonFun.AddRowCol(dbForwardPanelGridRow, dbForwardPanelGridRowUnit, 0, ForwardPanelGrid, DialogueLibCommonStaticData.intPercent);
                 obCommonFun.AddRowCol(dbForwardPanelGridCol, dbForwardPanelGridColUnit, 1, ForwardPanelGrid, DialogueLibCommonStaticData.intPercent);
-                ForwardPanelGrid.Visibility = Visibility.Hidden;
+                ForwardPanelGrid.Visibility = Visibility.Collapsed;
 
                 SendComGrid = new Grid();
                 SendComGrid.Margin = new Thickness(0, 10, 0, 0);
