@@ -42,7 +42,27 @@ namespace Backend
             { "tasks", new Dictionary<string, Dictionary<string, string>>() {
                 { "en", new Dictionary<string, string>() { { "viewtitle", "View" } } } } },
             { "files", new Dictionary<string, Dictionary<string, string>>() {
-                { "en", new Dictionary<string, string>() { { "confirmdeletealert", "Delete the selected item?" } } } } }
+                { "en", new Dictionary<string, string>() { { "confirmdeletealert", "Delete the selected item?" } } } } },
+            // keys the message library reads (003 DialogueLibrary's GetText; "viewtitle" is in "tasks")
+            { "messages", new Dictionary<string, Dictionary<string, string>>() {
+                { "en", new Dictionary<string, string>() {
+                    { "intitle", "In" }, { "outtitle", "Out" }, { "alltitle", "All" }, { "all", "All" }, { "archivetitle", "Archive" },
+                    { "attachments", "Attachments" }, { "drafts", "Drafts" }, { "drafttitle", "Draft" }, { "loadingmessagesmessage", "Loading messages" },
+                    { "messageinstructions", "Click a message for its actions." }, { "searchtitle", "Search" }, { "toptitle", "To the top" },
+                    { "communitiespagetitle", "Communities" }, { "conversationstitle", "Conversations" }, { "messageactionstitle", "Actions" },
+                    { "replytitle", "Reply" }, { "forwardtitle", "Forward" }, { "deletetitle", "Delete" }, { "usetexttitle", "Use text" },
+                    { "sendfiletitle", "Send file" }, { "savefiletitle", "Save file" }, { "copytexttitle", "Copy text" },
+                    { "deletemessagealert", "Delete this message?" }, { "yestitle", "Yes" }, { "notitle", "No" }, { "oktitle", "OK" },
+                    { "canceltitle", "Cancel" }, { "submit", "Submit" }, { "complete", "Complete" }, { "nametitle", "Name" },
+                    { "messageformtextalert", "Enter a message." }, { "messageformpersonalert", "Choose a person, a group or everyone." },
+                    { "messageformpersondetail", "Person" }, { "messageformgroupdetail", "Group" }, { "messageformeveryonedetail", "Everyone" },
+                    { "messageformsubmitdetail", "Send" }, { "messageformfiledetail", "Choose the file" }, { "sendcommunitytitle", "Community" },
+                    { "memberslowalert", "No one to send to." }, { "archivenofilealert", "The file is not here. Click to choose it." },
+                    { "selectperson", "Person" }, { "selectgroup", "Group" }, { "selectcommunity", "Select a community" }, { "everyone", "Everyone" },
+                    { "link", "Link" }, { "members", "members" }, { "viewfiletitle", "View file" }, { "downloadfiletitle", "Download file" },
+                    { "audiomessagetext", "Record an audio message" }, { "logodetail", "Dialogue" }, { "error", "The action failed." },
+                    { "noarchive", "No archived messages yet." }, { "sharearchivetitle", "Share archived messages" },
+                    { "sharearchivealert", "The archive could not be shared." } } } } }
         };
         public readonly List<string> lstAvatars = new List<string>() { "1", "2", "3" };
 
