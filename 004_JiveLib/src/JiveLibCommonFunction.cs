@@ -100,7 +100,6 @@ namespace JiveLib
             string strPath = Path.Combine(strDirectory, strFileName);
             try
             {
-                CreateDirectory(strDirectory);
                 string strName = Path.GetFileNameWithoutExtension(strFileName);
                 string strExtension = Path.GetExtension(strFileName);
                 int intCount = 1;

@@ -202,6 +202,7 @@ namespace JiveLib
         }
 
         private void ObMemberTypeControl_evtAckResponseMakeMember(object sender, bool e) {
+            ResetMembersPanelUIOnChangeMemberType();
             evtAckResponseMakeMember?.Invoke(sender, e);
         }
 
@@ -211,10 +212,12 @@ namespace JiveLib
         }
 
         private void ObMemberTypeControl_evtAckResponseMakeHost(object sender, bool e) {
+            ResetMembersPanelUIOnChangeMemberType();
             evtAckResponseMakeHost?.Invoke(sender, e);
         }
 
         private void ObMemberTypeControl_evtAckResponseMakeCoHost(object sender, bool e) {
+            ResetMembersPanelUIOnChangeMemberType();
             evtAckResponseMakeCoHost?.Invoke(sender, e);
         }
 

@@ -391,6 +391,7 @@ namespace JiveLib
                 obJiveLogic.strSessionStatus = strSessionId;
                 obJiveLogic.intConnectionTimeout = intConnectionTimeOut;
                 obJiveLogic.strPeerSessionDownload = JiveLibData.strJiveDownload + strPeerSessionId + "\\";
+                JiveLibCommonFunction.GetInstance().CreateDirectory(obJiveLogic.strPeerSessionDownload);
                 obJiveLogic.obOwnDetails.name = userName;
                 obJiveLogic.obOwnDetails.member = strLoggedInMemberId;
                 obJiveLogic.obOwnDetails.id = strOldConnectionId;

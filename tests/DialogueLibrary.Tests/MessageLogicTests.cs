@@ -118,6 +118,40 @@ namespace DialogueLibrary.Tests
         }
 
         [Fact]
+        public void NewMessagesArriveWhileMemberEventsAreAsked()
+        {
+            MessageSendResponse obFirst = obFixture.Send("s-" + MessagesFixture.strOther, "before", "none", "v" + Guid.NewGuid().ToString("N"));
+            MessageSendResponse obSecond = obFixture.Send("s-" + MessagesFixture.strOther, "after an event", "none", "v" + Guid.NewGuid().ToString("N"));
+            MessageLogic obLogic = NewLogic();
+            obLogic.strLastMessageCode = obFirst.id;
+            obLogic.obDispatcher = null; // the replies are handled on the assistant's thread (Mono's Invoke to another thread never returns)
+
+            // as the poll queues them (UpdateMessageInThread, onCheckAPI)
+            obLogic.CreateAssitantLibrary();
+            obLogic.MessagesAPIAssistantLib();
+            obLogic.MemberEventsAPIAssistantLib();
+
+            for (int i = 0; i < 100 && !obLogic.lstMsgDetails.Any(k => k.id == obSecond.id); i++)
+                Thread.Sleep(100);
+            Assert.Contains(obLogic.lstMsgDetails, k => k.id == obSecond.id);
+        }
+
+        [Fact]
+        public void AnsweredInvitationsLowerTheCountToHidden()
+        {
+            MessageLogic obLogic = NewLogic();
+            List<int> lstShown = new List<int>();
+            obLogic.evtInvitation += (s, e) => lstShown.Add((int)s);
+            obLogic.intTotalInvitations = 2;
+
+            obLogic.ChangeInvitationCountBy1(-1);
+            Assert.Equal(1, DialogueLibCommonStaticData.intInvitationCount);
+            obLogic.ChangeInvitationCountBy1(-1);
+            obLogic.ChangeInvitationCountBy1(-1);
+            Assert.Equal(new[] { 1, 0, 0 }, lstShown.ToArray());
+        }
+
+        [Fact]
         public void InOutFilterAndSearchShowOnlyMatchingMessages()
         {
             MessageLogic obLogic = NewLogic();

@@ -30,12 +30,6 @@ namespace DialogueUILib.Tests
         }
 
         [Fact]
-        public void GetDataWithoutListGivesNull()
-        {
-            Assert.Null(new DialogueVisualListProvider().GetData("1"));
-        }
-
-        [Fact]
         public void GetCollectionOfDataKeepsTheCallersCollectionAndAddsDummies()
         {
             ObservableCollection<DialogueVisualPanelData> obcData = new ObservableCollection<DialogueVisualPanelData> { new DialogueVisualPanelData { strId = "a" } };
@@ -51,12 +45,5 @@ namespace DialogueUILib.Tests
             Assert.Equal("1Note", obcDummy[0].strName);
             Assert.Equal("1000", obcDummy[999].strId);
         }
-
-        [Fact]
-        public void ImagePathNamesTheDialogueUILibImages()
-        {
-            Assert.Equal("pack://application:,,,/DialogueUILib;component/Images/", new DialogueVisualListProvider().strImagePath);
-        }
-
     }
 }

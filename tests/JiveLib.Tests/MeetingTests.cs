@@ -267,6 +267,29 @@ namespace JiveLib.Tests
         }
 
         [Fact]
+        public void AnsweredRoleChangeGivesTheMenuOfTheNewRole()
+        {
+            JiveLogic obLogic = NewLogic(Offline(), "member");
+            obLogic.obOwnDetails.id = "C00000000000003";
+            PeerSessionMemberData obHost = new PeerSessionMemberData() { id = "C00000000000001", name = "Ann", type = "host", way = "route" };
+            PeerSessionMemberData obPeer = new PeerSessionMemberData() { id = "C00000000000002", name = "Bob", type = "member", way = "route" };
+            obLogic.lstPeerSessionMembers.Add(obHost);
+            obLogic.lstPeerSessionMembers.Add(obPeer);
+            // the router's acks to a member that said yes, as ProcessMessageNotification takes them (ackresponse{role};
+            // the method itself uses Dispatcher.Invoke(Action), missing under Mono)
+            obLogic.obOwnDetails.type = "cohost";
+            obLogic.obMemberTypeControl.GotAckOfMakeCoHostResponse(obHost.id, true);
+            Assert.Equal(new[] { true, false, false }, new[] { obPeer.isRemove, obHost.isRemove, obPeer.isMakeCoHostVisible });
+            obLogic.obOwnDetails.type = "host";
+            obLogic.obMemberTypeControl.GotAckOfMakeHostResponse(obHost.id, true);
+            Assert.Equal(new[] { true, true, true, false }, new[] { obPeer.isRemove, obPeer.isMakeHostVisible, obPeer.isMakeCoHostVisible, obPeer.isMakeMemberVisible });
+            obLogic.obOwnDetails.type = "member";
+            obLogic.obMemberTypeControl.GotAckOfMakeMemberResponse(obHost.id, true);
+            Assert.False(obPeer.isRemove || obPeer.isMakeHostVisible || obPeer.isMakeCoHostVisible || obHost.isRemove);
+            obLogic.isClosingMeeting = true;
+        }
+
+        [Fact]
         public void MissingFileBlocksAreFoundAndRequested()
         {
             JiveLogic obLogic = NewLogic(Offline(), "member");

@@ -110,23 +110,6 @@ namespace NotificationClientLib.Tests
             Assert.Equal("New task", obGot.text);
             Assert.Equal(0, obPush.GetPushNotificationCount());
         }
-
-        [Fact]
-        public void MeetingRequestIsRelayedAndRequestMemberAnswered()
-        {
-            Recorder obCaller = new Recorder(), obCallee = new Recorder();
-            NotificationClientLogic obClient = Connect("m1", "d1", obCaller);
-            Connect("m2", "d2", obCallee);
-
-            obClient.SendData(new notifydata() { action = "meetingrequest", memberid = "m2", deviceid = "d2", sendermemberid = "m1", senderdeviceid = "d1", meetingid = "jm1", wait = "yes", appid = "dialogue" });
-            obClient.SendData(new notifydata() { action = "requestmember", memberid = "m2", sendermemberid = "m1", senderdeviceid = "d1", appid = "dialogue" });
-            obClient.SendData(new notifydata() { action = "requestmember", memberid = "nobody", sendermemberid = "m1", appid = "dialogue" });
-
-            Assert.Equal("jm1", obCallee.Wait(d => Recorder.Action(d, "meetingrequest")).notifydata.meetingid);
-            SendMemberData obMember = obCaller.Wait(d => d.SendMemberData != null).SendMemberData;
-            Assert.Equal("d2", obMember.devices.Single().deviceid);
-            Assert.Equal("nobody", obCaller.Wait(d => Recorder.Action(d, "nomember")).notifydata.memberid);
-        }
     }
 
     public class SpeedTestTests

@@ -199,7 +199,8 @@ namespace TelleTra.Tests
             AccountsLogic obAccounts = new AccountsLogic(strFolder, strFolder, strFolder, strFolder, false);
             obAccounts.evtEditAccount += (s, e) => colEvents.Add("edited " + ((Dictionary<string, string>)s)["status"]);
             obAccounts.evtGetAccData += (s, e) => colEvents.Add("account " + ((BasicAccountDetails)s).name);
-            obAccounts.EditAccountName("Eve O'Neil");
+            // as the account screen's Done saves it (EditAccountUC.DoneBtn_Click)
+            obAccounts.EditAccount("Eve O'Neil", "1990-02-03", "none", "none", "Designer", "eve@example.org", "555", "");
             Assert.Equal("edited 1", Next("edited"));
             obAccounts.GetAccdata();
             Assert.Equal("account Eve O'Neil", Next("account"));

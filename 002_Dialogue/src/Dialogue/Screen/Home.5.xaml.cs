@@ -386,6 +386,7 @@ namespace Dialogue.Screen
                 obInvitationsListUC.evtProgress += obInvitationViewUC_evtShowProgress;
                 obInvitationsListUC.evtUpdateStatus += ObCommunityListUC_evtUpdateStatus;
                 obInvitationsListUC.evtSendNotification += MemberEvents_evtSendNotification;
+                obInvitationsListUC.evtDelete += (s, e1) => obHomePageUC.obDialogueStartUpClass.ChangeInvitationCountBy1(-1);
                 obInvitationsListUC.evtBack += (s, e1) => DisplayHomePage();
                 SetContentToFrame(obInvitationsListUC, "Invitations", "Invitations", "", true, true, false);
                 obInvitationsListUC.DisplayInvitationOfServer(0, true);

@@ -698,6 +698,8 @@ namespace DialogueLibrary.CustomControl.Message.Logic
             {
                 Monitor.Exit(obLockCommNot);
             }
+            DialogueLibCommonStaticData.intInvitationCount = intTotalInvitations;
+            ShowInvitation(intTotalInvitations);
         }
 
         public void ResetCommunityToAll()

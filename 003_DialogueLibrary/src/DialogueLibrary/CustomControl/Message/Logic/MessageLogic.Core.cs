@@ -378,7 +378,7 @@ namespace DialogueLibrary.CustomControl.Message.Logic
             AssistantData obData = new AssistantData("messages", "", "messages", null, null, "");
             obData.parameters.Add("message", strLastMessageCode);
             obData.parameters.Add("dt", DialogueLibCommonStaticData.strDateFormat);
-            obDialogueAssistantLogic.AddAPIInAssitant(obData, true, false, false);
+            obDialogueAssistantLogic.AddAPIInAssitant(obData, false, true, false);
         }
 
         public void MemberEventsAPIAssistantLib()
@@ -386,7 +386,7 @@ namespace DialogueLibrary.CustomControl.Message.Logic
             if (obDialogueAssistantLogic == null) return;
             AssistantData obData = new AssistantData("memberevents", "", "memberevents", null, null, "");
             obData.parameters.Add("event", strLastEventId);
-            obDialogueAssistantLogic.AddAPIInAssitant(obData, true, false, false);
+            obDialogueAssistantLogic.AddAPIInAssitant(obData, false, true, false);
         }
 
         /// <summary>Asks the member events after the last one (the check reply counted intCount of them).</summary>
