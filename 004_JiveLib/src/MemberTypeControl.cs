@@ -216,6 +216,11 @@ namespace JiveLib
                         this.obIMemberControl.OnRepliedOfMakeCoHost(blResult);
                     }
                 }
+                // the requester's row takes the role it asked to have after
+                string[] arrResponse = strResponseForMakeHost.Split(',');
+                PeerSessionMemberData obRequester = obJiveLogic.GetPeerSessionMember(strConnectionID);
+                if (blResult && obRequester != null && arrResponse.Length > 1)
+                    obRequester.type = arrResponse[1];
                 strResponseForMakeHost = "";
                 evtAckResponseMakeHost?.Invoke(strConnectionID, blResult);
             }
@@ -310,6 +315,8 @@ namespace JiveLib
                             obIMemberControl.OnRepliedOfMakeCoHost(blResult);
                         }
                     }
+                    if (blResult)
+                        obMember.type = "host";
                     RemoveMemberFromRequestMakeHost(obMember);
                     evtAckRequestMakeHost?.Invoke(obMember, blResult);
                 }

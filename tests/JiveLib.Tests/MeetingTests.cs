@@ -262,6 +262,7 @@ namespace JiveLib.Tests
             Assert.Single(obLogic.obMemberTypeControl.lstReqMakeHost);
             obLogic.obMemberTypeControl.GotAckOfMakeHostRequest(obPeer.id, true);
             Assert.Equal(new List<bool>() { true }, lstAcks);
+            Assert.Equal("host", obPeer.type);
             Assert.Empty(obLogic.obMemberTypeControl.lstReqMakeHost);
             obLogic.isClosingMeeting = true;
         }
@@ -281,8 +282,10 @@ namespace JiveLib.Tests
             obLogic.obMemberTypeControl.GotAckOfMakeCoHostResponse(obHost.id, true);
             Assert.Equal(new[] { true, false, false }, new[] { obPeer.isRemove, obHost.isRemove, obPeer.isMakeCoHostVisible });
             obLogic.obOwnDetails.type = "host";
+            obLogic.obMemberTypeControl.strResponseForMakeHost = obHost.id + ",member"; // as ResponseMakeHost leaves it
             obLogic.obMemberTypeControl.GotAckOfMakeHostResponse(obHost.id, true);
             Assert.Equal(new[] { true, true, true, false }, new[] { obPeer.isRemove, obPeer.isMakeHostVisible, obPeer.isMakeCoHostVisible, obPeer.isMakeMemberVisible });
+            Assert.True(obHost.isMakeCoHostVisible);
             obLogic.obOwnDetails.type = "member";
             obLogic.obMemberTypeControl.GotAckOfMakeMemberResponse(obHost.id, true);
             Assert.False(obPeer.isRemove || obPeer.isMakeHostVisible || obPeer.isMakeCoHostVisible || obHost.isRemove);
