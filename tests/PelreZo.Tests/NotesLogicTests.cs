@@ -30,17 +30,23 @@ namespace PelreZo.Tests
             obServer.Dispose();
         }
 
-        [Fact]
-        public void SavedNoteGoesLiveAndIsListedThroughTheAssistant()
+        /// <summary>The program's queue, signed in as a1, its results collected.</summary>
+        private ClsQueueLogic Queue(BlockingCollection<ClsQResultArgs> obQueueResults)
         {
             ClsQueueLogic.setIntInternet(1);
             ClsQueueLogic obQueue = ClsQueueLogic.GetInstance(strDir, strDir + "/", obServer.strBaseURL, false);
             obQueue.updateBaseUrl(obServer.strBaseURL);
             obQueue.updateSessionId("s1");
-            AssistantLogic obAssistant = new AssistantLogic(obServer.strBaseURL, "s1", 10000, 1, 3);
-            NotesLogic obNotes = new NotesLogic(obQueue, obAssistant);
-            BlockingCollection<ClsQResultArgs> obQueueResults = new BlockingCollection<ClsQResultArgs>();
             obQueue.evtOperationResult += (s, e) => obQueueResults.Add(e);
+            return obQueue;
+        }
+
+        [Fact]
+        public void SavedNoteGoesLiveAndIsListedThroughTheAssistant()
+        {
+            AssistantLogic obAssistant = new AssistantLogic(obServer.strBaseURL, "s1", 10000, 1, 3);
+            BlockingCollection<ClsQResultArgs> obQueueResults = new BlockingCollection<ClsQResultArgs>();
+            NotesLogic obNotes = new NotesLogic(Queue(obQueueResults), obAssistant);
             BlockingCollection<AssistantQResultArgs> obAssistantResults = new BlockingCollection<AssistantQResultArgs>();
             obAssistant.evtOperationResult += (s, e) => obAssistantResults.Add(e);
 
@@ -67,13 +73,8 @@ namespace PelreZo.Tests
         [Fact]
         public void NoteIsEditedAndDeletedThroughTheQueue()
         {
-            ClsQueueLogic.setIntInternet(1);
-            ClsQueueLogic obQueue = ClsQueueLogic.GetInstance(strDir, strDir + "/", obServer.strBaseURL, false);
-            obQueue.updateBaseUrl(obServer.strBaseURL);
-            obQueue.updateSessionId("s1");
-            NotesLogic obNotes = new NotesLogic(obQueue, null);
             BlockingCollection<ClsQResultArgs> obQueueResults = new BlockingCollection<ClsQResultArgs>();
-            obQueue.evtOperationResult += (s, e) => obQueueResults.Add(e);
+            NotesLogic obNotes = new NotesLogic(Queue(obQueueResults), null);
             ClsQResultArgs obResult;
             NoteData obNote = obNotes.SaveNotes(new List<string>() { "buy paper" }, "none").Single();
             Assert.True(obQueueResults.TryTake(out obResult, 15000));
