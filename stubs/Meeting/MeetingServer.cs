@@ -8,7 +8,8 @@
 //   addmembers -> addmembersresult Done and the members sent to each other (a member that is not a host while no
 //   host is there -> wrongmeetingid, once, and it stays out), responsemake{host|cohost|member}
 //   (a member's yes to a role request, data "requester id[,requester's role after]") -> ackreqmake{role} (data: the
-//   member) to the requester and ackresponse{role} to the member, removemembers / stoppeer / a closed connection ->
+//   member) to the requester, ackresponse{role} to the member and addmembers of the two (their new roles) to the
+//   meeting's other members, removemembers / stoppeer / a closed connection ->
 //   the member dropped, serverdata -> its json relayed to the connection ids it lists;
 //   UDP text and message: reqroute -> routeack, serverdata relayed; UDP data, resend, screen, audio, mouse, keyboard,
 //   video: an id or {1,1} -> a one-byte ack, a counted packet (4-digit count, 15-character ids, payload) -> relayed
@@ -442,22 +443,28 @@ namespace Meeting
             SendTcp(obClient, Notification("routeremove", ""));
         }
 
-        /// <summary>A member's yes to a role request: the requester and the member get their acks; the new roles are kept.</summary>
+        /// <summary>A member's yes to a role request: the requester and the member get their acks, the meeting's other members the new roles; the new roles are kept.</summary>
         private void RelayRoleResponse(string strRole, Client obMember, string strData)
         {
             string[] arrData = strData.Split(',');
             Client obRequester = FindClient(arrData[0]);
             if (obMember == null || obRequester == null)
                 return;
+            List<Client> lstOthers;
+            string strChanged;
             lock (objLock)
             {
                 if (obMember.dicMember != null)
                     obMember.dicMember["type"] = strRole;
                 if (strRole == "host" && arrData.Length > 1 && obRequester.dicMember != null)
                     obRequester.dicMember["type"] = arrData[1];
+                lstOthers = MeetingClients(obMember.strMeeting).Where(k => k != obMember && k != obRequester && k.dicMember != null).ToList();
+                strChanged = AddMembers(obMember.strMeeting, new[] { obRequester.dicMember, obMember.dicMember }.Where(k => k != null));
             }
             SendTcp(obRequester, Notification("ackreqmake" + strRole, obMember.strId, obMember.strId));
             SendTcp(obMember, Notification("ackresponse" + strRole, "", obRequester.strId));
+            foreach (Client obOther in lstOthers)
+                SendTcp(obOther, strChanged);
         }
 
         #endregion
