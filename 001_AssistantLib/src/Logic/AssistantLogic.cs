@@ -474,10 +474,17 @@ namespace AssistantLib.Logic
         {
             try
             {
-                if (GetInternetStatus() != 0 && !GetIsSignout() && !blQRunning && lstAssistantData.Count > 0)
+                AssistantData objAssistantData = null;
+                lock (obLockAddItem)
                 {
-                    blQRunning = true;
-                    AssistantData objAssistantData = lstAssistantData[0];
+                    if (GetInternetStatus() != 0 && !GetIsSignout() && !blQRunning && lstAssistantData.Count > 0)
+                    {
+                        blQRunning = true;
+                        objAssistantData = lstAssistantData[0];
+                    }
+                }
+                if (objAssistantData != null)
+                {
                     if (objAssistantData.intAttempt <= this.intMaxAttempCount && objAssistantData.needToSendResult)
                     {
                         doOperation(objAssistantData);
@@ -589,29 +596,39 @@ namespace AssistantLib.Logic
             try
             {
                 List<AssistantData> objReqQue = this.lstAssistantData;
-                int intindex = -1;
-                for (int intIndex = 0; intIndex < objReqQue.Count; intIndex++)
-                {
-                    if (objReqQue[intIndex].id == obAssistantData.id)
-                    {
-                        intindex = intIndex;
-                        break;
-                    }
-                }
                 if (obAssistantData.needToSendResult)
                 {
                     if (evtOperationResult != null)
                     {
-                        AssistantQResultArgs obResultArgs = new AssistantQResultArgs();
-                        obResultArgs.strResult = strResponse;
-                        obResultArgs.obAssistantData = obAssistantData;
-                        obResultArgs.IsVerify = blIsVerify;
-                        evtOperationResult(null, obResultArgs);
+                        try
+                        {
+                            AssistantQResultArgs obResultArgs = new AssistantQResultArgs();
+                            obResultArgs.strResult = strResponse;
+                            obResultArgs.obAssistantData = obAssistantData;
+                            obResultArgs.IsVerify = blIsVerify;
+                            evtOperationResult(null, obResultArgs);
+                        }
+                        catch (Exception exResult)
+                        {
+                            Console.WriteLine(exResult.StackTrace);
+                        }
                     }
                 }
-                if (intindex != -1 && intindex < objReqQue.Count)
+                lock (obLockAddItem)
                 {
-                    objReqQue.RemoveAt(intindex);
+                    int intindex = -1;
+                    for (int intIndex = 0; intIndex < objReqQue.Count; intIndex++)
+                    {
+                        if (objReqQue[intIndex].id == obAssistantData.id)
+                        {
+                            intindex = intIndex;
+                            break;
+                        }
+                    }
+                    if (intindex != -1 && intindex < objReqQue.Count)
+                    {
+                        objReqQue.RemoveAt(intindex);
+                    }
                 }
             }
             catch (Exception ex)
