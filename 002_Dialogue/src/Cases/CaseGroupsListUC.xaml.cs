@@ -100,10 +100,14 @@ namespace Cases
         {
             try
             {
-                obCasesLogic.lstGroups.Clear();
-                if (lstGroupList != null)
+                if (!ReferenceEquals(lstGroupList, obCasesLogic.lstGroups))
                 {
-                    obCasesLogic.lstGroups = lstGroupList;
+                    obCasesLogic.lstGroups.Clear();
+                    if (lstGroupList != null)
+                    {
+                        foreach (CaseMemberData obGroup in lstGroupList)
+                            obCasesLogic.lstGroups.Add(obGroup);
+                    }
                 }
                 if (obGroupsGridView != null)
                     obGroupsGridView.UnselectAllGroups();
