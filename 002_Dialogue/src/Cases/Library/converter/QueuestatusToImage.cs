@@ -17,8 +17,8 @@ namespace Cases.Library.converter
             {
                 if (values.Length == 2)
                 {
-                    string flag = values[0].ToString().ToLower();
-                    string status = values[1].ToString().ToLower();
+                    string flag = (values[0] ?? string.Empty).ToString().ToLower();
+                    string status = (values[1] ?? string.Empty).ToString().ToLower();
                     switch (flag)
                     {
                         case "queue":

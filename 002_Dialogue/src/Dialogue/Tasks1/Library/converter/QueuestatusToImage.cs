@@ -15,8 +15,8 @@ namespace Dialogue.Tasks1.Library.converter
 
             if (values != null && values.Length == 2)
             {
-                string strQueueStatus = values[0].ToString().ToLower(); //queue,process,live, error or deleted
-                string strDataStatus = values[1].ToString().ToLower();  //active, draft, complete, inactive or cancelled
+                string strQueueStatus = System.Convert.ToString(values[0]).ToLower(); //queue,process,live, error or deleted
+                string strDataStatus = System.Convert.ToString(values[1]).ToLower();  //active, draft, complete, inactive or cancelled
 
                 switch (strQueueStatus)
                 {

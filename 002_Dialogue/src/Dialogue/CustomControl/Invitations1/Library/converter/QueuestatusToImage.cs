@@ -15,8 +15,8 @@ namespace Dialogue.CustomControl.Invitations1.Library.converter
             string strPath = "";
             if (values != null && values.Length == 2)
             {
-                string strQueueStatus = values[0].ToString().ToLower();
-                string strDraftStatus = values[1].ToString().ToLower();
+                string strQueueStatus = System.Convert.ToString(values[0]).ToLower();
+                string strDraftStatus = System.Convert.ToString(values[1]).ToLower();
                 switch (strQueueStatus)
                 {
                     case "queue":
