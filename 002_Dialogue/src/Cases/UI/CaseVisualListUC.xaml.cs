@@ -732,6 +732,7 @@ namespace Cases.UI
                                 catch (Exception ex)
                                 {
                                     Console.WriteLine(ex.StackTrace);
+                                    lstSelectedCase.RemoveAt(0);
                                 }
                             }
                         }
@@ -756,6 +757,7 @@ namespace Cases.UI
                                 catch (Exception ex)
                                 {
                                     Console.WriteLine(ex.StackTrace);
+                                    lstSelectedCase.RemoveAt(0);
                                 }
                             }
                         }
@@ -780,6 +782,7 @@ namespace Cases.UI
                                 catch (Exception ex)
                                 {
                                     Console.WriteLine(ex.StackTrace);
+                                    lstSelectedCase.RemoveAt(0);
                                 }
                             }
                         }
@@ -804,6 +807,7 @@ namespace Cases.UI
                                 catch (Exception ex)
                                 {
                                     Console.WriteLine(ex.StackTrace);
+                                    lstSelectedCase.RemoveAt(0);
                                 }
                             }
                         }
@@ -828,6 +832,7 @@ namespace Cases.UI
                                 catch (Exception ex)
                                 {
                                     Console.WriteLine(ex.StackTrace);
+                                    lstSelectedCase.RemoveAt(0);
                                 }
                             }
                         }
