@@ -201,6 +201,28 @@ namespace Dialogue.CustomControl.Communities
                     this.isDisplayDefaultList = isDisplayDefaultList;
                     this.isViewDetailsNeed = isViewDetailsNeed;
                     this.isCategoryFilterNeed = isCategoryFilterNeed;
+                    AddCommunityImageStack.Children.Clear();
+                    if (isNewNeed)
+                    {
+                        AddCommunityImageStack.Children.Add(NewBtnGrid);
+                        AddCommunityImageStack.Children.Add(JoinBtnGrid);
+                    }
+                    if (isFilterNeed)
+                        AddCommunityImageStack.Children.Add(StatusCBoxBd);
+                    if (isCategoryFilterNeed)
+                        AddCommunityImageStack.Children.Add(CategoryCBoxBd);
+                    if (isSearchNeed)
+                        AddCommunityImageStack.Children.Add(SearchBd);
+                    RightHeaderStack.Children.Clear();
+                    if (isChangeCollectionType)
+                    {
+                        RightHeaderStack.Children.Add(SortBd);
+                        RightHeaderStack.Children.Add(ListGridImg);
+                    }
+                    else
+                    {
+                        ShowSelectionCollectionType("list");
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -870,7 +892,7 @@ namespace Dialogue.CustomControl.Communities
                     }
                     else
                     {
-                        evtView?.Invoke(obCommunityData, null);
+                        evtView?.Invoke(obCommunityData, e);
                     }
                 }
                 catch (Exception ex)
