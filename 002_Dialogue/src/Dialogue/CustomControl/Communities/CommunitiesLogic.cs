@@ -141,7 +141,11 @@ namespace Dialogue.CustomControl.Communities
                     {
                         if (objMain == null)
                         {
-                            if (objQ != null)
+                            if (objQ != null && dicResult == null)
+                            {
+                                objQ.queuestatus = DialogueConstants.StatusError;
+                            }
+                            else if (objQ != null)
                             {
                                 objQ.queuestatus = DialogueConstants.StatusLive;
                                 objQ.id = dicResult["id"];
