@@ -17,8 +17,8 @@ namespace Dialogue.CustomControl.CommunityInvitations.Library.converter
             {
                 if (values.Length == 2)
                 {
-                    string strStatus = values[0].ToString().ToLower();
-                    string strVisibilityStatus = values[1].ToString().ToLower();
+                    string strStatus = (values[0] ?? "").ToString().ToLower();
+                    string strVisibilityStatus = (values[1] ?? "").ToString().ToLower();
 
                     switch (strStatus)
                     {
