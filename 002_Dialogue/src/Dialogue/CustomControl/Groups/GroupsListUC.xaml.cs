@@ -726,7 +726,7 @@ namespace Dialogue.CustomControl.Groups
                 }
                 else
                 {
-                    if (evtView != null) evtView(obGroupData, null);
+                    if (evtView != null) evtView(obGroupData, e);
                 }
             }
             catch (Exception ex)
