@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using Microsoft.Win32;
 using System.Windows.Input;
+using System.Globalization;
 using DialogueVisualPanel;
 using DialogueLibrary.Logic;
 
@@ -71,9 +72,6 @@ namespace Dialogue.Tasks1
                 DescriptionxTxt.Text = obRefTaskData.strText;
                 ActionsTxt.Text = obRefTaskData.strMessageCounter;
 
-                DateTime obDate = DateTime.Parse(obRefTaskData.strMeta);
-                DatePick.SelectedDate = obDate;
-
                 string[] strMetaAry = obRefTaskData.strMeta.Split(' ');
                 if (strMetaAry.Length > 1)
                 {
@@ -82,6 +80,11 @@ namespace Dialogue.Tasks1
                     MinCmb.SelectedValue = int.Parse(strTmeAry[1]);
                     TimeStack.Visibility = Visibility.Visible;
                 }
+
+                DateTime obDate;
+                if (!DateTime.TryParseExact(obRefTaskData.strMeta, new[] { "dd-MM-yyyy HH:mm", "dd-MM-yyyy" }, CultureInfo.InvariantCulture, DateTimeStyles.None, out obDate))
+                    obDate = DateTime.Parse(obRefTaskData.strMeta);
+                DatePick.SelectedDate = obDate;
 
             }
             catch (Exception ex)
