@@ -227,7 +227,7 @@ namespace Dialogue.Tasks1
                 if (!e.IsVerify || (e.IsVerify && e.objClsHeaderQueue.strOperation != "add"))
                 {
                     int intIndex = 0;
-                    foreach (DialogueVisualPanelData objTask in lstTasks)
+                    foreach (DialogueVisualPanelData objTask in new List<DialogueVisualPanelData>(lstTasks))
                     {
                         if (objTask.strVerify == e.objClsHeaderQueue.strVerifyId)
                         {
@@ -235,6 +235,12 @@ namespace Dialogue.Tasks1
                           {
                               try
                               {
+                                  if (intIndex == 1 && e.objClsHeaderQueue.strOperation == "add")
+                                  {
+                                      // the server's tasks of this add are shown already: drop the further placeholder
+                                      lstTasks.Remove(objTask);
+                                      return;
+                                  }
                                   if (obTaskParsingData != null)
                                   {
                                       if (obTaskParsingData.status == 1)
@@ -331,7 +337,11 @@ namespace Dialogue.Tasks1
                             if (objMain == null)
                             {
                                 // Have only Que message of Add functionality then convert que to live and add in live list.
-                                if (objQ != null)
+                                if (objQ != null && obTaskParsingData == null)
+                                {
+                                    objQ.strQueueStatus = "error";
+                                }
+                                else if (objQ != null)
                                 {
                                     objQ.strQueueStatus = "live";
                                     objQ.strId = obTaskParsingData.id;
