@@ -148,7 +148,11 @@ namespace DialogueLibrary.ConversationMembers
                             {
                                 if (objMain == null)
                                 {
-                                    if (objQ != null)
+                                    if (objQ != null && dicResult == null)
+                                    {
+                                        objQ.queuestatus = "error";
+                                    }
+                                    else if (objQ != null)
                                     {
                                         objQ.queuestatus = "live";
                                         objQ.id = dicResult["id"];
@@ -470,7 +474,7 @@ namespace DialogueLibrary.ConversationMembers
                         {                           
                             if (parsingData.members != null && parsingData.members.Count > 0)
                             {
-                                List<DialogueVisualPanelData> lstCommunityMembers = new List<DialogueVisualPanelData>();
+                                List<DialogueVisualPanelData> lstCommunityMembers = lstComMembers = new List<DialogueVisualPanelData>();
                                 for (int i = 0; i < parsingData.members.Count; i++)
                                 {
                                     String strClr = "#00ffffff";
