@@ -16,8 +16,8 @@ namespace DialogueLibrary.ConversationMembers.Library.converter
             String imagename = "";
             if (values != null && values.Length == 2)
             {
-                string strStatus = values[0].ToString().ToLower();
-                string state = values[1].ToString().ToLower();
+                string strStatus = System.Convert.ToString(values[0]).ToLower();
+                string state = System.Convert.ToString(values[1]).ToLower();
                 switch (strStatus)
                 {
                     case "queue":
