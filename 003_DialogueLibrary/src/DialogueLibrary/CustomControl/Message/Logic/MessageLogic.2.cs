@@ -493,7 +493,7 @@ namespace DialogueLibrary.CustomControl.Message.Logic
                         intMsgCount = objWebServiceMessages.list.Count;
 
                         if (obMessageType == MessagesType.live) UpdateDraftMessage(obBF, dispatcher);
-                        if (obMessageType == MessagesType.live) strLastMessageCode = objWebServiceMessages.list[0].id;
+                        if (obMessageType == MessagesType.live && objWebServiceMessages.list.Count > 0) strLastMessageCode = objWebServiceMessages.list[0].id;
 
                         for (int intCount = 0; intCount < objWebServiceMessages.list.Count; intCount++)
                         {
