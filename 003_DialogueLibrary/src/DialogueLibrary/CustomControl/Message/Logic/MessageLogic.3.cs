@@ -49,11 +49,13 @@ namespace DialogueLibrary.CustomControl.Message.Logic
 
         public void ArchiveMessage(bool needToSaveDraft)
         {
+            bool blArchiveOwner = false;
             try
             {
                 if (!blArchiveRun)
                 {
                     blArchiveRun = true;
+                    blArchiveOwner = true;
                     if (DialogueLibCommonStaticData.obSettingDetails != null && DialogueLibCommonStaticData.obSettingDetails.intArchive == 1
                         && File.Exists(DialogueLibCommonStaticData.strPathMemberIdFolder + DialogueLibCommonStaticData.strMessagesFileName))
                     {
@@ -84,7 +86,8 @@ namespace DialogueLibrary.CustomControl.Message.Logic
             catch (Exception) { }
             finally
             {
-                blArchiveRun = false;
+                if (blArchiveOwner)
+                    blArchiveRun = false;
             }
         }
 
@@ -192,11 +195,13 @@ namespace DialogueLibrary.CustomControl.Message.Logic
 
         public void ArchiveMessageAccCom(bool needToRefreshDraft)
         {
+            bool blArchiveOwner = false;
             try
             {
                 if (!blArchiveRun)
                 {
                     blArchiveRun = true;
+                    blArchiveOwner = true;
                     if (DialogueLibCommonStaticData.obSettingDetails != null && DialogueLibCommonStaticData.obSettingDetails.intArchive == 1
                         && File.Exists(DialogueLibCommonStaticData.strPathMemberIdFolder + DialogueLibCommonStaticData.strMessagesFileName))
                     {
@@ -298,7 +303,8 @@ namespace DialogueLibrary.CustomControl.Message.Logic
             catch (Exception) { }
             finally
             {
-                blArchiveRun = false;
+                if (blArchiveOwner)
+                    blArchiveRun = false;
             }
         }
 
