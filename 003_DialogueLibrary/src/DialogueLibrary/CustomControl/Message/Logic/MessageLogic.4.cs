@@ -441,7 +441,7 @@ namespace DialogueLibrary.CustomControl.Message.Logic
                                     }
                                     else
                                     {
-                                        if (obRecComData.messages != "nosession")
+                                        if (obRecComData != null && obRecComData.messages != "nosession")
                                         {
                                             if (intCheckComCount != -1)
                                                 DialogueLibCommonStaticData.intCheckCommunities = intCheckComCount;
