@@ -274,6 +274,9 @@ namespace DialogueLibrary.CustomControl.Message.Logic
                 }
                 if (obResponse.list.Count > 0)
                     strLastMessageCode = obResponse.list[0].id;
+                ExitMonitorMessageList("Exit UpdateMessageResponseHandle before dispatcher");
+                try
+                {
                 OnDispatcher(dispatcher, () =>
                 {
                     int intAt = lstMsgDetails.Count > 0 && lstMsgDetails[0].blHeaderVisiblity ? 1 : 0;
@@ -291,6 +294,11 @@ namespace DialogueLibrary.CustomControl.Message.Logic
                         lstMsgDetails.Insert(intAt, lstNew[i]);
                     }
                 });
+                }
+                finally
+                {
+                    EnterMonitorMessageList("Enter UpdateMessageResponseHandle after dispatcher");
+                }
                 foreach (NewMessageDetails1 obMsg in lstNew)
                 {
                     VerifyingMessage(obMsg, DialogueLibCommonStaticData.strSelectedComRef, true, dispatcher);
