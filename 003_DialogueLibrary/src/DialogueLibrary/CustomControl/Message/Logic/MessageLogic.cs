@@ -138,12 +138,16 @@ namespace DialogueLibrary.CustomControl.Message.Logic
 
                 //Create FileName To Open It
                 strFileName = obMsgDt.fn;
-                string[] filenameExt = strFileName.Split('.');
-                if (filenameExt.Length > 1)
+                if (strFileName == obMsgDt.strOrignalFileName)
                 {
-                    strFileName = obMsgDt.id + "." + filenameExt[filenameExt.Length - 1];
+                    string[] filenameExt = strFileName.Split('.');
+                    string strSentCode = (obMsgDt.io == "in" || obMsgDt.blUpdateMsgCode) ? obMsgDt.id : obMsgDt.strSentMsgCode;
+                    if (filenameExt.Length > 1)
+                    {
+                        strFileName = strSentCode + "." + filenameExt[filenameExt.Length - 1];
+                    }
+                    else strFileName = strSentCode;
                 }
-                else strFileName = obMsgDt.id;
 
                 //CHECK FILE 
                 if (File.Exists(strPath + strFileName))
