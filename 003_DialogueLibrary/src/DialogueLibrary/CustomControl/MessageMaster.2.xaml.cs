@@ -507,6 +507,8 @@ namespace DialogueLibrary.CustomControl
                                             strZipFileName = "MessagesFiles_" + DateTime.Now.ToString("yyyyMMddhhmmss");
                                         }
                                         string strFinalFileName = strZipFileName + ".zip";
+                                        if (string.Equals(strDirName + strFinalFileName, strFilePath, StringComparison.OrdinalIgnoreCase) && File.Exists(strFilePath))
+                                            File.Delete(strFilePath);
                                         using (ZipArchive obZipArchive = ZipFile.Open(strDirName + strFinalFileName, ZipArchiveMode.Create))
                                         {
                                             foreach (SaveFileData obSaveFile in lstSaveFiles)
