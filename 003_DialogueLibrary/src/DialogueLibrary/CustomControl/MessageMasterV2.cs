@@ -198,7 +198,7 @@ namespace DialogueLibrary.CustomControl
                         {
                             obMessageLogic.MsgSend.strSetValue = obMessageLogic.strSetValue;
                             obMessageLogic.MsgSend.strComCode = obMessageLogic.isMsgEditInAll4Conversation && 
-                                    obMessageLogic.obSelectedCommunity.strId == "0" && 
+                                    (obMessageLogic.obSelectedCommunity == null || obMessageLogic.obSelectedCommunity.strId == "0") && 
                                     obMessageLogic.strTopicFilterCommunityId != "none" ?
                                 obMessageLogic.strTopicFilterCommunityId : null;
                         }
@@ -210,7 +210,7 @@ namespace DialogueLibrary.CustomControl
 
                         if (obMessageLogic.strTopicFilter == "none")
                         {
-                            if (obMessageLogic.obSelectedCommunity.strId != "0")
+                            if (obSelectedCom != null && obSelectedCom.strId != "0")
                             {
                                 if (obSelectedCom != null)
                                     obMessageLogic.MsgSend.HideMessageSendControl(obSelectedCom.strNewMsgFormatting, false);
