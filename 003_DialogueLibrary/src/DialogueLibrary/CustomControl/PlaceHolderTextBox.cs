@@ -47,7 +47,8 @@ namespace DialogueLibrary.CustomControl
         {
             if (this.isPlaceHolder)
             {
-                this.Text = "";
+                if (this.Text == PlaceHolderText)
+                    this.Text = "";
                 this.Foreground = obStyleLibrary.scbTextColor;
 
                 this.FontFamily = obStyleLibrary.ffApp;
