@@ -60,6 +60,8 @@ namespace DialogueLibrary.CustomControl
                                 System.Threading.Thread.Sleep(500);
                             }
                         }
+                        try
+                        {
                         string FileName = strBasePathToSaveScreen + strFileName;
                         oGraphicsCV.CopyFromScreen(0, 0, 0, 0, oBitmapCV.Size);
 
@@ -67,9 +69,13 @@ namespace DialogueLibrary.CustomControl
                         {
                             memBitmap.Save(FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
                         }
+                        }
+                        finally
+                        {
                         if (hideCurrentWindow & blHide)
                         {
                             currentWindow.Show();
+                        }
                         }
                     }
                 }
