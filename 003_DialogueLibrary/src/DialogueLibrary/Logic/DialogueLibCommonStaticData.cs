@@ -295,6 +295,7 @@ namespace DialogueLibrary.Logic
                                     else
                                     {
                                         if (File.Exists(strTempFilePath)) { File.Delete(strTempFilePath); }
+                                        break;
                                     }
                                 }
                                 else if (obData.strMeta == "no")
@@ -337,6 +338,7 @@ namespace DialogueLibrary.Logic
                                     else
                                     {
                                         if (File.Exists(strTempFilePath)) { File.Delete(strTempFilePath); }
+                                        break;
                                     }
                                 }
                                 else
