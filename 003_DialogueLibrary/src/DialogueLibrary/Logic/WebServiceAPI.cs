@@ -549,6 +549,7 @@ namespace DialogueLibrary.Logic
                                 byte[] buffer = new byte[64 * 1024];
                                 intLoc = 34;
                                 int bytesRead = 0;
+                                bool blReadFailed = false;
                                 intLoc = 35;
                                 intLoc = 36;
                                 intStopDownload = 1;
@@ -569,6 +570,7 @@ namespace DialogueLibrary.Logic
                                         }
                                         catch (Exception)
                                         {
+                                            blReadFailed = true;
                                             break;
                                         }
                                         intLoc = 42;
@@ -595,6 +597,11 @@ namespace DialogueLibrary.Logic
                                     intLoc = 50;
                                 } while (bytesRead != 0);
                                 intLoc = 51;
+                                if (blReadFailed)
+                                {
+                                    fileStream.Close();
+                                    File.Delete(strDownloadedFile);
+                                }
                             }
                             intLoc = 52;
                         }
