@@ -89,7 +89,7 @@ namespace DialogueLibrary.Message.Logic
                         {
                             int intQueueReturn = 0;
                             intQueueReturn = DownloadFun(true, 0, newMesgDet, true, dispatcher);
-                            if (intQueueReturn == 1)
+                            if (intQueueReturn == 1 || newMesgDet.intDownloadProgress == 0)
                             {
                                 lstDownloadFileQueue.Remove(msgCode);
                             }
@@ -98,6 +98,11 @@ namespace DialogueLibrary.Message.Logic
                         {
                             lstDownloadFileQueue.Remove(msgCode);
                         }
+                        intInternet = obCommonFun.GetInternetValue();
+                    }
+                    else
+                    {
+                        lstDownloadFileQueue.Remove(msgCode);
                         intInternet = obCommonFun.GetInternetValue();
                     }
                 }
