@@ -93,7 +93,7 @@ namespace DialogueLibrary.Message
                             {
                                 WriteMessageExcelFile objExcel = new WriteMessageExcelFile(obMessageLogic, path, true);
 
-                                lstSaveFiles.Clear();
+                                lstSaveFiles?.Clear();
                                 lstSaveFiles = objExcel.lstSaveFiles;
                             }
 
@@ -116,6 +116,7 @@ namespace DialogueLibrary.Message
                                     strBackUPFilName = "MessagesFiles_" + DateTime.Now.ToString("yyyyMMddhhmmss");
                                 }
                                 string fileZip = strBackUPFilName + ".zip";
+                                File.Delete(strDirectoryPath + fileZip);
                                 //store all message files into the zip
                                 using (var obZipFile = ZipFile.Open(strDirectoryPath + fileZip, ZipArchiveMode.Create))
                                 {
