@@ -521,7 +521,8 @@ namespace DialogueVisualList.UI
             try
             {
                 var contextMenu = sender as ContextMenu;
-                var panel = obContextMenuData;
+                var panel = obContextMenuData ?? ((contextMenu.PlacementTarget as FrameworkElement)?.Tag as DialogueVisualPanel.DialogueVisualPanelData);
+                obContextMenuData = panel;
 
                 lstView.IsEnabled = false;
 
