@@ -172,7 +172,7 @@ namespace ImageEditor
             try
             {
                 intFlipVValue = intFlipVValue == 0 ? 6 : 0;
-                int intRV = intRotate + intFlipVValue;
+                int intRV = RotateValue();
                 MainImg.Source = obRotateFilp.FlipRotateImage(intRV == 8 ? 4 : intRV > 7 ? 5 : intRV, strOrignalFilePath, strTempFilePath);
             }
             catch (Exception ex)
@@ -195,7 +195,7 @@ namespace ImageEditor
             try
             {
                 intFlipHValue = intFlipHValue == 0 ? 4 : 0;
-                int intRV = intRotate + intFlipHValue;
+                int intRV = RotateValue();
                 MainImg.Source = obRotateFilp.FlipRotateImage(intRV, strOrignalFilePath, strTempFilePath);
             }
             catch (Exception ex)
@@ -406,7 +406,9 @@ namespace ImageEditor
             BitmapImage biImg = new BitmapImage();
             try
             {
-                Bitmap orignalBmp = new Bitmap(Image.FromFile(strOrignalFilePath));
+                Bitmap orignalBmp;
+                using (Image imgFile = Image.FromFile(strOrignalFilePath))
+                    orignalBmp = new Bitmap(imgFile);
                 if (blFlipRequired)
                     orignalBmp.RotateFlip((RotateFlipType)intFlip);
                 int intWidth = orignalBmp.Width;
@@ -429,6 +431,8 @@ namespace ImageEditor
                 }
                 DeleteObject(orignalBmp.GetHbitmap());
                 DeleteObject(resizedImage.GetHbitmap());
+                resizedImage.Dispose();
+                orignalBmp.Dispose();
             }
             catch (Exception ex)
             {
@@ -553,7 +557,9 @@ namespace ImageEditor
             BitmapImage biImg = new BitmapImage();
             try
             {
-                Bitmap orignalBmp = new Bitmap(Image.FromFile(strOrignalFilePath));
+                Bitmap orignalBmp;
+                using (Image imgFile = Image.FromFile(strOrignalFilePath))
+                    orignalBmp = new Bitmap(imgFile);
                 orignalBmp.RotateFlip((RotateFlipType)intFlip);
                 orignalBmp.Save(strTempFilePath);
                 using (System.IO.MemoryStream memByteImg = new System.IO.MemoryStream())
@@ -568,6 +574,7 @@ namespace ImageEditor
                     biImg.Freeze();
                 }
                 DeleteObject(orignalBmp.GetHbitmap());
+                orignalBmp.Dispose();
             }
             catch (Exception ex)
             {
