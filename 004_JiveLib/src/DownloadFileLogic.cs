@@ -13,6 +13,7 @@ namespace JiveLib
         public Thread obThreadDownload;
         private System.Collections.Generic.List<JiveMessageDetails> lstDownloadFileQueue = new System.Collections.Generic.List<JiveMessageDetails>();
         private Dispatcher dispatcher = null;
+        private readonly object objQueueLock = new object();
 
         public DownloadFileLogic(JiveLogic client, Dispatcher dispatcher)
         {
@@ -25,9 +26,11 @@ namespace JiveLib
         public void NullEvent() {
             try {
                 client = null;
-                if(lstDownloadFileQueue != null)
-                    lstDownloadFileQueue.Clear();
-                lstDownloadFileQueue = null;
+                lock(objQueueLock) {
+                    if(lstDownloadFileQueue != null)
+                        lstDownloadFileQueue.Clear();
+                    lstDownloadFileQueue = null;
+                }
                 dispatcher = null;
             }catch(Exception ex) {
                 Console.WriteLine(ex.StackTrace);
@@ -38,16 +41,19 @@ namespace JiveLib
         {
             try
             {
-                if (lstDownloadFileQueue.Count > 0)
+                lock (objQueueLock)
                 {
-                    if (obThreadDownload == null || !obThreadDownload.IsAlive)
+                    if (lstDownloadFileQueue.Count > 0)
                     {
-                        obThreadDownload = new Thread(() =>
+                        if (obThreadDownload == null || !obThreadDownload.IsAlive)
                         {
-                            DownloadFileInThread();
-                        });
-                        obThreadDownload.IsBackground = true;
-                        obThreadDownload.Start();
+                            obThreadDownload = new Thread(() =>
+                            {
+                                DownloadFileInThread();
+                            });
+                            obThreadDownload.IsBackground = true;
+                            obThreadDownload.Start();
+                        }
                     }
                 }
             }
@@ -59,15 +65,28 @@ namespace JiveLib
 
         private void DownloadFileInThread() {
             try {
-                while(lstDownloadFileQueue.Count > 0) {
-                    var obMsgDt = lstDownloadFileQueue[0];
+                while(true) {
+                    JiveMessageDetails obMsgDt;
+                    lock(objQueueLock) {
+                        if(lstDownloadFileQueue.Count == 0) {
+                            obThreadDownload = null;
+                            break;
+                        }
+                        obMsgDt = lstDownloadFileQueue[0];
+                    }
                     if(obMsgDt != null) {
                         if(obMsgDt != null && obMsgDt.intDownload == 0 && obMsgDt.intDownloadProgress == 0) {
                             int intStatus = DownloadFun(true, 0, obMsgDt, true);
-                            if(intStatus == 1) {
+                            lock(objQueueLock) {
                                 lstDownloadFileQueue.Remove(obMsgDt);
                             }
                         } else {
+                            lock(objQueueLock) {
+                                lstDownloadFileQueue.Remove(obMsgDt);
+                            }
+                        }
+                    } else {
+                        lock(objQueueLock) {
                             lstDownloadFileQueue.Remove(obMsgDt);
                         }
                     }
@@ -87,8 +106,11 @@ namespace JiveLib
             try
             {
 
-                lstDownloadFileQueue.Add(obMessageDt);
-                onThreadDownload();
+                lock (objQueueLock)
+                {
+                    lstDownloadFileQueue.Add(obMessageDt);
+                    onThreadDownload();
+                }
             }
             catch (Exception ex)
             {
@@ -139,12 +161,16 @@ namespace JiveLib
                             }
                             else
                             {
-                                bool blcheckfile = (lstDownloadFileQueue.IndexOf(obMsgDt) > 0 && lstDownloadFileQueue.Remove(obMsgDt));
-                                if (blcheckfile)
+                                bool blcheckfile;
+                                lock (objQueueLock)
                                 {
-                                    lstDownloadFileQueue.Insert(0, obMsgDt);
+                                    blcheckfile = (lstDownloadFileQueue.IndexOf(obMsgDt) > 0 && lstDownloadFileQueue.Remove(obMsgDt));
+                                    if (blcheckfile)
+                                    {
+                                        lstDownloadFileQueue.Insert(0, obMsgDt);
+                                    }
                                 }
-                                else
+                                if (!blcheckfile)
                                 {
                                     Thread t = new Thread(() => StartDownload(newDownload, strDownLoadFileName, obMsgDt, intDisplayFile, obWSA, blAutoDownload));
                                     t.IsBackground = true;
@@ -174,7 +200,10 @@ namespace JiveLib
                 }
                 else
                 {
-                    lstDownloadFileQueue.Remove(obMsgDt);
+                    lock (objQueueLock)
+                    {
+                        lstDownloadFileQueue.Remove(obMsgDt);
+                    }
                 }
             }
             catch (Exception ex)
@@ -364,7 +393,8 @@ namespace JiveLib
                 else
                 {
                     if(intPerStopDownload == 0)
-                        lstDownloadFileQueue.Remove(obMsgDt);
+                        lock(objQueueLock)
+                            lstDownloadFileQueue.Remove(obMsgDt);
                     intStatus = 0;
                     if (File.Exists(strDownLoadFileName))
                         File.Delete(strDownLoadFileName);
