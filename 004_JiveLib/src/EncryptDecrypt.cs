@@ -59,7 +59,7 @@ namespace JiveLib {
                 if (strPassword == null)
                 { strPassword = String.Empty; }
 
-                byte[] passwordBytes = System.Text.Encoding.UTF8.GetBytes(strPassword);
+                byte[] passwordBytes = System.Text.Encoding.ASCII.GetBytes(strPassword);
 
                 int saltLength = int.Parse(strEncryptedText.Substring(0, 2));
                 string strSalt = strEncryptedText.Substring(2, saltLength);
@@ -89,7 +89,7 @@ namespace JiveLib {
                 if (strPassword == null)
                 { strPassword = String.Empty; }
 
-                byte[] passwordBytes = System.Text.Encoding.UTF8.GetBytes(strPassword);
+                byte[] passwordBytes = System.Text.Encoding.ASCII.GetBytes(strPassword);
                 byte[] MsgData = new byte[encryptedData.Length - 16];
                 byte[] initVec = new byte[16];
 
@@ -126,7 +126,7 @@ namespace JiveLib {
                         AES.KeySize = 0x100;
                         AES.BlockSize = 0x80;
                         AES.Key = key.GetBytes(AES.KeySize / 8);
-                        AES.IV = key.GetBytes(AES.BlockSize / 8);
+                        AES.GenerateIV();
                         AES.Padding = PaddingMode.PKCS7;
                         AES.Mode = CipherMode.CBC;
 
@@ -162,7 +162,7 @@ namespace JiveLib {
                     AES.KeySize = 0x100;
                     AES.BlockSize = 0x80;
                     AES.Key = key.GetBytes(AES.KeySize / 8);
-                    AES.IV = key.GetBytes(AES.BlockSize / 8);
+                    AES.GenerateIV();
                     AES.Padding = PaddingMode.PKCS7;
                     AES.Mode = CipherMode.CBC;
 
