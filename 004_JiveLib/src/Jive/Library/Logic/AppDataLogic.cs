@@ -76,6 +76,17 @@ namespace JiveLib.Jive.Library.Logic
                 isRunning = running;
         }
 
+        bool TrySetRunning()
+        {
+            lock (obRunningLock)
+            {
+                if (isRunning)
+                    return false;
+                isRunning = true;
+                return true;
+            }
+        }
+
         bool IsAckIdAvailable(string strId)
         {
             Monitor.Enter(obAckLock);
@@ -290,12 +301,17 @@ namespace JiveLib.Jive.Library.Logic
                     {
                         try
                         {
-                            if (!client.isClosingMeeting && !GetRunning() && GetAppDataCount() > 0)
+                            if (!client.isClosingMeeting && GetAppDataCount() > 0 && TrySetRunning())
                             {
-                                SetRunning(true);
                                 queueappdata obFileSendData = GetAppDataData(0);
-                                if(obFileSendData != null)
-                                    SendAppData(obFileSendData,true);
+                                if (obFileSendData == null)
+                                    SetRunning(false);
+                                else if (!SendAppData(obFileSendData, true) && !IsAckIdAvailable(obFileSendData.id))
+                                {
+                                    RemoveAppData(obFileSendData);
+                                    SetRunning(false);
+                                    SendData();
+                                }
                             }
                         }
 
