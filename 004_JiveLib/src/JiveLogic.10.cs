@@ -308,6 +308,7 @@ namespace JiveLib
 
                     if (!isAckSyncScreenPortRunning && GetCountSyncScreenMemberData() > 0)
                     {
+                        this.isAckSyncScreenPortRunning = true;
                         Thread trd = new Thread(() =>
                         {
                             Monitor.Enter(this.obAckSyncScreenPort);
@@ -557,6 +558,7 @@ namespace JiveLib
                     }
                     if (!isAckSyncVideoPortRunning && GetCountSyncVideoMemberData() > 0)
                     {
+                        this.isAckSyncVideoPortRunning = true;
                         Thread trd = new Thread(() =>
                         {
                             Monitor.Enter(this.obAckSyncVideoPort);
