@@ -173,7 +173,8 @@ namespace JiveLib
                                     string strFromUserId = Encoding.UTF8.GetString(RecievedData, 4, 15);
                                     byte[] DataBytes = RecievedData.Skip(19).ToArray();
                                     PeerSessionMemberData obMember = UpdateTime(strFromUserId);
-                                    if (obMember != null && DataBytes.Length > 2)
+                                    if (obMember != null && DataBytes.Length > 2
+                                        && (localEP.Address.ToString() == RouterEndpoint.Address.ToString() || localEP.Address.ToString() == obMember.ipaddress))
                                         actData(obMember, DataBytes);
                                 }
                                 else if (RecievedData.Length <= 15)
