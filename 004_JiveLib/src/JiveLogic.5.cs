@@ -237,6 +237,10 @@ namespace JiveLib
                                                 }
                                             }
                                         }
+                                        else if (!string.IsNullOrEmpty(strSpliter) && "[!]".StartsWith(strSpliter, StringComparison.Ordinal))
+                                        {
+                                            strRecievedNotification = strSpliter;
+                                        }
                                     }
                                 }
                             }
@@ -372,8 +376,11 @@ namespace JiveLib
                                                     {
                                                         obMember.receivedFile.lstBlockBytes = new List<byte[]>();
                                                     }
-                                                    obMember.receivedFile.lstBlockBytes.Add(DataBytes);
-                                                    DownloadFileBlocks(obMember);
+                                                    lock (obMember.receivedFile)
+                                                    {
+                                                        obMember.receivedFile.lstBlockBytes.Add(DataBytes);
+                                                        DownloadFileBlocks(obMember);
+                                                    }
                                                 }
                                             }
                                         }
@@ -575,7 +582,10 @@ namespace JiveLib
                                     }
                                     finally
                                     {
-                                        obMember.receivedFile.lstBlockBytes.RemoveAt(0);
+                                        lock (obMember.receivedFile)
+                                        {
+                                            obMember.receivedFile.lstBlockBytes.RemoveAt(0);
+                                        }
                                     }
                                 }
                             }
@@ -586,7 +596,14 @@ namespace JiveLib
                         }
                         finally
                         {
-                            if (obMember != null && obMember.receivedFile != null) obMember.receivedFile.isDownloadRunning = false;
+                            if (obMember != null && obMember.receivedFile != null)
+                            {
+                                lock (obMember.receivedFile)
+                                {
+                                    obMember.receivedFile.isDownloadRunning = false;
+                                    if (!isClosingMeeting) DownloadFileBlocks(obMember);
+                                }
+                            }
                         }
                     });
                     thDownloadFileBlocks.IsBackground = true;
@@ -627,8 +644,17 @@ namespace JiveLib
         {
             try
             {
-                lstScreenRecQData.Add(new ScreenRecQData() { obMember = obMember1, screenData = screenData1 });
-                if (!isClosingMeeting && !isScreenRecQRunning)
+                bool isStartScreenRecQ = false;
+                lock (obScreenRecQListLock)
+                {
+                    lstScreenRecQData.Add(new ScreenRecQData() { obMember = obMember1, screenData = screenData1 });
+                    if (!isClosingMeeting && !isScreenRecQRunning)
+                    {
+                        isScreenRecQRunning = true;
+                        isStartScreenRecQ = true;
+                    }
+                }
+                if (isStartScreenRecQ)
                 {
                     isScreenRecQRunning = true;
                     Thread thScreenRecQData = new Thread(() =>
@@ -639,7 +665,7 @@ namespace JiveLib
                             try
                             {
                                 isScreenRecQRunning = true;
-                                while (!isClosingMeeting && lstScreenRecQData != null && lstScreenRecQData.Count > 0)
+                                while (!isClosingMeeting && HasScreenRecQData())
                                 {
                                     try
                                     {
@@ -657,7 +683,7 @@ namespace JiveLib
                                             int ScreenBytesCount = 0;
                                             int intDownloadInitiatedIndex = 0;
                                             int intTotalBlocks = 0;
-                                            int tt = 0;
+                                            int tt = intScreenDiffBlockCount;
                                             switch (c1)
                                             {
                                                 case '2':
@@ -741,7 +767,7 @@ namespace JiveLib
                                                         }
                                                     }
                                                     obMember.receivedScreen.intBlockCount = BitConverter.ToInt32(BytesBlockCount, 0);
-                                                    tt = BitConverter.ToInt32(BytesInitiator, 0);
+                                                    tt = intScreenDiffBlockCount = BitConverter.ToInt32(BytesInitiator, 0);
                                                     intTotalBlocks = 0;
                                                     intDownloadInitiatedIndex = 0;
                                                     obMember.receivedScreen.isDiffrential = true;
@@ -856,7 +882,10 @@ namespace JiveLib
                                     }
                                     finally
                                     {
-                                        lstScreenRecQData.RemoveAt(0);
+                                        lock (obScreenRecQListLock)
+                                        {
+                                            lstScreenRecQData.RemoveAt(0);
+                                        }
                                     }
                                 }
                             }
@@ -878,6 +907,20 @@ namespace JiveLib
             catch (Exception ex)
             {
                 Console.WriteLine(ex.StackTrace);
+            }
+        }
+
+        private readonly object obScreenRecQListLock = new object();
+
+        private int intScreenDiffBlockCount;
+
+        private bool HasScreenRecQData()
+        {
+            lock (obScreenRecQListLock)
+            {
+                if (lstScreenRecQData != null && lstScreenRecQData.Count > 0) return true;
+                isScreenRecQRunning = false;
+                return false;
             }
         }
 
