@@ -525,6 +525,9 @@ namespace JiveLib
                             catch (Exception ex)
                             {
                                 Console.WriteLine(ex.StackTrace);
+
+                                if (obFileMember.receivedFile != null)
+                                    obFileMember.receivedFile.isSendAllRunning = false;
                             }
                             finally
                             {
