@@ -31,6 +31,8 @@ namespace JiveLib
         private static extern int GetWindowLong(IntPtr hWnd, int nIndex);
         [DllImport("user32.dll")]
         private static extern int SetWindowLong(IntPtr hWnd, int nIndex, int dwNewLong);
+        [DllImport("user32.dll")]
+        private static extern bool UnhookWindowsHookEx(IntPtr hhk);
         private IntPtr _hookID = IntPtr.Zero;
         private System.Windows.Window ParentWindow = null;
 
@@ -412,6 +414,16 @@ namespace JiveLib
             _hookID = obKeyHandle.SetHook(_proc);
         }
 
+        protected override void OnClosed(EventArgs e)
+        {
+            if (_hookID != IntPtr.Zero)
+            {
+                UnhookWindowsHookEx(_hookID);
+                _hookID = IntPtr.Zero;
+            }
+            base.OnClosed(e);
+        }
+
         public IntPtr HookCallback(int nCode, IntPtr wParam, IntPtr lParam)
         {
             if (nCode >= 0)
@@ -615,7 +627,8 @@ namespace JiveLib
                     MaxHeight = double.PositiveInfinity;
                     MaxWidth = double.PositiveInfinity;
                     WindowStyle = WindowStyle.SingleBorderWindow;
-                    AllowsTransparency = false;
+                    if (new WindowInteropHelper(this).Handle == IntPtr.Zero)
+                        AllowsTransparency = false;
                     Background = Brushes.White;
                     Topmost = false;
                     WindowState = WindowState.Maximized;
