@@ -76,6 +76,7 @@ namespace JiveLib
                 WaitingTxt.Visibility = Visibility.Collapsed;
                 MainStack.Visibility = Visibility.Visible;
 
+                MainGrid.DataContext = null;
                 MainGrid.DataContext = this;
 
 
