@@ -827,7 +827,8 @@ namespace JiveLib
             {
                 if (obMember != null)
                 {
-                    obMember.type = "member";
+                    if (blResult)
+                        obMember.type = "member";
                     RemoveMemberFromRequestMakeMember(obMember);
                     evtAckRequestMakeMember?.Invoke(obMember, blResult);
                 }
