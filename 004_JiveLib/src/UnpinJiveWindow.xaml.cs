@@ -348,7 +348,8 @@ namespace JiveLib
                         MaxHeight = double.PositiveInfinity;
                         MaxWidth = double.PositiveInfinity;
                         WindowStyle = WindowStyle.SingleBorderWindow;
-                        AllowsTransparency = false;
+                        if (AllowsTransparency)
+                            AllowsTransparency = false;
                         Background = Brushes.White;
                         Topmost = false;
                         WindowState = WindowState.Maximized;
