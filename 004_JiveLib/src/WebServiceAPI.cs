@@ -34,7 +34,7 @@ namespace JiveLib
                     if (strArrPostData.Length % 2 != 0)
                         return "";
                     for (int i = 0; i < strArrPostData.Length; i = i + 2)
-                        strData += string.Format("&{0}={1}", strArrPostData[i], strArrPostData[i + 1]);
+                        strData += string.Format("&{0}={1}", WebUtility.UrlEncode(strArrPostData[i]), WebUtility.UrlEncode(strArrPostData[i + 1]));
                     if (strData.Length > 0)
                         strData = strData.Remove(0, 1);
                     byte[] postDataAsBytes = new UTF8Encoding(true, true).GetBytes(strData);
@@ -146,7 +146,7 @@ namespace JiveLib
                         long contentLength = httpWebResponse.ContentLength;
                         long totalBytesRead = 0;
                         using (Stream responseStream = httpWebResponse.GetResponseStream())
-                        using (Stream fileStream = File.OpenWrite(strDownloadedFile))
+                        using (Stream fileStream = File.Create(strDownloadedFile))
                         {
                             byte[] buffer = new byte[64 * 1024];
                             int bytesRead = 0;

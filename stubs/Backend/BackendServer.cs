@@ -22,7 +22,7 @@ namespace Backend
         public string strSession = string.Empty;
         /// <summary>Path segments after the API name and the session.</summary>
         public List<string> lstExtraPath = new List<string>();
-        /// <summary>Form fields (not URL-encoded) and query string fields.</summary>
+        /// <summary>Form fields and query string fields, URL-decoded.</summary>
         public Dictionary<string, string> dicFields = new Dictionary<string, string>();
         /// <summary>Multipart files: field name, file name, bytes.</summary>
         public List<UploadedFile> lstFiles = new List<UploadedFile>();
@@ -242,7 +242,7 @@ namespace Backend
                 obRequest.strSession = lstPath[1];
             if (lstPath.Count > 2)
                 obRequest.lstExtraPath = lstPath.Skip(2).ToList();
-            AddPairs(obRequest.dicFields, obHttp.Url.Query.TrimStart('?'), true);
+            AddPairs(obRequest.dicFields, obHttp.Url.Query.TrimStart('?'));
             using (MemoryStream obBody = new MemoryStream())
             {
                 obHttp.InputStream.CopyTo(obBody);
@@ -251,7 +251,7 @@ namespace Backend
             if (obRequest.strContentType.StartsWith("multipart/", StringComparison.OrdinalIgnoreCase))
                 ReadMultipart(obRequest);
             else if (obRequest.arrBody.Length > 0)
-                AddPairs(obRequest.dicFields, Encoding.UTF8.GetString(obRequest.arrBody).TrimStart('\uFEFF'), false);
+                AddPairs(obRequest.dicFields, Encoding.UTF8.GetString(obRequest.arrBody).TrimStart('\uFEFF'));
             lock (objLock)
             {
                 string strAccountId;
@@ -261,8 +261,8 @@ namespace Backend
             return obRequest;
         }
 
-        /// <summary>k=v&amp;k=v; the clients do not URL-encode form values, the query string is decoded.</summary>
-        private static void AddPairs(Dictionary<string, string> dicFields, string strPairs, bool blDecode)
+        /// <summary>k=v&amp;k=v, URL-decoded.</summary>
+        private static void AddPairs(Dictionary<string, string> dicFields, string strPairs)
         {
             foreach (string strPair in strPairs.Split('&'))
             {
@@ -271,7 +271,7 @@ namespace Backend
                 int intEq = strPair.IndexOf('=');
                 string strKey = intEq < 0 ? strPair : strPair.Substring(0, intEq);
                 string strValue = intEq < 0 ? string.Empty : strPair.Substring(intEq + 1);
-                dicFields[blDecode ? Uri.UnescapeDataString(strKey) : strKey] = blDecode ? Uri.UnescapeDataString(strValue.Replace('+', ' ')) : strValue;
+                dicFields[Uri.UnescapeDataString(strKey)] = Uri.UnescapeDataString(strValue.Replace('+', ' '));
             }
         }
 
@@ -383,7 +383,7 @@ namespace Backend
         /// <summary>new{kind}: stores the fields as a record, answers its id; the verify id is remembered.</summary>
         public Dictionary<string, object> AddRecord(string strKind, Request obRequest)
         {
-            Dictionary<string, object> dicRecord = obRequest.dicFields.ToDictionary(p => p.Key, p => (object)Unescape(p.Value));
+            Dictionary<string, object> dicRecord = obRequest.dicFields.ToDictionary(p => p.Key, p => (object)p.Value);
             string strId = NewId();
             dicRecord["id"] = strId;
             if (!dicRecord.ContainsKey("status"))
@@ -437,7 +437,7 @@ namespace Backend
                 {
                     foreach (KeyValuePair<string, string> obField in obRequest.dicFields)
                         if (obField.Key != "id" && obField.Key != "ref")
-                            dicRecord[obField.Key] = Unescape(obField.Value);
+                            dicRecord[obField.Key] = obField.Value;
                     if (obRequest.Get("verify").Length > 0)
                         dicVerify[obRequest.Get("verify")] = Convert.ToString(dicRecord["id"]);
                 }

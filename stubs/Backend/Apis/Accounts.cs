@@ -176,7 +176,7 @@ namespace Backend
                 {
                     foreach (string strKey in new[] { "name", "email", "mobile", "born", "country", "language", "description", "gender", "dialogue", "dialoguemember" })
                         if (r.dicFields.ContainsKey(strKey))
-                            r.obAccount.dicFields[strKey] = Uri.UnescapeDataString(r.Get(strKey));
+                            r.obAccount.dicFields[strKey] = r.Get(strKey);
                 }
                 return Ok();
             });

@@ -357,7 +357,7 @@ namespace Backend
             {
                 foreach (KeyValuePair<string, string> obField in obRequest.dicFields)
                     if (obField.Key != "id" && obField.Key != "ref" && obField.Key != "type")
-                        dicRecord[obField.Key] = Unescape(obField.Value);
+                        dicRecord[obField.Key] = obField.Value;
                 dicRecord["updated"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 if (obRequest.Get("verify").Length > 0)
                     dicVerify[obRequest.Get("verify")] = strId;

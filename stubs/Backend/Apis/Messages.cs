@@ -108,7 +108,7 @@ namespace Backend
 
             Api("newconversation", r =>
             {
-                Dictionary<string, object> dicConversation = NewConversation(r.Get("ref"), Unescape(r.Get("name")), r.Get("description"), r.obAccount);
+                Dictionary<string, object> dicConversation = NewConversation(r.Get("ref"), r.Get("name"), r.Get("description"), r.obAccount);
                 lock (objLock)
                 {
                     dicConversation["date"] = r.Get("date");
@@ -192,7 +192,7 @@ namespace Backend
             {
                 Dictionary<string, object> dicShare = AddRecord("sharearchive", r);
                 lock (objLock)
-                    dicShare["messages"] = Unescape(r.Get("messages"));
+                    dicShare["messages"] = r.Get("messages");
                 return Ok("id", dicShare["id"]);
             });
 
@@ -207,13 +207,6 @@ namespace Backend
         }
 
         #region Message helpers
-
-        /// <summary>%XX escapes of the client (ReplaceSpecialCharToAscii / UrlEncode) back to text.</summary>
-        private static string Unescape(string strValue)
-        {
-            try { return Uri.UnescapeDataString((strValue ?? "").Replace('+', ' ')); }
-            catch (Exception) { return strValue ?? ""; }
-        }
 
         /// <summary>The file type the message screen sorts attachments by.</summary>
         private static string MessageFileType(string strFileName)
@@ -317,7 +310,7 @@ namespace Backend
                     return Fail("sent");
             Dictionary<string, object> dicCommunity = FindRecord("community", r.Get("ref"));
             string strAuthorName = r.obAccount.dicFields.ContainsKey("name") ? r.obAccount.dicFields["name"] : r.obAccount.strId;
-            string strConversation = r.Get("conversation", "none"), strConversationName = Unescape(r.Get("name"));
+            string strConversation = r.Get("conversation", "none"), strConversationName = r.Get("name");
             if (strConversation == "new" && strConversationName.Length > 0)
                 strConversation = Convert.ToString(NewConversation(r.Get("ref"), strConversationName, "", r.obAccount)["id"]);
             Dictionary<string, object> dicConversation = strConversation == "none" ? null : FindRecord("conversation", strConversation);
@@ -348,7 +341,7 @@ namespace Backend
             string strPath = "", strFileName = "", strFileSize = "0";
             if (r.lstFiles.Count > 0)
             {
-                strFileName = Unescape(r.Get("file", r.lstFiles[0].strFileName));
+                strFileName = r.Get("file", r.lstFiles[0].strFileName);
                 strPath = Path.Combine(strFilesFolder, NewId() + "_" + Path.GetFileName(r.lstFiles[0].strFileName));
                 File.WriteAllBytes(strPath, r.lstFiles[0].arrData);
                 strFileSize = r.lstFiles[0].arrData.Length.ToString();
@@ -367,7 +360,7 @@ namespace Backend
                 strFirstId = strFirstId ?? strId;
                 Dictionary<string, object> dicMessage = new Dictionary<string, object>()
                 {
-                    { "id", strId }, { "dt", strDt }, { "date", dtNow.ToString("yyyy-MM-dd") }, { "tx", Unescape(r.Get("text")) }, { "ul", Unescape(r.Get("url")) },
+                    { "id", strId }, { "dt", strDt }, { "date", dtNow.ToString("yyyy-MM-dd") }, { "tx", r.Get("text") }, { "ul", r.Get("url") },
                     { "fl", strPath.Length > 0 ? "Yes" : "No" }, { "fn", strFileName }, { "fs", strFileSize },
                     { "ft", strPath.Length > 0 ? MessageFileType(strFileName) : "" }, { "path", strPath },
                     { "ty", arrTo[0] == "person" ? "Personal" : arrTo[0] == "group" ? "Group" : arrTo[0] == "conversation" ? "Conversation" : "Everyone" },
