@@ -1032,6 +1032,7 @@ namespace JiveLib
                 }
                 else
                 {
+                    obLastSpeakingMember = null;
                     NotificationTb.Visibility = Visibility.Hidden;
                 }
             }catch(Exception ex)
@@ -3030,6 +3031,10 @@ namespace JiveLib
                     if (intRemaining < 9)
                     {
                         strSendText = strText.Substring(0, intTextLengthLimit - intRemaining);
+                    }
+                    else
+                    {
+                        intRemaining = 0;
                     }
                 }
                 strSendText = EncryptDecrypt.Encrypt(strSendText, obJiveLogic.strPeerSessionKey);
