@@ -534,7 +534,7 @@ namespace SolreVex.CustomControl.Documents
                             {
                                 if ((TypeValTb.Tag != null && TypeValTb.Tag.ToString().Length > 0 && (TypeValTb.Tag.ToString() != "none")) || !objDocumentsLogic.isGroupRequired)
                                 {
-                                    String strType = obCommonFunction.StringTrim(TypeValTb.Tag.ToString()) != "none" ? obCommonFunction.StringTrim(TypeValTb.Content.ToString()) : "None";
+                                    String strType = obCommonFunction.StringTrim(Convert.ToString(TypeValTb.Tag)) != "none" ? obCommonFunction.StringTrim(Convert.ToString(TypeValTb.Content)) : "None";
 
                                     for (int i = 0; i < lstAddFiles.Count; i++)
                                     {
@@ -549,7 +549,7 @@ namespace SolreVex.CustomControl.Documents
                                             id = strVerify,
                                             name = (obData.name.Trim().Length > 0 && obData.name != "Name") ? obData.name : obData.filename,
                                             groupname = strType,
-                                            group = obCommonFunction.StringTrim(TypeValTb.Tag.ToString()),
+                                            group = obCommonFunction.StringTrim(Convert.ToString(TypeValTb.Tag)),
                                             description = strUploadDescription,
                                             created = strCurrentDate,
                                             updated = strCurrentDate,
