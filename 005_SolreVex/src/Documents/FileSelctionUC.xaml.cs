@@ -31,6 +31,7 @@ namespace SolreVex.Documents
         string strParentId = null;
         string strFileType = null;
         bool blShowSelction = true;
+        readonly object obDocumentsLock = new object();
 
         //<summary>
         //Events
@@ -273,18 +274,22 @@ namespace SolreVex.Documents
                 {
                     try
                     {
-                        GetDocumentsListFromServer(strTypeId,strParentId);
-                        this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(delegate ()
+                        lock (obDocumentsLock)
                         {
-                            try
+                            GetDocumentsListFromServer(strTypeId,strParentId);
+                            List<VisualPanelData> lstSnapshot = new List<VisualPanelData>(lstDocuments);
+                            this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(delegate ()
                             {
-                                DisplayTypeList(lstDocuments);
-                            }
-                            catch (Exception ex)
-                            {
-                                Console.WriteLine(ex.StackTrace);
-                            }
-                        }));
+                                try
+                                {
+                                    DisplayTypeList(lstSnapshot);
+                                }
+                                catch (Exception ex)
+                                {
+                                    Console.WriteLine(ex.StackTrace);
+                                }
+                            }));
+                        }
                     }
                     catch (Exception ex)
                     {
