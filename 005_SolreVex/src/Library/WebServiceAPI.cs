@@ -31,7 +31,7 @@ namespace SolreVex.Library
                     if (string.IsNullOrEmpty(strFilePath))
                     {
                         string strName = obResponse.Headers["Content-Disposition"];
-                        strName = strName != null && strName.Contains("filename=") ? strName.Substring(strName.IndexOf("filename=") + 9).Trim('"', ' ') : DateTime.Now.ToString("yyyyMMddHHmmssFFF");
+                        strName = strName != null && strName.Contains("filename=") ? strName.Substring(strName.IndexOf("filename=") + 9).Split(';')[0].Trim('"', ' ') : DateTime.Now.ToString("yyyyMMddHHmmssFFF");
                         strFilePath = CommonFunction.GetInstance().FileName(strFolder, Path.GetFileName(strName));
                     }
                     Directory.CreateDirectory(Path.GetDirectoryName(strFilePath));
