@@ -99,6 +99,8 @@ namespace PelreZo.Tests
             NotesLogic obNotes = new NotesLogic(null, null);
             obNotes.lstNotes.Add(new NoteData() { strId = "q1", strQueueStatus = "queue" });
             obNotes.lstNotes.Add(new NoteData() { strId = "old", strQueueStatus = "live" });
+            // an edit of n1 still in the queue: the server's n1 does not come in beside it
+            obNotes.lstNotes.Add(new NoteData() { strId = "n1", strQueueStatus = "queue" });
             AssistantData obPage = new AssistantData("notes", "notes", "notes", null, null, "");
             obPage.parameters.Add("page", "1");
             obNotes.HandleNotesResponse("{\"status\":\"1\",\"list\":[{\"id\":\"n1\",\"text\":\"a\"}]}", obPage);

@@ -109,6 +109,8 @@ namespace PelreZo.Library
                     {
                         foreach (NoteParsing obNote in obParsing.list)
                         {
+                            if (lstNotes.Exists(k => k.strId == obNote.id && k.strQueueStatus != "live"))
+                                continue;
                             NoteData obNoteData = new NoteData()
                             {
                                 strId = obNote.id,
