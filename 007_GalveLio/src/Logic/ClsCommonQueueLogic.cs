@@ -141,15 +141,21 @@ namespace GalveLio.Logic
             {
                 if (!objHeaderQueue.isFileUploading)
                 {
-                    _arrHeaderQueue.Add(objHeaderQueue);
-                    if (!isDirect && !string.IsNullOrEmpty(strQDataFilePath))
-                        writeQueueDataToFile(_arrHeaderQueue, strQDataFilePath);
+                    lock (_arrHeaderQueue)
+                    {
+                        _arrHeaderQueue.Add(objHeaderQueue);
+                        if (!isDirect && !string.IsNullOrEmpty(strQDataFilePath))
+                            writeQueueDataToFile(_arrHeaderQueue, strQDataFilePath);
+                    }
                 }
                 else
                 {
-                    _arrFileHeaderQueue.Add(objHeaderQueue);
-                    if (!isDirect && !string.IsNullOrEmpty(strQFileDataFilePath))
-                        writeQueueDataToFile(_arrFileHeaderQueue, strQFileDataFilePath);
+                    lock (_arrFileHeaderQueue)
+                    {
+                        _arrFileHeaderQueue.Add(objHeaderQueue);
+                        if (!isDirect && !string.IsNullOrEmpty(strQFileDataFilePath))
+                            writeQueueDataToFile(_arrFileHeaderQueue, strQFileDataFilePath);
+                    }
                 }
             }
             catch (Exception err)
@@ -187,6 +193,13 @@ namespace GalveLio.Logic
                 Console.WriteLine(err.StackTrace);
             }
         }
+        private void startQueueThread(ThreadStart objStart)
+        {
+            Thread objThread = new Thread(objStart);
+            objThread.IsBackground = true;
+            objThread.Start();
+        }
+
         object process1 = new object();
         object processfile = new object();
 
@@ -535,9 +548,12 @@ namespace GalveLio.Logic
                     oEventArgs.IsVerify = blIsVerify;
                     evtOperationResult(null, oEventArgs);
                 }
-                if (i < _arrHeaderQueueData.Count)
+                lock (_arrHeaderQueueData)
                 {
-                    _arrHeaderQueueData.RemoveAt(i);
+                    if (i < _arrHeaderQueueData.Count)
+                    {
+                        _arrHeaderQueueData.RemoveAt(i);
+                    }
                 }
                 if (!objHeaderQueue.isFileUploading ? !string.IsNullOrEmpty(strQDataFilePath) : !string.IsNullOrEmpty(strQFileDataFilePath))
                     writeQueueDataToFile(_arrHeaderQueueData, objHeaderQueue.isFileUploading ? strQFileDataFilePath : strQDataFilePath);
@@ -552,12 +568,12 @@ namespace GalveLio.Logic
                 if (!objHeaderQueue.isFileUploading)
                 {
                     blQRunning = false;
-                    ProcessQueue();
+                    startQueueThread(ProcessQueue1);
                 }
                 else
                 {
                     blFileQRunning = false;
-                    ProcessFileQueue();
+                    startQueueThread(ProcessFileQueue1);
                 }
             }
         }
@@ -657,6 +673,7 @@ namespace GalveLio.Logic
             catch (Exception err)
             {
                 Console.WriteLine(err.StackTrace);
+                blFileQRunning = false;
             }
         }
 
@@ -785,7 +802,8 @@ namespace GalveLio.Logic
                     using (Stream objStream = new FileStream(strFilePath, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
                     {
                         BinaryFormatter binaryFormatter = new BinaryFormatter();
-                        binaryFormatter.Serialize(objStream, objQueueData);
+                        lock (objQueueData)
+                            binaryFormatter.Serialize(objStream, objQueueData);
                     }
                 }
             }
