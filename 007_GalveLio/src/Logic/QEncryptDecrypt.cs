@@ -70,7 +70,7 @@ namespace GalveLio.Logic
                 {
                     strPassword = String.Empty;
                 }
-                byte[] passwordBytes = System.Text.Encoding.UTF8.GetBytes(strPassword);
+                byte[] passwordBytes = System.Text.Encoding.ASCII.GetBytes(strPassword);
                 int n = int.Parse(strEncryptedText.Substring(0, 2));
                 string strIv = strEncryptedText.Substring(2, n);
                 string strEnctxt = strEncryptedText.Substring(n + 2);
@@ -99,7 +99,7 @@ namespace GalveLio.Logic
                 {
                     strPassword = String.Empty;
                 }
-                byte[] passwordBytes = System.Text.Encoding.UTF8.GetBytes(strPassword);
+                byte[] passwordBytes = System.Text.Encoding.ASCII.GetBytes(strPassword);
                 byte[] arrEncData = new byte[encryptedData.Length - 16];
                 byte[] arrIV = new byte[16];
                 for (int i = 0; i < encryptedData.Length; i++)
@@ -137,7 +137,7 @@ namespace GalveLio.Logic
                         AES.KeySize = 256;
                         AES.BlockSize = 128;
                         AES.Key = key.GetBytes(AES.KeySize / 8);
-                        AES.IV = key.GetBytes(AES.BlockSize / 8);
+                        AES.GenerateIV();
 
                         AES.Padding = PaddingMode.PKCS7;
                         AES.Mode = CipherMode.CBC;
@@ -178,7 +178,7 @@ namespace GalveLio.Logic
                         AES.KeySize = 256;
                         AES.BlockSize = 128;
                         AES.Key = key.GetBytes(AES.KeySize / 8);
-                        AES.IV = key.GetBytes(AES.BlockSize / 8);
+                        AES.GenerateIV();
 
                         AES.Padding = PaddingMode.PKCS7;
                         AES.Mode = CipherMode.CBC;
