@@ -3,6 +3,7 @@ using System.Net;
 using System.Text;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using GalveLio.Data;
 using System.Web.Script.Serialization;
 
@@ -17,7 +18,9 @@ namespace GalveLio.Logic
 
         public event EventHandler evtProgress = null;
 
-        private String strUploadingResult = string.Empty;
+        private volatile String strUploadingResult = string.Empty;
+
+        private readonly ManualResetEvent mreUploadDone = new ManualResetEvent(false);
 
         public string GetPost(string strUrl, string strAPI = "", string strSessionId = "", params string[] strArrPostData)
         {
@@ -284,7 +287,7 @@ namespace GalveLio.Logic
             }
             finally
             {
-
+                mreUploadDone.Set();
             }
         }
 
@@ -325,9 +328,20 @@ namespace GalveLio.Logic
                     {
                         webClient.Encoding = new System.Text.UTF8Encoding();
                         strUploadingResult = string.Empty;
-                        webClient.UploadFileAsync(new Uri(strUrl), strPath);
+                        mreUploadDone.Reset();
+                        SynchronizationContext objPrevContext = SynchronizationContext.Current;
+                        SynchronizationContext.SetSynchronizationContext(null);
+                        try
+                        {
+                            webClient.UploadFileAsync(new Uri(strUrl), strPath);
+                        }
+                        finally
+                        {
+                            SynchronizationContext.SetSynchronizationContext(objPrevContext);
+                        }
                         while (strUploadingResult == string.Empty)
                         {
+                            mreUploadDone.WaitOne();
                         }
                         strRetVal = strUploadingResult == null ? string.Empty : strUploadingResult;
                         webClient = null;
