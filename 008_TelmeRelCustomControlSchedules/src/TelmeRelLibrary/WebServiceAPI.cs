@@ -23,7 +23,7 @@ namespace TelmeRel.Library
                 string strPostData = string.Empty;
                 for (int i = 0; i < strArrPostData.Length; i = i + 2)
                 {
-                    strPostData += string.Format("&{0}={1}", strArrPostData[i], strArrPostData[i + 1]);
+                    strPostData += string.Format("&{0}={1}", WebUtility.UrlEncode(strArrPostData[i]), WebUtility.UrlEncode(strArrPostData[i + 1]));
                 }
                 if (strPostData.Length > 0)
                     strPostData = strPostData.Remove(0, 1);
