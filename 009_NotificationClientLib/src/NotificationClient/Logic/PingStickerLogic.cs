@@ -74,6 +74,8 @@ namespace NotificationClientLib.NotificationClient.Logic
                                 finally
                                 {
                                     isRMSending = false;
+                                    if (GetPingStickerCount() > 0)
+                                        this.StartSendingPingSticker();
                                 }
                             });
                             thSendPingStickerQueue.IsBackground = true;
