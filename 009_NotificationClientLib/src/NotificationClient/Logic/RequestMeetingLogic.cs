@@ -73,7 +73,12 @@ namespace NotificationClientLib.NotificationClient.Logic
                                 }
                                 finally
                                 {
-                                    isRMSending = false;
+                                    lock (this.obLockSendingRM)
+                                    {
+                                        isRMSending = false;
+                                    }
+                                    if (GetRequestMeetingCount() > 0)
+                                        this.StartSendingRequestMeeting();
                                 }
                             });
                             thSendRequestMeetingQueue.IsBackground = true;
