@@ -121,6 +121,7 @@ namespace NotificationClientLib
                 _isUDPListenRunning = value;
                 if (value)
                 {
+                    this.obSleepEvent.Reset();
                     UDPServer = new UdpClient();
                     SetPingReceivingTime(DateTime.Now.Ticks);
                     UDPListen();
