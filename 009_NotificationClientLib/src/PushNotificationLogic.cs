@@ -71,6 +71,8 @@ namespace NotificationClientLib
                                 finally
                                 {
                                     isPNSending = false;
+                                    if (GetPushNotificationCount() > 0)
+                                        StartSendingPushNotification();
                                 }
                             });
                             thexePNSend.IsBackground = true;
@@ -191,6 +193,7 @@ namespace NotificationClientLib
                     {
                         if (data["type"] == "Group")
                         {
+                            data = new Dictionary<string, string>(data);
                             if (!data.ContainsKey("group"))
                             {
                                 data.Add("group", members);
