@@ -91,6 +91,8 @@ namespace NotificationClientLib
                                 finally
                                 {
                                     isSMSending = false;
+                                    if (GetScheduleMeetingCount() > 0)
+                                        StartSendingScheduleMeeting();
                                 }
                             });
                             sendScheduleMeetingTreard.IsBackground = true;
@@ -512,6 +514,8 @@ namespace NotificationClientLib
                                 finally
                                 {
                                     isRSMSending = false;
+                                    if (GetRemoveScheduleMeetingCount() > 0)
+                                        StartSendingRemoveScheduleMeeting();
                                 }
                             });
 
@@ -757,6 +761,8 @@ namespace NotificationClientLib
                                 finally
                                 {
                                     isRJSMSending = false;
+                                    if (GetRequestJoinScheduleMeetingCount() > 0)
+                                        StartSendingRequestJoinScheduleMeeting();
                                 }
                             });
 
