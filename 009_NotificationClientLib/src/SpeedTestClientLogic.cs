@@ -946,6 +946,7 @@ namespace NotificationClientLib
                     try
                     {
 
+                        obSleepEvent.Reset();
                         Sleep(intRepeatTestTime);
                         if (isTestRunnung)
                         {
