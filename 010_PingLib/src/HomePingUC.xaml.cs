@@ -288,9 +288,9 @@ namespace PingLib
                         DoubleAnimation anim2 = null;
                         Random obRandom = new Random();
                         if (PingStickerGrid.Children.Count % 2 == 1)
-                            anim2 = new DoubleAnimation(0, obRandom.Next(0, (int)(PingStickerGrid.ActualWidth / 2) - 50), TimeSpan.FromSeconds(5));
+                            anim2 = new DoubleAnimation(0, obRandom.Next(0, Math.Max(0, (int)(PingStickerGrid.ActualWidth / 2) - 50)), TimeSpan.FromSeconds(5));
                         else
-                            anim2 = new DoubleAnimation(0, obRandom.Next(0, (int)(PingStickerGrid.ActualWidth / 2) - 50) * -1, TimeSpan.FromSeconds(5));
+                            anim2 = new DoubleAnimation(0, obRandom.Next(0, Math.Max(0, (int)(PingStickerGrid.ActualWidth / 2) - 50)) * -1, TimeSpan.FromSeconds(5));
                         anim1.Completed += Anim1_Completed;
                         PingStickerGrid.Children.Add(img);
                         img.RenderTransform.BeginAnimation(TranslateTransform.YProperty, anim1);
