@@ -212,7 +212,7 @@ namespace TimeLibrary1
                 {
                     TimeAccountsCmBx.SetDataToCombobox(obTimesLogic.lstTimeAccounts);
                     TimeAccountsBd.Visibility = Visibility.Visible;
-                    if (!string.IsNullOrEmpty(obRefTimeData.account))
+                    if (obRefTimeData != null && !string.IsNullOrEmpty(obRefTimeData.account))
                     {
                         VisualPanelData objVPD = null;
                         foreach (VisualPanelData item in obTimesLogic.lstTimeAccounts)
