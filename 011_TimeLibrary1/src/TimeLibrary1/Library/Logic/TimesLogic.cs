@@ -96,7 +96,7 @@ namespace TimeLibrary1.Library.Logic
                 }
                 else
                 {
-                    AddQueueTimesAtTopOfList(dispatcher);
+                    HandleResponse(null, dispatcher);
                 }
             }
             catch (Exception ex)
