@@ -12,8 +12,8 @@ namespace TimeLibrary1.Report.Library.converter
             string strimg = "";
             if (values != null && values.Length == 2)
             {
-                string strtype = values[0].ToString().ToLower();
-                string strstatus = values[1].ToString().ToLower();
+                string strtype = System.Convert.ToString(values[0]).ToLower();
+                string strstatus = System.Convert.ToString(values[1]).ToLower();
 
 
                 switch (strtype)
