@@ -955,11 +955,14 @@ namespace TimeLibrary1.TimeAccount
                                     {
                                         obTimeAccount.blSelect = false;
                                     });
-                                    obTimeAccountsGridView.lstSelectedTimeAccount.RemoveAt(0);
                                 }
                                 catch (Exception ex)
                                 {
                                     Console.WriteLine(ex.StackTrace);
+                                }
+                                finally
+                                {
+                                    obTimeAccountsGridView.lstSelectedTimeAccount.RemoveAt(0);
                                 }
                             }
                         }
@@ -978,11 +981,14 @@ namespace TimeLibrary1.TimeAccount
                                     {
                                         obTimeAccount.blSelect = false;
                                     });
-                                    obTimeAccountsGridView.lstSelectedTimeAccount.RemoveAt(0);
                                 }
                                 catch (Exception ex)
                                 {
                                     Console.WriteLine(ex.StackTrace);
+                                }
+                                finally
+                                {
+                                    obTimeAccountsGridView.lstSelectedTimeAccount.RemoveAt(0);
                                 }
                             }
                         }
@@ -1001,11 +1007,14 @@ namespace TimeLibrary1.TimeAccount
                                     {
                                         obTimeAccount.blSelect = false;
                                     });
-                                    obTimeAccountsGridView.lstSelectedTimeAccount.RemoveAt(0);
                                 }
                                 catch (Exception ex)
                                 {
                                     Console.WriteLine(ex.StackTrace);
+                                }
+                                finally
+                                {
+                                    obTimeAccountsGridView.lstSelectedTimeAccount.RemoveAt(0);
                                 }
                             }
                         }
@@ -1024,11 +1033,14 @@ namespace TimeLibrary1.TimeAccount
                                     {
                                         obTimeAccount.blSelect = false;
                                     });
-                                    obTimeAccountsGridView.lstSelectedTimeAccount.RemoveAt(0);
                                 }
                                 catch (Exception ex)
                                 {
                                     Console.WriteLine(ex.StackTrace);
+                                }
+                                finally
+                                {
+                                    obTimeAccountsGridView.lstSelectedTimeAccount.RemoveAt(0);
                                 }
                             }
                         }
