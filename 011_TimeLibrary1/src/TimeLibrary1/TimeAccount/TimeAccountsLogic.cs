@@ -258,9 +258,16 @@ namespace TimeLibrary1.TimeAccount
                         {
                             if (objQ != null)
                             {
-                                objQ.queuestatus = "live";
-                                objQ.id = dicResult["id"];
-                                objQ.datastatus = dicResult["datastatus"];
+                                if (dicResult != null)
+                                {
+                                    objQ.queuestatus = "live";
+                                    objQ.id = dicResult["id"];
+                                    objQ.datastatus = dicResult["datastatus"];
+                                }
+                                else
+                                {
+                                    objQ.queuestatus = "error";
+                                }
                             }
                         }//If main object is present then delete queue object and transfer its data
                         else
@@ -589,7 +596,7 @@ namespace TimeLibrary1.TimeAccount
                                     {
                                         foreach (TimeAccountData objTimeAccountData in lstTimeAccounts)
                                         {
-                                            if (objTimeAccountData.verify == queueItem.objHashMapData["item"])
+                                            if (objTimeAccountData.id == queueItem.objHashMapData["item"])
                                             {
                                                 dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(() =>
                                                 {
