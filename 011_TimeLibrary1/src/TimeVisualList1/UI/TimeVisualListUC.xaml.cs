@@ -857,6 +857,7 @@ namespace TimeVisualList1.UI
                                 }
                                 catch (Exception ex)
                                 {
+                                    lstSelectedTime.RemoveAt(0);
                                     Console.WriteLine(ex.StackTrace);
                                 }
                             }
@@ -879,6 +880,7 @@ namespace TimeVisualList1.UI
                                 }
                                 catch (Exception ex)
                                 {
+                                    lstSelectedTime.RemoveAt(0);
                                     Console.WriteLine(ex.StackTrace);
                                 }
                             }
@@ -901,6 +903,7 @@ namespace TimeVisualList1.UI
                                 }
                                 catch (Exception ex)
                                 {
+                                    lstSelectedTime.RemoveAt(0);
                                     Console.WriteLine(ex.StackTrace);
                                 }
                             }
@@ -923,6 +926,7 @@ namespace TimeVisualList1.UI
                                 }
                                 catch (Exception ex)
                                 {
+                                    lstSelectedTime.RemoveAt(0);
                                     Console.WriteLine(ex.StackTrace);
                                 }
                             }
