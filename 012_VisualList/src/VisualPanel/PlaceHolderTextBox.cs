@@ -102,7 +102,8 @@ namespace VisualPanel
         {
             if (isPlaceHolder)
             {
-                Text = "";
+                if (Text == PlaceHolderText)
+                    Text = "";
                 this.Foreground = isBlackText ? scbTextColor : scbGrey;
                 this.FontFamily = ffApp;
                 this.FontSize = dbTextFontSize;
