@@ -73,7 +73,6 @@ namespace TelleTra
                 {
                     ServicePointManager.Expect100Continue = false;
                     ServicePointManager.SecurityProtocol =
-                        SecurityProtocolType.Ssl3 |
                         SecurityProtocolType.Tls |
                         SecurityProtocolType.Tls11 |
                         SecurityProtocolType.Tls12;
@@ -1328,8 +1327,8 @@ namespace TelleTra
                                         "autosignup",
                                         obSignUpMessage.networks,
                                         obSignUpMessage.@protected,
-                                        obSignUpMessage.dialoguemember,
                                         obSignUpMessage.dialogue,
+                                        obSignUpMessage.dialoguemember,
                                         obSignUpMessage.dialoguecommunity,
                                         "",
                                         obSignUpMessage.notify,
