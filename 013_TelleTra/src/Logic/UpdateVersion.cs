@@ -87,7 +87,7 @@ namespace TelleTra.Logic
                 try
                 {
                     string strPath = strAppPath;
-                    if (intDownloadProgress == 100)
+                    if (e.Error == null && !e.Cancelled)
                     {                        
                         StartProcess(strPath);
                         if (evtShutDownApp != null) { evtShutDownApp(null, null); };
