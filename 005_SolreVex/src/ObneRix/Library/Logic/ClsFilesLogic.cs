@@ -165,7 +165,11 @@ namespace SolreVex.ObneRix.Library.Logic
                         {
                             if(objMain == null)
                             {
-                                if (objQ != null)
+                                if (objQ != null && dicResult == null)
+                                {
+                                    objQ.queuestatus = "error";
+                                }
+                                else if (objQ != null)
                                 {
                                     objQ.queuestatus = "live";
                                     objQ.id = dicResult["id"];
