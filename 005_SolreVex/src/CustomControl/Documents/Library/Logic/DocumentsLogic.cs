@@ -217,7 +217,11 @@ namespace SolreVex.CustomControl.Documents.Library.Logic
                                 {
                                 if(objMain==null)
                                 {
-                                    if (objQ != null)
+                                    if (objQ != null && dicResult == null)
+                                    {
+                                        objQ.queuestatus = "error";
+                                    }
+                                    else if (objQ != null)
                                     {
                                         objQ.queuestatus = "live";
                                         objQ.id = dicResult["id"];
