@@ -16,8 +16,8 @@ namespace SolreVex.Documents.Library.Converter
 
             if (values != null && values.Length == 2)
             {
-                string strqueuestatus = values[0].ToString().ToLower();
-                string strstatus = values[1].ToString().ToLower();
+                string strqueuestatus = System.Convert.ToString(values[0]).ToLower();
+                string strstatus = System.Convert.ToString(values[1]).ToLower();
 
                 switch (strqueuestatus)
                 {
