@@ -222,8 +222,11 @@ namespace JiveLib
                     {
                         if (obMember.receivedFile.lstBlockBytes == null)
                             obMember.receivedFile.lstBlockBytes = new List<byte[]>();
-                        obMember.receivedFile.lstBlockBytes.Add(DataBytes);
-                        DownloadFileBlocks(obMember);
+                        lock (obMember.receivedFile)
+                        {
+                            obMember.receivedFile.lstBlockBytes.Add(DataBytes);
+                            DownloadFileBlocks(obMember);
+                        }
                     }
                 });
         }
