@@ -76,7 +76,8 @@ namespace TimeVisualList1.UI
         {
             if (isPlaceHolder)
             {
-                this.Text = "";
+                if (this.Text == PlaceHolderText)
+                    this.Text = "";
                 this.Foreground = scbTextColor;
                 this.FontFamily = ffTime;
                 this.FontSize = dbTextFontSize;
