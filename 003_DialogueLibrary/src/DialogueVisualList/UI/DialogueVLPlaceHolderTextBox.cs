@@ -31,7 +31,7 @@ namespace DialogueVisualList.UI
             DependencyProperty.Register("PlaceHolderText", typeof(string),
             typeof(DialogueVLPlaceHolderTextBox), new PropertyMetadata("", OnPlaceHolderTextChanged));
 
-        /// <summary> Shows the new placeholder at once, as the property setter did</summary>
+        /// <summary> Shows the new placeholder at once</summary>
         private static void OnPlaceHolderTextChanged(DependencyObject o, DependencyPropertyChangedEventArgs e)
         {
             DialogueVLPlaceHolderTextBox obTextBox = (DialogueVLPlaceHolderTextBox)o;
