@@ -132,9 +132,9 @@ namespace AssistantLib.Logic
         {
             try
             {
-                JavaScriptSerializer objscretiser = new JavaScriptSerializer();
-                objscretiser.MaxJsonLength = int.MaxValue;
-                Dictionary<string, object> objResult = objscretiser.Deserialize<Dictionary<string, object>>(strResult);
+                JavaScriptSerializer objSerializer = new JavaScriptSerializer();
+                objSerializer.MaxJsonLength = int.MaxValue;
+                Dictionary<string, object> objResult = objSerializer.Deserialize<Dictionary<string, object>>(strResult);
 
                 return objResult;
             }
@@ -153,9 +153,9 @@ namespace AssistantLib.Logic
         {
             try
             {
-                JavaScriptSerializer objscretiser = new JavaScriptSerializer();
-                objscretiser.MaxJsonLength = int.MaxValue;
-                object objResult = objscretiser.Deserialize(strResult, t);
+                JavaScriptSerializer objSerializer = new JavaScriptSerializer();
+                objSerializer.MaxJsonLength = int.MaxValue;
+                object objResult = objSerializer.Deserialize(strResult, t);
                 return objResult;
             }
             catch (Exception ex)
