@@ -37,9 +37,8 @@ namespace JiveLib {
                 if (strPassword == null)
                 { strPassword = String.Empty; }
 
-                byte[] passwordBytes = data;
-                byte[] textBytes = System.Text.Encoding.ASCII.GetBytes(strPassword);
-                b = Encrypt1(passwordBytes, textBytes);
+                byte[] passwordBytes = System.Text.Encoding.ASCII.GetBytes(strPassword);
+                b = Encrypt1(data, passwordBytes);
             }catch(Exception ex) {
                 Console.WriteLine(ex.StackTrace);
             }
@@ -61,14 +60,14 @@ namespace JiveLib {
 
                 byte[] passwordBytes = System.Text.Encoding.ASCII.GetBytes(strPassword);
 
-                int saltLength = int.Parse(strEncryptedText.Substring(0, 2));
-                string strSalt = strEncryptedText.Substring(2, saltLength);
-                string strEncrytedMsg = strEncryptedText.Substring(saltLength + 2);
+                int intIvLength = int.Parse(strEncryptedText.Substring(0, 2));
+                string strIv = strEncryptedText.Substring(2, intIvLength);
+                string strEncrytedMsg = strEncryptedText.Substring(intIvLength + 2);
 
                 byte[] encryptedTextBytes = System.Convert.FromBase64String(strEncrytedMsg);
-                byte[] salt = System.Convert.FromBase64String(strSalt);
+                byte[] iv = System.Convert.FromBase64String(strIv);
 
-                byte[] decryptedBytes = Decrypt(encryptedTextBytes, passwordBytes, salt);
+                byte[] decryptedBytes = Decrypt(encryptedTextBytes, passwordBytes, iv);
                 strDecrypt = System.Text.Encoding.UTF8.GetString(decryptedBytes);
             }
             catch (Exception ex)
