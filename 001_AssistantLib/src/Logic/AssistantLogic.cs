@@ -569,13 +569,11 @@ namespace AssistantLib.Logic
             {
                 String[] strArrSpecialChars = {"'","\"","&","!","+","?","#","|"};
                 String[] strArrSpecialAscii = {"27","22","26","21","2B","3F","23","7C"};
-                String strNewString = "";
                 if (strArrSpecialChars.Length == strArrSpecialAscii.Length)
                 {
                     for (int intIndex = 0; intIndex < strArrSpecialChars.Length; intIndex++)
                     {
-                        strNewString = strOrgnalString.Replace(strArrSpecialChars[intIndex] , "%"+strArrSpecialAscii[intIndex])  ;
-                        strOrgnalString = strNewString;
+                        strOrgnalString = strOrgnalString.Replace(strArrSpecialChars[intIndex] , "%"+strArrSpecialAscii[intIndex])  ;
                     }
                 }
             }

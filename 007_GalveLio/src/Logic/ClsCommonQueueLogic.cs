@@ -508,14 +508,11 @@ namespace GalveLio.Logic
                 string[] myChar = new string[] { "'", "\"", "&", "!", "+", "?", "#", "|" };     //Original Char
                 string[] myCharAsci = new string[] { "27", "22", "26", "21", "2B", "3F", "23", "7C" };      //Original Char ascii code
 
-                string strBefore = "";
-
                 if (myChar.Length == myCharAsci.Length)
                 {
                     for (int i = 0; i < myChar.Length; i++)
                     {
-                        strBefore = strOrgnalString.Replace(myChar[i], "%" + myCharAsci[i]);
-                        strOrgnalString = strBefore;
+                        strOrgnalString = strOrgnalString.Replace(myChar[i], "%" + myCharAsci[i]);
                     }
 
                 }

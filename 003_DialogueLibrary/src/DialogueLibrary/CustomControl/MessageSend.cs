@@ -1482,17 +1482,15 @@ namespace DialogueLibrary.CustomControl
             }
         }
 
-        string RefpaceSpecialCharToAscii(String strOrgnalString, string[] strArrSpChar, String[] strArrAscii)
+        string ReplaceSpecialCharToAscii(String strOrgnalString, string[] strArrSpChar, String[] strArrAscii)
         {
             try
             {
-                string strConstructedString = "";
                 if (strArrSpChar.Length == strArrAscii.Length)
                 {
                     for (int i = 0; i < strArrSpChar.Length; i++)
                     {
-                        strConstructedString = strOrgnalString.Replace(strArrSpChar[i], "%" + strArrAscii[i]);
-                        strOrgnalString = strConstructedString;
+                        strOrgnalString = strOrgnalString.Replace(strArrSpChar[i], "%" + strArrAscii[i]);
                     }
                 }
                 return strOrgnalString;
