@@ -48,14 +48,13 @@ namespace JiveLib
                 { 
                     BitmapImage bitmap  =obCommonFun.ChangeImage(strFilePath, false);
                     int height = bitmap.PixelHeight;
-                    int widthimage = bitmap.PixelWidth;
-                    width = widthimage;
+                    width = bitmap.PixelWidth;
                     mediaGif = new GifImage();
                     mediaGif.Tag = strFilePath;
                     mediaGif.GifSource = strFilePath;
                     mediaGif.Stretch = Stretch.Uniform;
                     mediaGif.IsAutoStart = true; 
-                    mediaGif.Width = (widthimage > BaseGrid.ActualWidth) ? BaseGrid.ActualWidth : widthimage;
+                    mediaGif.Width = (width > BaseGrid.ActualWidth) ? BaseGrid.ActualWidth : width;
                     BaseGrid.Children.Add(mediaGif);
                 }
             }

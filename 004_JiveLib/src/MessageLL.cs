@@ -80,8 +80,7 @@ namespace JiveLib
                     string strFileSize = value as string;
                     if (strFileSize != null && strFileSize.Length > 0)
                     {
-                        string str = GetSize(strFileSize);
-                        return str;
+                        return GetSize(strFileSize);
                     }
                     return "";
                 }

@@ -473,7 +473,7 @@ namespace NotificationClientLib
                                                                                     if (!string.IsNullOrEmpty(sendData.message))
                                                                                     {
                                                                                         double dbTime = double.Parse(sendData.message);
-                                                                                        double dbSpeed = (double)((double)dbWBPS / dbTime);
+                                                                                        double dbSpeed = dbWBPS / dbTime;
                                                                                         dbSpeed /= 125;
                                                                                         dbSpeed *= 3;
                                                                                         lstUploadSpeed.Add(dbSpeed);

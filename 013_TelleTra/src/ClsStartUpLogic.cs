@@ -132,16 +132,14 @@ namespace TelleTra
                 }
 
                 // Check VersionChange
-                bool chkVersion = GetVersionChanged();
-                blVersionChange = chkVersion;
+                blVersionChange = GetVersionChanged();
 
                 // CheckFor Internet
                 checkInternetFun(false);
-                int intInternet = 0;
-                intInternet = obCommonFun.GetInternetValue();
+                int intInternet = obCommonFun.GetInternetValue();
 
                 // UpdateLabels
-                UpdateTextsLabels(intInternet, chkVersion);
+                UpdateTextsLabels(intInternet, blVersionChange);
 
                 // Update Currentpage
                 login = 0;
@@ -155,7 +153,7 @@ namespace TelleTra
                     blAspect169 = false;
 
                 blDisplaySplash = CreateSplashShow();
-                blDisplaySplash = blVersionChange ? true : blDisplaySplash;
+                blDisplaySplash = blVersionChange || blDisplaySplash;
                 CytazaStaticData.blDateChanged = blDisplaySplash;
 
                 // Update Internet Service Thread

@@ -45,9 +45,8 @@ namespace GalveLio.Logic
                 {
                     strPassword = String.Empty;
                 }
-                byte[] dataBytes = data;
                 byte[] passwordBytes = Encoding.ASCII.GetBytes(strPassword);
-                arrEncByte = Encrypt1(dataBytes, passwordBytes);
+                arrEncByte = Encrypt1(data, passwordBytes);
             }
             catch (Exception exc)
             {

@@ -643,7 +643,7 @@ namespace DialogueLibrary.CustomControl.Message.Logic
                                  bool blVisible = true;
                                  foreach (var item in lstTopics)
                                  {
-                                     blVisible = ((DialogueLibCommonStaticData.strSelectedComRef == "0" || DialogueLibCommonStaticData.strSelectedComRef == item.strCommunityId || item.strCommunityId == "none") || obMessageType == MessagesType.localarchive) ? true : false;
+                                     blVisible = ((DialogueLibCommonStaticData.strSelectedComRef == "0" || DialogueLibCommonStaticData.strSelectedComRef == item.strCommunityId || item.strCommunityId == "none") || obMessageType == MessagesType.localarchive);
                                      item.isVisible = blVisible;
 
                                      if (item.strId == "none")

@@ -356,11 +356,8 @@ namespace DialogueLibrary.CustomControl.Message.Logic
 
                 if ((strLstFilterUsrName.Count > 0)) strLstFilterUsrName.RemoveRange(0, strLstFilterUsrName.Count);
 
-                //This variable is to detect community is changed to update msg count in all communitys
-                bool canCalAllMsg = false;
-                canCalAllMsg = blChangeCommunity;
                 if (obMessageType == MessagesType.live && (blChangeCommunity || isTopicChange || isContactChange))
-                    obMessageLogicInterface.UpdateComMsgCount(obSelectedCommunity.strId, canCalAllMsg, isTopicChange, isContactChange);
+                    obMessageLogicInterface.UpdateComMsgCount(obSelectedCommunity.strId, blChangeCommunity, isTopicChange, isContactChange);
 
                 intMainMessageCount = 0;
                 intMessageAttachmentCount = 0;
