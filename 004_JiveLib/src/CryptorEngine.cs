@@ -106,7 +106,7 @@ namespace JiveLib
         public static string Decrypt(string cipherString, bool useHashing)
         {
             byte[] keyArray;
-            byte[] toEncryptArray = Convert.FromBase64String(cipherString);
+            byte[] toDecryptArray = Convert.FromBase64String(cipherString);
 
             AppSettingsReader settingsReader = new AppSettingsReader();
 
@@ -135,7 +135,7 @@ namespace JiveLib
             ICryptoTransform cTransform = tdes.CreateDecryptor();
 
             // transform the specified region of bytes array to resultArray
-            byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+            byte[] resultArray = cTransform.TransformFinalBlock(toDecryptArray, 0, toDecryptArray.Length);
 
             // Release resources held by TripleDes Encryptor
             tdes.Clear();

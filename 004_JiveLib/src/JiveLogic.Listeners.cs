@@ -133,21 +133,21 @@ namespace JiveLib
                 strConnectionIds = obOwnDetails.id + strConnectionIds;
                 intTotalConnections++;
             }
-            byte[] strDataWithArrayofConnecionId = new byte[strConnectionIds.Length + 4 + data.Length];
+            byte[] arrDataWithConnectionIds = new byte[strConnectionIds.Length + 4 + data.Length];
             try
             { 
                 string strConnectionsCount = intTotalConnections.ToString("0000");
                 int index = strConnectionIds.Length + 4;
                 UTF8Encoding encoding = new UTF8Encoding(true, true);
-                encoding.GetBytes(strConnectionsCount).CopyTo(strDataWithArrayofConnecionId, 0);
-                encoding.GetBytes(strConnectionIds).CopyTo(strDataWithArrayofConnecionId, 4);
-                data.CopyTo(strDataWithArrayofConnecionId, index);
+                encoding.GetBytes(strConnectionsCount).CopyTo(arrDataWithConnectionIds, 0);
+                encoding.GetBytes(strConnectionIds).CopyTo(arrDataWithConnectionIds, 4);
+                data.CopyTo(arrDataWithConnectionIds, index);
             }
             catch (Exception ex)
             {
                 Console.WriteLine(ex.StackTrace);
             }
-            return strDataWithArrayofConnecionId;
+            return arrDataWithConnectionIds;
         }
 
         /// <summary>

@@ -55,7 +55,7 @@ namespace TelleTra.Logic
             try
             {
                 byte[] keyArray;
-                byte[] toEncryptArray = Convert.FromBase64String(cipherString);
+                byte[] toDecryptArray = Convert.FromBase64String(cipherString);
                 
                 System.Configuration.AppSettingsReader settingsReader = new AppSettingsReader();
                 string key = "YOUR_ENCRYPTION_KEY";
@@ -83,7 +83,7 @@ namespace TelleTra.Logic
 
                 ICryptoTransform cTransform = tdes.CreateDecryptor();
                 byte[] resultArray = cTransform.TransformFinalBlock(
-                                     toEncryptArray, 0, toEncryptArray.Length);
+                                     toDecryptArray, 0, toDecryptArray.Length);
                 //Release resources held by TripleDes Encryptor                
                 tdes.Clear();
                 //return the Clear decrypted TEXT

@@ -726,18 +726,18 @@ namespace Dialogue.Screen
         {
             try
             {
-                List<string> strMemberlist = null;
+                List<string> lstMembers = null;
                 if (!string.IsNullOrEmpty(e["members"]))
                 {
                     string[] strMembers = e["members"].Split(',');
-                    strMemberlist = strMembers.ToList();
+                    lstMembers = strMembers.ToList();
                 }
                 else
                 {
-                    strMemberlist = new List<string>();
+                    lstMembers = new List<string>();
                 }
               
-                SendPushNotification(strMemberlist, e["item"], e["name"], e["ref"], e["text"], e["id"], e["pntype"], e["sender"], e["device"], e["type"], e["key"]);
+                SendPushNotification(lstMembers, e["item"], e["name"], e["ref"], e["text"], e["id"], e["pntype"], e["sender"], e["device"], e["type"], e["key"]);
             }
             catch (Exception ex)
             {

@@ -471,20 +471,19 @@ namespace Dialogue.Screen
                 p.Y = SystemParameters.PrimaryScreenHeight;
                 string x = obCommonFun.AspectRatio(p.X, p.Y);
                 if (x == "16:9") strScreenRes = "169"; else strScreenRes = "43";
-                int intLogin = 0;
-                intLogin = obCommonFun.GetInternetValue();
+                int intInternet = obCommonFun.GetInternetValue();
                 Library.WebServiceAPI objWeb = new Library.WebServiceAPI();
 
                 strUrl = objWeb.GetURL(TelleTra.CytazaStaticData.strBaseAPIURL, "splashimage", "", new string[] { "d", strScreenRes, "o", "l" });
-                 objWeb.DownloadFile(strUrl,  TelleTra.CytazaStaticData.strAppDataPath + "splashl_1.png", intLogin, "", "");
+                 objWeb.DownloadFile(strUrl,  TelleTra.CytazaStaticData.strAppDataPath + "splashl_1.png", intInternet, "", "");
                 strUrl = objWeb.GetURL(TelleTra.CytazaStaticData.strBaseAPIURL,"splashimage", "", new string[] { "d", strScreenRes, "o", "p" });
-                 objWeb.DownloadFile(strUrl,  TelleTra.CytazaStaticData.strAppDataPath + "splashp_1.png", intLogin, "", "");
+                 objWeb.DownloadFile(strUrl,  TelleTra.CytazaStaticData.strAppDataPath + "splashp_1.png", intInternet, "", "");
 
-                intLogin = obCommonFun.GetInternetValue();
+                intInternet = obCommonFun.GetInternetValue();
                 strUrl = objWeb.GetURL(TelleTra.CytazaStaticData.strBaseAPIURL, "loginimage", "", new string[] { "d", strScreenRes, "o", "l" });
-                 objWeb.DownloadFile(strUrl, TelleTra.CytazaStaticData.strAppDataPath + "loginl_1.png", intLogin, "", "");
+                 objWeb.DownloadFile(strUrl, TelleTra.CytazaStaticData.strAppDataPath + "loginl_1.png", intInternet, "", "");
                 strUrl = objWeb.GetURL(TelleTra.CytazaStaticData.strBaseAPIURL, "loginimage", "", new string[] { "d", strScreenRes, "o", "p" });
-                 objWeb.DownloadFile(strUrl, TelleTra.CytazaStaticData.strAppDataPath + "loginp_1.png", intLogin, "", "");
+                 objWeb.DownloadFile(strUrl, TelleTra.CytazaStaticData.strAppDataPath + "loginp_1.png", intInternet, "", "");
 
             }
             catch (System.Threading.ThreadAbortException) { }

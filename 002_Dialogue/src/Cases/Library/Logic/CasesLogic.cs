@@ -341,9 +341,9 @@ namespace Cases.Library.Logic
 
                 if (intMaxLen > 0)
                 {
-                    int strLength = strString.Length;
-                    strLength = strLength >= intMaxLen ? intMaxLen : strLength;
-                    strString = strString.Substring(0, strLength);
+                    int intLength = strString.Length;
+                    intLength = intLength >= intMaxLen ? intMaxLen : intLength;
+                    strString = strString.Substring(0, intLength);
                 }
 
                 if (strString.TrimEnd().Length == 0)

@@ -418,9 +418,9 @@ namespace DialogueLibrary.CustomControl.Message.MessageList.UI
                     bool trReplayCon1 = obMsg.intMsgStatus == 1 && string.IsNullOrEmpty(obMsg.strParentMessage);
                     bool trReplayCon2 = obMsg.lstChildMessages == null || obMsg.lstChildMessages.Count == 0;
 
-                    bool intReplayCon = ((trReplayCon1 && trReplayCon2)) || obMsg.intMsgStatus != 1;
+                    bool blReplyCon = ((trReplayCon1 && trReplayCon2)) || obMsg.intMsgStatus != 1;
                     // Check if actions exist and the message is not new(1) or has no child or parent message
-                    if (!string.IsNullOrEmpty( messageListViewLogic.strActions) && intReplayCon)
+                    if (!string.IsNullOrEmpty( messageListViewLogic.strActions) && blReplyCon)
                     {
                         // Binding the content to show the cursor
                         obMsg.actiontooltip = DialogueLibCommonStaticData.GetText("messageactionstitle", "");
@@ -550,9 +550,9 @@ namespace DialogueLibrary.CustomControl.Message.MessageList.UI
                     bool trReplayCon1 = obMsg.intMsgStatus == 1 && string.IsNullOrEmpty(obMsg.strParentMessage);
                     bool trReplayCon2 = obMsg.lstChildMessages == null || obMsg.lstChildMessages.Count == 0;
 
-                    bool intReplayCon = ((trReplayCon1 && trReplayCon2)) || obMsg.intMsgStatus != 1;
+                    bool blReplyCon = ((trReplayCon1 && trReplayCon2)) || obMsg.intMsgStatus != 1;
                     // Check if actions exist and the message is not new(1) or has no child or parent message
-                    if ( (!string.IsNullOrEmpty(messageListViewLogic.strActions) && intReplayCon))
+                    if ( (!string.IsNullOrEmpty(messageListViewLogic.strActions) && blReplyCon))
                     {
                         // Show the option to create tas only for new messages without child message
                         HandleAction(obMsg, grd);
@@ -578,9 +578,9 @@ namespace DialogueLibrary.CustomControl.Message.MessageList.UI
                 bool trReplayCon1 = obMsg.intMsgStatus == 1 && string.IsNullOrEmpty(obMsg.strParentMessage);
                 bool trReplayCon2 = obMsg.lstChildMessages == null || obMsg.lstChildMessages.Count == 0;
 
-                bool intReplayCon = ((trReplayCon1 && trReplayCon2)) || obMsg.intMsgStatus != 1;
+                bool blReplyCon = ((trReplayCon1 && trReplayCon2)) || obMsg.intMsgStatus != 1;
                 // Check if actions exist and the message is not new(1) or has no child or parent message
-                if ( (!string.IsNullOrEmpty(messageListViewLogic.strActions) && intReplayCon))
+                if ( (!string.IsNullOrEmpty(messageListViewLogic.strActions) && blReplyCon))
                 {
                     // Show the option to create tas only for new messages without child message
                     HandleAction(obMsg, grd);
