@@ -186,7 +186,7 @@ namespace TimeLibrary1
                     StartMinCmb.SelectedValue = GetSelectionMin(int.Parse(from[1]), (int)StartMinCmb.Items[StartMinCmb.Items.Count - 1]);
 
                     AddMinMaxItemToComboBox((int)StartHourCmb.SelectedValue, 23, EndHourCmb, 1); //1=interval of hour.
-                    AddMinMaxItemToComboBox(0, 59, EndMinCmb, 15); // 15=interval of minute.
+                    AddMinMaxItemToComboBox(0, 59, EndMinCmb, intIntervalMin); // 15=interval of minute.
 
                     string[] to = obRefTimeData.to.Split(':');
                     EndHourCmb.SelectedValue = int.Parse(to[0]);
