@@ -72,7 +72,8 @@ namespace TelmeRel.Tests
             int intAdded = 0;
             obLogic.evtAddQueueListData += (s, e) => Interlocked.Increment(ref intAdded);
             obLogic.AddInQueue(obActivity, true);
-            for (int i = 0; i < 500 && obActivity.strQueueStatus == "queue"; i++)
+            // the logic marks the row live before it raises evtAddQueueListData
+            for (int i = 0; i < 500 && (obActivity.strQueueStatus == "queue" || intAdded == 0); i++)
                 Thread.Sleep(20);
             Assert.Equal(1, intAdded);
             return obActivity;
