@@ -201,7 +201,7 @@ namespace JiveLib
             try
             {
                 if (UDPMessageClient != null)
-                    UDPMessageClient.Send(data, data.Length, EP);
+                    UDPMessageClient.Client.SendTo(data, EP);
 
                 obPingRequiredLogic.SetUDPMsgSend();
             }
@@ -320,7 +320,7 @@ namespace JiveLib
             {
                 if (obPeerSessionMember.way == "direct")
                 {
-                    SendMessageUDP(Item);
+                    SendMessageUDP1(GetJSON(Item), obPeerSessionMember.UDPMessageEndpoint);
                 }
                 else
                 {

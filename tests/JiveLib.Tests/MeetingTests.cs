@@ -215,6 +215,25 @@ namespace JiveLib.Tests
             }
         }
 
+        [Fact]
+        public void MessageToADirectMemberGoesToItsOwnEndpoint()
+        {
+            JiveLogic obLogic = NewLogic(Offline(), "host");
+            obLogic.obOwnDetails.id = "C00000000000001";
+            using (System.Net.Sockets.UdpClient obRouterMessage = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0)))
+            using (System.Net.Sockets.UdpClient obPeerMessage = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0)))
+            {
+                // the message socket connected to the router, as ConnectUDP leaves it; Bob reached directly (UDP port check)
+                obLogic.IntializeRouteIPEndPoint("127.0.0.1", 1, 1, 1, 1, 1, ((System.Net.IPEndPoint)obRouterMessage.Client.LocalEndPoint).Port, 1, 1, 1, 1, true);
+                obLogic.lstPeerSessionMembers.Add(new PeerSessionMemberData() { id = "C00000000000002", name = "Bob", way = "direct", UDPMessageEndpoint = (System.Net.IPEndPoint)obPeerMessage.Client.LocalEndPoint });
+                obLogic.SendMessageThroughServerUDP(new notification { action = "videostate", connectionid = obLogic.obOwnDetails.id, data = "on" });
+                System.Net.IPEndPoint obFrom = null;
+                obPeerMessage.Client.ReceiveTimeout = 5000;
+                Assert.Contains("\"videostate\"", Encoding.UTF8.GetString(obPeerMessage.Receive(ref obFrom)));
+                Assert.Equal(0, obRouterMessage.Available);
+            }
+        }
+
         private class AppDataSink : IJiveAddData
         {
             public appdata obGot = null;
