@@ -148,6 +148,35 @@ namespace GalveLio.Tests
         }
 
         [Fact]
+        public void UnansweredVerifyRetriesOnAFreshThreadUntilTheServerAnswers()
+        {
+            string strDownURL;
+            using (BackendServer obDown = BackendServer.Start())
+                strDownURL = obDown.strBaseURL;
+            ClsNonSingltionQueueLogic obQueue = NewQueue();
+            obQueue.UpdateTimeout(500);
+            try
+            {
+                obQueue.obClsCommonQueueLogic.updateBaseUrl(strDownURL);
+                ClsHeaderQueue obItem = Item("newsample", "add", "v5", "name", "later");
+                obItem.intAttempt = 1;
+                obQueue.handleObject(obItem);
+                // the queue's own retry, while the server gives no reply: it hands on and returns, not deeper into itself
+                Thread obRetry = new Thread(() => obQueue.obClsCommonQueueLogic.verifyOperation(obItem)) { IsBackground = true };
+                obRetry.Start();
+                Assert.True(obRetry.Join(5000));
+
+                obQueue.obClsCommonQueueLogic.updateBaseUrl(obServer.strBaseURL);
+                Assert.Contains("\"status\":\"1\"", NextResult().strResult);
+                Assert.Equal("later", obServer.Records("sample").Single()["name"]);
+            }
+            finally
+            {
+                obQueue.UpdateTimeout(30000);
+            }
+        }
+
+        [Fact]
         public void SingleFileUploadsWithProgressAndDeletesSource()
         {
             ClsNonSingltionQueueLogic obQueue = NewQueue(true);

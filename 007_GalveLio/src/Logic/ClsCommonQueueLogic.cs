@@ -358,12 +358,12 @@ namespace GalveLio.Logic
                     if (!objHeaderQueue.isFileUploading)
                     {
                         blQRunning = false;
-                        ProcessQueue();
+                        startQueueThread(ProcessQueue1);
                     }
                     else
                     {
                         blFileQRunning = false;
-                        ProcessFileQueue();
+                        startQueueThread(ProcessFileQueue1);
                     }
                 }
             }
