@@ -43,11 +43,11 @@ namespace JiveLib
                                     //Text data.
                                     if (!string.IsNullOrEmpty(obServiceResponse["text"]))
                                     {
-                                        //Remove escaping slashes.
+                                        //Remove escaping slashes, where the text does not read as it comes.
                                         string strText = obServiceResponse["text"].Replace("\\\"", "\"");
                                         strText = strText.Replace("\\", "");
 
-                                        oldmessages obOldMessage = obWebServiceAPI.GetServiceResponse(strText, typeof(oldmessages)) as oldmessages;
+                                        oldmessages obOldMessage = (obWebServiceAPI.GetServiceResponse(obServiceResponse["text"], typeof(oldmessages)) ?? obWebServiceAPI.GetServiceResponse(strText, typeof(oldmessages))) as oldmessages;
                                         if (obOldMessage.messages != null && obOldMessage.messages.Count > 0)
                                         {
                                             foreach (datamanagermessage message in obOldMessage.messages)
