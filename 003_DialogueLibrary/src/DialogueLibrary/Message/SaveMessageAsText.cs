@@ -143,6 +143,7 @@ namespace DialogueLibrary.Message
                         catch (Exception exc)
                         {
                             Console.WriteLine(exc.StackTrace);
+                            Dispatcher.Invoke(new Action(() => MessageBox.Show(exc.Message, saveFileDialog.FileName)));
                         }
                         finally
                         {
