@@ -110,7 +110,7 @@ namespace TimeLibrary1.TimeAccount
             obTimeAccountsLogic = new TimeAccountsLogic(obQueueLogic, strParentId);
             obTimeAccountsLogic.evtShowProgress += ObTimeAccountsLogic_evtShowProgress;
             obQueueLogic.evtOperationResult += ObQueueLogic_evtOperationResult;
-            TimeAccountsListUC_Loaded(null, null);
+            this.Loaded += TimeAccountsListUC_Loaded;
         }
 
         /// <summary>
@@ -130,6 +130,7 @@ namespace TimeLibrary1.TimeAccount
         {
             try
             {
+                this.Loaded -= TimeAccountsListUC_Loaded;
                 DesignTimeAccountListUI();
                 NewBtnGrid.Visibility = Visibility.Visible;
                 UpdateAllText();

@@ -96,7 +96,7 @@ namespace Dialogue.CustomControl.Groups
             obGroupsLogic = new GroupsLogic(obQueueLogic, lstGroupTypes, obCommunityData, lstAvailablities);
             obGroupsLogic.evtShowProgress += ObGroupsLogic_evtShowProgress;
             obGroupsLogic.evtSendNotification += ObGroupsLogic_evtSendNotification;
-            GroupsListUC_Loaded(null, null);
+            this.Loaded += GroupsListUC_Loaded;
         }
 
         private void ObGroupsLogic_evtSendNotification(object sender, Dictionary<string, string> e)
@@ -115,6 +115,7 @@ namespace Dialogue.CustomControl.Groups
         {
             try
             {
+                this.Loaded -= GroupsListUC_Loaded;
                 DesignGroupListUI();
                 if (obGroupsLogic.obCommunityData.settings.Contains("managegroups"))
                 {
